@@ -13,7 +13,7 @@ namespace Serf
   /// listing search results. Every method appends its markup to responseBodyArrayList, so each
   /// Begin call must be matched by its Conclude call in the same order.
   /// </summary>
-  public class Affinity : Utility
+  public partial class Affinity : Utility
     {
     //----------------------------------------------------Affinity.DeleteThreadedDiscussionForum---------------------Affinity.DeleteThreadedDiscussionForum----------------
     public void DeleteThreadedDiscussionForum(Hashtable userHash, ArrayList responseBodyArrayList)

@@ -6,7 +6,7 @@ using System.Web.Security;
 using System.Data.SqlClient;
 
 namespace Serf {
-	public class Affinity : Utility {
+	public partial class Affinity : Utility {
 		
 		/// <summary>
 		/// Lists the libraries of the current group as numbered links. A group with exactly one

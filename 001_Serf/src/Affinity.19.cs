@@ -6,7 +6,7 @@ namespace Serf
 ///<summary>
 /// Contains methods for making the features of a group available at a Web site.
 ///</summary>
-public class Affinity : Serf.Utility
+public partial class Affinity : Serf.Utility
 {
 
 

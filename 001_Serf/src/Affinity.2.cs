@@ -1,5 +1,5 @@
 namespace Serf {
-    public class Affinity : Utility {
+    public partial class Affinity : Utility {
 
         // This is an Affinity command that is displayed to Instructors.
 

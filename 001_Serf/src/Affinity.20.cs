@@ -7,7 +7,7 @@ namespace Serf
 	/// responseBodyArrayList. The upload, download, update and delete screens only say the feature
 	/// is not released and offer the group menu.
 	/// </summary>
-	public class Affinity : Utility
+	public partial class Affinity : Utility
 	{
 		public void		DisplayUpdateMyDocumentInLibraryForm(
 					Hashtable userHash,

@@ -17,7 +17,7 @@ namespace Serf
 // hasmap that stores HTTP request information.
 // This class is a subclass of Utility
 
-     public class Affinity : Utility
+     public partial class Affinity : Utility
 	{
 		/// <summary>
 		/// This doubles every single quote so the value can sit inside a single-quoted T-SQL

@@ -3,10 +3,6 @@ using System.Collections;
 using System.Data.SqlClient;
 using System.Web;
 
-using Zaldatro;
-using Zaldatro.Serf;
-using ServfCatalog;
-using Serf.Configurable;
 
 namespace Serf {
   /// <summary>
@@ -14,7 +10,7 @@ namespace Serf {
   /// responseBodyArrayList in document order, so every Begin call must be matched by its Conclude
   /// call in reverse order of opening.
   /// </summary>
-  public class Affinity : Utility {
+  public partial class Affinity : Utility {
     /// <summary>
     /// Renders the form for adding a holding to the current library folder. When
     /// bThisIsLibraryControl is true, this method opens no form of its own and the upload is posted

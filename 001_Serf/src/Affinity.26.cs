@@ -7,7 +7,7 @@ using System.Collections;
 
 namespace Serf
 {
-    public class Affinity : Utility
+    public partial class Affinity : Utility
     {
         public void DisplayDeleteLibraryFolderAreYouSureForm(String sFolderID, bool bThisIsLibraryControl, Hashtable userHash, ArrayList responseBodyArrayList)
         {

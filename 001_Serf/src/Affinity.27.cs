@@ -10,7 +10,7 @@ namespace Serf
     using System.Web.UI.WebControls;
     using System.Web.UI.HtmlControls;
 
-    public class Affinity : Utility
+    public partial class Affinity : Utility
     {
         //**********************************************************
         // Purpose: For viewing or downloading a post

@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using System.Web;
 namespace Serf 		
 {
-    public class Affinity : Utility
+    public partial class Affinity : Utility
     /* This class is an orchestrator.  This class allows users to manage an ezine.  This page is only for members of the ezine's group or who otherwise have rights to manage the ezine.  */
       {
         /// <summary>

@@ -10,7 +10,7 @@ using System.Xml.XPath;
 
 namespace Serf
 {
-    public class Affinity : Utility
+    public partial class Affinity : Utility
     {
         public void DisplayRenameAffinityEzineMenu(Hashtable userHash, ArrayList responseBodyArrayList)
         {

@@ -12,7 +12,7 @@ using System.Web.UI.HtmlControls;
 
 namespace Serf
 {
-    public class Affinity : Utility
+    public partial class Affinity : Utility
     {
         public void ViewEzineFolder(int iEzineID, int iFolderID, int iIssueIDtoBookmark, Boolean bThisIsEzineControl, Hashtable userHash, ArrayList responseBodyArrayList)
         {

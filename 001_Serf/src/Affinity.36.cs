@@ -12,7 +12,7 @@ using System.Xml;
 
 namespace Serf
 {
-    public class Affinity : Utility
+    public partial class Affinity : Utility
     {
         /// <summary>
         /// Lists the issues of an ezine as a numbered folder tree

@@ -1,3 +1,4 @@
+using Constants = Serf.c;
 using System;
 using System.IO;
 using System.Data.SqlClient;

@@ -1,7 +1,7 @@
 namespace Serf
 { //begin namespace
 
-public class Affinity : Utility
+public partial class Affinity : Utility
 { //begin class
 
 /// <summary>

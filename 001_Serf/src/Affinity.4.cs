@@ -10,7 +10,7 @@ using System.Web.UI.HtmlControls;
 
 namespace Serf
 {
-    public class Affinity : Utility 
+    public partial class Affinity : Utility 
     {
 	/// <summary>
 	/// Builds the reconfigure form for one group, prefilled from the database. The group comes from

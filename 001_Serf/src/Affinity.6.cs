@@ -14,7 +14,7 @@ using System.Text.RegularExpressions;
 
 namespace Serf
 {
-    public class Affinity : Utility
+    public partial class Affinity : Utility
     {
         // ****************
         //   Entering and Editing Communities Welcome

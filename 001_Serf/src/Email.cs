@@ -1,3 +1,4 @@
+using Config = Serf.c;
 using System.Collections;
 using System.Collections.Specialized;
 using System.IO;

@@ -5,7 +5,7 @@ using System.Web;
 
 namespace Serf
 {
-	public class Exam : Utility
+	public partial class Exam : Utility
 	{
 		/// <summary>
 		/// Creates a category "3" module titled from the request's Title field, then files it under

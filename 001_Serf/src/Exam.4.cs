@@ -4,7 +4,7 @@ namespace Serf
     using System.Collections;
     using System.Data.SqlClient;
 
-    public class Exam : Utility
+    public partial class Exam : Utility
     {
         public int askNextItem(int iAskingMode, Hashtable userHash, ArrayList responseBodyArrayList)
         {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Data.SqlClient;
 
 namespace Serf {
-public class Exam : Utility {
+public partial class Exam : Utility {
 
 	////////////////////////
 	// display END MODULE SCREEN -- defaults to answering the question

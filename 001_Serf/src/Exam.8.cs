@@ -8,7 +8,7 @@ using System.Diagnostics;
 namespace Serf
 {
   #region ExamClass
-  public class Exam : Utility
+  public partial class Exam : Utility
   {
     #region competencyHasBeenReached
     /// <summary>

@@ -7,7 +7,7 @@ using System.Data.OleDb;
 using System.Collections;
 using System.Web;
 using System.Web.Security;    // MembershipUser
-    public class Exam : Utility
+    public partial class Exam : Utility
     {
  
 

@@ -15,7 +15,7 @@ namespace Serf
 	/// Loads module and section settings, caches each under a string key in moduleHashHash, and
 	/// copies them into a per-user Hashtable. It also reads a learner's ModuleStatus row.
 	/// </summary>
-	public class Exam : Utility
+	public partial class Exam : Utility
 	{
 		public Exam()
 		{

@@ -9,7 +9,7 @@ using System.Data.SqlTypes;
 namespace Serf
 {
     /* ImportExport extends Utility */
-    public class ImportExport : Utility
+    public partial class ImportExport : Utility
     {
         /* sendArchiveForCourse: called to create archive of a course */
         public bool sendArchiveForCourse(int intCourseID, int intSyllabusID, int intCalendarID, string sObjectToArchive, Hashtable userHash, ArrayList responseBodyArrayList)

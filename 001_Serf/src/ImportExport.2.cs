@@ -19,7 +19,7 @@ using System.Xml.XPath;
 
 namespace Serf
 {
-    public class ImportExport : Utility
+    public partial class ImportExport : Utility
     {
 
         /// <summary>

@@ -4,7 +4,7 @@ namespace Serf
   using System.Data.SqlClient;
   using System.Collections;
   using System.Web;
-  public class ImportExport : Utility
+  public partial class ImportExport : Utility
   {    public void displayImportExaminationForm (Hashtable userHash, ArrayList responseBodyArrayList)
     {
       string sFillColor1;

@@ -9,7 +9,7 @@ namespace Serf {
 /// This class holds the grade import and export pages. It inherits the HTML writing helpers and the
 /// configuration reading it uses from Utility.
 /// </summary>
-public class ImportExport : Utility {
+public partial class ImportExport : Utility {
 
 	/// <summary>
 	/// This method writes the Export Grades page into responseBodyArrayList. The page holds the

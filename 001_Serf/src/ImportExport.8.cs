@@ -7,7 +7,7 @@ namespace Serf
 	using System.Collections;
 	using System.Security.Cryptography;
 
-	public class ImportExport : Utility
+	public partial class ImportExport : Utility
 	/* The ImportExport class contains methods that take a document created with an 
 	   external text editor in a specific format, and from that import a Serf object 
 	   of one of the types that can be edited from within the Serf system: a syllabus, 

@@ -12,7 +12,7 @@ using System.Web.UI.WebControls;
 
 namespace Serf
 {
-    public class ImportExport : Utility
+    public partial class ImportExport : Utility
     {
         public void
         importTranslation(Hashtable userHash,ArrayList responseBodyArrayList)

@@ -4,7 +4,7 @@ using System.Collections;
 
 namespace Serf
 {
-    public class ImportExport : Utility
+    public partial class ImportExport : Utility
     {
         /// <summary>
         /// Returns the index of the first line containing "serf exported" in any case, or -1 when

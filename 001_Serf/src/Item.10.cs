@@ -7,7 +7,7 @@ using System.Web.UI.WebControls;
 
 namespace Serf
 {
-	public class Item : Utility
+	public partial class Item : Utility
 	{
 
 		//

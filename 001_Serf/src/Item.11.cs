@@ -9,7 +9,7 @@ namespace Serf
     /// <summary>
     /// This class encapsulates methods for managing items.
     /// </summary>
-    public class Item : Utility
+    public partial class Item : Utility
     {
         //****************************************************************************************************
         // This method Edits a module after a request from a browser naming the exam, strand, 

@@ -13,7 +13,7 @@ using System.Security.Cryptography;
 
 namespace Serf
 {
-	public class Item : Utility
+	public partial class Item : Utility
 	{
 		/// <summary>
 		/// Display the form for moving the position of a pool item in a syllabus.

@@ -8,7 +8,7 @@ using System.Web.UI.WebControls;
 
 namespace Serf
    {
-   public class Item : Serf.Utility
+   public partial class Item : Serf.Utility
       {
       public int collectItemEntriesIntoArrayLists (string sItemID, 
                                                    ArrayList parameterArrayList, 

@@ -6,7 +6,7 @@ using System.Web;
 
 namespace Serf
 {
-    public class Item : Utility
+    public partial class Item : Utility
     {
         public void returnFromExternalItem(Hashtable userHash, ArrayList responseBodyArrayList)
         {

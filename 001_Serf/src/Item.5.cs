@@ -1,3 +1,4 @@
+using sc = Serf.c;
 using System;
 using System.Web;
 using System.Collections;

@@ -11,7 +11,7 @@ using System.Diagnostics;
 
 namespace Serf
 {
-	public class Item : Utility
+	public partial class Item : Utility
 	{// This nicely broken out, self-documented Utility subclass, in a world class
 	// programming system, would be the scaffold upon which item definition is done graphically,
 	// with a drag-and-drop interface and visual feedback. In the meantime, a URL interface is used.

@@ -1,3 +1,4 @@
+using cs = Serf.c;
 using System;
 using System.Web;
 using System.Globalization;

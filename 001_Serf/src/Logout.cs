@@ -1,3 +1,4 @@
+using Config = Serf.c;
 namespace Serf {
 	using System;
 	using System.Collections;

@@ -8,7 +8,7 @@ namespace Serf
   using System.Data.SqlClient;
   using System.Collections;
 
-  public class Records : Utility
+  public partial class Records : Utility
   {
     //-------------------------------------
     //  displayAssignmentSchedulingForm()

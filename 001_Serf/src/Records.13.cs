@@ -1,3 +1,4 @@
+using sourceCode = Serf.c;
 using System;
 using System.Collections;
 using System.Web.UI;

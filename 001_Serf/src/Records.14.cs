@@ -7,7 +7,7 @@ using System.Net.Mail;
 
 namespace Serf
 {
-  public class Records : Utility
+  public partial class Records : Utility
   {
     /***************************************************************************/
     // Complex methods (public)

@@ -3,7 +3,7 @@ using System.Collections;
 
 namespace Serf
 {
-   public class Records : Utility
+   public partial class Records : Utility
    {
         // This Method Prints The Statistics Summary Row & Ends The Table
         public void PrintSummaryRowOfSubmissionStatisticsAndEndTheTable(bool bEndTheTable, bool bEvenRow, int iInstructorOfCurrentCourseCounter, int iNumberOfCoursesTaughtByThisInstructor, int iNumberOfAssignmentsAssignedByThisInstructor, int iNumberOfStudentsInCoursesTaughtByThisInstructor, int iNumberOfAssignmentsCompletedInCoursesTaughtByThisInstructor, Hashtable userHash, ArrayList responseBodyArrayList)

@@ -7,7 +7,7 @@ using System.Xml.XPath;
 using System.Xml.Xsl;
 
 namespace Serf {
-	public class Records : Utility {
+	public partial class Records : Utility {
         /// <summary>
         /// Renders the activity report for the date range and student chosen on the submission
         /// form, appending HTML to responseBodyArrayList. A StudentID of "0" gives one row per

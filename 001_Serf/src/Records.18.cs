@@ -4,7 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 
 namespace Serf {
-	public class Records : Utility{
+	public partial class Records : Utility{
 		public string getNameOfCommandToDisplayInActivityReport(string sCommand, int iEventIDofCommandLoggedInHistoryTable, ArrayList eventEventIDArrayList, ArrayList eventTypeArrayList, ArrayList eventHeadingArrayList, ArrayList eventTextArrayList, Hashtable userHash, ArrayList responseBodyArrayList){
 			try{
 				int iPosFirstPeriod = 0;

@@ -12,7 +12,7 @@ using Serf;
 
 namespace Serf
 {
-	public class Records : Utility
+	public partial class Records : Utility
 	{
 		public void submitGrade( Hashtable userHash, ArrayList responseBodyArrayList ) {
 

@@ -14,7 +14,7 @@ namespace Serf
     /// Methods called here without a receiver, such as the Html helpers and the SQL submitters, and
     /// the object c are all reached through Utility.
     /// </summary>
-    public class Records : Utility
+    public partial class Records : Utility
     {
         /// <summary>
         /// Writes the class gradebook into responseBodyArrayList. Mode 1 draws the full gradebook,

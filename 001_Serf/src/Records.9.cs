@@ -1,3 +1,4 @@
+using Constants = Serf.c;
 using System;
 using System.Web;
 using System.Collections;
@@ -8,7 +9,7 @@ using System.Web.Caching;
 
 namespace Serf
 {
-    public class Records : Utility
+    public partial class Records : Utility
     {
         public void listIndividualGrades(bool bSortGradesByDueDate, string sRestarter, Hashtable userHash, ArrayList responseBodyArrayList)
         {

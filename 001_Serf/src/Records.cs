@@ -9,7 +9,7 @@ using System.Web.UI.WebControls;
 
 namespace Serf
 {
-    public class Records : Utility
+    public partial class Records : Utility
     {
         public Records()
         {

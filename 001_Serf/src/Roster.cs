@@ -1,3 +1,4 @@
+using iq = Serf.c;
 using System;
 using System.Web;
 using System.Data;

@@ -11,7 +11,7 @@ using System.Net.Mail;
 using System.Diagnostics;
 namespace Serf
 {
-	public class Records : Utility
+	public partial class Records : Utility
 	{
 		public void exportWholeClassActivityReportToExcel(Hashtable userHash, ArrayList responseBodyArrayList)
 		{

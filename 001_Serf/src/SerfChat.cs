@@ -1,3 +1,4 @@
+using constants = Serf.c;
 namespace Serf {
     using System;
     using System.Web;

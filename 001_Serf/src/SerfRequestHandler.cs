@@ -1,3 +1,4 @@
+using SerfConfiguration = Serf.c;
 using System;
 using System.Web;
 using System.Collections;

@@ -1,3 +1,4 @@
+using cSerf = Serf.c;
 using System;
 using System.Collections;
 using System.IO;

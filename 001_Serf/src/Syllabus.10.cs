@@ -7,7 +7,7 @@ using System.Web;
 using System.Net.Mail;
 namespace Serf
 {
-	public class Syllabus: Utility
+	public partial class Syllabus: Utility
 	{
 		/// <summary>
 		/// Writes one index entry as a two-cell table: an icon cell 50 wide and a text cell. sText

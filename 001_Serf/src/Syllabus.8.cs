@@ -11,7 +11,7 @@ namespace Serf
 	/// AppendHtmlText, IsIntInIntArrayList and others) plus the cache loaders for syllabi and
 	/// calendars.
 	/// </summary>
-	public class Syllabus : Utility
+	public partial class Syllabus : Utility
 	{
         /// <summary>
         /// Walks the cached syllabus items in order and appends the ones whose type is in

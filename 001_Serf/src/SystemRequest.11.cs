@@ -14,7 +14,7 @@ namespace Serf
 	/// Runs Serf's system jobs: backing up single tables to .bak text files and restoring the whole
 	/// site, with progress written to the HTTP response, the screen text list and the event log.
 	/// </summary>
-	public class SystemRequest:Utility
+	public partial class SystemRequest:Utility
 	{
 
 		/// <summary>

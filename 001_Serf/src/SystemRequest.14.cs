@@ -6,7 +6,7 @@ using System.Data.SqlClient;
 
 
 namespace Serf {
-public class SystemRequest:Utility {
+public partial class SystemRequest:Utility {
 
 	public void autoRequestInstructorJumpstart(Hashtable userHash,ArrayList responseBodyArrayList) {
 		string sError="";

@@ -16,7 +16,7 @@ using System.Collections;
     
 namespace Serf
 {
-    public class SystemRequest : Utility
+    public partial class SystemRequest : Utility
         {
 
 /*

@@ -16,7 +16,7 @@ namespace Serf
     /// writing a running count to the browser after each step. The steps run in a fixed order
     /// because later steps test for orphans against tables that earlier steps have already trimmed.
     /// </summary>
-    public class SystemRequest : Utility
+    public partial class SystemRequest : Utility
     {
         /// <summary>
         /// Reads its HttpRequest and HttpResponse from userHash. A category runs only when its

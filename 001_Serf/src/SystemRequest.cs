@@ -13,7 +13,7 @@ namespace Serf
 	/// add-to-roster form. Every method writes its HTML fragments into responseBodyArrayList and
 	/// reads request and display settings from userHash.
 	/// </summary>
-	public class SystemRequest : Utility
+	public partial class SystemRequest : Utility
 	{
 		public SystemRequest ()
 		{

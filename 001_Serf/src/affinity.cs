@@ -6,7 +6,7 @@ using System.Collections;
 
 namespace Serf
 {
-    public class Affinity : Utility
+    public partial class Affinity : Utility
     {
         public Affinity() { }
 

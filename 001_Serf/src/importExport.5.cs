@@ -13,7 +13,7 @@ using System.Diagnostics;
 
 
 namespace Serf {
-    public class ImportExport : Utility {
+    public partial class ImportExport : Utility {
 
         public void importPool(Hashtable userHash,ArrayList responseBodyArrayList) {
             HttpResponse httpResponse = (HttpResponse)userHash["HttpResponse"];

@@ -11,7 +11,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
 namespace Serf { 
-    public class Item: Utility { 
+    public partial class Item: Utility { 
 
         // This procedure displays a form that lets the user insert a specific element at hand.
         // It assumes that insert functionality was engaged to select and order the insertion of

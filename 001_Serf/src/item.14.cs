@@ -6,7 +6,7 @@ using System.Diagnostics;
 
 namespace Serf
 {
-	public class Item : Utility
+	public partial class Item : Utility
 	{
 		public void deleteModule(int iModuleType, Hashtable userHash, ArrayList responseBodyArrayList)
 		{

@@ -8,12 +8,12 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.Mail;
 
-namespace Bellafen {
+namespace Serf {
 /// <summary>
 /// <para>Affinity WWW Discussion, Library, Email, E-zine and Personal
 /// Publishing clusters.</para>
 /// </summary>
-public class Affinity : Utility {
+public partial class Affinity : Utility {
 
       //***********************************************************************
       public void
