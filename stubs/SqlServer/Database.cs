@@ -44,7 +44,7 @@ sealed class Database {
 		connection.CreateFunction("getdate", () => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture));
 		connection.CreateFunction("serf_convert", (string type, object v) => ConvertTo(type, v));
 		connection.CreateFunction("serf_typelen", (string type) => TypeLength(type));
-		Run("PRAGMA journal_mode=WAL; PRAGMA synchronous=NORMAL;" +
+		Run("PRAGMA synchronous=OFF;" + // a stand-in: no waiting on the disk
 			"CREATE TEMP VIEW INFORMATION_SCHEMA_TABLES AS SELECT 'Serf' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA," +
 			" name COLLATE NOCASE AS TABLE_NAME, 'BASE TABLE' AS TABLE_TYPE FROM main.sqlite_master" +
 			" WHERE type = 'table' AND name NOT LIKE 'sqlite%';" +
