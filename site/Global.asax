@@ -1,0 +1,1 @@
+<%@ Application ClassName="SerfApplication" Inherits="ASP.global_asax" %>
