@@ -36,6 +36,7 @@ set_setting() {
 	mv "$SITE/Serf.config.new" "$SITE/Serf.config"
 }
 touch "$SITE/Serf.config"
+sed -i "s|http://127.0.0.1:8080|http://127.0.0.1:$WEB_PORT|g" "$SITE/Serf.config"
 set_setting sSqlConnectionString "server=127.0.0.1,$SQL_PORT;uid=sa;pwd=;database=Serf;Encrypt=false"
 set_setting sSmtpServer "127.0.0.1"
 set_setting sMyIPAddress "http://127.0.0.1:$WEB_PORT"
