@@ -66,6 +66,10 @@ wait_port() {
 	return 1
 }
 
+for port in "$SQL_PORT" "$SMTP_PORT" "$FASTCGI_PORT" "$WEB_PORT"; do
+	if (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null; then echo "start.sh: port $port is in use" >&2; exit 1; fi
+done
+
 # The SQL Server stand-in: TDS on SQL_PORT, one SQLite database file in the run folder.
 dotnet "$SQLSERVER_DLL" "$SQL_PORT" "$RUN/Serf.db" > "$LOGS/sqlserver.log" 2>&1 &
 PIDS+=($!)
