@@ -13,7 +13,7 @@ WEB_PORT="${SERF_WEB_PORT:-8080}"
 FASTCGI_PORT="${SERF_FASTCGI_PORT:-9000}"
 SQL_PORT="${SERF_SQL_PORT:-14330}"
 SMTP_PORT="${SERF_SMTP_PORT:-2525}"
-SQLSERVER_DLL="$ROOT/stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll"
+SQLSERVER_DLL="$ROOT/stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll"
 
 # Build what is missing (./test.sh builds both every time).
 [ -f "$ROOT/site/bin/Serf.dll" ] || dotnet build "$ROOT/Serf.csproj"
