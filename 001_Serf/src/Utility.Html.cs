@@ -492,10 +492,12 @@ namespace Serf
             responseBodyArrayList.Add("</td></tr></table></center>\r");
         }
 
-        //<summary> the control panel for the user's type and the level now chosen: system (levels 1-2), instructor (3) or student (4-5)
-        public void AppendHtmlOptionsForUserTypeAndLevel(bool bSpaceBefore, bool bPanel, Hashtable userHash, bool bCenter, ArrayList responseBodyArrayList)
+        //<summary> the control panel for the user's type and the level now chosen: system (levels 1-2), instructor (3) or student (4-5); bSpaceBefore puts a spacer above it
+        public void AppendHtmlOptionsForUserTypeAndLevel(bool bOptions, bool bSpaceBefore, Hashtable userHash, bool bCenter, ArrayList responseBodyArrayList)
         {
-            if (userHash.ContainsKey("SuppressDefaultControlPanel") || !bPanel) { return; }
+            if (userHash.ContainsKey("SuppressDefaultControlPanel")) { return; }
+            // nobody is logged on: there is no panel to show
+            if (!(userHash["Type"] is int) || !(userHash["Level"] is int) || (int)userHash["Type"] < 1) { return; }
             int iUserType = (int)userHash["Type"];
             int iChosenLevel = (int)userHash["Level"];
             int iDisplayType = 2;
