@@ -125,14 +125,7 @@ namespace Serf
             if (bStyleSheets)
             {
                 responseBodyArrayList.Add("<link rel=\"stylesheet\" href=\"" + c.sSerfWebDirectoryURL + "Serf.css\" type=\"text/css\">\r");
-                for (int i = 1; i <= 3; i++)
-                {
-                    string sSheet = GetStyleValue("StyleSheet" + i, userHash);
-                    if (IsStyleValueSet(sSheet))
-                    {
-                        responseBodyArrayList.Add("<link rel=\"stylesheet\" href=\"" + (sSheet.IndexOf(':') < 0 && !sSheet.StartsWith("/") ? c.sSerfWebDirectoryURL : "") + sSheet + "\" type=\"text/css\">\r");
-                    }
-                }
+                HtmlLinkInAnyStyleSheets(userHash, responseBodyArrayList);
             }
             string sStyle = "";
             string sScreenBG = HtmlColorValue(GetStyleValue("ScreenBG", userHash));
@@ -191,27 +184,11 @@ namespace Serf
             if (bCenter) { AppendHtmlCenterStopTag(responseBodyArrayList); }
         }
 
-        //<summary> ends a page and sets the response's headers so that the page is not cached
+        //<summary> ends a page and creates its head lines (title and the style's HtmlHead)
         public void ConcludeHtmlFileAndCreateHeaders(bool bCenter, Hashtable userHash, ArrayList responseBodyArrayList)
         {
             ConcludeHtmlFile(true, bCenter, 3, userHash, responseBodyArrayList);
             CreateHtmlHeader(true, false, true, userHash, responseBodyArrayList);
-        }
-
-        //<summary> sets the response's headers: bNoCache forbids caching, bPrivate lets only the browser cache it, bExpireNow makes it expire at once
-        public void CreateHtmlHeader(bool bNoCache, bool bPrivate, bool bExpireNow, Hashtable userHash, ArrayList responseBodyArrayList)
-        {
-            HttpResponse response = userHash["HttpResponse"] as HttpResponse;
-            if (response == null) { return; }
-            if (bNoCache) { response.Cache.SetCacheability(HttpCacheability.NoCache); }
-            else if (bPrivate) { response.Cache.SetCacheability(HttpCacheability.Private); }
-            if (bExpireNow) { response.Expires = -1; }
-        }
-
-        //<summary> closes a column, its row and its table
-        public void ConcludeHtmlColumRowAndTable(Hashtable userHash, ArrayList responseBodyArrayList)
-        {
-            responseBodyArrayList.Add("</td></tr></table>\r");
         }
 
         //<summary> the logon prompts (Name, Password and the logon button), posted to HomePage; a logon control opens its own form
@@ -274,15 +251,6 @@ namespace Serf
             {
                 ConcludeHtmlForm(bCenter, responseBodyArrayList);
             }
-        }
-
-        //<summary> warns that this user's Serf session is already running at another address
-        public void AppendHtmlAlreadyRunningWarning(string sAlreadyRunningAtURL, bool bCenter, Hashtable userHash, ArrayList responseBodyArrayList)
-        {
-            BeginHtmlGenericFieldFrame(bCenter, "", 7, userHash, responseBodyArrayList);
-            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "You are already logged on to Serf at another address: ", true, responseBodyArrayList);
-            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<a href=\"" + sAlreadyRunningAtURL + "\">" + sAlreadyRunningAtURL + "</a>", false, responseBodyArrayList);
-            ConcludeHtmlGenericFieldFrame(bCenter, responseBodyArrayList);
         }
 
     }	// end of class
