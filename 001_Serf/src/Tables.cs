@@ -2084,9 +2084,9 @@ namespace Serf {
 		// determine the largest id number in the table
 		sql = "select Max(" + sColumnName + ") from " + sTableName;
 		obj = SubmitSqlExecuteScalar(sql, userHash);
-		// Max over an empty table returns DBNull, which is not a value type, so an empty table
-		// yields 0. Any value type other than int would fail the cast.
-		if(obj.GetType().IsValueType) {
+		// Max over an empty table returns DBNull (null from SubmitSqlExecuteScalar), which is not a
+		// value type, so an empty table yields 0. Any value type other than int would fail the cast.
+		if(obj != null && obj.GetType().IsValueType) {
 			value = (int) obj;
 		} else { // no data is in the table
 			value = 0;

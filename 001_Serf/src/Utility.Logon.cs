@@ -136,6 +136,31 @@ namespace Serf
 			}
 		}
 
+		//<summary>
+		//Creates the head lines of the page in userHash["RHAL"], which SerfRequestHandler writes into the head: the title,
+		//the style's style sheets and the style's HtmlHead.
+		//</summary>
+		public void CreateHtmlHeader(bool bTitle, bool bStyleSheets, bool bStyleHead, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			ArrayList responseHeadArrayList = userHash["RHAL"] as ArrayList;
+			if (responseHeadArrayList == null)
+				return;
+			if (bTitle)
+				responseHeadArrayList.Add("<title>" + (c.sTitleBar != null ? c.sTitleBar : "Serf's Up!") + "</title>\r");
+			if (bStyleSheets)
+				HtmlLinkInAnyStyleSheets(userHash, responseHeadArrayList);
+			string sHtmlHead = userHash["HtmlHead"] as string;
+			if (bStyleHead && sHtmlHead != null && sHtmlHead.Trim().Length > 0)
+			{
+				ArrayList messages = new ArrayList();
+				sHtmlHead = sHtmlHead.Trim();
+				if (sHtmlHead.StartsWith("~~file~~"))
+					sHtmlHead = GetSegmentsFromLongStringIntoString(sHtmlHead.Substring(8), false, userHash, messages);
+				sHtmlHead = ConvertHtmlHexCodesToChars(sHtmlHead, false);
+				responseHeadArrayList.Add(ReplaceSerfSpecialCodesInText(sHtmlHead, userHash, messages) + "\r");
+			}
+		}
+
 		//<summary> concludes a column, its row and its table begun with style (Begin...WithStyle)
 		public void ConcludeHtmlColumRowAndTable(Hashtable userHash, ArrayList responseBodyArrayList)
 		{
