@@ -12,6 +12,12 @@ namespace Serf
 		private static object oInitializationLock = new object();
 
 		//<summary>
+		//An area joins here the commands that a user who is not logged on may give (a handler that builds a whole page):
+		//it sets bHandled when the command is one of its own and it has written the answer.
+		//</summary>
+		partial void DispatchVisitorCommands(String sCommand, Hashtable userHash, ArrayList responseBodyArrayList, ref bool bHandled);
+
+		//<summary>
 		//ProcessSerfRequest reads the command in the url (the text after ?), loads the settings, sets up an empty
 		//database, loads the user's state into userHash and hands the command to its handler. The page is left in
 		//userHash["RBAL"] (body lines) and userHash["RHAL"] (head lines); userHash is the caller's parameters table.
@@ -31,6 +37,7 @@ namespace Serf
 			userHash["UniqueID"] = "";
 			userHash["SessionBeginTime"] = new JavaDate();
 			userHash["URL"] = request.UserHostAddress;
+			InitializeArrayListsForCustomizedPanelsMenuBarsBannersTrailers(userHash);
 
 			//make sure configuration parameters are loaded
 			if (c.sFilenameOfSerfConfig == null || c.dtDateTimeOfSerfConfig != File.GetLastWriteTime(c.sFilenameOfSerfConfig))
@@ -184,6 +191,14 @@ namespace Serf
 			if (bForgottenPasswordCommand)
 			{
 				ConcludeHtmlFile(false, true, 14, userHash, responseBodyArrayList);
+				return;
+			}
+
+			//commands that need no logon (an area joins them in its DispatchVisitorCommands); their handlers build whole pages
+			bool bVisitorCommand = false;
+			DispatchVisitorCommands(sCommand, userHash, responseBodyArrayList, ref bVisitorCommand);
+			if (bVisitorCommand)
+			{
 				return;
 			}
 
