@@ -211,8 +211,6 @@ namespace Serf
 			}
 			long lToken = states.updateStateInfo(userHash, responseBodyArrayList);
 			SetTokenCookie(lToken, response);
-			InitializeArrayListsForCustomizedPanelsMenuBarsBannersTrailers(userHash);
-
 			LoadCustomStyleSubstitutionsFromHashForMenuBarControlPanelBannerTrailer(userHash);
 
 			//the home page (Home followed by the contents and assignments panel mode)
