@@ -6,7 +6,7 @@ using System.Web;
 
 namespace Serf
 {
-    public class Backpack : Utility
+    public partial class Backpack : Utility
     {
         public Backpack()
         {

@@ -61,16 +61,16 @@ namespace Serf
                 BeginHtmlGenericFieldFrame(true, "", 7, userHash, bodyText);
                 /* append saving message */
                 sCurrentDateString = "This is an archived file that you should save locally on your computer";
-                AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, sCurrentDateString, true, bodyText);
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sCurrentDateString, true, bodyText);
                 sCurrentDateString = "so you can refer to it as needed in future years.";
-                AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, sCurrentDateString, true, bodyText);
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sCurrentDateString, true, bodyText);
                 /* append break */
                 AppendHtmlBreak(bodyText);
                 /* append saving instructions */
                 sCurrentDateString = "To save this as a local file, pull down your Browser's File menu";
-                AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, sCurrentDateString, true, bodyText);
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sCurrentDateString, true, bodyText);
                 sCurrentDateString = "and choose the Save As option.";
-                AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, sCurrentDateString, true, bodyText);
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sCurrentDateString, true, bodyText);
                 /* conclude generic field frame */
                 ConcludeHtmlGenericFieldFrame(true, bodyText);
                 /* append 7 pixel spacer */
@@ -226,7 +226,7 @@ namespace Serf
                     /* show Name */
                     BeginHtmlTableRow(bodyText);
                     BeginHtmlTableCell(bodyText, 2, 3, "", null);
-                    AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, "Name:", false, bodyText);
+                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Name:", false, bodyText);
                     ConcludeHtmlTableCell(bodyText);
                     BeginHtmlTableCell(bodyText, 2, 1, "", null);
                     sOutputValue = HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(sFirstName, false)) + " " + HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(sLastName, false));
@@ -234,7 +234,7 @@ namespace Serf
                     {
                         sOutputValue = sOutputValue + " -- \"" + HttpUtility.HtmlEncode(sNickname) + "\"";
                     }
-                    AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, sOutputValue, false, bodyText);
+                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sOutputValue, false, bodyText);
                     ConcludeHtmlTableCell(bodyText);
                     ConcludeHtmlTableRow(bodyText);
 
@@ -243,11 +243,11 @@ namespace Serf
 	            	    {
                         BeginHtmlTableRow(bodyText);
                         BeginHtmlTableCell(bodyText, 2, 3, "", null);
-                        AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, "Ticket:", false, bodyText);
+                        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Ticket:", false, bodyText);
                         ConcludeHtmlTableCell(bodyText);
                         BeginHtmlTableCell(bodyText, 2, 1, "", null);
                         sOutputValue = HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(sTicketName, false));
-                        AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, sOutputValue, false, bodyText);
+                        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sOutputValue, false, bodyText);
                         ConcludeHtmlTableCell(bodyText);
                         ConcludeHtmlTableRow(bodyText);
                     }
@@ -260,11 +260,11 @@ namespace Serf
                     {
                         BeginHtmlTableRow(bodyText);
                         BeginHtmlTableCell(bodyText, 2, 3, "", null);
-                        AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, "E-mail:", false, bodyText);
+                        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "E-mail:", false, bodyText);
                         ConcludeHtmlTableCell(bodyText);
                         BeginHtmlTableCell(bodyText, 2, 1, "", null);
                         sOutputValue = "<a href=\"mailto:" + HttpUtility.HtmlAttributeEncode(ConvertHtmlHexCodesToChars(sUserUserEmail, false)) + "\">" + HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(sUserUserEmail, false)) + "</a>";
-                        AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, sOutputValue, false, bodyText);
+                        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sOutputValue, false, bodyText);
                         ConcludeHtmlTableCell(bodyText);
                         ConcludeHtmlTableRow(bodyText);
 	            	}
@@ -272,12 +272,12 @@ namespace Serf
                     /* show course */
                     BeginHtmlTableRow(bodyText);
                     BeginHtmlTableCell(bodyText, 2, 3, "", null);
-                    AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, "Course:", false, bodyText);
+                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Course:", false, bodyText);
                     ConcludeHtmlTableCell(bodyText);
                     BeginHtmlTableCell(bodyText, 2, 1, "", null);
                     string sCourseIDString = "" + intCourseID;
                     sOutputValue = GetCourseNameAndTitle(ConvertHtmlHexCodesToChars(sCourseIDString, false), userHash, bodyText);
-                    AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, sOutputValue, false, bodyText);
+                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sOutputValue, false, bodyText);
                     ConcludeHtmlTableCell(bodyText);
                     ConcludeHtmlTableRow(bodyText);
 
@@ -336,9 +336,9 @@ namespace Serf
                         }
                     BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
                     AppendHtmlHeading("Individual Grading Problem",true,false,2,userHash,responseBodyArrayList);
-                    AppendHtmlText("",(string)c.SCREENTEXTCOLOR, userHash, "Could not fill records ArrayLists for the student named",true,responseBodyArrayList);
-                    AppendHtmlText("",(string)c.SCREENTEXTCOLOR, userHash, sClassUserName,true,responseBodyArrayList);
-                    AppendHtmlText("",(string)c.SCREENTEXTCOLOR, userHash, "<br>Please report this problem to your Serf system staff.", true,responseBodyArrayList);
+                    AppendHtmlText("",c.SCREENTEXTCOLOR, userHash, "Could not fill records ArrayLists for the student named",true,responseBodyArrayList);
+                    AppendHtmlText("",c.SCREENTEXTCOLOR, userHash, sClassUserName,true,responseBodyArrayList);
+                    AppendHtmlText("",c.SCREENTEXTCOLOR, userHash, "<br>Please report this problem to your Serf system staff.", true,responseBodyArrayList);
                     ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
                     /* append break */
                     AppendHtmlBreak(responseBodyArrayList);
@@ -429,9 +429,9 @@ namespace Serf
                                     }
                                     AppendHtmlHeading("Grading Error", true, false, 2, userHash, responseBodyArrayList);
                                     BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-                                    AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, "Grading routine could not handle the grade:", true, responseBodyArrayList);
-                                    AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, sStudentGrade, true, responseBodyArrayList);
-                                    AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, "Please report this problem to your Serf system staff.", true, responseBodyArrayList);
+                                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Grading routine could not handle the grade:", true, responseBodyArrayList);
+                                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sStudentGrade, true, responseBodyArrayList);
+                                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Please report this problem to your Serf system staff.", true, responseBodyArrayList);
                                     ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
                                     /* append break */
                                     AppendHtmlBreak(responseBodyArrayList);
@@ -544,7 +544,7 @@ namespace Serf
                         /* show record stats */
                         BeginHtmlTableRow(bodyText);
                         BeginHtmlTableCell(bodyText, 2, 3, "\"20%\"", (string)sCourseColorTheme);
-                        AppendHtmlText("", (string)c.COL1TEXTCOLOR, userHash, "Records", false, bodyText);
+                        AppendHtmlText("", c.COL1TEXTCOLOR, userHash, "Records", false, bodyText);
                         ConcludeHtmlTableCell(bodyText);
 
                         BeginHtmlTableCell(bodyText, 0, 0, null, (string)sCourseColorThemeTopic);
@@ -594,7 +594,7 @@ namespace Serf
                     /* show final grade */
                     sOutputValue = sOutputValue + "final grade: " + sActualLetterGrade;
 	        		BeginHtmlGenericFieldFrame(true,"",7,userHash,bodyText);
-                    AppendHtmlText("",(string)c.SCREENTEXTCOLOR, userHash, sOutputValue, true, bodyText);
+                    AppendHtmlText("",c.SCREENTEXTCOLOR, userHash, sOutputValue, true, bodyText);
                    	ConcludeHtmlGenericFieldFrame(true,bodyText);	
                     	}
                 	
@@ -660,8 +660,8 @@ namespace Serf
 
             /* show action text */
             BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-            sOutputText = "Click your browser's Back button and scroll down for other options.";
-            AppendHtmlText("", (string)c.SCREENTEXTCOLOR, userHash, sOutputText, true, responseBodyArrayList);
+            string sBackButtonText = "Click your browser's Back button and scroll down for other options.";
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sBackButtonText, true, responseBodyArrayList);
             ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
             return true;
         }

@@ -278,7 +278,6 @@ namespace Serf
                               contentList,
                               commentsList,
                               formList,
-                              designatorList,
                               responseBodyArrayList,
                               userHash) == false)
                         {

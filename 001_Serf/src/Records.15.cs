@@ -1,3 +1,4 @@
+using colorSet = Serf.c;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using SerfConstants = Serf.c;
 using System;
 using System.Data;
 using System.Data.SqlClient;
