@@ -415,6 +415,75 @@ namespace Serf
 			exportRowsIntoArrayList(diagnosisTable, outputFileArrayList, userHash);
 		}
 
+		//<summary>exports the pools, then their items, then those items' diagnoses, after what is already in the file</summary>
+		void exportPoolsItemsAndDiagnosesIntoArrayList(ArrayList poolArrayList, ArrayList itemArrayList, ArrayList outputFileArrayList, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			ArrayList diagnosisArrayList = new ArrayList();
+			foreach (string sPoolID in poolArrayList)
+			{
+				outputFileArrayList.Add("\r");
+				foreach (string sItemID in exportPoolIntoArrayList(sPoolID, outputFileArrayList, userHash, responseBodyArrayList))
+				{
+					AddStringToArrayListIfItIsNotInThereAlready(sItemID, itemArrayList);
+				}
+			}
+			foreach (string sItemID in itemArrayList)
+			{
+				outputFileArrayList.Add("\r");
+				foreach (string sDiagnosisID in exportItemIntoArrayList(sItemID, "" + GetItemCategory(sItemID, userHash), outputFileArrayList, userHash, responseBodyArrayList))
+				{
+					AddStringToArrayListIfItIsNotInThereAlready(sDiagnosisID, diagnosisArrayList);
+				}
+			}
+			foreach (string sDiagnosisID in diagnosisArrayList)
+			{
+				outputFileArrayList.Add("\r");
+				exportDiagnosisIntoArrayList(sDiagnosisID, outputFileArrayList, userHash, responseBodyArrayList);
+			}
+		}
+
+		//<summary>exportModule (the Export an Examination/Strand/Survey/Diagnostic forms): the chosen ModuleID with its pools, items and diagnoses</summary>
+		public void exportModule(Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			HttpRequest request = (HttpRequest)userHash["HttpRequest"];
+			int iModuleID = NumberInName("" + request["ModuleID"]);
+			ArrayList outputFileArrayList = new ArrayList();
+			ArrayList poolArrayList = exportModuleIntoArrayList("" + iModuleID, outputFileArrayList, userHash, responseBodyArrayList);
+			if (outputFileArrayList.Count == 0)
+			{
+				AppendHtmlTotalFeedbackMessage("Export a Module", "The module you chose was not found.", "Nothing was exported.", "", "", userHash, responseBodyArrayList);
+				return;
+			}
+			exportPoolsItemsAndDiagnosesIntoArrayList(poolArrayList, new ArrayList(), outputFileArrayList, userHash, responseBodyArrayList);
+			concludeExportByWritingOutFileAndConcludingMessage(outputFileArrayList, (int)userHash["Course"], (int)userHash["ID"], "ExportedModuleID", iModuleID, userHash, responseBodyArrayList);
+		}
+
+		//<summary>exportPool (the Export a Pool form): the chosen PoolID with its items and diagnoses</summary>
+		public void exportPool(Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			HttpRequest request = (HttpRequest)userHash["HttpRequest"];
+			int iPoolID = NumberInName("" + request["PoolID"]);
+			ArrayList outputFileArrayList = new ArrayList();
+			ArrayList poolArrayList = new ArrayList();
+			poolArrayList.Add("" + iPoolID);
+			exportPoolsItemsAndDiagnosesIntoArrayList(poolArrayList, new ArrayList(), outputFileArrayList, userHash, responseBodyArrayList);
+			outputFileArrayList.RemoveAt(0);
+			concludeExportByWritingOutFileAndConcludingMessage(outputFileArrayList, (int)userHash["Course"], (int)userHash["ID"], "ExportedPoolID", iPoolID, userHash, responseBodyArrayList);
+		}
+
+		//<summary>exportTestItem (the Export a Test Item form): the chosen ItemID with its diagnoses</summary>
+		public void exportTestItem(Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			HttpRequest request = (HttpRequest)userHash["HttpRequest"];
+			int iItemID = NumberInName("" + request["ItemID"]);
+			ArrayList outputFileArrayList = new ArrayList();
+			ArrayList itemArrayList = new ArrayList();
+			itemArrayList.Add("" + iItemID);
+			exportPoolsItemsAndDiagnosesIntoArrayList(new ArrayList(), itemArrayList, outputFileArrayList, userHash, responseBodyArrayList);
+			outputFileArrayList.RemoveAt(0);
+			concludeExportByWritingOutFileAndConcludingMessage(outputFileArrayList, (int)userHash["Course"], (int)userHash["ID"], "ExportedItemID", iItemID, userHash, responseBodyArrayList);
+		}
+
 		//<summary>the column of each imported table that takes the ID of the object being imported</summary>
 		static string ParentIDColumnOfTable(string sTable)
 		{

@@ -485,7 +485,7 @@ public void listGradesForIndividualStudent( bool bSortGradesByDueDate,
       string stringUserIDPart = stringCommand.Substring
             (13);
 	   
-	    string stringSqlWhereStudentIDIs = "UserID=" + SqlIntegerFromText (stringUserIDPart);
+	    string stringSqlWhereStudentIDIs = "UserID=" + stringUserIDPart; // "<user>.<course>.<syllabus>": listIndividualGrades converts each part
       
       listIndividualGrades
       	( bSortGradesByDueDate, stringSqlWhereStudentIDIs, userHash, responseBodyArrayList );
