@@ -11,39 +11,10 @@ namespace Serf
 {
 	public partial class ImportExport : Utility
 	{
-		//<summary>opens a framed, filled table with one row and one cell (closed by ConcludeHtmlColoredFieldFrame)</summary>
-		public void BeginHtmlColoredFieldFrame(bool bCentered, string sLabel, int iPadding, string sFillColor, Hashtable userHash, ArrayList responseBodyArrayList)
-		{
-			if (bCentered)
-			{
-				responseBodyArrayList.Add("<center>");
-			}
-			string sColor = "";
-			if ((sFillColor != null) && (sFillColor.Length > 0))
-			{
-				sColor = " bgcolor=\"" + (sFillColor.StartsWith("#") ? "" : "#") + HttpUtility.HtmlAttributeEncode(sFillColor) + "\"";
-			}
-			responseBodyArrayList.Add("<table border=\"1\" cellspacing=\"0\" cellpadding=\"" + iPadding + "\"" + sColor + "><tr><td>");
-			if ((sLabel != null) && (sLabel.Length > 0))
-			{
-				responseBodyArrayList.Add(sLabel + "<br>");
-			}
-		}
-
-		//<summary>closes the cell, row and table that BeginHtmlColoredFieldFrame opened</summary>
-		public void ConcludeHtmlColoredFieldFrame(bool bCentered, ArrayList responseBodyArrayList)
-		{
-			responseBodyArrayList.Add("</td></tr></table>");
-			if (bCentered)
-			{
-				responseBodyArrayList.Add("</center>");
-			}
-		}
-
 		//<summary>a horizontal rule between archived records</summary>
 		public void AppendHtmlHorizontalRule(ArrayList responseBodyArrayList)
 		{
-			responseBodyArrayList.Add("<hr>");
+			responseBodyArrayList.Add("<hr>\r");
 		}
 
 		//<summary>replaces each tab with iSpacesPerTab spaces</summary>

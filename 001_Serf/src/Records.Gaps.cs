@@ -107,23 +107,24 @@ namespace Serf
 		{
 			if (bCentered)
 			{
-				responseBodyArrayList.Add("<center>");
+				responseBodyArrayList.Add("<center>\r");
 			}
-			responseBodyArrayList.Add("<table border=\"1\" cellpadding=\"3\" cellspacing=\"0\">");
+			responseBodyArrayList.Add("<table border=\"1\" cellpadding=\"3\" cellspacing=\"0\">\r");
 		}
 
-		//<summary>opens a heading cell of the class gradebook; sClass names its style class, as its data cells do</summary>
-		public void BeginHtmlTableHeader(ArrayList responseBodyArrayList, string sClass, int iVerticalAlignment, int iHorizontalAlignment)
+		//<summary>opens a heading cell of the class gradebook; sClass names its style class, as its data cells do
+		//(iAlign 1 left, 2 center, 3 right; iVAlign 1 top, 2 middle, 3 bottom, as for BeginHtmlTableCell)</summary>
+		public void BeginHtmlTableHeader(ArrayList responseBodyArrayList, string sClass, int iAlign, int iVAlign)
 		{
-			string[] sVertical = { "", " valign=\"top\"", " valign=\"middle\"", " valign=\"bottom\"" };
-			string[] sHorizontal = { "", " align=\"left\"", " align=\"center\"", " align=\"right\"" };
-			responseBodyArrayList.Add("<th class=\"" + sClass + "\"" + sVertical[iVerticalAlignment] + sHorizontal[iHorizontalAlignment] + ">");
+			string[] sAlign = { "", " align=\"left\"", " align=\"center\"", " align=\"right\"" };
+			string[] sVAlign = { "", " valign=\"top\"", " valign=\"middle\"", " valign=\"bottom\"" };
+			responseBodyArrayList.Add("<th class=\"" + sClass + "\"" + sAlign[iAlign] + sVAlign[iVAlign] + ">\r");
 		}
 
 		//<summary>closes a heading cell</summary>
 		public void ConcludeHtmlTableHeader(ArrayList responseBodyArrayList)
 		{
-			responseBodyArrayList.Add("</th>");
+			responseBodyArrayList.Add("</th>\r");
 		}
 	}
 }
