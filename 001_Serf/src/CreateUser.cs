@@ -6,7 +6,7 @@ using System.Web;
 
 namespace Serf
 {
-    public class CreateUser : Utility
+    public partial class CreateUser : Utility
     {
         public CreateUser()
         {

@@ -154,7 +154,7 @@ namespace Serf {
             {
                 int iColCellPadding = Convert.ToInt32(sColCellPadding);
             }
-            string sScreenTextColor = c.SCREENTEXTCOLOR;
+            string sScreenTextColor = c.SCREENTEXTCOLOR.ToString();
 
             string sHtml = null;
             if (!bThisIsUploadControl) {

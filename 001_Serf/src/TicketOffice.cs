@@ -8,7 +8,7 @@ using System.Net;
 
 namespace Serf
 {
-public class TicketOffice : Utility
+public partial class TicketOffice : Utility
 {
 public TicketOffice()
 {

@@ -3,6 +3,7 @@ namespace Serf
     using System;
     using System.Web;
     using System.Collections;
+    using TransConstants = Serf.c;
 
     public partial class Translations : Utility
     {

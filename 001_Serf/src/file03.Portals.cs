@@ -10,7 +10,7 @@ using System.Web.UI.WebControls.WebParts;
 
 namespace Serf
 {
-    public class Portal : Utility
+    public partial class Portal : Utility
     {
         public Portal() { }
         /// <summary>
