@@ -369,11 +369,10 @@ namespace Serf
             responseBodyArrayList.Add(htmlString + "\r");
         }
 
-        //<summary> a submit button that posts back to sCommand, carrying the request's unique ID
+        //<summary> a submit button of a Serf control: it posts the key "UniqueID:Command", which the control reads as its command
         public void AppendHtmlSubmitButtonForPostback(string sLabel, bool bCenter, string sUniqueID, string sCommand, ArrayList responseBodyArrayList)
         {
-            AppendHtmlField(null, 3, "UniqueID", sUniqueID, 0, 0, false, responseBodyArrayList);
-            string htmlString = "<input type=\"submit\" name=\"" + sCommand + "\" value=\"" + (sLabel == null ? "" : sLabel.Replace("\"", "&quot;")) + "\">";
+            string htmlString = "<input type=\"submit\" name=\"" + sUniqueID + ":" + sCommand + "\" value=\"" + (sLabel == null ? "" : sLabel.Replace("\"", "&quot;")) + "\">";
             if (bCenter) { htmlString = "<center>" + htmlString + "</center>"; }
             responseBodyArrayList.Add(htmlString + "\r");
         }
@@ -584,6 +583,254 @@ namespace Serf
         public void SuppressTrailerIfLogonSuppressStyleParmSaysTo(Hashtable userHash)
         {
             if (GetStyleValue("NoTrailerLogon", userHash).ToLower() == "yes") { SuppressDefaultTrailer(userHash); }
+        }
+
+        //<summary> opens an unordered list of the style sheet class sClass
+        public void BeginHtmlUnorderedListWithStyle(string sClass, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<ul class=\"" + sClass + "\">\r");
+        }
+
+        //<summary> closes the unordered list that BeginHtmlUnorderedListWithStyle opened
+        public void EndHtmlUnorderedListWithStyle(string sClass, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("</ul>\r");
+        }
+
+        //<summary> opens an ordered list of the style sheet class sClass
+        public void BeginHtmlOrderedListWithStyle(string sClass, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<ol class=\"" + sClass + "\">\r");
+        }
+
+        //<summary> closes the ordered list that BeginHtmlOrderedListWithStyle opened
+        public void EndHtmlOrderedListWithStyle(string sClass, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("</ol>\r");
+        }
+
+        //<summary> the headings of an affinity page: the group's title, then the label and title of what is open in it (a library, a discussion...)
+        public void AppendHtmlAffinityHeadingsWithStyle(int iAffinityID, string sLabel1, string sTitle1, string sLabel2, string sTitle2, string sClass, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            if (sTitle1 != null && sTitle1.Length > 0)
+            {
+                AppendHtmlHeadingWithStyle(sTitle1, 1, sClass, userHash, responseBodyArrayList);
+            }
+            if (sTitle2 != null && sTitle2.Length > 0)
+            {
+                AppendHtmlHeadingWithStyle((sLabel2 != null && sLabel2.Length > 0 ? sLabel2 + ": " : "") + sTitle2, 2, sClass, userHash, responseBodyArrayList);
+            }
+        }
+
+        //<summary> an empty block sWidth by sHeight pixels, inline (no centring)
+        public void AppendHtmlTransparentSpacerWidthHeightNoCenterTag(string sWidth, string sHeight, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<span style=\"display: inline-block; width: " + sWidth + "px; height: " + sHeight + "px\"></span>\r");
+        }
+
+        //<summary> an empty block sWidth by sHeight pixels, centred
+        public void AppendHtmlTransparentSpacerWidthHeight(string sWidth, string sHeight, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<center><div style=\"width: " + sWidth + "px; height: " + sHeight + "px\"></div></center>\r");
+        }
+
+        //<summary> a plain submit button (no styling of its own); bCenter centres it
+        public void AppendPlainHtmlSubmitButton(string sLabel, bool bCenter, ArrayList responseBodyArrayList)
+        {
+            AppendHtmlSubmitButton(sLabel, bCenter, responseBodyArrayList);
+        }
+
+        //<summary> a button of type sType named sName showing sValue; bDisabled greys it out
+        public void AppendHtmlNamedButton(string sType, string sName, string sValue, bool bDisabled, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<input type=\"" + sType + "\" name=\"" + sName + "\" value=\"" + (sValue == null ? "" : sValue.Replace("\"", "&quot;")) + "\"" + (bDisabled ? " disabled" : "") + ">\r");
+        }
+
+        //<summary> a submit button that first saves the text editor's content and refuses to send an empty response
+        public void AppendHtmlSubmitButtonWithResponseLengthCheckForTinyMCE(string sLabel, bool bCenter, ArrayList responseBodyArrayList)
+        {
+            string htmlString = "<input type=\"submit\" value=\"" + (sLabel == null ? "" : sLabel.Replace("\"", "&quot;")) + "\""
+                + " onclick=\"if (typeof tinymce != 'undefined') { tinymce.triggerSave(); if (tinymce.activeEditor &amp;&amp; tinymce.activeEditor.getContent().length == 0) { return false; } } return true;\">";
+            if (bCenter) { htmlString = "<center>" + htmlString + "</center>"; }
+            responseBodyArrayList.Add(htmlString + "\r");
+        }
+
+        //<summary> a text area named sName, sWidth pixels wide and sRows high, edited with the simple (TinyMCE) text editor
+        public void AppendHtmlTextAreaUsingSimpleTextEditor(string sWidth, string sRows, string sName, string sText, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            Announcements announcements = new Announcements();
+            announcements.linkIncludesNeededForTextEditor(userHash, responseBodyArrayList);
+            responseBodyArrayList.Add("<textarea name=\"" + sName + "\" id=\"" + sName + "\" rows=\"" + sRows + "\" style=\"width: " + sWidth + "px\">"
+                + (sText == null ? "" : sText.Replace("</textarea", "&lt;/textarea")) + "</textarea>\r");
+            announcements.instantiateSimpleTextEditor(Convert.ToInt32(sWidth), sName, userHash, responseBodyArrayList);
+        }
+
+        //<summary> opens a form that sends by sMethod to sAction and shows the answer in a new window
+        public void BeginHtmlFormNewWindow(string sMethod, bool bCenter, string sAction, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add((bCenter ? "<center>" : "") + "<form method=\"" + sMethod + "\" action=\"" + sAction + "\" target=\"_blank\">\r");
+        }
+
+        //<summary> opens a dropdown menu (select) named sName, iSize lines high, that allows several choices
+        public void BeginHtmlMultipleDropdownMenu(string sName, int iSize, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<select name=\"" + sName + "\" id=\"" + sName + "\" size=\"" + iSize + "\" multiple>\r");
+        }
+
+        //<summary> a link to the target sTarget on the page of sCommand, showing sText
+        public void AppendHtmlLinkToTarget(string sCommand, string sTarget, string sText, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<a href=\"" + c.sMyIPAddress + "/Default.aspx?" + sCommand + "#" + sTarget + "\">" + sText + "</a>\r");
+        }
+
+        //<summary> a target (anchor) named sTarget that links can jump to
+        public void AppendHtmlTarget(string sTarget, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<a name=\"" + sTarget + "\" id=\"" + sTarget + "\"></a>\r");
+        }
+
+        //<summary> a line break of the style sheet class sClass
+        public void AppendHtmlBreakWithClass(string sClass, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<br class=\"" + sClass + "\">\r");
+        }
+
+        //<summary> a horizontal divider: the style's LongDivider picture, with iSpace pixels above and below
+        public void AppendHtmlDivider(int iSpace, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            AppendHtmlTransparentSpacer(iSpace, userHash, responseBodyArrayList);
+            string sDivider = GetStyleValue("LongDivider", userHash);
+            if (sDivider.Length > 0 && sDivider.ToLower() != "none")
+            {
+                string htmlString = "<center><img src=\"" + (sDivider.IndexOf(':') < 0 ? c.sSerfWebDirectoryURL : "") + sDivider + "\" border=0";
+                string sWidth = GetStyleValue("LongDividerWidth", userHash);
+                string sHeight = GetStyleValue("LongDividerHeight", userHash);
+                if (sWidth.Length > 0) { htmlString = htmlString + " width=\"" + sWidth + "\""; }
+                if (sHeight.Length > 0) { htmlString = htmlString + " height=\"" + sHeight + "\""; }
+                htmlString = AppendAltTextTag(htmlString, "LongDividerAltText", userHash) + "></center>";
+                responseBodyArrayList.Add(htmlString + "\r");
+            }
+            else
+            {
+                responseBodyArrayList.Add("<hr>\r");
+            }
+            AppendHtmlTransparentSpacer(iSpace, userHash, responseBodyArrayList);
+        }
+
+        //<summary> text of font size iSize in the colour sColor; bBreak ends the line after it
+        public void AppendHtmlSizedColoredText(int iSize, string sColor, Hashtable userHash, string sText, bool bBreak, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<font size=\"" + iSize + "\" color=\"" + HtmlColorValue(sColor) + "\">" + sText + "</font>" + (bBreak ? "<br>" : "") + "\r");
+        }
+
+        //<summary> an advisory for the author of an item (an error in what was authored), shown in a frame
+        public void AppendHtmlAuthorAdvisory(string sMessage, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<b>Author advisory:</b> " + sMessage, true, responseBodyArrayList);
+            ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
+        }
+
+        //<summary> opens a field frame that stretches to the width of the page
+        public void BeginHtmlElasticFieldFrame(bool bCenter, string sWidth, int iCellPadding, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            BeginHtmlGenericFieldFrame(bCenter, (sWidth == null || sWidth.Length == 0) ? "\"100%\"" : sWidth, iCellPadding, userHash, responseBodyArrayList);
+        }
+
+        //<summary> closes the elastic field frame
+        public void ConcludeHtmlElasticFieldFrame(bool bCenter, ArrayList responseBodyArrayList)
+        {
+            ConcludeHtmlGenericFieldFrame(bCenter, responseBodyArrayList);
+        }
+
+        //<summary> the text kept in the long strings table under sLongStringName; bFontColor colours it as the slot iColor says
+        public void AppendHtmlLongString(string sLongStringName, bool bFontColor, int iColor, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            string sText = GetSegmentsFromLongStringIntoString(sLongStringName, false, userHash, responseBodyArrayList);
+            AppendHtmlText("", iColor, userHash, ConvertHtmlHexCodesToChars(sText, false), bFontColor, responseBodyArrayList);
+        }
+
+        //<summary> a long string with the assignment strings embedded in it filled in for the user, course, syllabus and event given
+        public void AppendHtmlLongStringWithReplacementOfEmbeddedAssignmentStrings(string sLongStringName, bool bFontColor, int iColor,
+            string sActorID, string sActorLevel, string sCourseID, string sSyllabusID, int iRosterID, string sEventID, int iInstructorID,
+            int iID, int iLevel, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            string sText = ConvertHtmlHexCodesToChars(GetSegmentsFromLongStringIntoString(sLongStringName, false, userHash, responseBodyArrayList), false);
+            sText = ReplaceEmbeddedAssignmentStringsInString(sText, sActorID, sActorLevel, sCourseID, sSyllabusID, iRosterID, sEventID, iInstructorID, iID, iLevel, userHash, responseBodyArrayList);
+            AppendHtmlText("", iColor, userHash, sText, bFontColor, responseBodyArrayList);
+        }
+
+        //<summary> the rows of a data reader as a table: a heading row of column names, at most iMaxColumns columns
+        public void AppendHtmlDataReader(SqlDataReader reader, string sTitle, bool bCenter, int iMaxColumns, int iMaxStringsPerCell, bool bNumberRows, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            if (reader == null) { return; }
+            int iColumns = reader.FieldCount;
+            if (iMaxColumns > 0 && iColumns > iMaxColumns) { iColumns = iMaxColumns; }
+            BeginHtmlSizedTable(bCenter, 1, 0, 2, 0, "", GetStyleValue("FillColor1", userHash), "", responseBodyArrayList);
+            BeginHtmlTableRow(responseBodyArrayList);
+            if (bNumberRows) { CreateHtmlTableCell("<b>#</b>", true, responseBodyArrayList); }
+            for (int i = 0; i < iColumns; i++)
+            {
+                CreateHtmlTableCell("<b>" + reader.GetName(i) + "</b>", true, responseBodyArrayList);
+            }
+            ConcludeHtmlTableRow(responseBodyArrayList);
+            int iRow = 0;
+            while (reader.Read())
+            {
+                BeginHtmlTableRow(responseBodyArrayList);
+                if (bNumberRows) { CreateHtmlTableCell("" + (++iRow), false, responseBodyArrayList); }
+                for (int i = 0; i < iColumns; i++)
+                {
+                    CreateHtmlTableCell(reader.IsDBNull(i) ? "&nbsp;" : reader[i].ToString(), false, responseBodyArrayList);
+                }
+                ConcludeHtmlTableRow(responseBodyArrayList);
+            }
+            ConcludeHtmlTable(responseBodyArrayList, bCenter);
+        }
+
+        //<summary> the rows of a data table as a table: at most iMaxRows rows and iMaxColumns columns, with a heading row of column names when bColumnNames
+        public void AppendHtmlDataTable(DataTable dataTable, string sTitle, bool bCenter, int iMaxRows, int iMaxColumns, bool bColumnNames, string sClass, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            if (dataTable == null) { return; }
+            int iColumns = dataTable.Columns.Count;
+            if (iMaxColumns > 0 && iColumns > iMaxColumns) { iColumns = iMaxColumns; }
+            BeginHtmlSizedTable(bCenter, 1, 0, 2, 0, "", GetStyleValue("FillColor1", userHash), sClass, responseBodyArrayList);
+            if (bColumnNames)
+            {
+                BeginHtmlTableRow(responseBodyArrayList);
+                for (int i = 0; i < iColumns; i++)
+                {
+                    CreateHtmlTableCell("<b>" + dataTable.Columns[i].ColumnName + "</b>", true, responseBodyArrayList);
+                }
+                ConcludeHtmlTableRow(responseBodyArrayList);
+            }
+            for (int iRow = 0; iRow < dataTable.Rows.Count && (iMaxRows <= 0 || iRow < iMaxRows); iRow++)
+            {
+                BeginHtmlTableRow(responseBodyArrayList);
+                for (int i = 0; i < iColumns; i++)
+                {
+                    object o = dataTable.Rows[iRow][i];
+                    CreateHtmlTableCell((o == null || o == DBNull.Value) ? "&nbsp;" : o.ToString(), false, responseBodyArrayList);
+                }
+                ConcludeHtmlTableRow(responseBodyArrayList);
+            }
+            ConcludeHtmlTable(responseBodyArrayList, bCenter);
+        }
+
+        //<summary> a script that makes the page's form send files (multipart), for the upload forms of Serf's controls
+        public void appendHtmlWriteJavascriptMultipartFormScript(Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<script type=\"text/javascript\">\r"
+                + "if (document.forms.length > 0) { document.forms[0].encoding = \"multipart/form-data\"; document.forms[0].enctype = \"multipart/form-data\"; }\r"
+                + "</script>\r");
+        }
+
+        //<summary> a script that jumps to the target sBookmark once the page is shown
+        public void appendHtmlWriteJavascriptJumpToBookmarkScript(string sBookmark, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<script type=\"text/javascript\">\r"
+                + "window.location.hash = \"" + sBookmark + "\";\r"
+                + "</script>\r");
         }
 
     }	// end of class
