@@ -326,6 +326,19 @@ namespace Serf
             ConcludeHtmlTable(responseBodyArrayList, bCenter);
         }
 
+        //<summary> opens a field frame in the fill colour given
+        public void BeginHtmlColoredFieldFrame(bool bCenter, string sWidth, int iCellPadding, string sFillColor, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            BeginHtmlSizedTable(bCenter, 0, 0, iCellPadding, 0, sWidth, sFillColor, "", responseBodyArrayList);
+            responseBodyArrayList.Add("<tr><td>\r");
+        }
+
+        //<summary> closes the coloured field frame
+        public void ConcludeHtmlColoredFieldFrame(bool bCenter, ArrayList responseBodyArrayList)
+        {
+            ConcludeHtmlGenericFieldFrame(bCenter, responseBodyArrayList);
+        }
+
         //<summary> a radio button named sName with the value sValue, followed by its label
         public void AppendHtmlRadioButton(string sName, string sValue, bool bChecked, string sLabel, ArrayList responseBodyArrayList)
         {
