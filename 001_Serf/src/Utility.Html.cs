@@ -641,22 +641,10 @@ namespace Serf
             responseBodyArrayList.Add("<span style=\"display: inline-block; width: " + sWidth + "px; height: " + sHeight + "px\"></span>\r");
         }
 
-        //<summary> an empty block sWidth by sHeight pixels, centred
-        public void AppendHtmlTransparentSpacerWidthHeight(string sWidth, string sHeight, Hashtable userHash, ArrayList responseBodyArrayList)
-        {
-            responseBodyArrayList.Add("<center><div style=\"width: " + sWidth + "px; height: " + sHeight + "px\"></div></center>\r");
-        }
-
         //<summary> a plain submit button (no styling of its own); bCenter centres it
         public void AppendPlainHtmlSubmitButton(string sLabel, bool bCenter, ArrayList responseBodyArrayList)
         {
             AppendHtmlSubmitButton(sLabel, bCenter, responseBodyArrayList);
-        }
-
-        //<summary> a button of type sType named sName showing sValue; bDisabled greys it out
-        public void AppendHtmlNamedButton(string sType, string sName, string sValue, bool bDisabled, ArrayList responseBodyArrayList)
-        {
-            responseBodyArrayList.Add("<input type=\"" + sType + "\" name=\"" + sName + "\" value=\"" + (sValue == null ? "" : sValue.Replace("\"", "&quot;")) + "\"" + (bDisabled ? " disabled" : "") + ">\r");
         }
 
         //<summary> a submit button that first saves the text editor's content and refuses to send an empty response
@@ -676,18 +664,6 @@ namespace Serf
             responseBodyArrayList.Add("<textarea name=\"" + sName + "\" id=\"" + sName + "\" rows=\"" + sRows + "\" style=\"width: " + sWidth + "px\">"
                 + (sText == null ? "" : sText.Replace("</textarea", "&lt;/textarea")) + "</textarea>\r");
             announcements.instantiateSimpleTextEditor(Convert.ToInt32(sWidth), sName, userHash, responseBodyArrayList);
-        }
-
-        //<summary> opens a form that sends by sMethod to sAction and shows the answer in a new window
-        public void BeginHtmlFormNewWindow(string sMethod, bool bCenter, string sAction, ArrayList responseBodyArrayList)
-        {
-            responseBodyArrayList.Add((bCenter ? "<center>" : "") + "<form method=\"" + sMethod + "\" action=\"" + sAction + "\" target=\"_blank\">\r");
-        }
-
-        //<summary> opens a dropdown menu (select) named sName, iSize lines high, that allows several choices
-        public void BeginHtmlMultipleDropdownMenu(string sName, int iSize, ArrayList responseBodyArrayList)
-        {
-            responseBodyArrayList.Add("<select name=\"" + sName + "\" id=\"" + sName + "\" size=\"" + iSize + "\" multiple>\r");
         }
 
         //<summary> a link to the target sTarget on the page of sCommand, showing sText
@@ -728,12 +704,6 @@ namespace Serf
                 responseBodyArrayList.Add("<hr>\r");
             }
             AppendHtmlTransparentSpacer(iSpace, userHash, responseBodyArrayList);
-        }
-
-        //<summary> text of font size iSize in the colour sColor; bBreak ends the line after it
-        public void AppendHtmlSizedColoredText(int iSize, string sColor, Hashtable userHash, string sText, bool bBreak, ArrayList responseBodyArrayList)
-        {
-            responseBodyArrayList.Add("<font size=\"" + iSize + "\" color=\"" + HtmlColorValue(sColor) + "\">" + sText + "</font>" + (bBreak ? "<br>" : "") + "\r");
         }
 
         //<summary> an advisory for the author of an item (an error in what was authored), shown in a frame
