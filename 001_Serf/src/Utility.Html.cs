@@ -816,6 +816,20 @@ namespace Serf
                 + "</script>\r");
         }
 
+        //<summary> the complete message shown when a command needs a course and the user has none chosen
+        public void DisplayCourseNotConnectedError(Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            AppendHtmlTotalFeedbackMessage("No Course Chosen", "You are not connected to a course right now.",
+                "Choose a course (Switch in the Courses options) and try again,", "or scroll down for other options.", "", userHash, responseBodyArrayList);
+        }
+
+        //<summary> the complete message shown when a command needs a syllabus and the user's course has none
+        public void DisplaySyllabusNotConnectedError(Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            AppendHtmlTotalFeedbackMessage("No Syllabus Connected", "You are not connected to a syllabus right now.",
+                "Choose a course that has a syllabus and try again,", "or scroll down for other options.", "", userHash, responseBodyArrayList);
+        }
+
     }	// end of class
 
 }	//end of namespace
