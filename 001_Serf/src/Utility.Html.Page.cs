@@ -114,17 +114,16 @@ namespace Serf
                 if (IsStyleValueSet(sText)) { htmlString = htmlString + ConvertHtmlHexCodesToChars(sText, false); }
                 if (htmlString.Length > 0)
                 {
-                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<center><small>" + htmlString + "</small></center>", false, responseBodyArrayList);
+                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<small>" + htmlString + "</small>", false, responseBodyArrayList);
                 }
             }
         }
 
-        //<summary> starts the body of a page: Serf's style sheet, the style's own sheets and its screen, text and link colours
+        //<summary> starts the body of a page: the style's own style sheets and its screen, text and link colours
         public void BeginHtmlFile(ArrayList responseBodyArrayList, bool bStyleSheets, Hashtable userHash)
         {
             if (bStyleSheets)
             {
-                responseBodyArrayList.Add("<link rel=\"stylesheet\" href=\"" + c.sSerfWebDirectoryURL + "Serf.css\" type=\"text/css\">\r");
                 HtmlLinkInAnyStyleSheets(userHash, responseBodyArrayList);
             }
             string sStyle = "";
