@@ -491,10 +491,9 @@ namespace Serf
             responseBodyArrayList.Add("</td></tr></table></center>\r");
         }
 
-        //<summary> the control panel for the user's type and the level now chosen: system (levels 1-2), instructor (3) or student (4-5); bSpaceBefore puts a spacer above it
+        //<summary> the control panel for the user's type and the level now chosen: system (levels 1-2), instructor (3) or student (4-5), with any customized panels; bSpaceBefore puts a spacer above it
         public void AppendHtmlOptionsForUserTypeAndLevel(bool bOptions, bool bSpaceBefore, Hashtable userHash, bool bCenter, ArrayList responseBodyArrayList)
         {
-            if (userHash.ContainsKey("SuppressDefaultControlPanel")) { return; }
             // nobody is logged on: there is no panel to show
             if (!(userHash["Type"] is int) || !(userHash["Level"] is int) || (int)userHash["Type"] < 1) { return; }
             int iUserType = (int)userHash["Type"];
@@ -503,7 +502,12 @@ namespace Serf
             if (iChosenLevel <= 2) { iDisplayType = 1; }
             else if (iChosenLevel == 3) { iDisplayType = 3; }
             if (bSpaceBefore) { AppendHtmlTransparentSpacer(7, userHash, responseBodyArrayList); }
-            AppendSystemInstructorOrStudentOptions(iDisplayType, iChosenLevel, iUserType, userHash, bCenter, responseBodyArrayList);
+
+            bool bDefault = !userHash.ContainsKey("SuppressDefaultControlPanel");
+            bool bDefaultBelow = ("" + userHash["PositionDefaultControlPanel"]) == "Below";
+            if (bDefault && !bDefaultBelow) { AppendSystemInstructorOrStudentOptions(iDisplayType, iChosenLevel, iUserType, userHash, bCenter, responseBodyArrayList); }
+            AppendHtmlCustomizedParts("ControlPanel", userHash, responseBodyArrayList);
+            if (bDefault && bDefaultBelow) { AppendSystemInstructorOrStudentOptions(iDisplayType, iChosenLevel, iUserType, userHash, bCenter, responseBodyArrayList); }
         }
 
         //<summary> one dropdown menu whose options are rows of sTable: value sValueColumn, text built of up to four columns with the separators given
