@@ -510,10 +510,11 @@ namespace Serf
             if (bDefault && bDefaultBelow) { AppendSystemInstructorOrStudentOptions(iDisplayType, iChosenLevel, iUserType, userHash, bCenter, responseBodyArrayList); }
         }
 
-        //<summary> one dropdown menu whose options are rows of sTable: value sValueColumn, text built of up to four columns with the separators given
+        //<summary> one dropdown menu whose options are rows of sTable: value sValueColumn, text sPrefix and up to four columns with the separators given;
+        //<summary> the option whose sSelectColumn equals sSelectedValue is selected (when sSelectColumn names no column but sSelectedValue does, they are one more separator and column)
         public void AppendHtmlDropdownMenuFedFromTable(string sName, int iSize, string sTable, string sFirstText, string sFirstValue,
             string sValueColumn, string sWhere, string sPrefix, string sColumn1, string sSeparator1, string sColumn2, string sSeparator2,
-            string sColumn3, string sSeparator3, string sColumn4, string sOrderBy, string sSelectedValue, int iMaxTextLength,
+            string sColumn3, string sSeparator3, string sColumn4, string sSelectColumn, string sSelectedValue, int iMaxTextLength,
             Hashtable userHash, ArrayList responseBodyArrayList)
         {
             BeginHtmlDropdownMenu(sName, iSize, responseBodyArrayList);
@@ -524,12 +525,21 @@ namespace Serf
 
             string sSql = "select * from " + sTable;
             if (sWhere != null && sWhere.Length > 0) { sSql = sSql + " where " + sWhere; }
-            if (sOrderBy != null && sOrderBy.Length > 0) { sSql = sSql + " order by " + sOrderBy; }
             SqlDataReader reader = SubmitSqlExecuteReader(sSql, true, userHash);
             if (reader != null)
             {
-                string[] sColumns = { sColumn1, sColumn2, sColumn3, sColumn4 };
-                string[] sSeparators = { sSeparator1, sSeparator2, sSeparator3, "" };
+                ArrayList columnNames = new ArrayList();
+                for (int i = 0; i < reader.FieldCount; i++) { columnNames.Add(reader.GetName(i).ToLower()); }
+                bool bSelectColumn = sSelectColumn != null && columnNames.Contains(sSelectColumn.ToLower());
+                string sColumn5 = null;
+                string sSeparator4 = null;
+                if (!bSelectColumn && sSelectedValue != null && columnNames.Contains(sSelectedValue.ToLower()))
+                {
+                    sSeparator4 = sSelectColumn;
+                    sColumn5 = sSelectedValue;
+                }
+                string[] sColumns = { sColumn1, sColumn2, sColumn3, sColumn4, sColumn5 };
+                string[] sSeparators = { sSeparator1, sSeparator2, sSeparator3, sSeparator4 };
                 while (reader.Read())
                 {
                     string sValue = reader[sValueColumn].ToString();
@@ -541,7 +551,8 @@ namespace Serf
                         sText = sText + ConvertHtmlHexCodesToChars(reader[sColumns[i]].ToString(), false);
                     }
                     if (iMaxTextLength > 0 && sText.Length > iMaxTextLength) { sText = sText.Substring(0, iMaxTextLength); }
-                    AppendHtmlDropdownMenu(sValue, sText, sValue == sSelectedValue, responseBodyArrayList);
+                    bool bSelected = bSelectColumn && reader[sSelectColumn].ToString() == sSelectedValue;
+                    AppendHtmlDropdownMenu(sValue, sText, bSelected, responseBodyArrayList);
                 }
                 reader.Close();
             }
