@@ -345,13 +345,10 @@ namespace Serf
             responseBodyArrayList.Add("<input type=\"radio\" name=\"" + sName + "\" value=\"" + sValue + "\"" + (bChecked ? " checked" : "") + "> " + sLabel + "<br>\r");
         }
 
-        //<summary> a check box named sName with the value sValue and its label; bLabelFirst puts the label before it
-        public void AppendHtmlCheckbox(string sName, string sValue, bool bChecked, string sLabel, bool bLabelFirst, ArrayList responseBodyArrayList)
+        //<summary> a check box named sName with the value sValue, followed by its label; bBreak ends the line after it
+        public void AppendHtmlCheckbox(string sName, string sValue, bool bChecked, string sLabel, bool bBreak, ArrayList responseBodyArrayList)
         {
-            string sBox = "<input type=\"checkbox\" name=\"" + sName + "\" value=\"" + sValue + "\"" + (bChecked ? " checked" : "") + ">";
-            if (sLabel == null) { sLabel = ""; }
-            if (bLabelFirst) { responseBodyArrayList.Add(sLabel + " " + sBox + "<br>\r"); }
-            else { responseBodyArrayList.Add(sBox + " " + sLabel + "<br>\r"); }
+            responseBodyArrayList.Add("<input type=\"checkbox\" name=\"" + sName + "\" value=\"" + sValue + "\"" + (bChecked ? " checked" : "") + "> " + (sLabel == null ? "" : sLabel) + (bBreak ? "<br>" : "") + "\r");
         }
 
         //<summary> a line break
