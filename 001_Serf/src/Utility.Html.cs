@@ -405,14 +405,14 @@ namespace Serf
             responseBodyArrayList.Add("</form>" + (bCenter ? "</center>" : "") + "\r");
         }
 
-        //<summary> a text area named sName of iRows by iCols holding sText; bWrap wraps its lines
-        public void AppendHtmlTextArea(string sName, int iRows, int iCols, string sText, bool bWrap, bool bReadOnly, Hashtable userHash, ArrayList responseBodyArrayList)
+        //<summary> a text area named sName of iRows by iCols holding sText; bCenter centres it; bNoBreak (inside a table cell) leaves out the line break after it
+        public void AppendHtmlTextArea(string sName, int iRows, int iCols, string sText, bool bCenter, bool bNoBreak, Hashtable userHash, ArrayList responseBodyArrayList)
         {
-            string htmlString = "<textarea name=\"" + sName + "\" id=\"" + sName + "\" rows=\"" + iRows + "\" cols=\"" + iCols + "\"";
-            if (!bWrap) { htmlString = htmlString + " wrap=\"off\""; }
-            if (bReadOnly) { htmlString = htmlString + " readonly"; }
-            htmlString = htmlString + ">" + (sText == null ? "" : sText.Replace("</textarea", "&lt;/textarea")) + "</textarea>\r";
-            responseBodyArrayList.Add(htmlString);
+            string htmlString = "<textarea name=\"" + sName + "\" id=\"" + sName + "\" rows=\"" + iRows + "\" cols=\"" + iCols + "\">"
+                + (sText == null ? "" : sText.Replace("</textarea", "&lt;/textarea")) + "</textarea>";
+            if (bCenter) { htmlString = "<center>" + htmlString + "</center>"; }
+            else if (!bNoBreak) { htmlString = htmlString + "<br>"; }
+            responseBodyArrayList.Add(htmlString + "\r");
         }
 
         //<summary> opens a div of the style sheet class sClass
