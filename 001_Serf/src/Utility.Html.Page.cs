@@ -147,15 +147,25 @@ namespace Serf
             }
         }
 
-        //<summary> the menu bar: the style's default (unless suppressed) with any customized menu bars; iWhich 0 before logon, 1 after
+        //<summary> the menu bar: the style's default (unless suppressed) with any customized menu bars; iWhich 0 before logon, 1 after; the banner comes first when the style positions it above the menu bar
         public void AppendHtmlMenuBar(Hashtable userHash, int iWhich, ArrayList responseBodyArrayList)
         {
+            if (GetStyleValue("PositionBannerAboveMenubar", userHash).Trim().ToLower() == "yes")
+            {
+                AppendHtmlPartOfPage("Banner", iWhich, userHash, responseBodyArrayList);
+                userHash["BannerAboveMenuBarWritten"] = true;
+            }
             AppendHtmlPartOfPage("MenuBar", iWhich, userHash, responseBodyArrayList);
         }
 
-        //<summary> the banner: iWhich 0 the logon banner, 1 the course banner (unless suppressed), with any customized banners
+        //<summary> the banner: iWhich 0 the logon banner, 1 the course banner (unless suppressed), with any customized banners; nothing when the menu bar already put it above itself
         public void AppendHtmlBanner(Hashtable userHash, int iWhich, ArrayList responseBodyArrayList)
         {
+            if (userHash.ContainsKey("BannerAboveMenuBarWritten"))
+            {
+                userHash.Remove("BannerAboveMenuBarWritten");
+                return;
+            }
             AppendHtmlPartOfPage("Banner", iWhich, userHash, responseBodyArrayList);
         }
 
