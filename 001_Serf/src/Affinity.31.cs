@@ -327,10 +327,10 @@ namespace Serf
                     // Title, names and SerfName pass through ConvertHtmlHexCodesToChars before
                     // display. Only SerfName is trimmed, and it is shown in double quotes after
                     // the real name.
-                    formValue = sHref + Utility.ConvertHtmlHexCodesToChars(sTitle, false) + " by "
-                                      + Utility.ConvertHtmlHexCodesToChars(sFirstName, false) + " "
-                                      + Utility.ConvertHtmlHexCodesToChars(sLastName, false) + " \""
-                                      + Utility.ConvertHtmlHexCodesToChars(sSerfName.Trim(), false) + "\"" + "</a>";
+                    formValue = sHref + ConvertHtmlHexCodesToChars(sTitle, false) + " by "
+                                      + ConvertHtmlHexCodesToChars(sFirstName, false) + " "
+                                      + ConvertHtmlHexCodesToChars(sLastName, false) + " \""
+                                      + ConvertHtmlHexCodesToChars(sSerfName.Trim(), false) + "\"" + "</a>";
 
                     // if there are files associated with this issue, provide links for them
                     if (sHtmlFileName.Length > 0)

@@ -14,8 +14,6 @@ namespace Serf
 	{
 		//<summary> Relative icon paths get the web directory prefixed (see DisplayCurrentAffinityGenericWhatToDoMenu).
 		public string sBellafenWebDirectoryURL { get { return c.sSerfWebDirectoryURL; } }
-		//<summary> The web directory that holds Serf's images.
-		public string sSerfWebDirectoryURL { get { return c.sSerfWebDirectoryURL; } }
 
 		//----------------------------------------------------------------------------------------------
 		// SQL with its values as parameters (@p0, @p1, ...)
