@@ -7,12 +7,6 @@ namespace Serf
 {
 	public partial class Records : Utility
 	{
-		//<summary>table and field codes that Records.2.cs names (same values as the other callers pass)</summary>
-		public const int TABLEcentered = 1;
-		public const int TABLEnoFrame = 0;
-		public const int TABLEcellLeftJustified = 1;
-		public const int STOREDDATAfield = 3;
-
 		//<summary>runs one query that returns one value, taking its values as parameters; null when nothing comes back</summary>
 		public static object SubmitSqlExecuteScalarWithParameters(string sSql, params SqlParameter[] parameters)
 		{
