@@ -7,7 +7,7 @@ using System.Web.SessionState;
 
 namespace Serf
 {
-	public class DataSources : Serf.Utility
+	public partial class DataSources : Serf.Utility
 	{
 		public void DisplayDataSourcesMenu(Hashtable userHash, ArrayList responseBodyArrayList)
 		{

@@ -5,7 +5,7 @@ using System.Web;
 
 namespace Serf
 {
-    public class ItemAnalysis : Utility
+    public partial class ItemAnalysis : Utility
     {
         public ItemAnalysis()
         {
