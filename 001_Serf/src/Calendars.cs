@@ -10,7 +10,7 @@ using System.IO;
 
 namespace Serf
 {
-    public class Calendars: Utility
+    public partial class Calendars: Utility
     {
         public Calendars() {
         }
@@ -468,7 +468,7 @@ namespace Serf
             AppendHtmlText("", Context.SCREENTEXTCOLOR, userHash, "or scroll down for other options.", true, responseBodyArrayList);
             AppendHtmlSubmitButton("Create", false, responseBodyArrayList);
 
-            string dateID = sCommand.Substring(11);
+            string dateID = sCommand.Substring(10);
             this.AppendHtmlField(null, 3, "DateID", dateID, 0, 0, true, responseBodyArrayList);
             this.ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
 
