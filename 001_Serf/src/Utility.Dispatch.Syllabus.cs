@@ -23,6 +23,7 @@ namespace Serf
 			else if (sCommand == "insertEventItem") syllabus.insertEventItem(userHash, responseBodyArrayList);
 			else if (sCommand == "insertEventAssignment") syllabus.insertEventAssignment(userHash, responseBodyArrayList);
 			else if (sCommand == "insertEventMultimedia") syllabus.insertEventMultimedia(userHash, responseBodyArrayList);
+			else if (sCommand.StartsWith("EditEvent")) syllabus.displayEditEventForm(userHash, responseBodyArrayList); // EditEvent<EventID>, posts editEventTitle, editEventItem, editEventAssignment or editEventMultimedia
 			else if (sCommand == "editEventTitle") syllabus.editEventTitle(userHash, responseBodyArrayList);
 			else if (sCommand == "editEventItem") syllabus.editEventItem(userHash, responseBodyArrayList);
 			else if (sCommand == "editEventAssignment") syllabus.editEventAssignment(userHash, responseBodyArrayList);
