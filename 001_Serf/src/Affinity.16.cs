@@ -1,3 +1,4 @@
+using static Serf.c;
 namespace Serf
 {
     using System;

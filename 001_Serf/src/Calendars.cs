@@ -1,3 +1,4 @@
+using Context = Serf.c;
 using System;
 using System.Web;
 using System.Web.Security;

@@ -1,3 +1,4 @@
+using static Serf.c;
 using System;
 using System.Collections;
 using System.Web;

@@ -1,3 +1,5 @@
+using SerfConstants = Serf.c;
+using static Serf.c;
 using System;
 using System.Data;
 using System.Data.SqlClient;

@@ -1,3 +1,4 @@
+using static Serf.c;
 using System.Collections;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -30,17 +31,17 @@ namespace Serf
 
             BeginHtmlAffinityDialogTableRowAndFirstColumnCentered(userHash, responseBodyArrayList);
             BeginHtmlAffinityDialogInnerTableRowAndFirstColumnCentered(userHash, responseBodyArrayList);
-            BeginHtmlForm("post", true, base.sMyIPAddress +
+            BeginHtmlForm("post", true, c.sMyIPAddress +
                               "/Default.aspx?reconfigureSpecificAffinity", responseBodyArrayList);
             string sHTML = "<span class=\"AffinityHeading3\">Reconfigure an Existing Group</span>";
-            AppendHtmlText("", base.SCREENTEXTCOLOR, userHash, sHTML, false, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sHTML, false, responseBodyArrayList);
             ConcludeHtmlColumnWithStyle(userHash, responseBodyArrayList);
             ConcludeHtmlRowWithStyle(userHash, responseBodyArrayList);
             BeginHtmlRowWithStyle("AffinityDialogInnerTable", userHash, responseBodyArrayList);
             BeginHtmlColumnWithStyle("AffinityDialogInnerTableLeft", userHash, responseBodyArrayList);
-            AppendHtmlText("", base.SCREENTEXTCOLOR, userHash, "Pull down the menu to select the group you want ",
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Pull down the menu to select the group you want ",
                            false, responseBodyArrayList);
-            AppendHtmlText("", base.SCREENTEXTCOLOR, userHash, "to reconfigure, then click the Reconfigure button.",
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "to reconfigure, then click the Reconfigure button.",
                            false, responseBodyArrayList);
             ConcludeHtmlColumnWithStyle(userHash, responseBodyArrayList);
             ConcludeHtmlRowWithStyle(userHash, responseBodyArrayList);
@@ -110,7 +111,7 @@ namespace Serf
             // User-type and level options are appended last, after the bounding table has been
             // closed, and they use the page's sidebar centering flag.
             AppendHtmlOptionsForUserTypeAndLevel(true, true, userHash,
-                                             base.bCenteringDueToSidebar,
+                                             c.bCenteringDueToSidebar,
                                              responseBodyArrayList);
         }
 

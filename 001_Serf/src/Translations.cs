@@ -1,3 +1,4 @@
+using TransConstants = Serf.c;
 namespace Serf
 {
     using System;

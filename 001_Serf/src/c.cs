@@ -613,8 +613,9 @@ static public  string  sSerfPackedApiKey = null;
 	public static  int  TYPE_MULTIMEDIA_WEBSITE = 21;
 
 	/// <summary>
-	/// ITEM_ codes 34 to 50 and ELEMENT_ codes 57 to 121 form one numeric space. Codes 51 to 56 are
-	/// not assigned. A new code must not reuse any existing value.
+	/// ITEM_ codes (item categories 13 to 50, which are also syllabus event types) and ELEMENT_
+	/// codes (item parameters 1 to 121) are kept in separate columns. A new code must not reuse any
+	/// existing value of its own kind.
 	/// </summary>
 	public static  int  ITEM_DATABASE_VIEWER = 34;
 	public static  int  ITEM_LEFT_SIDEBAR = 35;
@@ -2334,5 +2335,264 @@ static public  string  sSerfPackedApiKey = null;
 	/// iNumberOfTranslationKeys, which is 850.
 	/// </summary>
 	public static  int  TRANS_SyllabusEmbeddedAutogradeMessage = 794;
+
+	// ---------------- STRINGS AND KEYS ----------------
+	public static  string  sEmptyString = "";
+	//<summary>The 8-character marker in front of a text kept in a file or in a long-strings table.</summary>
+	public static  string  FILEPROBEHEADER = "~~file~~";
+	public static  string  FILEPREFIX = "~~file~~";
+	//<summary>Ends the original file name at the front of a submitted file's answer string.</summary>
+	public static  string  FILENAMEDELIMITER = "~~~";
+	public static  char  LF = '\n';
+	//<summary>Keys of the userHash.</summary>
+	public static  string  HTTPREQUEST = "HttpRequest";
+	public static  string  SYLLABUS = "Syllabus";
+	public static  string  COOKIE_ID = "ID";
+	public static  string  COOKIE_COURSE = "Course";
+	public static  string  COOKIE_SYLLABUS = "Syllabus";
+	public static  string  COOKIE_MODULEID = "ModuleID";
+	public static  string  COOKIE_MODULESECTION = "ModuleSection";
+	public static  string  COOKIE_MODULEPOOLID = "ModulePoolID";
+	public static  string  COOKIE_MODULEITEM = "ModuleItem";
+	public static  string  COOKIE_MODULETRY = "ModuleTry";
+	public static  string  COOKIE_MODULEROUND = "ModuleRound";
+	public static  string  COOKIE_MODULEEVENTID = "ModuleEventID";
+	public static  string  COOKIE_MODULEPHASE = "ModulePhase";
+	public static  string  COOKIE_NoTitlesInExamQuestions = "NoTitlesInExamQuestions";
+	//<summary>Fields posted by the item forms to Default.aspx?Judge.</summary>
+	public static  string  QUERY_ANSWER = "Answer";
+	public static  string  QUERY_ITEMID = "ItemID";
+	public static  string  QUERY_PURPOSE = "Purpose";
+	public static  string  QUERY_VAR1 = "Var1";
+	public static  string  QUERY_VAR2 = "Var2";
+	public static  string  QUERY_VAR3 = "Var3";
+	public static  string  QUERY_VAR4 = "Var4";
+	public static  string  QUERY_VAR5 = "Var5";
+	public static  string  QUERY_VAR6 = "Var6";
+	public static  string  QUERY_VAR7 = "Var7";
+	//<summary>Table and column names (Tables.cs).</summary>
+	public static  string  TABLENAME_ITEMS = "Items";
+	public static  string  TABLENAME_POOLS = "Pools";
+	public static  string  TABLENAME_MODULES = "Modules";
+	public static  string  FIELDNAME_ITEMID = "ItemID";
+	public static  string  FIELDNAME_POSITION = "Position";
+	public static  string  FIELDNAME_MODULEID = "ModuleID";
+	public static  string  FIELDNAME_SECTION = "Section";
+	public static  string  FIELDNAME_WEIGHT = "Weight";
+	public static  string  FIELDNAME_OWNERID = "OwnerID";
+	public static  string  FIELDNAME_TITLE = "Title";
+	public static  string  FIELDNAME_FOREWARD = "Foreward";
+	public static  string  FIELDNAME_AFTERWARD = "Afterward";
+	public static  string  FIELDNAME_POOLID = "PoolID";
+	public static  string  FIELDNAME_GENERATION = "Generation";
+	public static  string  FIELDNAME_LENGTH = "Length";
+	public static  string  FIELDNAME_COMPETENCY = "Competency";
+	public static  string  FIELDNAME_CRITERION = "Criterion";
+	public static  string  FIELDNAME_ORIGIN = "Origin";
+	public static  string  FIELDNAME_SCORING = "Scoring";
+	public static  string  FIELDNAME_FEEDBACKMODE = "FeedbackMode";
+	public static  string  FIELDNAME_RETRIES = "Retries";
+	public static  string  FIELDNAME_FORMAT = "Format";
+	public static  string  FIELDNAME_TRIGGERING = "Triggering";
+	public static  string  FIELDNAME_MODE = "Mode";
+	public static  string  FIELDNAME_DELAYDAYS = "DelayDays";
+	public static  string  FIELDNAME_AHEADDAYS = "AheadDays";
+	public static  string  FIELDNAME_TIMELIMIT = "TimeLimit";
+	public static  string  FIELDNAME_FAILEDLINK = "FailedLink";
+	public static  string  FIELDNAME_PASSEDLINK = "PassedLink";
+	public static  string  FIELDNAME_REVIEWING = "Reviewing";
+	public static  string  FIELDNAME_SKIPPING = "Skipping";
+	public static  string  FIELDNAME_CHANGING = "Changing";
+	public static  string  FIELDNAME_COMMENTBOX = "CommentBox";
+	//<summary>The table codes of AppendHtmlDropdownMenuFedFromTable.</summary>
+	public enum TABLE_NAMES { AFFINITY = 1 }
+
+	// ---------------- TIMES, SIZES AND FORM CODES ----------------
+	public static  long  lMilisecondsPerSecond = 1000L;
+	public const  long  MILLISECONDSPERMINUTE = 60000L;
+	public static  long  HOUR_IN_MILLISECONDS = 3600000L;
+	public static  long  DAY_IN_MILLISECONDS = 86400000L;
+	public const  int  SMALLESTSPACERSIZE = 1;
+	public const  int  BIGGERSPACER = 10;
+	//<summary>AppendHtmlField type 3 is the hidden field that carries stored data.</summary>
+	public static  int  FIELDTYPE_HIDDEN = 3;
+	public const  int  STOREDDATAfield = 3;
+	public const  int  TABLEnoFrame = 0;
+	public const  int  TABLEcentered = 1;
+	public const  int  TABLEcellLeftJustified = 1;
+	public static  int  STUDENTTYPE = 5;
+	//<summary>Modules: Competency 2 is competency-based, judged on the sum of the last Length answers.</summary>
+	public static  int  COMPETENCY_CRITERION_SUMMED = 2;
+	public static  int  MODULE_COMBINED_POINTS_not_exist = -1;
+	public static  int  MODULE_USER_MAKING_COMMENTS = 1;
+	public static  int  MODULE_USER_VIEWING_COMMENTS = 2;
+	//<summary>Pools.CommentBox 1 lets the student comment on that exam item.</summary>
+	public static  int  CAN_COLLECT_COMMENT_ON_EXAM_ITEM = 1;
+
+	// ---------------- SYLLABUS EVENT TYPES AND ITEM CATEGORIES ----------------
+	// Events.Type 1 to 12, 21 and 22 are syllabus texts and assignments; 13 to 50 are the item
+	// categories of ItemIndex.Category, which an event of that item's kind carries as its type.
+	public const  int  SYLLABUS_EVENT_TYPE_BEGIN_TIMELINE = 2;	// Class title
+	public const  int  CALENDAR_EVENT_TIME_DATE = 1;		// Calendars.Type 1: a class date
+	public const  int  QTYPE_WEBPORT = 5;
+	public const  int  QTYPE_ESSAY = 8;
+	public const  int  QTYPE_WEBGRAB = 9;
+	public const  int  QTYPE_FILE = 22;
+	public const  int  QTYPE_TRUEFALSE = 13;
+	public const  int  QTYPE_SINGLECHOICE = 14;
+	public const  int  QTYPE_FILLINBLANK = 15;
+	public const  int  QTYPE_SHORTANSWER = 16;
+	public const  int  QTYPE_SLIDER = 17;
+	public const  int  GROUPING_EXAM = 19;
+	public const  int  GROUPING_STRAND = 20;
+	public const  int  QTYPE_IMAGEMAP = 23;
+	public const  int  ITEM_SURVEY = 28;
+	public const  int  ITEM_SELFASSESSMENT = 29;
+	public const  int  ITEM_MODULARACTIVITY = 31;
+	public static  int  ITEM_WEBFOLIO_READS = 5;
+	public static  int  ITEM_MODULE_OBSERVE_ONLY = 8;
+	public static  int  ITEM_WEBQUERY_READS = 9;
+	public static  int  ITEM_SUBMIT_FILE_READS = 22;
+	public static  int  ITEM_TRUE_FALSE = 13;
+	public static  int  ITEM_MULTIPLE_CHOICE = 14;
+	public static  int  ITEM_FILL_IN = 15;
+	public static  int  ITEM_SHORT_ANSWER = 16;
+	public static  int  ITEM_SLIDER = 17;
+	public static  int  ITEM_SLIDER_SCALE = 17;
+	public static  int  ITEM_EXPOSITORY_FRAME = 18;
+	public static  int  ITEM_EXAMINATION = 19;
+	public static  int  ITEM_MODULE_PARENT = 19;
+	public static  int  ITEM_STRAND = 20;
+	public static  int  ITEM_MODULE_STRAND = 20;
+	public static  int  ITEM_IMAGE_MAP = 23;
+	public static  int  ITEM_IMAGEMAP = 23;
+	public static  int  ITEM_STUDENT_CONTROL_PANEL = 24;
+	public static  int  ITEM_STUDENT_MENU_BAR = 25;
+	public static  int  ITEM_APP_MENU_BAR = 25;
+	public static  int  ITEM_BANNER = 26;
+	public static  int  ITEM_APP_BANNER = 26;
+	public static  int  ITEM_TRAILER = 27;
+	public static  int  ITEM_APP_TRAILER = 27;
+	public static  int  ITEM_MODULE_SURVEY = 28;
+	public static  int  ITEM_DIAGNOSTIC_TEST = 29;
+	public static  int  ITEM_MODULE_DIAGNOSTIC = 29;
+	public static  int  ITEM_CUSTOM_TABLE = 30;
+	public static  int  ITEM_EXTERNALLY_SCORED_OBJECT = 31;
+	public static  int  ITEM_EXTERNAL_SCORABLE_PROCESS = 31;
+	public static  int  ITEM_EXTERNAL_ITEM = 31;
+	public static  int  ITEM_UNGRADED_EXTERNAL_PROCESS = 32;
+	public static  int  ITEM_EXTERNAL_UNSCORABLE_PROCESS = 32;
+	public static  int  ITEM_TICKET_OFFICE = 33;
+	//<summary>The same categories as the item editor names them (Item.4.cs).</summary>
+	public static  int  ITEM_QUESTION_TRUE_FALSE = 13;
+	public static  int  ITEM_QUESTION_SINGLE_SELECT = 14;
+	public static  int  ITEM_QUESTION_FILL_IN = 15;
+	public static  int  ITEM_QUESTION_SHORT_ANSWER = 16;
+	public static  int  ITEM_QUESTION_SLIDER = 17;
+	public static  int  ITEM_QUESTION_EXPOSITORY = 18;
+	public static  int  ITEM_QUESTION_EXAMINATION = 19;
+	public static  int  ITEM_QUESTION_STRAND = 20;
+	public static  int  ITEM_QUESTION_SURVEY = 28;
+	public static  int  ITEM_QUESTION_SELF_ASSESSMENT = 29;
+	//<summary>And as the judge (Item.16.cs) and the exam (Exam.8.cs) name them.</summary>
+	public static  int  ITEM_POSSESSIVE_TF = 13;
+	public static  int  ITEM_CATEGORY_multchoice = 14;
+	public static  int  ITEM_COMPOSITE_FILL_IN = 16;
+	public static  int  ITEM_CATEGORY_anyvariablesize = 16;
+	public static  int  ITEM_CATEGORY_textitem = 18;
+	//<summary>Ranges and kinds of events as the syllabus index lists them (Syllabus.Display.cs):
+	//questions 13 to 18, modules 19, 20, 28 and 29, other items 23 to 27 and 30 to 33.</summary>
+	public static  int  ITEM_TEST_QUESTION_EXACT_MATCH = 13;
+	public static  int  ITEM_TEST_ANSWER_TRIGGER_AND_SEARCH = 18;
+	public static  int  ITEM_SYLLABUS = 19;
+	public static  int  ITEM_BULLETIN_BOARD = 20;
+	public static  int  ITEM_TEST_BILL = 23;
+	public static  int  ITEM_TEST_NON_RESPONSE_CATCH_ALL = 27;
+	public static  int  ITEM_ANNOUNCEMENTS = 28;
+	public static  int  ITEM_TEST_QUESTION = 29;
+	public static  int  ITEM_PARAMETERIZED_HYPERLINK = 30;
+	public static  int  ITEM_DISPLAY_ENROLLMENT_INFO = 33;
+	//<summary>Kinds of item that the judge returns nothing for; no editor makes them, so they
+	//take codes of their own after the last element code.</summary>
+	public static  int  ITEM_HTML = 122;
+	public static  int  ITEM_SERF_SCRIPT = 123;
+	public static  int  ITEM_EXEC_SCRIPT = 124;
+	public static  int  ITEM_FLASH = 125;
+	public static  int  ITEM_REDIRECT = 126;
+	public static  int  ITEM_COURSE_PICKER = 127;
+	public static  int  ITEM_COURSE_THERMOMETER = 128;
+	public static  int  ITEM_CONTENT_WRAPPER = 129;
+	public static  int  ITEM_COMPUTER_GRADER = 130;
+	//<summary>The parameter recorded for a score the computer grader returns.</summary>
+	public static  int  ITEM_SCORE = 131;
+
+	// ---------------- ELEMENTS (Items.Parameter, as the element editor in Item.3.cs numbers them) ----------------
+	public static  int  ELEMENT_TEXT_BLOCK = 1;
+	public static  int  ELEMENT_IMAGE = 2;
+	public static  int  ELEMENT_LEFT_ICON = 3;
+	public static  int  ELEMENT_RIGHT_ICON = 4;
+	public static  int  ELEMENT_ANSWER = 5;
+	public static  int  ELEMENT_FEEDBACK_FOR_TRUE = 6;
+	public static  int  ELEMENT_FEEDBACK_FOR_FALSE = 7;
+	public static  int  ELEMENT_DISTRACTOR_CHOICE = 8;			// the correct choice
+	public static  int  ELEMENT_EXHAUSTIVE_CHOICE = 9;			// a distractor
+	public static  int  ELEMENT_MULTIPLE_CHOICE_BUTTON = 10;
+	public static  int  ELEMENT_FILL_IN_BLANK = 11;
+	public static  int  ELEMENT_MATCHING_JUDGE = 12;
+	public static  int  ELEMENT_NON_MATCHING_JUDGE = 13;
+	public static  int  ELEMENT_OTHER_ANSWERS_JUDGE = 14;
+	public static  int  ELEMENT_FILL_IN_BUTTON = 15;
+	public static  int  ELEMENT_SHORT_ANSWER_BLANK = 16;
+	public static  int  ELEMENT_SHORT_ANSWER_BUTTON = 17;
+	public static  int  ELEMENT_SHORT_ANSWER_JUDGE = 18;
+	public static  int  ELEMENT_MATCHING_JUDGE_HERE = 19;
+	public static  int  ELEMENT_NON_MATCHING_SHORT_ANSWER_JUDGE = 20;
+	public static  int  ELEMENT_NON_MATCHING_SHORT_ANSWER_JUDGE_HERE = 21;
+	public static  int  ELEMENT_SLIDER = 22;
+	public static  int  ELEMENT_SLIDER_NOTCH = 23;
+	public static  int  ELEMENT_NEXT_BUTTON = 24;
+	public static  int  ELEMENT_IMAGE_MAP_IMAGE = 30;
+	public static  int  ELEMENT_IMAGE_MAP_CORRECT_OBJECT = 31;
+	public static  int  ELEMENT_IMAGE_MAP_DISTRACTOR_OBJECT = 32;
+	public static  int  ELEMENT_SIMPLE_URL = 33;
+	public static  int  ELEMENT_SIMPLE_IMAGE_ANCHOR = 34;
+	public static  int  ELEMENT_SIMPLE_TEXT_ANCHOR = 35;
+	public static  int  CUSTOM_TABLE_COLUMN = 36;
+	public static  int  CUSTOM_TABLE_FORMAT = 37;
+	public static  int  CUSTOM_TABLE_COLORS = 38;
+	public static  int  CUSTOM_TABLE_LAYOUT = 39;
+	public static  int  ELEMENT_PLACE_CONTROL_PANEL = 40;
+	public static  int  CUSTOM_TABLE_END = 41;
+	public static  int  ELEMENT_PLACE_IMAGE_MAP = 42;
+	public static  int  ELEMENT_DIAGNOSTIC_JUDGE = 43;
+	public static  int  ELEMENT_PLACE_MENU_BAR = 44;
+	public static  int  ELEMENT_PLACE_BANNER = 45;
+	public static  int  ELEMENT_PLACE_TRAILER = 46;
+	public static  int  ELEMENT_BEGIN_PERSISTENT_VARIABLES = 47;
+	public static  int  ELEMENT_END_PERSISTENT_VARIABLES = 48;
+	public static  int  ELEMENT_REGISTER_RETURN_ADDRESS = 49;
+	public static  int  ELEMENT_REGISTER_GRADE_RETURN_VARIABLE = 50;
+	public static  int  ELEMENT_REGISTER_FEEDBACK_RETURN_VARIABLE = 51;
+	public static  int  ELEMENT_INSERT_USERNAME = 52;
+	public static  int  ELEMENT_COPY_FROM_BACKPACK = 53;
+	public static  int  ELEMENT_INSERT_FIRST_NAME = 54;
+	public static  int  ELEMENT_INSERT_LAST_NAME = 55;
+	public static  int  ELEMENT_INSERT_EMAIL_ADDRESS = 56;
+	//<summary>The same parameters as the judge (Item.16.cs) names them.</summary>
+	public static  int  ITEM_MC_CORRECT = 8;
+	public static  int  ITEM_MC_WRONG = 9;
+	public static  int  ITEM_FI_CORRECT = 12;
+	public static  int  ITEM_FI_WRONG = 13;
+	public static  int  ITEM_FI_WRONGBACK = 14;
+	public static  int  ITEM_CFI_CORRECT = 18;
+	public static  int  ITEM_CFI_WRONG_PREFIXER = 19;
+	public static  int  ITEM_CFI_WRONG = 20;
+	public static  int  ITEM_CFI_WRONG_AFFIXER = 21;
+	public static  int  ITEM_INTERP_PI = 43;
+	//<summary>Positions (from 1) in a link element's "~~|~~" combo value (Item.cs).</summary>
+	public static  int  LINK_LAUNCHTARGET = 1;
+	public static  int  LINK_ALT = 2;
+	public static  int  LINK_IMAGE = 3;
+	public static  int  LINK_NEW_WINDOW = 4;
 }
 }
