@@ -1,4 +1,3 @@
-using TransConstants = Serf.c;
 namespace Serf
 {
     using System;

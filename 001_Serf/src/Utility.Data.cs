@@ -1,0 +1,272 @@
+using System;
+using System.Collections;
+using System.Data.SqlClient;
+using System.IO;
+
+namespace Serf
+{
+	public partial class Utility
+	{
+		//<summary>The first column of the first row of a query with parameters (name, value, name, value...); null if none.</summary>
+		Object SelectScalarWithParameters(string sSql, params Object[] parameters)
+		{
+			using (SqlConnection connection = new SqlConnection(c.sSqlConnectionString))
+			{
+				try
+				{
+					connection.Open();
+					SqlCommand command = new SqlCommand(sSql, connection);
+					for (int i = 0; i + 1 < parameters.Length; i += 2)
+						command.Parameters.AddWithValue((string)parameters[i], parameters[i + 1] == null ? (Object)DBNull.Value : parameters[i + 1]);
+					Object oResult = command.ExecuteScalar();
+					return (oResult == DBNull.Value) ? null : oResult;
+				}
+				catch (Exception e)
+				{
+					AppendToSerfMonitorTable(e.Message + " (" + sSql + ")");
+					return null;
+				}
+			}
+		}
+
+		int IntOrZero(Object o)
+		{
+			return (o == null) ? 0 : Convert.ToInt32(o);
+		}
+
+		string StringOrEmpty(Object o)
+		{
+			return (o == null) ? "" : ((string)o).Trim();
+		}
+
+		int EventIDOf(string sEventID)
+		{
+			int iEventID;
+			return Int32.TryParse(sEventID, out iEventID) ? iEventID : -1;
+		}
+
+		// ---------------- USERS ----------------
+
+		public string GetFirstNameFromUserID(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return StringOrEmpty(SelectScalarWithParameters("select FirstName from Users where UserID = @UserID", "@UserID", iUserID));
+		}
+
+		public string GetLastNameFromUserID(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return StringOrEmpty(SelectScalarWithParameters("select LastName from Users where UserID = @UserID", "@UserID", iUserID));
+		}
+
+		public string GetEmailFromUserID(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return StringOrEmpty(SelectScalarWithParameters("select Email from Users where UserID = @UserID", "@UserID", iUserID));
+		}
+
+		public string GetEmailAddressForUser(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return GetEmailFromUserID(iUserID, userHash, responseBodyArrayList);
+		}
+
+		public string GetSerfNameFromUserID(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return StringOrEmpty(SelectScalarWithParameters("select SerfName from Users where UserID = @UserID", "@UserID", iUserID));
+		}
+
+		//<summary>Users.UserType (1 system staff ... 5 student); 0 if there is no such user.</summary>
+		public int GetUserTypeOfUserID(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return IntOrZero(SelectScalarWithParameters("select UserType from Users where UserID = @UserID", "@UserID", iUserID));
+		}
+
+		//<summary>A user's first and last names, as they are shown.</summary>
+		public string GetUserNameToDisplay(string sUserID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			int iUserID = EventIDOf(sUserID);
+			return ConvertHtmlHexCodesToChars(GetFirstNameFromUserID(iUserID, userHash, responseBodyArrayList) + " "
+				+ GetLastNameFromUserID(iUserID, userHash, responseBodyArrayList), false).Trim();
+		}
+
+		//<summary>True if some account already has this Serf name.</summary>
+		public bool doesUserAlreadyExist(string sSerfName, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return IntOrZero(SelectScalarWithParameters("select count(*) from Users where SerfName = @SerfName", "@SerfName", sSerfName)) > 0;
+		}
+
+		//<summary>The CD (local drive) setting of the user named by userHash "ID".</summary>
+		public string GetCdInfo(Hashtable userHash)
+		{
+			if (userHash == null || !(userHash["ID"] is int)) return "";
+			return StringOrEmpty(SelectScalarWithParameters("select CD from Users where UserID = @UserID", "@UserID", (int)userHash["ID"]));
+		}
+
+		//<summary>A user's setting for one kind of automatic notification in a course (AutomaticNotifications); 0 (off) if never set.</summary>
+		public int GetAutomaticNotificationsSetting(int iSettingID, int iUserID, int iCourseID, Hashtable userHash)
+		{
+			return IntOrZero(SelectScalarWithParameters("select SettingValue from AutomaticNotifications where UserID = @UserID and CourseID = @CourseID and SettingID = @SettingID",
+				"@UserID", iUserID, "@CourseID", iCourseID, "@SettingID", iSettingID));
+		}
+
+		// ---------------- COURSES AND ROSTERS ----------------
+
+		public int GetInstructorIDofCourse(int iCourseID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return IntOrZero(SelectScalarWithParameters("select InstructorID from Courses where CourseID = @CourseID", "@CourseID", iCourseID));
+		}
+
+		public int GetSyllabusIDofCourse(int iCourseID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return IntOrZero(SelectScalarWithParameters("select SyllabusID from Courses where CourseID = @CourseID", "@CourseID", iCourseID));
+		}
+
+		public int GetTimeZoneForCourse(int iCourseID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return IntOrZero(SelectScalarWithParameters("select TimeZone from Courses where CourseID = @CourseID", "@CourseID", iCourseID));
+		}
+
+		//<summary>True if the user teaches the course as a team teacher (TeamTeaching).</summary>
+		public bool IsUserTeamTeacherInCourse(int iCourseID, int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return IntOrZero(SelectScalarWithParameters("select count(*) from TeamTeaching where CourseID = @CourseID and InstructorID = @InstructorID",
+				"@CourseID", iCourseID, "@InstructorID", iUserID)) > 0;
+		}
+
+		//<summary>A course as Serf names it: Prefix-Suffix-Sect-Term: Title.</summary>
+		public string GetCourseNameAndTitle(string sCourseID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			string sName = "";
+			using (SqlConnection connection = new SqlConnection(c.sSqlConnectionString))
+			{
+				try
+				{
+					connection.Open();
+					SqlCommand command = new SqlCommand("select Prefix, Suffix, Sect, Term, Title from Courses where CourseID = @CourseID", connection);
+					command.Parameters.AddWithValue("@CourseID", EventIDOf(sCourseID.Trim()));
+					using (SqlDataReader reader = command.ExecuteReader())
+					{
+						if (reader.Read())
+							sName = ConvertHtmlHexCodesToChars(((string)reader["Prefix"]).Trim() + "-" + ((string)reader["Suffix"]).Trim() + "-"
+								+ ((string)reader["Sect"]).Trim() + "-" + ((string)reader["Term"]).Trim() + ": " + ((string)reader["Title"]).Trim(), false);
+					}
+				}
+				catch (Exception e)
+				{
+					AppendToSerfMonitorTable(e.Message + " (name of course " + sCourseID + ")");
+				}
+			}
+			return sName;
+		}
+
+		public string GetFullNameOfCourse(int iCourseID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return GetCourseNameAndTitle(iCourseID.ToString(), userHash, responseBodyArrayList);
+		}
+
+		public string GetRosterTitle(string sRosterID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return ConvertHtmlHexCodesToChars(StringOrEmpty(SelectScalarWithParameters("select Title from RosterIndex where RosterID = @RosterID", "@RosterID", EventIDOf(sRosterID))), false);
+		}
+
+		//<summary>The RosterID of the roster with this title, as text; "" if there is none.</summary>
+		public string GetRosterIDfromTitle(string sTitle, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			Object oID = SelectScalarWithParameters("select RosterID from RosterIndex where Title = @Title", "@Title", ConvertCriticalCharsToHtmlHexCodes(sTitle));
+			return (oID == null) ? "" : oID.ToString();
+		}
+
+		// ---------------- SYLLABI AND EVENTS ----------------
+
+		public string GetSyllabusTitle(string sSyllabusID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return ConvertHtmlHexCodesToChars(StringOrEmpty(SelectScalarWithParameters("select Title from Syllabi where SyllabusID = @SyllabusID", "@SyllabusID", EventIDOf(sSyllabusID))), false);
+		}
+
+		//<summary>The position of an event in its syllabus (Events.Position); -1 if it is not there.</summary>
+		public int WhatSyllabusPositionIsThisEventID(int iSyllabusID, int iEventID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			Object oPosition = SelectScalarWithParameters("select Position from Events where SyllabusID = @SyllabusID and EventID = @EventID",
+				"@SyllabusID", iSyllabusID, "@EventID", iEventID);
+			return (oPosition == null) ? -1 : Convert.ToInt32(oPosition);
+		}
+
+		public string GetHeadingFromEventID(int iEventID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return ConvertHtmlHexCodesToChars(StringOrEmpty(SelectScalarWithParameters("select Heading from Events where EventID = @EventID", "@EventID", iEventID)), false);
+		}
+
+		public string GetHeadingOfSyllabusEvent(string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return GetHeadingFromEventID(EventIDOf(sEventID), userHash, responseBodyArrayList);
+		}
+
+		public int GetTypeOfSyllabusEvent(string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return IntOrZero(SelectScalarWithParameters("select Type from Events where EventID = @EventID", "@EventID", EventIDOf(sEventID)));
+		}
+
+		public int GetWeightOfSyllabusEvent(string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return IntOrZero(SelectScalarWithParameters("select Weight from Events where EventID = @EventID", "@EventID", EventIDOf(sEventID)));
+		}
+
+		public int GetGallerySettingOfSyllabusEvent(string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return IntOrZero(SelectScalarWithParameters("select Gallery from Events where EventID = @EventID", "@EventID", EventIDOf(sEventID)));
+		}
+
+		public int GetSyllabusIDofSyllabusEvent(string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return IntOrZero(SelectScalarWithParameters("select SyllabusID from Events where EventID = @EventID", "@EventID", EventIDOf(sEventID)));
+		}
+
+		//<summary>True if the syllabus tracks this event in the grade book (Events.Tracking 1, the Tracking checkbox).</summary>
+		public bool IsTrackingSetForEvent(string sEventID, int iSyllabusID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			return IntOrZero(SelectScalarWithParameters("select Tracking from Events where EventID = @EventID and SyllabusID = @SyllabusID",
+				"@EventID", EventIDOf(sEventID), "@SyllabusID", iSyllabusID)) == 1;
+		}
+
+		//<summary>The extension (without the dot) of the file a student last submitted for an event: the Records answer
+		//of a submitted file begins with the file's own name and c.FILENAMEDELIMITER.</summary>
+		public string GetOriginalFilenameExtensionForEvent(string sUserID, string sCourseID, string sSyllabusID, string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			string sExtension = "";
+			using (SqlConnection connection = new SqlConnection(c.sSqlConnectionString))
+			{
+				try
+				{
+					connection.Open();
+					SqlCommand command = new SqlCommand("select Answer from Records where UserID = @UserID and CourseID = @CourseID and SyllabusID = @SyllabusID and EventID = @EventID order by datalength(DateTime), DateTime", connection);
+					command.Parameters.AddWithValue("@UserID", EventIDOf(sUserID));
+					command.Parameters.AddWithValue("@CourseID", EventIDOf(sCourseID));
+					command.Parameters.AddWithValue("@SyllabusID", EventIDOf(sSyllabusID));
+					command.Parameters.AddWithValue("@EventID", EventIDOf(sEventID));
+					using (SqlDataReader reader = command.ExecuteReader())
+					{
+						while (reader.Read())
+						{
+							string sAnswer = (reader["Answer"] == DBNull.Value) ? "" : ConvertHtmlHexCodesToChars((string)reader["Answer"], false);
+							int iNameEnd = sAnswer.IndexOf(c.FILENAMEDELIMITER);
+							if (iNameEnd >= 0) sExtension = Path.GetExtension(sAnswer.Substring(0, iNameEnd)).TrimStart('.');
+						}
+					}
+				}
+				catch (Exception e)
+				{
+					AppendToSerfMonitorTable(e.Message + " (submitted file of event " + sEventID + ")");
+				}
+			}
+			return sExtension;
+		}
+
+		//<summary>Fills the ~~Name~~ placeholders of an embedded assignment's text with the values of the user who sees it:
+		//~~UserID~~, ~~Level~~, ~~CourseID~~, ~~SyllabusID~~, ~~RosterID~~, ~~EventID~~ and ~~InstructorID~~.</summary>
+		public string ReplaceEmbeddedAssignmentStringsInString(string s, string sUserID, string sLevel, string sCourseID, string sSyllabusID,
+			int iRosterID, string sEventID, int iInstructorID, int iUserID, int iLevel, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			if (s == null) return "";
+			return s.Replace("~~UserID~~", sUserID).Replace("~~Level~~", sLevel).Replace("~~CourseID~~", sCourseID)
+				.Replace("~~SyllabusID~~", sSyllabusID).Replace("~~RosterID~~", iRosterID.ToString()).Replace("~~EventID~~", sEventID)
+				.Replace("~~InstructorID~~", iInstructorID.ToString());
+		}
+	}
+}
