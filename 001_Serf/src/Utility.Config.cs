@@ -63,6 +63,7 @@ namespace Serf
 				}
 				if (c.sSerfDirectory != null && c.sSerfDirectory.Length > 0)
 				{
+					if (!Path.IsPathRooted(c.sSerfDirectory)) c.sSerfDirectory = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(sPath)), c.sSerfDirectory));
 					if (!c.sSerfDirectory.EndsWith("/") && !c.sSerfDirectory.EndsWith("\\")) c.sSerfDirectory += "/";
 					if (!settings.ContainsKey("sSerfWebDirectory")) c.sSerfWebDirectory = c.sSerfDirectory + "serfweb/";
 					if (!settings.ContainsKey("sSerfTextDirectory")) c.sSerfTextDirectory = c.sSerfDirectory + "serftext/";
