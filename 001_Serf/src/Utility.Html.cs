@@ -326,19 +326,29 @@ namespace Serf
             ConcludeHtmlTable(responseBodyArrayList, bCenter);
         }
 
+        //<summary> opens a field frame in the fill colour given
+        public void BeginHtmlColoredFieldFrame(bool bCenter, string sWidth, int iCellPadding, string sFillColor, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            BeginHtmlSizedTable(bCenter, 0, 0, iCellPadding, 0, sWidth, sFillColor, "", responseBodyArrayList);
+            responseBodyArrayList.Add("<tr><td>\r");
+        }
+
+        //<summary> closes the coloured field frame
+        public void ConcludeHtmlColoredFieldFrame(bool bCenter, ArrayList responseBodyArrayList)
+        {
+            ConcludeHtmlGenericFieldFrame(bCenter, responseBodyArrayList);
+        }
+
         //<summary> a radio button named sName with the value sValue, followed by its label
         public void AppendHtmlRadioButton(string sName, string sValue, bool bChecked, string sLabel, ArrayList responseBodyArrayList)
         {
             responseBodyArrayList.Add("<input type=\"radio\" name=\"" + sName + "\" value=\"" + sValue + "\"" + (bChecked ? " checked" : "") + "> " + sLabel + "<br>\r");
         }
 
-        //<summary> a check box named sName with the value sValue and its label; bLabelFirst puts the label before it
-        public void AppendHtmlCheckbox(string sName, string sValue, bool bChecked, string sLabel, bool bLabelFirst, ArrayList responseBodyArrayList)
+        //<summary> a check box named sName with the value sValue, followed by its label; bBreak ends the line after it
+        public void AppendHtmlCheckbox(string sName, string sValue, bool bChecked, string sLabel, bool bBreak, ArrayList responseBodyArrayList)
         {
-            string sBox = "<input type=\"checkbox\" name=\"" + sName + "\" value=\"" + sValue + "\"" + (bChecked ? " checked" : "") + ">";
-            if (sLabel == null) { sLabel = ""; }
-            if (bLabelFirst) { responseBodyArrayList.Add(sLabel + " " + sBox + "<br>\r"); }
-            else { responseBodyArrayList.Add(sBox + " " + sLabel + "<br>\r"); }
+            responseBodyArrayList.Add("<input type=\"checkbox\" name=\"" + sName + "\" value=\"" + sValue + "\"" + (bChecked ? " checked" : "") + "> " + (sLabel == null ? "" : sLabel) + (bBreak ? "<br>" : "") + "\r");
         }
 
         //<summary> a line break
@@ -369,11 +379,10 @@ namespace Serf
             responseBodyArrayList.Add(htmlString + "\r");
         }
 
-        //<summary> a submit button that posts back to sCommand, carrying the request's unique ID
+        //<summary> a submit button of a Serf control: it posts the key "UniqueID:Command", which the control reads as its command
         public void AppendHtmlSubmitButtonForPostback(string sLabel, bool bCenter, string sUniqueID, string sCommand, ArrayList responseBodyArrayList)
         {
-            AppendHtmlField(null, 3, "UniqueID", sUniqueID, 0, 0, false, responseBodyArrayList);
-            string htmlString = "<input type=\"submit\" name=\"" + sCommand + "\" value=\"" + (sLabel == null ? "" : sLabel.Replace("\"", "&quot;")) + "\">";
+            string htmlString = "<input type=\"submit\" name=\"" + sUniqueID + ":" + sCommand + "\" value=\"" + (sLabel == null ? "" : sLabel.Replace("\"", "&quot;")) + "\">";
             if (bCenter) { htmlString = "<center>" + htmlString + "</center>"; }
             responseBodyArrayList.Add(htmlString + "\r");
         }
@@ -396,14 +405,14 @@ namespace Serf
             responseBodyArrayList.Add("</form>" + (bCenter ? "</center>" : "") + "\r");
         }
 
-        //<summary> a text area named sName of iRows by iCols holding sText; bWrap wraps its lines
-        public void AppendHtmlTextArea(string sName, int iRows, int iCols, string sText, bool bWrap, bool bReadOnly, Hashtable userHash, ArrayList responseBodyArrayList)
+        //<summary> a text area named sName of iRows by iCols holding sText; bCenter centres it; bNoBreak (inside a table cell) leaves out the line break after it
+        public void AppendHtmlTextArea(string sName, int iRows, int iCols, string sText, bool bCenter, bool bNoBreak, Hashtable userHash, ArrayList responseBodyArrayList)
         {
-            string htmlString = "<textarea name=\"" + sName + "\" id=\"" + sName + "\" rows=\"" + iRows + "\" cols=\"" + iCols + "\"";
-            if (!bWrap) { htmlString = htmlString + " wrap=\"off\""; }
-            if (bReadOnly) { htmlString = htmlString + " readonly"; }
-            htmlString = htmlString + ">" + (sText == null ? "" : sText.Replace("</textarea", "&lt;/textarea")) + "</textarea>\r";
-            responseBodyArrayList.Add(htmlString);
+            string htmlString = "<textarea name=\"" + sName + "\" id=\"" + sName + "\" rows=\"" + iRows + "\" cols=\"" + iCols + "\">"
+                + (sText == null ? "" : sText.Replace("</textarea", "&lt;/textarea")) + "</textarea>";
+            if (bCenter) { htmlString = "<center>" + htmlString + "</center>"; }
+            else if (!bNoBreak) { htmlString = htmlString + "<br>"; }
+            responseBodyArrayList.Add(htmlString + "\r");
         }
 
         //<summary> opens a div of the style sheet class sClass
@@ -479,10 +488,9 @@ namespace Serf
             responseBodyArrayList.Add("</td></tr></table></center>\r");
         }
 
-        //<summary> the control panel for the user's type and the level now chosen: system (levels 1-2), instructor (3) or student (4-5); bSpaceBefore puts a spacer above it
+        //<summary> the control panel for the user's type and the level now chosen: system (levels 1-2), instructor (3) or student (4-5), with any customized panels; bSpaceBefore puts a spacer above it
         public void AppendHtmlOptionsForUserTypeAndLevel(bool bOptions, bool bSpaceBefore, Hashtable userHash, bool bCenter, ArrayList responseBodyArrayList)
         {
-            if (userHash.ContainsKey("SuppressDefaultControlPanel")) { return; }
             // nobody is logged on: there is no panel to show
             if (!(userHash["Type"] is int) || !(userHash["Level"] is int) || (int)userHash["Type"] < 1) { return; }
             int iUserType = (int)userHash["Type"];
@@ -491,13 +499,19 @@ namespace Serf
             if (iChosenLevel <= 2) { iDisplayType = 1; }
             else if (iChosenLevel == 3) { iDisplayType = 3; }
             if (bSpaceBefore) { AppendHtmlTransparentSpacer(7, userHash, responseBodyArrayList); }
-            AppendSystemInstructorOrStudentOptions(iDisplayType, iChosenLevel, iUserType, userHash, bCenter, responseBodyArrayList);
+
+            bool bDefault = !userHash.ContainsKey("SuppressDefaultControlPanel");
+            bool bDefaultBelow = ("" + userHash["PositionDefaultControlPanel"]) == "Below";
+            if (bDefault && !bDefaultBelow) { AppendSystemInstructorOrStudentOptions(iDisplayType, iChosenLevel, iUserType, userHash, bCenter, responseBodyArrayList); }
+            AppendHtmlCustomizedParts("ControlPanel", userHash, responseBodyArrayList);
+            if (bDefault && bDefaultBelow) { AppendSystemInstructorOrStudentOptions(iDisplayType, iChosenLevel, iUserType, userHash, bCenter, responseBodyArrayList); }
         }
 
-        //<summary> one dropdown menu whose options are rows of sTable: value sValueColumn, text built of up to four columns with the separators given
+        //<summary> one dropdown menu whose options are rows of sTable: value sValueColumn, text sPrefix and up to four columns with the separators given;
+        //<summary> the option whose sSelectColumn equals sSelectedValue is selected (when sSelectColumn names no column but sSelectedValue does, they are one more separator and column)
         public void AppendHtmlDropdownMenuFedFromTable(string sName, int iSize, string sTable, string sFirstText, string sFirstValue,
             string sValueColumn, string sWhere, string sPrefix, string sColumn1, string sSeparator1, string sColumn2, string sSeparator2,
-            string sColumn3, string sSeparator3, string sColumn4, string sOrderBy, string sSelectedValue, int iMaxTextLength,
+            string sColumn3, string sSeparator3, string sColumn4, string sSelectColumn, string sSelectedValue, int iMaxTextLength,
             Hashtable userHash, ArrayList responseBodyArrayList)
         {
             BeginHtmlDropdownMenu(sName, iSize, responseBodyArrayList);
@@ -508,12 +522,21 @@ namespace Serf
 
             string sSql = "select * from " + sTable;
             if (sWhere != null && sWhere.Length > 0) { sSql = sSql + " where " + sWhere; }
-            if (sOrderBy != null && sOrderBy.Length > 0) { sSql = sSql + " order by " + sOrderBy; }
             SqlDataReader reader = SubmitSqlExecuteReader(sSql, true, userHash);
             if (reader != null)
             {
-                string[] sColumns = { sColumn1, sColumn2, sColumn3, sColumn4 };
-                string[] sSeparators = { sSeparator1, sSeparator2, sSeparator3, "" };
+                ArrayList columnNames = new ArrayList();
+                for (int i = 0; i < reader.FieldCount; i++) { columnNames.Add(reader.GetName(i).ToLower()); }
+                bool bSelectColumn = sSelectColumn != null && columnNames.Contains(sSelectColumn.ToLower());
+                string sColumn5 = null;
+                string sSeparator4 = null;
+                if (!bSelectColumn && sSelectedValue != null && columnNames.Contains(sSelectedValue.ToLower()))
+                {
+                    sSeparator4 = sSelectColumn;
+                    sColumn5 = sSelectedValue;
+                }
+                string[] sColumns = { sColumn1, sColumn2, sColumn3, sColumn4, sColumn5 };
+                string[] sSeparators = { sSeparator1, sSeparator2, sSeparator3, sSeparator4 };
                 while (reader.Read())
                 {
                     string sValue = reader[sValueColumn].ToString();
@@ -525,7 +548,8 @@ namespace Serf
                         sText = sText + ConvertHtmlHexCodesToChars(reader[sColumns[i]].ToString(), false);
                     }
                     if (iMaxTextLength > 0 && sText.Length > iMaxTextLength) { sText = sText.Substring(0, iMaxTextLength); }
-                    AppendHtmlDropdownMenu(sValue, sText, sValue == sSelectedValue, responseBodyArrayList);
+                    bool bSelected = bSelectColumn && reader[sSelectColumn].ToString() == sSelectedValue;
+                    AppendHtmlDropdownMenu(sValue, sText, bSelected, responseBodyArrayList);
                 }
                 reader.Close();
             }
@@ -584,6 +608,238 @@ namespace Serf
         public void SuppressTrailerIfLogonSuppressStyleParmSaysTo(Hashtable userHash)
         {
             if (GetStyleValue("NoTrailerLogon", userHash).ToLower() == "yes") { SuppressDefaultTrailer(userHash); }
+        }
+
+        //<summary> opens an unordered list of the style sheet class sClass
+        public void BeginHtmlUnorderedListWithStyle(string sClass, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<ul class=\"" + sClass + "\">\r");
+        }
+
+        //<summary> closes the unordered list that BeginHtmlUnorderedListWithStyle opened
+        public void EndHtmlUnorderedListWithStyle(string sClass, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("</ul>\r");
+        }
+
+        //<summary> opens an ordered list of the style sheet class sClass
+        public void BeginHtmlOrderedListWithStyle(string sClass, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<ol class=\"" + sClass + "\">\r");
+        }
+
+        //<summary> closes the ordered list that BeginHtmlOrderedListWithStyle opened
+        public void EndHtmlOrderedListWithStyle(string sClass, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("</ol>\r");
+        }
+
+        //<summary> the headings of an affinity page: the group's title, then the label and title of what is open in it (a library, a discussion...)
+        public void AppendHtmlAffinityHeadingsWithStyle(int iAffinityID, string sLabel1, string sTitle1, string sLabel2, string sTitle2, string sClass, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            if (sTitle1 != null && sTitle1.Length > 0)
+            {
+                AppendHtmlHeadingWithStyle(sTitle1, 1, sClass, userHash, responseBodyArrayList);
+            }
+            if (sTitle2 != null && sTitle2.Length > 0)
+            {
+                AppendHtmlHeadingWithStyle((sLabel2 != null && sLabel2.Length > 0 ? sLabel2 + ": " : "") + sTitle2, 2, sClass, userHash, responseBodyArrayList);
+            }
+        }
+
+        //<summary> an empty block sWidth by sHeight pixels, inline (no centring)
+        public void AppendHtmlTransparentSpacerWidthHeightNoCenterTag(string sWidth, string sHeight, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<span style=\"display: inline-block; width: " + sWidth + "px; height: " + sHeight + "px\"></span>\r");
+        }
+
+        //<summary> a plain submit button (no styling of its own); bCenter centres it
+        public void AppendPlainHtmlSubmitButton(string sLabel, bool bCenter, ArrayList responseBodyArrayList)
+        {
+            AppendHtmlSubmitButton(sLabel, bCenter, responseBodyArrayList);
+        }
+
+        //<summary> a submit button that first saves the text editor's content and refuses to send an empty response
+        public void AppendHtmlSubmitButtonWithResponseLengthCheckForTinyMCE(string sLabel, bool bCenter, ArrayList responseBodyArrayList)
+        {
+            string htmlString = "<input type=\"submit\" value=\"" + (sLabel == null ? "" : sLabel.Replace("\"", "&quot;")) + "\""
+                + " onclick=\"if (typeof tinymce != 'undefined') { tinymce.triggerSave(); if (tinymce.activeEditor &amp;&amp; tinymce.activeEditor.getContent().length == 0) { return false; } } return true;\">";
+            if (bCenter) { htmlString = "<center>" + htmlString + "</center>"; }
+            responseBodyArrayList.Add(htmlString + "\r");
+        }
+
+        //<summary> a text area named sName, sWidth pixels wide and sRows high, edited with the simple (TinyMCE) text editor
+        public void AppendHtmlTextAreaUsingSimpleTextEditor(string sWidth, string sRows, string sName, string sText, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            Announcements announcements = new Announcements();
+            announcements.linkIncludesNeededForTextEditor(userHash, responseBodyArrayList);
+            responseBodyArrayList.Add("<textarea name=\"" + sName + "\" id=\"" + sName + "\" rows=\"" + sRows + "\" style=\"width: " + sWidth + "px\">"
+                + (sText == null ? "" : sText.Replace("</textarea", "&lt;/textarea")) + "</textarea>\r");
+            announcements.instantiateSimpleTextEditor(Convert.ToInt32(sWidth), sName, userHash, responseBodyArrayList);
+        }
+
+        //<summary> a link to the target sTarget on the page of sCommand, showing sText
+        public void AppendHtmlLinkToTarget(string sCommand, string sTarget, string sText, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<a href=\"" + c.sMyIPAddress + "/Default.aspx?" + sCommand + "#" + sTarget + "\">" + sText + "</a>\r");
+        }
+
+        //<summary> a target (anchor) named sTarget that links can jump to
+        public void AppendHtmlTarget(string sTarget, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<a name=\"" + sTarget + "\" id=\"" + sTarget + "\"></a>\r");
+        }
+
+        //<summary> a line break of the style sheet class sClass
+        public void AppendHtmlBreakWithClass(string sClass, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<br class=\"" + sClass + "\">\r");
+        }
+
+        //<summary> a horizontal divider: the style's LongDivider picture, with iSpace pixels above and below
+        public void AppendHtmlDivider(int iSpace, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            AppendHtmlTransparentSpacer(iSpace, userHash, responseBodyArrayList);
+            string sDivider = GetStyleValue("LongDivider", userHash);
+            if (sDivider.Length > 0 && sDivider.ToLower() != "none")
+            {
+                string htmlString = "<center><img src=\"" + (sDivider.IndexOf(':') < 0 ? c.sSerfWebDirectoryURL : "") + sDivider + "\" border=0";
+                string sWidth = GetStyleValue("LongDividerWidth", userHash);
+                string sHeight = GetStyleValue("LongDividerHeight", userHash);
+                if (sWidth.Length > 0) { htmlString = htmlString + " width=\"" + sWidth + "\""; }
+                if (sHeight.Length > 0) { htmlString = htmlString + " height=\"" + sHeight + "\""; }
+                htmlString = AppendAltTextTag(htmlString, "LongDividerAltText", userHash) + "></center>";
+                responseBodyArrayList.Add(htmlString + "\r");
+            }
+            else
+            {
+                responseBodyArrayList.Add("<hr>\r");
+            }
+            AppendHtmlTransparentSpacer(iSpace, userHash, responseBodyArrayList);
+        }
+
+        //<summary> an advisory for the author of an item (an error in what was authored), shown in a frame
+        public void AppendHtmlAuthorAdvisory(string sMessage, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<b>Author advisory:</b> " + sMessage, true, responseBodyArrayList);
+            ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
+        }
+
+        //<summary> opens a field frame that stretches to the width of the page
+        public void BeginHtmlElasticFieldFrame(bool bCenter, string sWidth, int iCellPadding, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            BeginHtmlGenericFieldFrame(bCenter, (sWidth == null || sWidth.Length == 0) ? "\"100%\"" : sWidth, iCellPadding, userHash, responseBodyArrayList);
+        }
+
+        //<summary> closes the elastic field frame
+        public void ConcludeHtmlElasticFieldFrame(bool bCenter, ArrayList responseBodyArrayList)
+        {
+            ConcludeHtmlGenericFieldFrame(bCenter, responseBodyArrayList);
+        }
+
+        //<summary> the text kept in the long strings table under sLongStringName; bFontColor colours it as the slot iColor says
+        public void AppendHtmlLongString(string sLongStringName, bool bFontColor, int iColor, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            string sText = GetSegmentsFromLongStringIntoString(sLongStringName, false, userHash, responseBodyArrayList);
+            AppendHtmlText("", iColor, userHash, ConvertHtmlHexCodesToChars(sText, false), bFontColor, responseBodyArrayList);
+        }
+
+        //<summary> a long string with the assignment strings embedded in it filled in for the user, course, syllabus and event given
+        public void AppendHtmlLongStringWithReplacementOfEmbeddedAssignmentStrings(string sLongStringName, bool bFontColor, int iColor,
+            string sActorID, string sActorLevel, string sCourseID, string sSyllabusID, int iRosterID, string sEventID, int iInstructorID,
+            int iID, int iLevel, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            string sText = ConvertHtmlHexCodesToChars(GetSegmentsFromLongStringIntoString(sLongStringName, false, userHash, responseBodyArrayList), false);
+            sText = ReplaceEmbeddedAssignmentStringsInString(sText, sActorID, sActorLevel, sCourseID, sSyllabusID, iRosterID, sEventID, iInstructorID, iID, iLevel, userHash, responseBodyArrayList);
+            AppendHtmlText("", iColor, userHash, sText, bFontColor, responseBodyArrayList);
+        }
+
+        //<summary> the rows of a data reader as a table: a heading row of column names, at most iMaxColumns columns
+        public void AppendHtmlDataReader(SqlDataReader reader, string sTitle, bool bCenter, int iMaxColumns, int iMaxStringsPerCell, bool bNumberRows, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            if (reader == null) { return; }
+            int iColumns = reader.FieldCount;
+            if (iMaxColumns > 0 && iColumns > iMaxColumns) { iColumns = iMaxColumns; }
+            BeginHtmlSizedTable(bCenter, 1, 0, 2, 0, "", GetStyleValue("FillColor1", userHash), "", responseBodyArrayList);
+            BeginHtmlTableRow(responseBodyArrayList);
+            if (bNumberRows) { CreateHtmlTableCell("<b>#</b>", true, responseBodyArrayList); }
+            for (int i = 0; i < iColumns; i++)
+            {
+                CreateHtmlTableCell("<b>" + reader.GetName(i) + "</b>", true, responseBodyArrayList);
+            }
+            ConcludeHtmlTableRow(responseBodyArrayList);
+            int iRow = 0;
+            while (reader.Read())
+            {
+                BeginHtmlTableRow(responseBodyArrayList);
+                if (bNumberRows) { CreateHtmlTableCell("" + (++iRow), false, responseBodyArrayList); }
+                for (int i = 0; i < iColumns; i++)
+                {
+                    CreateHtmlTableCell(reader.IsDBNull(i) ? "&nbsp;" : reader[i].ToString(), false, responseBodyArrayList);
+                }
+                ConcludeHtmlTableRow(responseBodyArrayList);
+            }
+            ConcludeHtmlTable(responseBodyArrayList, bCenter);
+        }
+
+        //<summary> the rows of a data table as a table: at most iMaxRows rows and iMaxColumns columns, with a heading row of column names when bColumnNames
+        public void AppendHtmlDataTable(DataTable dataTable, string sTitle, bool bCenter, int iMaxRows, int iMaxColumns, bool bColumnNames, string sClass, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            if (dataTable == null) { return; }
+            int iColumns = dataTable.Columns.Count;
+            if (iMaxColumns > 0 && iColumns > iMaxColumns) { iColumns = iMaxColumns; }
+            BeginHtmlSizedTable(bCenter, 1, 0, 2, 0, "", GetStyleValue("FillColor1", userHash), sClass, responseBodyArrayList);
+            if (bColumnNames)
+            {
+                BeginHtmlTableRow(responseBodyArrayList);
+                for (int i = 0; i < iColumns; i++)
+                {
+                    CreateHtmlTableCell("<b>" + dataTable.Columns[i].ColumnName + "</b>", true, responseBodyArrayList);
+                }
+                ConcludeHtmlTableRow(responseBodyArrayList);
+            }
+            for (int iRow = 0; iRow < dataTable.Rows.Count && (iMaxRows <= 0 || iRow < iMaxRows); iRow++)
+            {
+                BeginHtmlTableRow(responseBodyArrayList);
+                for (int i = 0; i < iColumns; i++)
+                {
+                    object o = dataTable.Rows[iRow][i];
+                    CreateHtmlTableCell((o == null || o == DBNull.Value) ? "&nbsp;" : o.ToString(), false, responseBodyArrayList);
+                }
+                ConcludeHtmlTableRow(responseBodyArrayList);
+            }
+            ConcludeHtmlTable(responseBodyArrayList, bCenter);
+        }
+
+        //<summary> a script that makes the page's form send files (multipart), for the upload forms of Serf's controls
+        public void appendHtmlWriteJavascriptMultipartFormScript(Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<script type=\"text/javascript\">\r"
+                + "if (document.forms.length > 0) { document.forms[0].encoding = \"multipart/form-data\"; document.forms[0].enctype = \"multipart/form-data\"; }\r"
+                + "</script>\r");
+        }
+
+        //<summary> a script that jumps to the target sBookmark once the page is shown
+        public void appendHtmlWriteJavascriptJumpToBookmarkScript(string sBookmark, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            responseBodyArrayList.Add("<script type=\"text/javascript\">\r"
+                + "window.location.hash = \"" + sBookmark + "\";\r"
+                + "</script>\r");
+        }
+
+        //<summary> the complete message shown when a command needs a course and the user has none chosen
+        public void DisplayCourseNotConnectedError(Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            AppendHtmlTotalFeedbackMessage("No Course Chosen", "You are not connected to a course right now.",
+                "Choose a course (Switch in the Courses options) and try again,", "or scroll down for other options.", "", userHash, responseBodyArrayList);
+        }
+
+        //<summary> the complete message shown when a command needs a syllabus and the user's course has none
+        public void DisplaySyllabusNotConnectedError(Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            AppendHtmlTotalFeedbackMessage("No Syllabus Connected", "You are not connected to a syllabus right now.",
+                "Choose a course that has a syllabus and try again,", "or scroll down for other options.", "", userHash, responseBodyArrayList);
         }
 
     }	// end of class
