@@ -106,6 +106,7 @@ namespace Serf
 
 				// ---------------- history of requests ----------------
 				case "ViewHistory": new History().displayViewHistoryForm(false, h, r); return;
+				case "ViewUsageReportsOnThisChannel": new History().displayViewHistoryForm(true, h, r); return; // "Get a Usage Report" (SystemRequest.cs): the history of the current course
 				case "viewHistory": new History().viewHistory(h, r); return;
 				case "viewHistoryOnThisChannel": new History().viewHistory(h, r); return; // its form carries the channel's CourseID
 				case "truncateHistory": new History().truncateHistory(h, r); return;
