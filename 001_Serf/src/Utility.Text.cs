@@ -284,7 +284,7 @@ namespace Serf
 			{
 				if (c.iTranslationKeyCount > 0) return;
 				int iRow = 0;
-				foreach (System.Reflection.FieldInfo field in typeof(c).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+				foreach (System.Reflection.FieldInfo field in typeof(Serf.c).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
 				{
 					if (!field.Name.StartsWith("TRANS_") || field.FieldType != typeof(int)) continue;
 					int iConstant = (int)field.GetValue(null);
