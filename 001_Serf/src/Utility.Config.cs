@@ -38,11 +38,29 @@ namespace Serf
 		//out the directories and URLs that follow from sSerfDirectory and sMyIPAddress unless the file sets them itself.</summary>
 		public void ReadConfigurationParameters()
 		{
-			if (c.bReadConfigurationParametersIsAlreadyUnderway) return;
-			c.bReadConfigurationParametersIsAlreadyUnderway = true;
-			try
+			lock (configLock)
 			{
 				string sPath = (c.sFilenameOfSerfConfig != null) ? c.sFilenameOfSerfConfig : DefaultPathToSerfConfig();
+				// A request that waited here while another read the file finds it read.
+				if (c.sFilenameOfSerfConfig != null && File.Exists(sPath) && c.dtDateTimeOfSerfConfig == File.GetLastWriteTime(sPath)) return;
+				c.bReadConfigurationParametersIsAlreadyUnderway = true;
+				try
+				{
+					ReadSerfConfigFileIntoSettings(sPath);
+				}
+				finally
+				{
+					c.bReadConfigurationParametersIsAlreadyUnderway = false;
+				}
+			}
+		}
+
+		static Object configLock = new Object();
+
+		void ReadSerfConfigFileIntoSettings(string sPath)
+		{
+			try
+			{
 				Hashtable settings = ReadSerfConfigFile(sPath);
 				foreach (DictionaryEntry setting in settings)
 				{
@@ -92,10 +110,6 @@ namespace Serf
 			catch (Exception e)
 			{
 				AppendToSerfMonitorTable("Serf.config could not be read: " + e.Message);
-			}
-			finally
-			{
-				c.bReadConfigurationParametersIsAlreadyUnderway = false;
 			}
 		}
 
