@@ -114,17 +114,16 @@ namespace Serf
                 if (IsStyleValueSet(sText)) { htmlString = htmlString + ConvertHtmlHexCodesToChars(sText, false); }
                 if (htmlString.Length > 0)
                 {
-                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<center><small>" + htmlString + "</small></center>", false, responseBodyArrayList);
+                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<small>" + htmlString + "</small>", false, responseBodyArrayList);
                 }
             }
         }
 
-        //<summary> starts the body of a page: Serf's style sheet, the style's own sheets and its screen, text and link colours
+        //<summary> starts the body of a page: the style's own style sheets and its screen, text and link colours
         public void BeginHtmlFile(ArrayList responseBodyArrayList, bool bStyleSheets, Hashtable userHash)
         {
             if (bStyleSheets)
             {
-                responseBodyArrayList.Add("<link rel=\"stylesheet\" href=\"" + c.sSerfWebDirectoryURL + "Serf.css\" type=\"text/css\">\r");
                 HtmlLinkInAnyStyleSheets(userHash, responseBodyArrayList);
             }
             string sStyle = "";
@@ -148,15 +147,25 @@ namespace Serf
             }
         }
 
-        //<summary> the menu bar: the style's default (unless suppressed) with any customized menu bars; iWhich 0 before logon, 1 after
+        //<summary> the menu bar: the style's default (unless suppressed) with any customized menu bars; iWhich 0 before logon, 1 after; the banner comes first when the style positions it above the menu bar
         public void AppendHtmlMenuBar(Hashtable userHash, int iWhich, ArrayList responseBodyArrayList)
         {
+            if (GetStyleValue("PositionBannerAboveMenubar", userHash).Trim().ToLower() == "yes")
+            {
+                AppendHtmlPartOfPage("Banner", iWhich, userHash, responseBodyArrayList);
+                userHash["BannerAboveMenuBarWritten"] = true;
+            }
             AppendHtmlPartOfPage("MenuBar", iWhich, userHash, responseBodyArrayList);
         }
 
-        //<summary> the banner: iWhich 0 the logon banner, 1 the course banner (unless suppressed), with any customized banners
+        //<summary> the banner: iWhich 0 the logon banner, 1 the course banner (unless suppressed), with any customized banners; nothing when the menu bar already put it above itself
         public void AppendHtmlBanner(Hashtable userHash, int iWhich, ArrayList responseBodyArrayList)
         {
+            if (userHash.ContainsKey("BannerAboveMenuBarWritten"))
+            {
+                userHash.Remove("BannerAboveMenuBarWritten");
+                return;
+            }
             AppendHtmlPartOfPage("Banner", iWhich, userHash, responseBodyArrayList);
         }
 
