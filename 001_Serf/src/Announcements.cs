@@ -9,7 +9,7 @@ namespace Serf
 	/// <summary>
 	/// Summary description for Announcements.
 	/// </summary>
-	public class Announcements : Utility 
+	public partial class Announcements : Utility 
 	{
 		public Announcements()
 		{

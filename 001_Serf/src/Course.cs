@@ -5,7 +5,7 @@ using System.Web;
 using System.Data.SqlClient;
 
 namespace Serf {
-public class Course : Utility {
+public partial class Course : Utility {
 
 public Course() {
 }

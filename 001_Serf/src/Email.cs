@@ -8,7 +8,7 @@ using System.Web;
 using System.Drawing;
 
 namespace Serf {
-    public class Email : Utility {
+    public partial class Email : Utility {
 
 	public Email() {
 	}

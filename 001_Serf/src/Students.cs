@@ -7,7 +7,7 @@ using System.Data.SqlClient;
 
 namespace Serf
 {
-public class Students : Utility
+public partial class Students : Utility
 {
 	public Students()
 	{

@@ -10,7 +10,7 @@ using System.Collections.Generic;
 
 namespace Serf
 {
-   public class Styles : Utility
+   public partial class Styles : Utility
    {
         public Styles()
         {}
