@@ -207,6 +207,11 @@ namespace Serf
 			int iUserType = states.isUserTrusted(userHash, true);
 			if (iUserType == 0)
 			{
+				//isUserTrusted writes the security check for an expired state; a browser with no state gets the logon page
+				if (responseBodyArrayList.Count == 0)
+				{
+					VirginRequest(false, userHash, responseBodyArrayList);
+				}
 				return;
 			}
 			long lToken = states.updateStateInfo(userHash, responseBodyArrayList);
