@@ -616,7 +616,6 @@ namespace Serf {
                     if (!isTableInitiated){
                         isTableInitiated=true;
                     }
-                    httpResponse.Flush();
                 }
             }
             if (isTableInitiated){

@@ -168,7 +168,8 @@ namespace Serf
 						index = nextAmpersandIndex + 1;
 					}
 					
-					// parse form input string
+					// parse form input string (index is borrowed for it and put back after)
+					int iFormStringIndex = index;
 					equalSignIndex   = moduleIDstr.IndexOf ('.');
 					userIDstr        = moduleIDstr.Substring(0, equalSignIndex) ;
 					
@@ -183,7 +184,7 @@ namespace Serf
 					index        = equalSignIndex + 1 ;
 					equalSignIndex    = moduleIDstr.IndexOf ('.', index);
 					partCounter = moduleIDstr.Substring (index, equalSignIndex - index) ;
-					index      = equalSignIndex + 1 ;
+					index      = iFormStringIndex ;
 
 					int parsedValue ;
 					if (!int.TryParse (userIDstr, out parsedValue) || !int.TryParse (courseIDstr, out parsedValue) ||

@@ -111,10 +111,10 @@ namespace Serf
 			Roster varRosterCommand = new Roster();
 			varRosterCommand.fillUserInfoArrayListsForRoster
 					(iRosterID,
-						varCourseDescriptorArrayList,
-						varFirstNameArrayList,
 						varLastNameArrayList,
+						varFirstNameArrayList,
 						varUserIDArrayList,
+						varCourseDescriptorArrayList,
 						varInvitedByArrayList,
 						varInvitedByGroupIDArrayList,
 						varAcceptedArrayList,
