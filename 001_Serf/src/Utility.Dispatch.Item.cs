@@ -80,6 +80,12 @@ namespace Serf
 			else if (sCommand.StartsWith("EditPoolAtItem")) item.editPoolStartingAtAnItem(userHash, responseBodyArrayList);
 			else if (sCommand.StartsWith("EditPoolItem")) item.editPoolItem(userHash, responseBodyArrayList);
 			else if (sCommand.StartsWith("InsertPoolItem")) item.displayInsertPoolItemForm(userHash, responseBodyArrayList);
+			else if (sCommand == "insertPoolItem") // the form of InsertPoolItem: an existing item into the pool after PoolPos
+			{
+				if (item.insertItemIntoPool(request["ItemID"], request["Weight"], request["Minutes"], request["Seconds"], request["CommentBox"], request["PoolPos"],
+					request["PoolID"], request["ModuleID"], request["Position"], request["EventID"], request["SyllabusID"], userHash, responseBodyArrayList))
+					item.editPool(request["PoolID"], request["PoolPos"], request["ModuleID"], request["Position"], request["EventID"], request["SyllabusID"], userHash, responseBodyArrayList);
+			}
 			else if (sCommand.StartsWith("MovePoolItem")) item.displayMovePoolItemForm(userHash, responseBodyArrayList);
 			else if (sCommand == "movePoolItem") item.movePoolItem(userHash, responseBodyArrayList);
 			else if (sCommand.StartsWith("DeletePoolItem")) item.deletePoolItem(userHash, responseBodyArrayList);
