@@ -123,12 +123,12 @@ namespace Serf
 			return GetItemsSqlInt("select Mode from Modules where ModuleID = @p0 and Section = 1", 0, iModuleID);
 		}
 
-		//<summary>title of one section of a module</summary>
+		//<summary>title of a section of a module, counted from 1 as the exam shows them (Modules row 1 holds the module-wide settings, so section 1 is row 2)</summary>
 		public String GetModuleSectionTitle(String sModuleID, int iSection, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
 			int iModuleID;
 			if (sModuleID == null || !int.TryParse(sModuleID.Trim(), out iModuleID)) return "";
-			return GetItemsSqlString("select Title from Modules where ModuleID = @p0 and Section = @p1", iModuleID, iSection);
+			return GetItemsSqlString("select Title from Modules where ModuleID = @p0 and Section = @p1", iModuleID, iSection + 1);
 		}
 
 		//<summary>how many times the user has taken this module at this event (highest retry recorded)</summary>
