@@ -140,5 +140,48 @@ namespace Serf
 			else if (sCommand.StartsWith("AjaxGradedLaunchResponse")) s.AjaxGradedLaunchResponse(h, (string)h["URL"], r);
 			else bHandled = false;
 		}
+
+		//<summary>
+		//The system area's commands for users who are not logged on: the ticket office's e-mail confirmation link
+		//(CRP.<passkey>), the remote CD-ROM setup and information requests, remote student creation, the demo course
+		//and jumpstart author requests (their forms, and the request keys that Serf.config names).
+		//</summary>
+		partial void DispatchVisitorCommands(String sCommand, Hashtable userHash, ArrayList responseBodyArrayList, ref bool bHandled)
+		{
+			SystemRequest s = new SystemRequest();
+			Hashtable h = userHash;
+			ArrayList r = responseBodyArrayList;
+			bHandled = true;
+
+			// machine-to-machine requests answer with bare text, their values in the query string
+			if (sCommand.StartsWith("RemoteCDsetup")) { s.RemoteCDsetup(h, (string)h["URL"], r); return; }
+			if (sCommand.StartsWith("RemoteCDinfo")) { s.RemoteCDinfo(h, (string)h["URL"], r); return; }
+			if (sCommand.StartsWith("RemoteStudentCreation")) { s.RemoteStudentCreation(h, (string)h["URL"], r); return; }
+
+			bool bRequestKey = c.hashRequestsRoster.ContainsKey(sCommand.ToLower()) || c.hashRequestsJumpstartAuthor.ContainsKey(sCommand.ToLower());
+			if (!sCommand.StartsWith("CRP.") && sCommand != "autoRequestLogon" && sCommand != "autoRequestInstructorJumpstart" && !bRequestKey)
+			{
+				bHandled = false;
+				return;
+			}
+			FillHashWithCriticalStyleValues(h);
+			FillHashWithStyleParameters(0, h, h, r);
+			if (sCommand.StartsWith("CRP."))
+			{
+				// success logs the new user on (or redirects); a failure leaves only its message, which gets a page around it
+				ArrayList messages = new ArrayList();
+				if (new TicketOffice().FinishTicketOfficeRegistering(sCommand.Substring(4), h, messages))
+				{
+					r.AddRange(messages);
+					return;
+				}
+				BeginHtmlFile(r, true, h);
+				r.AddRange(messages);
+				ConcludeHtmlFile(false, true, 14, h, r);
+			}
+			else if (sCommand == "autoRequestLogon") s.autoRequestLogon(h, r);
+			else if (sCommand == "autoRequestInstructorJumpstart") s.autoRequestInstructorJumpstart(h, r);
+			else s.handleRequestInUrl(h, r);
+		}
 	}
 }
