@@ -36,7 +36,13 @@ namespace Serf
 			else if (sCommand.StartsWith("PasteEvent")) syllabus.pasteEvent(userHash, responseBodyArrayList); // PasteEvent<EventID>
 			else if (sCommand == "AuthorModuleMenu") syllabus.displayAuthorModuleMenu(userHash, responseBodyArrayList); // posts editModule
 			// viewing the syllabus
-			else if (sCommand == "ViewSyllabus") syllabus.viewSyllabus(2, 0, null, false, false, false, false, userHash, responseBodyArrayList);
+			else if (sCommand == "ViewSyllabus" || sCommand == "ListSyllabus") syllabus.viewSyllabus(2, 0, null, false, false, false, false, userHash, responseBodyArrayList);
+			else if (sCommand == "BriefIndex") syllabus.viewSyllabus(3, 0, null, false, false, false, false, userHash, responseBodyArrayList);
+			else if (sCommand == "DetailedIndex") syllabus.viewSyllabus(4, 0, null, false, false, false, false, userHash, responseBodyArrayList);
+			else if (sCommand == "BriefEditIndex") syllabus.viewSyllabus(3, 0, null, true, false, false, false, userHash, responseBodyArrayList);
+			else if (sCommand == "DetailedEditIndex") syllabus.viewSyllabus(4, 0, null, true, false, false, false, userHash, responseBodyArrayList);
+			else if (sCommand.StartsWith("DoneEvent")) syllabus.doneEvent(userHash, responseBodyArrayList); // DoneEvent<EventID>:<line>, from the syllabus's tracking links
+			else if (sCommand.StartsWith("UndoEvent")) syllabus.undoEvent(userHash, responseBodyArrayList); // UndoEvent<EventID>:<line>
 			else if (sCommand.StartsWith("Event")) syllabus.viewEvent(userHash, responseBodyArrayList); // Event<position>, EventID<EventID>
 			else if (sCommand == "Preamble") syllabus.viewPreamble(userHash, responseBodyArrayList);
 			else if (sCommand == "SearchSyllabus") syllabus.displaySearchSyllabusForm(userHash, responseBodyArrayList); // posts searchSyllabus
@@ -82,6 +88,10 @@ namespace Serf
 			else if (sCommand == "EditPersonalCalendar") calendars.displayEditPersonalCalendarForm(userHash, responseBodyArrayList);
 			else if (sCommand.StartsWith("EditPersonalDate")) calendars.displayEditPersonalDateForm(userHash, responseBodyArrayList); // EditPersonalDate<DateID>
 			else bHandled = false;
+			// the syllabus views leave the options to their callers, as the other callers of viewSyllabus add them
+			if (bHandled && (sCommand == "ViewSyllabus" || sCommand == "ListSyllabus" || sCommand.EndsWith("Index") || sCommand.StartsWith("Event")
+				|| sCommand == "Preamble" || sCommand.StartsWith("DoneEvent") || sCommand.StartsWith("UndoEvent")))
+				AppendHtmlOptionsForUserTypeAndLevel(true, true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 		}
 	}
 }
