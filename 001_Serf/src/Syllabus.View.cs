@@ -311,8 +311,9 @@ namespace Serf
 					}
 				}
 
-				// tracking: the reader marks the event done, or takes that back
-				if ((int)trackings[i] == 1)
+				// tracking: the reader marks the event done, or takes that back (for portfolio, query and file
+				// assignments the box asks for a text box instead)
+				if ((int)trackings[i] == 1 && nType != 5 && nType != 9 && nType != 22)
 				{
 					object oDone = SubmitSyllabusSqlScalar("select count(*) from Records where UserID = @p0 and CourseID = @p1 and SyllabusID = @p2 and EventID = @p3",
 						nUserID, nCourse, nSyllabus, nEvent);
