@@ -2087,8 +2087,8 @@ namespace Serf {
             roster.fillUserInfoArrayListsForRoster(intRosterID, 
                     lastNameArrayList, firstNameArrayList, 
                     userIDArrayList, bShow2ndGenerationsArrayList, 
-                    beginningIndentArrayList, userTypeArrayList,
-                    emailArrayList,
+                    userTypeArrayList, emailArrayList,
+                    beginningIndentArrayList,
                     responseBodyArrayList, userHash);
 
             string sColCellColor = (string) userHash["FillColor2"];
@@ -2235,8 +2235,8 @@ namespace Serf {
             roster.fillUserInfoArrayListsForRoster(intRosterID, 
                     lastNameArrayList, firstNameArrayList, 
                     userIDArrayList, bShow2ndGenerationsArrayList, 
-                    beginningIndentArrayList, userTypeArrayList,
-                    emailArrayList, responseBodyArrayList, userHash);
+                    userTypeArrayList, emailArrayList,
+                    beginningIndentArrayList, responseBodyArrayList, userHash);
 
             for (int i = 0; i < userIDArrayList.Count; i++) {
 
