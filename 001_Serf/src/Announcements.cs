@@ -533,7 +533,7 @@ namespace Serf
             JavaDate nowDate = new JavaDate();
             int endingYear = nowDate.getYear() + 1900;
             int currentYear = 0;
-            for (int year = 2010; year < 2020; year++)
+            for (int year = 2010; year <= endingYear + 1; year++)
             {
                 currentYear = year;
                 bool bSelected = false;
@@ -593,7 +593,7 @@ namespace Serf
             nowDate = new JavaDate();
             endingYear = nowDate.getYear() + 1900;
             currentYear = 0;
-            for (int year = 2010; year < 2020; year++)
+            for (int year = 2010; year <= endingYear + 1; year++)
             {
                 currentYear = year;
                 bool bSelected = false;
@@ -1036,7 +1036,7 @@ namespace Serf
             int currentlyHighlightedSecond = thisJavaDate.getSeconds();
 
             int currentYear = 0;
-            for (int year = 2010; year < 2020; year++)
+            for (int year = 2010; year <= new JavaDate().getYear() + 1901; year++)
             {
                 currentYear = year;
                 bool bSelected = false;
@@ -1118,7 +1118,7 @@ namespace Serf
             currentlyHighlightedMinute = thisJavaDate.getMinutes();
             currentlyHighlightedSecond = thisJavaDate.getSeconds();
 
-            for (int year = 2010; year < 2020; year++)
+            for (int year = 2010; year <= new JavaDate().getYear() + 1901; year++)
             {
                 currentYear = year;
                 bool bSelected = false;
