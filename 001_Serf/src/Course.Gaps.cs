@@ -11,7 +11,6 @@ public void SortArrayListIntoArrayList(ArrayList unsortedArrayList,
 									   ArrayList sortedArrayList) {
 	ArrayList workArrayList = new ArrayList(unsortedArrayList);
 	workArrayList.Sort(StringComparer.OrdinalIgnoreCase);
-	sortedArrayList.Clear();
 	sortedArrayList.AddRange(workArrayList);
 }
 
