@@ -73,6 +73,7 @@ namespace Serf {
 						shrayThisRequest.Add("Level", iChosenLevel);
 						shrayThisRequest.Add("EmailGridControl", true);
 						shrayThisRequest.Add("HttpRequest", Context.Request);
+						shrayThisRequest.Add("HttpContext", Context);
 						JavaDate jdateNow = new JavaDate();
 						shrayThisRequest.Add("SessionBeginTime", jdateNow);
 						string sUniqueID = this.UniqueID; // ID of this control

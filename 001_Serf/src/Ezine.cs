@@ -175,6 +175,7 @@ if( ezineID.Equals("You must first set the path to the Serf.config file") )
                 h.Add("Level",iChosenLevel);
                 h.Add("SerfControl",true);        // used by logging
                 h.Add("HttpRequest",Context.Request);
+                h.Add("HttpContext",Context);
                 JavaDate dateSessionBeginTime = new JavaDate();
                 h.Add("SessionBeginTime",dateSessionBeginTime);
                 string sUniqueID = this.UniqueID;

@@ -57,6 +57,7 @@ namespace Serf {
 					Context.Response.ExpiresAbsolute = DateTime.Now;
 					shrayThisRequest.Add("ID", iUserID);
 					shrayThisRequest.Add("HttpRequest", Context.Request);
+					shrayThisRequest.Add("HttpContext", Context);
 					JavaDate jdateNow = new JavaDate();
 					shrayThisRequest.Add("SessionBeginTime", jdateNow);
 					string sUniqueID = this.UniqueID; // ID of this control

@@ -76,6 +76,7 @@ namespace Serf
 				
 				parameters.Add("ID",userID);
 				parameters.Add("HttpRequest",Context.Request);
+				parameters.Add("HttpContext",Context);
 				JavaDate now = new JavaDate();
 				parameters.Add("SessionBeginTime",now);
 				string uniqueID = this.UniqueID;

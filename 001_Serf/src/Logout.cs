@@ -43,6 +43,7 @@ namespace Serf {
 			shrayThisRequest.Add("HttpResponse", Context.Response);
 			shrayThisRequest.Remove("HttpRequest");
 			shrayThisRequest.Add("HttpRequest", Context.Request);
+			shrayThisRequest.Add("HttpContext", Context);
 			// Give a request counter to this session
 			int iCounter = ++Config.iRequestCounter;
 			shrayThisRequest.Add("RequestCounter", iCounter);

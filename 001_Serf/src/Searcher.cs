@@ -206,6 +206,7 @@ namespace Serf
 					parameters.Add("Level",level);
 					parameters.Add("SerfControl",true);
 					parameters.Add("HttpRequest",Context.Request);
+					parameters.Add("HttpContext",Context);
 					
 					JavaDate now = new JavaDate();
 					

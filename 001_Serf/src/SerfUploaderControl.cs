@@ -92,6 +92,7 @@ public class Uploader: Control, IPostBackEventHandler {
                     htStates.Add("Level", iChosenLevel);
                     htStates.Add("SerfControl", true);
                     htStates.Add("HttpRequest", Context.Request);
+                    htStates.Add("HttpContext", Context);
                     JavaDate javaSessionBeginDate = new JavaDate();
                     htStates.Add("SessionBeginTime", javaSessionBeginDate);
                     String sUniqueIDOfThisControl = UniqueID;

@@ -84,6 +84,7 @@ namespace Serf
 				parameters.Add("ID",userID);
 				parameters.Add("Type",userType);
 				parameters.Add("HttpRequest",Context.Request);
+				parameters.Add("HttpContext",Context);
 
 				JavaDate now = new JavaDate();
 				parameters.Add("SessionBeginTime",now);
