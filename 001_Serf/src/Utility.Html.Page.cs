@@ -200,14 +200,9 @@ namespace Serf
             CreateHtmlHeader(true, false, true, userHash, responseBodyArrayList);
         }
 
-        //<summary> the logon prompts (Name, Password and the logon button), posted to HomePage; a logon control opens its own form
+        //<summary> the logon prompts (Name, Password and the logon button), posted to HomePage; a logon control's button posts its page's form back to the control
         public void AppendHtmlLogonForm(bool bCenter, bool bThisIsLogonControl, Hashtable userHash, ArrayList responseBodyArrayList)
         {
-            if (bThisIsLogonControl)
-            {
-                BeginHtmlForm("post", bCenter, c.sMyIPAddress + "/Default.aspx?HomePage", responseBodyArrayList);
-            }
-
             string sAbove = GetStyleValue("AboveLogonPrompt", userHash);
             if (!IsStyleValueSet(sAbove)) { sAbove = GetTranslatedOrDefaultText(c.TRANS_LogonPrelude, userHash, responseBodyArrayList); }
             string sNamePrompt = GetStyleValue("LogonNamePrompt", userHash);
@@ -247,18 +242,14 @@ namespace Serf
             ConcludeHtmlTableRow(responseBodyArrayList);
             BeginHtmlTableRow(responseBodyArrayList);
             responseBodyArrayList.Add("<td colspan=\"2\" align=\"center\">\r");
-            AppendHtmlSubmitButton(ConvertHtmlHexCodesToChars(sButtonWord, false), 3, false, responseBodyArrayList);
+            if (bThisIsLogonControl) { AppendHtmlSubmitButtonForPostback(ConvertHtmlHexCodesToChars(sButtonWord, false), false, (string)userHash["UniqueID"], "HomePage", responseBodyArrayList); }
+            else { AppendHtmlSubmitButton(ConvertHtmlHexCodesToChars(sButtonWord, false), 3, false, responseBodyArrayList); }
             ConcludeHtmlTableCell(responseBodyArrayList);
             ConcludeHtmlTableRow(responseBodyArrayList);
             ConcludeHtmlTable(responseBodyArrayList, bCenter);
             if (IsStyleValueSet(sBelow))
             {
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, ConvertHtmlHexCodesToChars(sBelow, false), true, responseBodyArrayList);
-            }
-
-            if (bThisIsLogonControl)
-            {
-                ConcludeHtmlForm(bCenter, responseBodyArrayList);
             }
         }
 
