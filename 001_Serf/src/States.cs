@@ -347,8 +347,9 @@ namespace Serf
             ////// but update the state table with the user information.
             if (update_record)
             {
-                sExecString = "update " + tableName + " set DateTime = '" + t.ToString() + "', URL = '" + sSafeUrl + "', Token = '" + token_string + "', Type = " + iUserType +   
-                    ", Aim = " + iChosenLevel + ", Course = " + iCourse + ", Syllabus = " + iSyllabus + ", Event = " + iEvent + ", Calendar = " + iCalendar + ", Style = " + iStyle + " where ID = " + iUserID;
+                //update the row that the select found (by ID, or by this address), which now holds this user
+                sExecString = "update " + tableName + " set ID = " + iUserID + ", DateTime = '" + t.ToString() + "', URL = '" + sSafeUrl + "', Token = '" + token_string + "', Type = " + iUserType +   
+                    ", Aim = " + iChosenLevel + ", Course = " + iCourse + ", Syllabus = " + iSyllabus + ", Event = " + iEvent + ", Calendar = " + iCalendar + ", Style = " + iStyle + sExecString.Substring(sExecString.IndexOf(" where "));
             }
             else  //A new user or a visitor: insert                          
             {
