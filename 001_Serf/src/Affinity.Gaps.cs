@@ -12,6 +12,30 @@ namespace Serf
 	/// </summary>
 	public partial class Affinity : Utility
 	{
+		//<summary> Loads c's privilege lists, which the role privilege forms (Affinity.7.cs) list, from c's PRIVILEGE_ codes: "PRIVILEGE_CREATE_LIBRARY_IN_AFFINITY" is shown as "Create library in affinity".
+		static Affinity()
+		{
+			if (c.bPrivilegesTypeCodesAndNamesArraysLoaded || c.bAlreadyLoadingPrivilegesTypeCodesArrayList)
+				return;
+			c.bAlreadyLoadingPrivilegesTypeCodesArrayList = true;
+			SortedList privileges = new SortedList();
+			foreach (System.Reflection.FieldInfo field in typeof(Serf.c).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+			{
+				if (field.Name.StartsWith("PRIVILEGE_") && field.FieldType == typeof(int))
+				{
+					string sName = field.Name.Substring(10).Replace('_', ' ').ToLower();
+					privileges[(int)field.GetValue(null)] = sName.Substring(0, 1).ToUpper() + sName.Substring(1);
+				}
+			}
+			foreach (DictionaryEntry entry in privileges)
+			{
+				c.privilegesTypeCodesArrayList.Add(entry.Key);
+				c.privilegesNamesArrayList.Add(entry.Value);
+			}
+			c.bPrivilegesTypeCodesAndNamesArraysLoaded = true;
+			c.bAlreadyLoadingPrivilegesTypeCodesArrayList = false;
+		}
+
 		//<summary> Relative icon paths get the web directory prefixed (see DisplayCurrentAffinityGenericWhatToDoMenu).
 		public string sBellafenWebDirectoryURL { get { return c.sSerfWebDirectoryURL; } }
 
