@@ -6,7 +6,7 @@ namespace Serf
 {
 	//<summary>
 	//The syllabus as its readers see it, in the modes its callers ask for:
-	//2 from its start, 5 from a line (counted from 0), 6 its preamble, 7 the events a search finds
+	//1 all of it, 2 from the current class (the last class whose date has come), 5 from a line (counted from 0), 6 its preamble, 7 the events a search finds
 	//(alSearch: Category, Keyword, And1-3, Not1-3), 3 its brief index and 4 its detailed index
 	//(bIndexLinksToEditor: the index leads to the syllabus editor), 9 the rows of the indexing
 	//utility (bIndexingRows) or of the type indexing wizard (bTypeIndexingRows).
@@ -179,13 +179,24 @@ namespace Serf
 			const int syllabusLines = 20;
 			int nStart = 0;
 			if (iMode == 5) nStart = iPosition;
+			if (iMode == 2)
+			{
+				long lNow = new JavaDate().getTime();
+				int iClass = 0;
+				for (int i = 0; i < nEvents; i++)
+					if ((int)types[i] == 2)
+					{
+						iClass++;
+						if (iClass <= classDates.Count && (long)classDates[iClass - 1] <= lNow) nStart = i;
+					}
+			}
 			if (nStart < 0) nStart = 0;
 			if (nStart > nEvents) nStart = nEvents;
 			int nEnd = nStart + syllabusLines;
-			if (iMode == 6 || iMode == 7 || nEnd > nEvents) nEnd = nEvents;
+			if (iMode == 1 || iMode == 6 || iMode == 7 || nEnd > nEvents) nEnd = nEvents;
 
 			BeginHtmlDivAsClass("syllabus_viewer", responseBodyArrayList);
-			AppendHtmlHeading((iMode == 6) ? "Preamble" : (iMode == 7) ? "Search Results" : "Syllabus", true, false, 2, userHash, responseBodyArrayList);
+			AppendHtmlHeading((iMode == 6) ? "Preamble" : (iMode == 7) ? "Search Results" : (iMode == 2) ? "Current Class" : "Syllabus", true, false, 2, userHash, responseBodyArrayList);
 			AppendHtmlHeading(sSyllabusTitle, true, true, 0, userHash, responseBodyArrayList);
 			if (iMode == 2 || iMode == 5)
 			{

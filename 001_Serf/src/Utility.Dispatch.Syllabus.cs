@@ -36,7 +36,8 @@ namespace Serf
 			else if (sCommand.StartsWith("PasteEvent")) syllabus.pasteEvent(userHash, responseBodyArrayList); // PasteEvent<EventID>
 			else if (sCommand == "AuthorModuleMenu") syllabus.displayAuthorModuleMenu(userHash, responseBodyArrayList); // posts editModule
 			// viewing the syllabus
-			else if (sCommand == "ViewSyllabus" || sCommand == "ListSyllabus") syllabus.viewSyllabus(2, 0, null, false, false, false, false, userHash, responseBodyArrayList);
+			else if (sCommand == "ViewSyllabus" || sCommand == "ListSyllabus") syllabus.viewSyllabus(1, 0, null, false, false, false, false, userHash, responseBodyArrayList); // the complete syllabus
+			else if (sCommand == "CurrentClass") syllabus.viewSyllabus(2, 0, null, false, false, false, false, userHash, responseBodyArrayList);
 			else if (sCommand == "BriefIndex") syllabus.viewSyllabus(3, 0, null, false, false, false, false, userHash, responseBodyArrayList);
 			else if (sCommand == "DetailedIndex") syllabus.viewSyllabus(4, 0, null, false, false, false, false, userHash, responseBodyArrayList);
 			else if (sCommand == "BriefEditIndex") syllabus.viewSyllabus(3, 0, null, true, false, false, false, userHash, responseBodyArrayList);
@@ -89,7 +90,7 @@ namespace Serf
 			else if (sCommand.StartsWith("EditPersonalDate")) calendars.displayEditPersonalDateForm(userHash, responseBodyArrayList); // EditPersonalDate<DateID>
 			else bHandled = false;
 			// the syllabus views leave the options to their callers, as the other callers of viewSyllabus add them
-			if (bHandled && (sCommand == "ViewSyllabus" || sCommand == "ListSyllabus" || sCommand.EndsWith("Index") || sCommand.StartsWith("Event")
+			if (bHandled && (sCommand == "ViewSyllabus" || sCommand == "ListSyllabus" || sCommand == "CurrentClass" || sCommand.EndsWith("Index") || sCommand.StartsWith("Event")
 				|| sCommand == "Preamble" || sCommand.StartsWith("DoneEvent") || sCommand.StartsWith("UndoEvent")))
 				AppendHtmlOptionsForUserTypeAndLevel(true, true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 		}
