@@ -46,6 +46,21 @@ public sealed class SerfSite : IDisposable
 		};
 	}
 
+	// a browser of its own: a client with its own cookies
+	public HttpClient NewBrowser() =>
+		new(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(Url) };
+
+	// posts a form to Default.aspx?command and returns the page
+	public static async Task<string> Post(HttpClient browser, string command, params (string, string)[] fields)
+	{
+		var form = new FormUrlEncodedContent(fields.Select(f => new KeyValuePair<string, string>(f.Item1, f.Item2)));
+		var answer = await browser.PostAsync("Default.aspx?" + command, form);
+		return await answer.Content.ReadAsStringAsync();
+	}
+
+	public static Task<string> LogOn(HttpClient browser, string name, string password) =>
+		Post(browser, "HomePage", ("Name", name), ("Password", password));
+
 	static int[] FreePorts(int count)
 	{
 		var listeners = Enumerable.Range(0, count).Select(_ => new TcpListener(IPAddress.Loopback, 0)).ToList();
