@@ -797,7 +797,7 @@ public void RegisterWithEmailVerification ( Hashtable userHash,
         {
         sSalt = "";
         sqlQuery =
-            "select Salt from Users where SerfName = '" +
+            "select Password from Users where SerfName = '" +
             ConvertCriticalCharsToHtmlHexCodes ( sSerfName ) +
             "' and email = '" +
             ConvertCriticalCharsToHtmlHexCodes ( sSerfEmail ) +
@@ -1633,7 +1633,7 @@ public void RegisterDirectlyWithNoEmailVerification ( Hashtable userHash,
         {
         String sSalt = "";
         sqlQuery =
-            "select Salt from Users where SerfName = '" +
+            "select Password from Users where SerfName = '" +
             ConvertCriticalCharsToHtmlHexCodes ( sSerfName ) +
             "' and email = '" +
             ConvertCriticalCharsToHtmlHexCodes ( sSerfEmail ) +
