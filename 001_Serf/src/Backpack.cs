@@ -2078,7 +2078,7 @@ namespace Serf
                 int lastPeriod = sCommand.LastIndexOf(".");
                 if (lastPeriod > secondPeriod)
                 {
-                    sFileExtn = sCommand.Substring(lastPeriod + 1);
+                    sFileExtn = sCommand.Substring(lastPeriod);
                 }
                 if (sFileExtn.Length == 0)
                 {
@@ -2087,8 +2087,8 @@ namespace Serf
 
                 WebServerRequest wsrObj = new WebServerRequest();
 
-                wsrObj.serveLocalFile((string)userHash["Command"],
-                    sFileExtn, "", userHash, responseBodyArrayList);
+                wsrObj.serveLocalFile(sPath,
+                    sFileExtn, Path.GetFileNameWithoutExtension(ReplaceBackslashWithForwardSlash(sPath)), userHash, responseBodyArrayList);
 
                 responseBodyArrayList.Clear();
                 return;
