@@ -83,6 +83,7 @@ namespace Serf
 				
 				parameters.Add("ID",userID);
 				parameters.Add("Type",userType);
+				parameters.Add("Course",course);
 				parameters.Add("HttpRequest",Context.Request);
 				parameters.Add("HttpContext",Context);
 
