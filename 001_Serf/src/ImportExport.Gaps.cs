@@ -661,6 +661,14 @@ namespace Serf
 					}
 					values[j] = sValue;
 				}
+				int iType = names.IndexOf("Type");
+				int iHeading = names.IndexOf("Heading");
+				if ((sTable.CompareTo("Events") == 0) && (iType != -1) && (iHeading != -1)
+					&& (",19,20,28,29,".IndexOf("," + ((string)values[iType]).Trim() + ",") != -1))
+				{
+					// a module event's heading is its ModuleID
+					values[iHeading] = TranslateOldValueIntoNewValue(((string)values[iHeading]).Trim(), oldIDArrayList2, newIDArrayList2);
+				}
 				if (iParameter43 != -1)
 				{
 					int iFeedback = names.IndexOf("Feedback");
@@ -721,8 +729,10 @@ namespace Serf
 		}
 
 		//<summary>
-		//Reads an exported syllabus (its events, up to the first object exported with it) into the Events table
-		//of the new syllabus. Returns "" when it worked, otherwise what went wrong.
+		//Reads an exported syllabus into the Events table of the new syllabus. With bUseNoExistingPools the
+		//exams, modules, pools, items and diagnoses exported with it are made anew (as importModule does);
+		//with bUsePoolOption3 only the modules are made anew, on the same pools; otherwise the events keep
+		//naming the same modules. Returns "" when it worked, otherwise what went wrong.
 		//</summary>
 		public string importSyllabusFromArrayListIntoTable(int iSyllabusID, string sInstructor, bool bUseNoExistingPools, bool bUsePoolOption3,
 			ArrayList syllabusLines, Hashtable userHash, ArrayList responseBodyArrayList)
@@ -732,23 +742,111 @@ namespace Serf
 			{
 				return "The file holds no exported syllabus.";
 			}
-			ArrayList eventLines = new ArrayList();
+			// the file's sections: the syllabus first, then each object exported with it
+			ArrayList sectionArrayList = new ArrayList();
+			ArrayList currentSection = null;
 			for (int i = iStart; i < syllabusLines.Count; i++)
 			{
 				string sLine = (string)syllabusLines[i];
-				if ((i > iStart) && (sLine.ToLower().IndexOf("serf exported") != -1))
+				if (sLine.ToLower().IndexOf("serf exported") != -1)
 				{
-					break;
+					currentSection = new ArrayList();
+					sectionArrayList.Add(currentSection);
 				}
-				eventLines.Add(sLine);
+				currentSection.Add(sLine);
 			}
 			ArrayList errorArrayList = new ArrayList();
-			if (!importFromArrayListIntoTable(iSyllabusID, false, true, false, eventLines, "Events", "Syllabus",
-				null, null, null, null, null, null, null, null, null, userHash, errorArrayList))
+			ArrayList moduleOldIDArrayList = new ArrayList();
+			ArrayList moduleNewIDArrayList = new ArrayList();
+			ArrayList poolOldIDArrayList = bUseNoExistingPools ? new ArrayList() : null;
+			ArrayList poolNewIDArrayList = bUseNoExistingPools ? new ArrayList() : null;
+			ArrayList itemOldIDArrayList = new ArrayList();
+			ArrayList itemNewIDArrayList = new ArrayList();
+			ArrayList diagnosisOldIDArrayList = new ArrayList();
+			ArrayList diagnosisNewIDArrayList = new ArrayList();
+			string sTimeCreated = new JavaDate().getTime().ToString();
+			int iOwnerID = Convert.ToInt32(sInstructor);
+			bool bImported = true;
+			for (int i = 1; (i < sectionArrayList.Count) && (bUseNoExistingPools || bUsePoolOption3) && bImported; i++)
+			{
+				ArrayList section = (ArrayList)sectionArrayList[i];
+				string sHeader = (string)section[0];
+				string sOldID = sHeader.Substring(sHeader.IndexOf("ID=") + 3).Split(' ')[0].Trim();
+				string sTitle = (section.Count > 2) ? ((string)section[2]).Substring(((string)section[2]).IndexOf("Title: ") + 7) : "";
+				if (sHeader.IndexOf("Module") != -1)
+				{
+					int iNewModuleID = GetIdentityForColumnInTable("ModuleIndex", "ModuleID", userHash, responseBodyArrayList);
+					ExecuteWithParameters("insert into ModuleIndex values (@ID, @Owner, @Type, @Time, @Title)", new SqlParameter("@ID", iNewModuleID),
+						new SqlParameter("@Owner", iOwnerID), new SqlParameter("@Type", Convert.ToInt32(sHeader.Substring(sHeader.IndexOf("Type=") + 5).Trim())),
+						new SqlParameter("@Time", sTimeCreated), new SqlParameter("@Title", ConvertCriticalCharsToHtmlHexCodes(sTitle)));
+					moduleOldIDArrayList.Add(sOldID);
+					moduleNewIDArrayList.Add(iNewModuleID.ToString());
+					bImported = importFromArrayListIntoTable(iNewModuleID, false, true, false, section, "Modules", "Module",
+						poolOldIDArrayList, poolNewIDArrayList, null, null, null, null, sTitle, null, null, userHash, errorArrayList);
+				}
+				else if ((sHeader.IndexOf("Pool") != -1) && bUseNoExistingPools && (poolOldIDArrayList.IndexOf(sOldID) != -1))
+				{
+					string sNewPoolID = (string)poolNewIDArrayList[poolOldIDArrayList.IndexOf(sOldID)];
+					ExecuteWithParameters("update PoolIndex set OwnerID = @Owner, Title = @Title where PoolID = @ID", new SqlParameter("@Owner", iOwnerID),
+						new SqlParameter("@Title", ConvertCriticalCharsToHtmlHexCodes(sTitle)), new SqlParameter("@ID", Convert.ToInt32(sNewPoolID)));
+					bImported = importFromArrayListIntoTable(Convert.ToInt32(sNewPoolID), false, true, false, section, "Pools", "Pool",
+						itemOldIDArrayList, itemNewIDArrayList, null, null, null, null, sTitle, null, null, userHash, errorArrayList);
+				}
+				else if ((sHeader.IndexOf("Item") != -1) && bUseNoExistingPools && (itemOldIDArrayList.IndexOf(sOldID) != -1))
+				{
+					string sNewItemID = (string)itemNewIDArrayList[itemOldIDArrayList.IndexOf(sOldID)];
+					ExecuteWithParameters("update ItemIndex set OwnerID = @Owner, Category = @Category, Title = @Title where ItemID = @ID", new SqlParameter("@Owner", iOwnerID),
+						new SqlParameter("@Category", Convert.ToInt32(sHeader.Substring(sHeader.IndexOf("Type=") + 5).Split(' ')[0])),
+						new SqlParameter("@Title", ConvertCriticalCharsToHtmlHexCodes(sTitle)), new SqlParameter("@ID", Convert.ToInt32(sNewItemID)));
+					bImported = importFromArrayListIntoTable(Convert.ToInt32(sNewItemID), false, true, false, section, "Items", "TestItem",
+						diagnosisOldIDArrayList, diagnosisNewIDArrayList, null, null, itemOldIDArrayList, itemNewIDArrayList, sTitle, null, null, userHash, errorArrayList);
+				}
+				else if ((sHeader.IndexOf("Diagnosis") != -1) && bUseNoExistingPools && (diagnosisOldIDArrayList.IndexOf(sOldID) != -1))
+				{
+					string sNewDiagnosisID = (string)diagnosisNewIDArrayList[diagnosisOldIDArrayList.IndexOf(sOldID)];
+					bImported = importFromArrayListIntoTable(Convert.ToInt32(sNewDiagnosisID), false, true, false, section, "Diagnoses", "Diagnosis",
+						null, null, null, null, null, null, "", sInstructor, sTimeCreated, userHash, errorArrayList);
+				}
+			}
+			if (!bImported || !importFromArrayListIntoTable(iSyllabusID, false, true, false, (ArrayList)sectionArrayList[0], "Events", "Syllabus",
+				null, null, moduleOldIDArrayList, moduleNewIDArrayList, null, null, null, null, null, userHash, errorArrayList))
 			{
 				return String.Join(" ", (string[])errorArrayList.ToArray(typeof(string)));
 			}
 			return "";
+		}
+
+		//<summary>importSyllabus (the Import a Syllabus form): a new syllabus with the posted owner and title, read from the posted file</summary>
+		public void importSyllabus(Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			HttpRequest request = (HttpRequest)userHash["HttpRequest"];
+			string sOwnerID = request["OwnerID"];
+			string sTitle = request["Title"];
+			string sUseExistingPools = request["UseExistingPools"];
+			HttpPostedFile postedFile = request.Files["ImportFrom"];
+			int iOwnerID;
+			ArrayList syllabusLines = new ArrayList();
+			if ((sTitle == null) || (sTitle.Trim().Length == 0) || !int.TryParse(sOwnerID, out iOwnerID) || (iOwnerID == 0)
+				|| (postedFile == null) || !getPostedFileIntoArrayList(postedFile, syllabusLines))
+			{
+				AppendHtmlTotalFeedbackMessage("Import a Syllabus", "A field was left blank on the Syllabus Import form.", "The syllabus cannot be imported.", "", "", userHash, responseBodyArrayList);
+				return;
+			}
+			int iSyllabusID = GetIdentityForColumnInTable("Syllabi", "SyllabusID", userHash, responseBodyArrayList);
+			ExecuteWithParameters("insert into Syllabi values (@ID, @Owner, @Title)", new SqlParameter("@ID", iSyllabusID),
+				new SqlParameter("@Owner", iOwnerID), new SqlParameter("@Title", ConvertCriticalCharsToHtmlHexCodes(sTitle)));
+			string sImportError = importSyllabusFromArrayListIntoTable(iSyllabusID, iOwnerID.ToString(), "No".Equals(sUseExistingPools), "3".Equals(sUseExistingPools),
+				syllabusLines, userHash, responseBodyArrayList);
+			if (sImportError.Length > 0)
+			{
+				ExecuteWithParameters("delete from Events where SyllabusID = @ID", new SqlParameter("@ID", iSyllabusID));
+				ExecuteWithParameters("delete from Syllabi where SyllabusID = @ID", new SqlParameter("@ID", iSyllabusID));
+				AppendHtmlTotalFeedbackMessage("Syllabus Not Imported", "An error occurred reading the imported syllabus data into the Events table.",
+					"The input file probably has been corrupted.", sImportError, "", userHash, responseBodyArrayList);
+				return;
+			}
+			AppendHtmlTotalFeedbackMessage("Import a Syllabus", "The syllabus named \"" + HttpUtility.HtmlEncode(sTitle) + "\"",
+				"has been imported into SyllabusID " + iSyllabusID + ".", "", "", userHash, responseBodyArrayList);
 		}
 	}
 }

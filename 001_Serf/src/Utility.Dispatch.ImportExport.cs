@@ -18,6 +18,7 @@ namespace Serf
 			if (sCommand == "ExportSyllabus") importExport.displayExportSyllabusForm(userHash, responseBodyArrayList);
 			else if (sCommand == "exportSyllabus") importExport.exportSpecificSyllabus(request["SyllabusID"], userHash, responseBodyArrayList);
 			else if (sCommand == "ImportSyllabus") importExport.displayImportSyllabusForm(userHash, responseBodyArrayList);
+			else if (sCommand == "importSyllabus") importExport.importSyllabus(userHash, responseBodyArrayList);
 			else if (sCommand == "ExportCalendar") importExport.displayExportCalendarForm(userHash, responseBodyArrayList);
 			else if (sCommand == "exportCalendar") importExport.exportCalendar(userHash, responseBodyArrayList);
 			else if (sCommand == "ImportCalendar") importExport.displayImportCalendarForm(userHash, responseBodyArrayList);
