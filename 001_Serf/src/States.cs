@@ -359,6 +359,7 @@ namespace Serf
            
 
             SubmitSQLExecuteNonQuery(sExecString, userHash);  //Submit the insert  (or update)  query
+            userHash["Token"] = lToken;
 
             return lToken;
 

@@ -236,7 +236,11 @@ namespace Serf
 				AppendHtmlTotalFeedbackMessage("Unknown Command",
 					"Serf does not know the command " + HttpUtility.HtmlEncode(sCommand) + ".",
 					"Please choose one of the options below.", "", "", userHash, responseBodyArrayList);
-				AppendHtmlOptionsForUserTypeAndLevel(true, true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
+			}
+			//a handler that saved the state again (a course switch) gave it a new token
+			if (userHash.ContainsKey("Token") && (long)userHash["Token"] != lToken)
+			{
+				SetTokenCookie((long)userHash["Token"], response);
 			}
 
 			//a handler that served a file itself has written everything
@@ -258,7 +262,7 @@ namespace Serf
 			HttpCookie tokenCookie = new HttpCookie("TOKEN", lToken.ToString());
 			if (!c.bRamCookies)
 				tokenCookie.Expires = DateTime.Now.Add(new System.TimeSpan(0, 0, c.iCookieTime, 0));
-			response.AppendCookie(tokenCookie);
+			response.SetCookie(tokenCookie);
 			response.ExpiresAbsolute = DateTime.Now;
 		}
 	}
