@@ -372,7 +372,7 @@ namespace Serf
         //<summary> a submit button labelled sLabel with a tab index
         public void AppendHtmlSubmitButton(string sLabel, int iTabIndex, bool bCenter, ArrayList responseBodyArrayList)
         {
-            string htmlString = "<input type=\"submit\" value=\"" + (sLabel == null ? "" : sLabel.Replace("\"", "&quot;")) + "\"";
+            string htmlString = "<input type=\"submit\" name=\"Submit\" value=\"" + (sLabel == null ? "" : sLabel.Replace("\"", "&quot;")) + "\"";
             if (iTabIndex > 0) { htmlString = htmlString + " tabindex=\"" + iTabIndex + "\""; }
             htmlString = htmlString + ">";
             if (bCenter) { htmlString = "<center>" + htmlString + "</center>"; }
