@@ -174,8 +174,8 @@ public class Library : Control, IPostBackEventHandler
       }
 
       int iUserID = 0;
-      short iType = 0;
-      short iChosenLevel = 0;
+      int iType = 0;
+      int iChosenLevel = 0;
       long lTime = 0;
       int iCourse = 0;
       int iSyllabus = 0;
@@ -351,6 +351,7 @@ public class Library : Control, IPostBackEventHandler
                   }
                   else if (sCommandFromForm.Equals("UploadToLibrary"))
                   {
+                     utility.appendHtmlWriteJavascriptMultipartFormScript(htStates, alPreludeBufferAndList);
                      affinity.DisplayUploadToLibraryMenu(true, htStates, alPreludeBufferAndList);
                   }
                   else if (sCommandFromForm.StartsWith("UploadToLibrary."))

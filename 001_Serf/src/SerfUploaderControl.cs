@@ -65,8 +65,8 @@ public class Uploader: Control, IPostBackEventHandler {
         htStates.Add("RBAL", alPreludeBufferAndList);
         
         int iUserID = 0;
-        short iType = 0;
-        short iChosenLevel = 0;
+        int iType = 0;
+        int iChosenLevel = 0;
         long lTime = 0;
         int iCourse = 0;
         int iSyllabus = 0;
