@@ -635,7 +635,7 @@ namespace Serf
 			int iMyUserType = (int) userHash["Type"];
 			int iMyUserID = (int) userHash["ID"];
 
-			bool bIsRosterCreator = thisRoster.mayThisUserAddToThisRoster (userHash, responseBodyArrayList);
+			bool bIsRosterCreator = !thisRoster.mayThisUserAddToThisRoster (userHash, responseBodyArrayList);
 			// When this returns early, displayCreateAddStudentToRosterForm still appends the
 			// options menu, so the page is not left empty.
 			if (!bIsRosterCreator)

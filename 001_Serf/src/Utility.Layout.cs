@@ -53,7 +53,7 @@ namespace Serf
 					sCustomForLevel = userHash["CustomAssistant" + sCustomizedParts[i]] as string;
 				if (sCustomForLevel != null && sCustomForLevel.Trim().Length > 0)
 					sCustom = sCustomForLevel;
-				if (sCustom == null || sCustom.Trim().Length == 0 || sCustom.Trim().ToLower() == "none")
+				if (sCustom == null || sCustom.Trim().Length == 0 || sCustom.Trim().ToLower() == "none" || sCustom.Trim() == "0")
 					continue;
 				if (!userHash.ContainsKey(sCustomizedParts[i] + "ArrayList"))
 					userHash[sCustomizedParts[i] + "ArrayList"] = new ArrayList();
