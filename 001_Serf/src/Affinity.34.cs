@@ -180,10 +180,13 @@ namespace Serf
 			{
 				Int32 iIssueID = (Int32)issuesToDelete[i];
 
-				// Lose the actual xml files in the file system
-				string sMyFile = c.sSerfEzineDirectory + "Ezine" + sEzineIDMarker + "/Issue" + iIssueID;
+				// Lose the actual files in the file system: one for each upload format (Affinity.29.cs)
+				foreach (string sFormat in new string[] { "Html", "Pdf", "PlainText" })
+				{
+				string sMyFile = c.sSerfEzineDirectory + "Ezine" + sEzineIDMarker + "/" + sFormat + "/Issue" + iIssueID;
 				if(File.Exists(sMyFile))
 					File.Delete(sMyFile);
+				}
 			}
 
 			// Alright, let's delete the folder from the database
@@ -465,10 +468,13 @@ namespace Serf
 				}
 			}
 
-			// Now, let's remove the physical file for this issue
-			string sMyFile = c.sSerfEzineDirectory + "Ezine" + iEzineIDToGo + "/Issue" + sIssueIDMarker;
+			// Now, let's remove the physical files for this issue, one for each upload format (Affinity.29.cs)
+			foreach (string sFormat in new string[] { "Html", "Pdf", "PlainText" })
+			{
+			string sMyFile = c.sSerfEzineDirectory + "Ezine" + iEzineIDToGo + "/" + sFormat + "/Issue" + sIssueIDMarker;
 			if(File.Exists(sMyFile))
 				File.Delete(sMyFile);
+			}
 
 			// The table of contents view is the default display, so just call it to finish off this operation.
 			ViewEzineTableOfContents(false, bThisIsEzineControl, userHash, responseBodyArrayList);		
