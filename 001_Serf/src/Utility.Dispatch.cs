@@ -229,7 +229,20 @@ namespace Serf
 
 			BeginHtmlFile(responseBodyArrayList, true, userHash);
 
-			if (!DispatchCommandToAreas(sCommand, userHash, responseBodyArrayList))
+			//the control panel's Change Levels links: a level at or below the highest one that the logon permits
+			int iChosenLevel = Array.IndexOf(new string[] { "ChangeLevelSystem", "ChangeLevelAdmin", "ChangeLevelInstructor", "ChangeLevelAssistant", "ChangeLevelStudent" }, sCommand) + 1;
+			if (iChosenLevel > 0)
+			{
+				if (iChosenLevel >= (int)userHash["Type"])
+				{
+					userHash["Level"] = iChosenLevel;
+					states.updateStateInfo(userHash, responseBodyArrayList);
+				}
+				AppendHtmlMenuBar(userHash, 1, responseBodyArrayList);
+				AppendHtmlBanner(userHash, 1, responseBodyArrayList);
+				AppendHtmlOptionsForUserTypeAndLevel(true, true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
+			}
+			else if (!DispatchCommandToAreas(sCommand, userHash, responseBodyArrayList))
 			{
 				AppendHtmlMenuBar(userHash, 1, responseBodyArrayList);
 				AppendHtmlBanner(userHash, 1, responseBodyArrayList);

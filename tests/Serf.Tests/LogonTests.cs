@@ -63,4 +63,14 @@ public class LogonTests(SerfSite site)
 		string html = await (await browser.PostAsync("Serf.axd?HomePage", form)).Content.ReadAsStringAsync();
 		Assert.Contains("Default.aspx?ListSystemStaff", html);
 	}
+
+	[Fact]
+	public async Task ChangeLevelShowsThatLevelsPanelWithinWhatTheLogonPermits()
+	{
+		var browser = site.NewBrowser();
+		await SerfSite.LogOn(browser, "SerfAdmin", "Serf");
+		string student = await browser.GetStringAsync("Default.aspx?ChangeLevelStudent");
+		Assert.DoesNotContain("ListSystemStaff", student);
+		Assert.Contains("ListSystemStaff", await browser.GetStringAsync("Default.aspx?ChangeLevelSystem"));
+	}
 }
