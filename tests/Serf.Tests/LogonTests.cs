@@ -72,5 +72,10 @@ public class LogonTests(SerfSite site)
 		string student = await browser.GetStringAsync("Default.aspx?ChangeLevelStudent");
 		Assert.DoesNotContain("ListSystemStaff", student);
 		Assert.Contains("ListSystemStaff", await browser.GetStringAsync("Default.aspx?ChangeLevelSystem"));
+
+		await SerfSite.Post(browser, "createInstructor", ("FirstName", "Lev"), ("LastName", "El"), ("SerfName", "lev"), ("Password", "pw"), ("Token", ""));
+		var instructor = site.NewBrowser();
+		await SerfSite.LogOn(instructor, "lev", "pw");
+		Assert.DoesNotContain("ListSystemStaff", await instructor.GetStringAsync("Default.aspx?ChangeLevelSystem"));
 	}
 }
