@@ -802,9 +802,9 @@ public void LogonResponse(int iCurrentStyle, Hashtable userHash,
             //
             // Display the syllabus to the portal user.
             //
-            // If sHomePageLayout is zero, the "normal" mechanism is used instead of Layouts.
+            // If sHomePageLayout is empty or zero, the "normal" mechanism is used instead of Layouts.
             //
-            if (sHomePageLayout != "0")
+            if (sHomePageLayout != "" && sHomePageLayout != "0")
                 {
                 Layouts oopsUi = new Layouts();
                 oopsUi.DisplayHtmlLayout(sHomePageLayout, 0, 0, userHash, responseBodyArrayList);
