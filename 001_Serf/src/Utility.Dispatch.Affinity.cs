@@ -55,7 +55,7 @@ namespace Serf
 				case "GiveAffinityRolePrivileges": a.displayGiveAffinityRolePrivilegesForm(h, r); return;
 				case "GiveSpecificAffinityRolePrivileges": a.displayGiveSpecificAffinityRolePrivilegesForm(h, r); return;
 				case "giveSpecificAffinityRolePrivileges": a.GiveSpecificAffinityRolePrivileges(h, r); return;
-				case "AssignAffinityRoles": a.displayAssignAffinityRolesForm(sArg.Length > 0 ? Convert.ToInt32(sArg) : 0, h, r); return;
+				case "AssignAffinityRoles": a.displayAssignAffinityRolesForm(0, h, r); return;
 				case "AssignAffinityRolesToUsers": a.AssignAffinityRolesToUsers(h, r); return;
 
 				// ---------------- groups (affinities) ----------------
