@@ -1,0 +1,188 @@
+using System.Net;
+using System.Text.RegularExpressions;
+
+namespace Serf.Tests;
+
+// Affinity clusters, groups, forums, libraries, e-mail, ezines and chat, through the program's own pages: SerfAdmin
+// makes an author (an instructor who owns the cluster) and two students on the author's course, creates the cluster
+// and a role "Member"; the author sets the cluster in the course's style, creates a group and gives one student the
+// Member role; the other student belongs to no group.
+[Collection("Serf")]
+public class AffinityTests(SerfSite site)
+{
+	// nginx's workers (another user when the tests run as root) keep a large form's body (the style editor's) in a file
+	// under the run folder, which Directory.CreateTempSubdirectory makes for its owner alone: others may pass through it
+	readonly bool runFolderOpen = SetRunFolderPassable(site.RunFolder);
+	static bool SetRunFolderPassable(string folder)
+	{
+		File.SetUnixFileMode(folder, File.GetUnixFileMode(folder) | UnixFileMode.GroupExecute | UnixFileMode.OtherExecute);
+		return true;
+	}
+
+	record Cluster(HttpClient Admin, HttpClient Author, HttpClient Member, HttpClient Outsider, string Tag, string GroupID, string MemberEmail);
+
+	// the page's text as a reader sees it: no tags, one space for each run of white space
+	static string Text(string page) =>
+		Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(page, "<(script|style).*?</\\1>", "", RegexOptions.Singleline), "<[^>]*>", " ")), "\\s+", " ");
+
+	static void Shows(string text, string page) => Assert.Contains(text, Text(page));
+	static void ShowsNot(string text, string page) => Assert.DoesNotContain(text, Text(page));
+
+	// the value of the option of select `name` whose text begins with `label`
+	static string Option(string page, string name, string label)
+	{
+		string select = Regex.Match(page, "<select name=\"" + name + "\".*?</select>", RegexOptions.Singleline).Value;
+		return Regex.Match(select, "<option value=\"(-?\\d+)\"[^>]*>\\s*" + Regex.Escape(label)).Groups[1].Value;
+	}
+
+	// the fields that a browser sends for the form posting to `action`, in the page's order: inputs (ticked boxes only),
+	// each select's chosen (or first) option and textareas; `fields` replace those of the same name or are added
+	static List<(string, string)> Fields(string page, string action, (string, string)[] fields)
+	{
+		string form = Regex.Match(page, "<form[^>]*action=\"[^\"]*\\?" + Regex.Escape(action) + "(#[^\"]*)?\"[^>]*>.*?</form>", RegexOptions.Singleline).Value;
+		Assert.True(form.Length > 0, "no form posting to " + action + " in\n" + page);
+		var sent = new List<(string, string)>();
+		foreach (Match m in Regex.Matches(form, "<input([^>]*)>|<select([^>]*)>(.*?)(?=</select>|</td>|<select|<input|<textarea)|<textarea([^>]*)>(.*?)</textarea>", RegexOptions.Singleline))
+		{
+			string attributes = m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Success ? m.Groups[2].Value : m.Groups[4].Value;
+			string name = Regex.Match(attributes, "name=\"([^\"]*)\"").Groups[1].Value, type = Regex.Match(attributes, "type=\"([^\"]*)\"").Groups[1].Value.ToLower();
+			if (name.Length == 0 || type is "submit" or "file" || (type is "checkbox" or "radio" && !attributes.Contains("checked")))
+				continue;
+			string value = m.Groups[1].Success ? Regex.Match(attributes, "value=\"([^\"]*)\"").Groups[1].Value
+				: m.Groups[2].Success ? Regex.Matches(m.Groups[3].Value, "<option value=\"([^\"]*)\"( selected)?").OrderByDescending(o => o.Groups[2].Success).Select(o => o.Groups[1].Value).FirstOrDefault() ?? ""
+				: m.Groups[5].Value;
+			sent.Add((name, WebUtility.HtmlDecode(value)));
+		}
+		foreach (var (name, value) in fields)
+		{
+			int i = sent.FindIndex(f => f.Item1 == name);
+			if (i >= 0) sent[i] = (name, value); else sent.Add((name, value));
+		}
+		return sent;
+	}
+
+	// posts the page's form for `action` as a browser does
+	static Task<string> Submit(HttpClient browser, string page, string action, params (string, string)[] fields)
+	{
+		return SerfSite.Post(browser, action, [.. Fields(page, action, fields)]);
+	}
+
+	// posts the page's multipart form for `action` with one file
+	static async Task<string> Upload(HttpClient browser, string page, string action, string fileField, string fileName, byte[] file, params (string, string)[] fields)
+	{
+		var content = new MultipartFormDataContent();
+		foreach (var (name, value) in Fields(page, action, fields))
+			content.Add(new StringContent(value), name);
+		content.Add(new ByteArrayContent(file), fileField, fileName);
+		return await (await browser.PostAsync("Default.aspx?" + action, content)).Content.ReadAsStringAsync();
+	}
+
+	// follows the page's link whose text begins with `text`
+	static Task<string> Follow(HttpClient browser, string page, string text)
+	{
+		string command = Regex.Match(page, "href=\"[^\"]*Default\\.aspx\\?([^\"#]*)[^\"]*\"[^>]*>\\s*" + Regex.Escape(text)).Groups[1].Value;
+		Assert.True(command.Length > 0, "no link " + text + " in\n" + page);
+		return browser.GetStringAsync("Default.aspx?" + command);
+	}
+
+	// the number after `command` in the page's first link to it ("EnterAffinity.12" gives 12)
+	static string LinkID(string page, string command) => Regex.Match(page, "Default\\.aspx\\?" + Regex.Escape(command) + "(\\d+)").Groups[1].Value;
+
+	// the name of the privilege box whose label begins with `label`
+	static string Privilege(string page, string label) =>
+		Regex.Match(page, "name=\"(\\d+)\" value=\"Yes\">\\s*</td>\\s*<td[^>]*>\\s*" + Regex.Escape(label)).Groups[1].Value;
+
+	static readonly string[] MemberPrivileges = ["Begin topic in affinity discussion", "Respond to topic in affinity discussion",
+		"List topics in affinity discussion", "Read topic in affinity discussion", "Search affinity discussions", "List contents of library",
+		"Download document from library", "Search affinity libraries", "List contents of ezine", "Download document from ezine", "View affinity email grid"];
+
+	// sets up the cluster "Cluster <tag>" with the group "Group <tag>" as described at the top
+	async Task<Cluster> NewCluster(string tag)
+	{
+		var admin = site.NewBrowser();
+		await SerfSite.LogOn(admin, "SerfAdmin", "Serf");
+		await SerfSite.Post(admin, "createInstructor", ("FirstName", "Ann"), ("LastName", "A" + tag), ("SerfName", tag + "a"), ("Password", "pw"), ("Token", ""));
+		await SerfSite.Post(admin, "createStudent", ("FirstName", "Mem"), ("LastName", "M" + tag), ("SerfName", tag + "m"), ("Password", "pw"), ("Token", ""));
+		await SerfSite.Post(admin, "createStudent", ("FirstName", "Out"), ("LastName", "O" + tag), ("SerfName", tag + "o"), ("Password", "pw"), ("Token", ""));
+		string owner = "A" + tag + ", Ann";
+		string cluster = await admin.GetStringAsync("Default.aspx?CreateAffinityCluster");
+		Shows("Affinity Cluster Created", await Submit(admin, cluster, "createAffinityCluster", ("Title", "Cluster " + tag), ("OwnerID", Option(cluster, "OwnerID", owner))));
+		foreach (string part in new[] { "Style", "Roster" })
+		{
+			string form = await admin.GetStringAsync("Default.aspx?Create" + part);
+			await Submit(admin, form, "create" + part, ("OwnerID", Option(form, "OwnerID", owner)), ("Title", part + " " + tag));
+		}
+		string course = await admin.GetStringAsync("Default.aspx?CreateCourse");
+		Shows("New Course Created", await Submit(admin, course, "createCourse", ("Prefix", "AFF"), ("Suffix", tag), ("Section", "1"), ("Term", "F26"),
+			("Title", "Gardening " + tag), ("Instructor", Option(course, "Instructor", owner)), ("Roster", Option(course, "Roster", "Roster " + tag)),
+			("Syllabus", "0"), ("Room", "0"), ("Calendar", "0"), ("TimeZone", "0"), ("Style", Option(course, "Style", "Style " + tag))));
+		foreach (string student in new[] { "M" + tag + ", Mem", "O" + tag + ", Out" })
+		{
+			string roster = await admin.GetStringAsync("Default.aspx?AddStudentToRoster");
+			Shows("Student Added to Roster", await Submit(admin, roster, "addStudentToRoster", ("UserID", Option(roster, "UserID", student))));
+		}
+
+		// the author picks the cluster in the affinity section of the course's style
+		var author = site.NewBrowser();
+		string home = await SerfSite.LogOn(author, tag + "a", "pw");
+		string style = await Follow(author, home, "Edit Style");
+		Shows("Style Changed", await Submit(author, style, "editStyle", ("AffinityCluster", Option(style, "AffinityCluster", "Cluster " + tag))));
+
+		// SerfAdmin adds the role Member to the cluster and gives it privileges
+		string roles = await Follow(admin, await admin.GetStringAsync("Default.aspx?AffinityClusters"), "Affinity Roles");
+		Shows("Affinity Role Created", await Submit(admin, await Follow(admin, roles, "Create a New Role"), "createAffinityRole", ("Title", "Member")));
+		string pick = await admin.GetStringAsync("Default.aspx?GiveAffinityRolePrivileges");
+		string give = await Submit(admin, pick, "GiveSpecificAffinityRolePrivileges", ("AffinityRoleID", Option(pick, "AffinityRoleID", "Member")));
+		Shows("Number of privileges assigned: " + MemberPrivileges.Length,
+			await Submit(admin, give, "giveSpecificAffinityRolePrivileges", [.. MemberPrivileges.Select(p => (Privilege(give, p), "Yes"))]));
+
+		// the author creates the group, enters it and gives the member the role Member
+		string manage = await Follow(author, home, "Affinities");
+		string created = await Submit(author, await Follow(author, manage, "Create a Group"), "createAffinity", ("Title", "Group " + tag));
+		Shows("Affinity Created", created);
+		string groupID = LinkID(created, "EnterAffinity.");
+		Shows("Welcome to the Group Named \"Group " + tag + "\"", await author.GetStringAsync("Default.aspx?EnterAffinity." + groupID));
+		string assign = await author.GetStringAsync("Default.aspx?AssignAffinityRoles");
+		string memberID = Regex.Match(assign, "--" + tag + "m\\s*</td>.*?name=\"cbr\\.(\\d+)\\.", RegexOptions.Singleline).Groups[1].Value;
+		Shows("Number of New Roles Assigned: 1", await Submit(author, assign, "AssignAffinityRolesToUsers", ("cbr." + memberID + "." + Option(pick, "AffinityRoleID", "Member"), "Yes")));
+
+		var member = site.NewBrowser();
+		await SerfSite.LogOn(member, tag + "m", "pw");
+		string email = tag + "m@example.org";
+		string register = await member.GetStringAsync("Default.aspx?RegisterEmail");
+		await Submit(member, register, "registerEmail", ("Email", email));
+		var outsider = site.NewBrowser();
+		await SerfSite.LogOn(outsider, tag + "o", "pw");
+		return new Cluster(admin, author, member, outsider, tag, groupID, email);
+	}
+
+	// the text of the mail that the local SMTP server logged
+	string SmtpLog() => File.ReadAllText(Path.Combine(site.RunFolder, "logs", "smtp.log"));
+
+	[Fact]
+	public async Task ClusterIsCreatedAndReconfigured()
+	{
+		var g = await NewCluster("af1");
+		string list = await g.Admin.GetStringAsync("Default.aspx?ListAffinityClusters");
+		Shows("Cluster af1", list);
+		string pick = await Follow(g.Admin, await g.Admin.GetStringAsync("Default.aspx?AffinityClusters"), "Reconfigure an Affinity Cluster");
+		string form = await Submit(g.Admin, pick, "reconfigureSpecificAffinityCluster", ("AffinityClusterID", Option(pick, "AffinityClusterID", "Cluster af1")));
+		Shows("Affinity Cluster Reconfigured", await Submit(g.Admin, form, "reconfigureAffinityCluster", ("Title", "Cluster af1 Roses")));
+		Shows("Cluster af1 Roses", await g.Admin.GetStringAsync("Default.aspx?ListAffinityClusters"));
+		Shows("cluster named Cluster af1 Roses", await g.Author.GetStringAsync("Default.aspx?ManageAffinity"));
+	}
+
+	[Fact]
+	public async Task MemberEntersTheGroupAndSeesWhatTheRoleAllows()
+	{
+		var g = await NewCluster("af2");
+		string roles = await g.Admin.GetStringAsync("Default.aspx?ListAffinityRoles");
+		foreach (string role in new[] { "Administrator", "Moderator", "Author", "Reader", "Member" })
+			Shows(role, roles);
+		string group = await Follow(g.Member, await SerfSite.LogOn(g.Member, "af2m", "pw"), "Affinities");
+		Shows("Welcome to the Group Named \"Group af2\"", group);
+		Shows("Enter a Discussion", group);
+		ShowsNot("Group Management", group);
+		Shows("does not have any groups that you can", await Follow(g.Outsider, await SerfSite.LogOn(g.Outsider, "af2o", "pw"), "Affinities"));
+	}
+}
