@@ -25,7 +25,7 @@ public class AffinityTests(SerfSite site)
 	static string Text(string page) =>
 		Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(page, "<(script|style).*?</\\1>", "", RegexOptions.Singleline), "<[^>]*>", " ")), "\\s+", " ");
 
-	static void Shows(string text, string page) => Assert.Contains(text, Text(page));
+	static void Shows(string text, string page) => Assert.True(Text(page).Contains(text), "no " + text + " in\n" + Text(page));
 	static void ShowsNot(string text, string page) => Assert.DoesNotContain(text, Text(page));
 
 	// the value of the option of select `name` whose text begins with `label`
@@ -67,13 +67,22 @@ public class AffinityTests(SerfSite site)
 		return SerfSite.Post(browser, action, [.. Fields(page, action, fields)]);
 	}
 
-	// posts the page's multipart form for `action` with one file
+	// posts the page's multipart form for `action` with one file, as a browser does (each part with its content type)
 	static async Task<string> Upload(HttpClient browser, string page, string action, string fileField, string fileName, byte[] file, params (string, string)[] fields)
 	{
 		var content = new MultipartFormDataContent();
 		foreach (var (name, value) in Fields(page, action, fields))
 			content.Add(new StringContent(value), name);
-		content.Add(new ByteArrayContent(file), fileField, fileName);
+		// a browser sends every file box of the form, the empty ones with no name and no bytes
+		string form = Regex.Match(page, "<form[^>]*action=\"[^\"]*\\?" + Regex.Escape(action) + "\".*?</form>", RegexOptions.Singleline).Value;
+		foreach (Match box in Regex.Matches(form, "<input name=\"([^\"]*)\" type=\"file\""))
+		{
+			bool chosen = box.Groups[1].Value == fileField;
+			var part = new ByteArrayContent(chosen ? file : []);
+			part.Headers.ContentDisposition = new("form-data") { Name = "\"" + box.Groups[1].Value + "\"", FileName = "\"" + (chosen ? fileName : "") + "\"" };
+			part.Headers.ContentType = new(chosen && fileName.EndsWith(".html") ? "text/html" : chosen && fileName.EndsWith(".txt") ? "text/plain" : "application/octet-stream");
+			content.Add(part);
+		}
 		return await (await browser.PostAsync("Default.aspx?" + action, content)).Content.ReadAsStringAsync();
 	}
 
@@ -81,7 +90,7 @@ public class AffinityTests(SerfSite site)
 	static Task<string> Follow(HttpClient browser, string page, string text)
 	{
 		string command = Regex.Match(page, "href=\"[^\"]*Default\\.aspx\\?([^\"#]*)[^\"]*\"[^>]*>\\s*" + Regex.Escape(text)).Groups[1].Value;
-		Assert.True(command.Length > 0, "no link " + text + " in\n" + page);
+		Assert.True(command.Length > 0, "no link " + text + " in\n" + Text(page));
 		return browser.GetStringAsync("Default.aspx?" + command);
 	}
 
@@ -151,6 +160,7 @@ public class AffinityTests(SerfSite site)
 		string email = tag + "m@example.org";
 		string register = await member.GetStringAsync("Default.aspx?RegisterEmail");
 		await Submit(member, register, "registerEmail", ("Email", email));
+		Shows("Welcome to the Group Named \"Group " + tag + "\"", await Follow(member, await SerfSite.LogOn(member, tag + "m", "pw"), "Affinities"));
 		var outsider = site.NewBrowser();
 		await SerfSite.LogOn(outsider, tag + "o", "pw");
 		return new Cluster(admin, author, member, outsider, tag, groupID, email);
@@ -184,5 +194,122 @@ public class AffinityTests(SerfSite site)
 		Shows("Enter a Discussion", group);
 		ShowsNot("Group Management", group);
 		Shows("does not have any groups that you can", await Follow(g.Outsider, await SerfSite.LogOn(g.Outsider, "af2o", "pw"), "Affinities"));
+	}
+
+	[Fact]
+	public async Task ForumTopicIsPostedRepliedReadSearchedRenamedAndDeleted()
+	{
+		var g = await NewCluster("af3");
+		string manage = await g.Author.GetStringAsync("Default.aspx?ManageAffinity");
+		Shows("New Discussion Forum Created", await Submit(g.Author, await Follow(g.Author, manage, "Create a Discussion"), "createAffinityDiscussion", ("Title", "Forum af3")));
+
+		// the member starts a topic, the author replies, the member reads the reply
+		// the group's only forum opens at once
+		string forum = await g.Member.GetStringAsync("Default.aspx?EnterAffinityDiscussions");
+		Shows("Discussion: Forum af3", forum);
+		Shows("When to prune roses? " + "Mem Maf3", await Submit(g.Member, await Follow(g.Member, forum, "Start a New Topic"), "createAffinityForumThread",
+			("Title", "When to prune roses?"), ("Text", "Late winter, before buds break.")));
+		await g.Author.GetStringAsync("Default.aspx?EnterAffinity." + g.GroupID);
+		string topic = await Follow(g.Author, await g.Author.GetStringAsync("Default.aspx?EnterAffinityDiscussions"), "When to prune roses?");
+		await Submit(g.Author, await Follow(g.Author, topic, "Reply"), "respondToForum", ("Text", "Also remove dead canes."));
+		Shows("Also remove dead canes.", await Follow(g.Member, await g.Member.GetStringAsync("Default.aspx?ListDiscussionTopics"), "When to prune roses?"));
+
+		string search = await Follow(g.Member, forum, "Search the Discussion");
+		Shows("Printed below are your search results", await Submit(g.Member, search, "searchDiscussion", ("Keyword", "canes")));
+		Shows("No messages matched", await Submit(g.Member, search, "searchDiscussion", ("Keyword", "tulips")));
+
+		// the author renames the forum, deletes the thread, then the forum
+		string rename = await Follow(g.Author, await Follow(g.Author, manage, "Rename a Discussion"), "Forum af3");
+		await Submit(g.Author, rename, "renameAffinityDiscussion", ("Title", "Forum af3 Shaping"));
+		Shows("Forum af3 Shaping", await g.Member.GetStringAsync("Default.aspx?EnterAffinityDiscussions"));
+		topic = await Follow(g.Author, await g.Author.GetStringAsync("Default.aspx?EnterAffinityDiscussions"), "When to prune roses?");
+		await Submit(g.Author, await Follow(g.Author, topic, "Delete Entire Thread"), "deleteThreadedForumMessage");
+		ShowsNot("When to prune roses?", await g.Member.GetStringAsync("Default.aspx?ListDiscussionTopics"));
+		await Submit(g.Author, await Follow(g.Author, await Follow(g.Author, manage, "Delete a Discussion"), "Forum af3 Shaping"), "deleteThreadedDiscussionForum");
+		ShowsNot("Forum af3", await g.Member.GetStringAsync("Default.aspx?EnterAffinityDiscussions"));
+	}
+
+	[Fact]
+	public async Task LibraryDocumentIsUploadedToAFolderDownloadedAndFound()
+	{
+		var g = await NewCluster("af4");
+		string manage = await g.Author.GetStringAsync("Default.aspx?ManageAffinity");
+		string created = await Submit(g.Author, await Follow(g.Author, manage, "Create a Library"), "createAffinityLibrary", ("Title", "Library af4"));
+		string library = await Follow(g.Author, created, "enter this library");
+		byte[] guide = "Prune roses in late winter.\nFeed them in spring.\n"u8.ToArray();
+		string folder = await Upload(g.Author, await Follow(g.Author, library, "Upload a New Document"), "uploadToNewLibraryFolder", "UploadedFile", "guide.txt", guide,
+			("FolderName", "Guides"), ("Title", "Pruning Guide"), ("Text", "A short guide to pruning."));
+		Shows("Guides Pruning Guide", folder);
+
+		string libraryID = LinkID(created, "EnterAffinityLibrary."), postID = LinkID(folder, "LibraryDownload");
+		Assert.Equal(guide, File.ReadAllBytes(Path.Combine(site.RunFolder, "site", "serflibrary", "Library" + libraryID, "Post" + postID)));
+		string contents = await g.Member.GetStringAsync("Default.aspx?EnterAffinityLibraries");
+		Shows("Library: Library af4", contents);
+		Assert.Equal(guide, await g.Member.GetByteArrayAsync("Default.aspx?LibraryDownload" + LinkID(contents, "LibraryDownload")));
+		string search = await Follow(g.Member, contents, "Search the Library");
+		Shows("Pruning Guide", await Submit(g.Member, search, "searchLibrary", ("Keyword", "pruning")));
+		ShowsNot("Pruning Guide", await Submit(g.Member, search, "searchLibrary", ("Keyword", "tulips")));
+	}
+
+	[Fact]
+	public async Task EmailGoesToSeveralMembersAndTheSettingsAreKept()
+	{
+		var g = await NewCluster("af5");
+		await Submit(g.Author, await g.Author.GetStringAsync("Default.aspx?RegisterEmail"), "registerEmail", ("Email", "af5a@example.org"));
+		string email = await Follow(g.Author, await g.Author.GetStringAsync("Default.aspx?EnterAffinity." + g.GroupID), "E-mail Services");
+		string several = await Follow(g.Author, email, "Send E-mail to Many Members");
+		Shows("Garden meeting", await Submit(g.Author, several, "affinityEmailSeveral", (g.MemberEmail, "Yes"), ("Subject", "Garden meeting af5"), ("Body", "Saturday at the rose garden.")));
+		Shows("Garden meeting af5", SmtpLog());
+		Assert.Contains(g.MemberEmail, SmtpLog());
+
+		// the three settings forms keep what the author chose (the discussion form has no link in this menu)
+		(string link, string command, string action, string field, string value)[] settings = [
+			("Privacy Settings", "AffinityHideFromEmailSettings", "affinityEmailSettings", "AffinityEmail", "1"),
+			(null, "AffinityDiscussionEmailToggle", "affinityDiscussionSettings", "AffinityDiscussViaEmail", "1"),
+			("Ezine Preferences", "AffinityEzineEmailSettings", "ezineEmailSettings", "EzineFormat", "2")];
+		foreach (var (link, command, action, field, value) in settings)
+		{
+			string form = link != null ? await Follow(g.Author, email, link) : await g.Author.GetStringAsync("Default.aspx?" + command);
+			await Submit(g.Author, form, action, (field, value));
+			Assert.Contains("name=\"" + field + "\" value=\"" + value + "\" checked", await g.Author.GetStringAsync("Default.aspx?" + command));
+		}
+	}
+
+	[Fact]
+	public async Task EzineIssueIsUploadedDownloadedAndSentToTheGroup()
+	{
+		var g = await NewCluster("af6");
+		string manage = await g.Author.GetStringAsync("Default.aspx?ManageAffinity");
+		string created = await Submit(g.Author, await Follow(g.Author, manage, "Create an Ezine"), "createAffinityEzine", ("Title", "Gazette af6"));
+		string ezine = await Follow(g.Author, created, "enter this ezine");
+		byte[] issue = "<html><body><h1>Rose Gazette</h1>Pruning season is here.</body></html>"u8.ToArray();
+		string folder = await Upload(g.Author, await Follow(g.Author, ezine, "Upload a New Issue"), "uploadToNewEzineFolder", "UploadedFileHtml", "issue.html", issue,
+			("FolderName", "2026 Issues"), ("Title", "Winter Issue"), ("Text", "Pruning season."));
+		Shows("2026 Issues Winter Issue", folder);
+
+		string contents = await g.Member.GetStringAsync("Default.aspx?EnterAffinityEzines");
+		Shows("Ezine: Gazette af6", contents);
+		Assert.Equal(issue, await g.Member.GetByteArrayAsync("Default.aspx?EzineDownload.Html." + LinkID(contents, "EzineDownload.Html.")));
+		string send = await Follow(g.Author, folder, "Distribute");
+		await Submit(g.Author, send, "sendEzineToAffinityGroup", ("Subject", "Gazette af6: Winter"), ("Body", "This month's issue."));
+		Shows("Gazette af6: Winter", SmtpLog());
+	}
+
+	[Fact]
+	public async Task GroupWelcomeIsEditedAndMembersSeeIt()
+	{
+		var g = await NewCluster("af7");
+		string pick = await Follow(g.Author, await g.Author.GetStringAsync("Default.aspx?ManageAffinity"), "Edit a Group's Welcome");
+		string form = await Submit(g.Author, pick, "EditThisAffinityWelcome", ("AffinityID", g.GroupID));
+		Shows("Affinity Welcome Was Updated", await Submit(g.Author, form, "editThisAffinityWelcome", ("WelcomeText", "<b>Welcome, rose lovers af7!</b>")));
+		Assert.Contains("<b>Welcome, rose lovers af7!</b>", await g.Member.GetStringAsync("Default.aspx?EnterAffinity." + g.GroupID));
+	}
+
+	[Fact]
+	public async Task ChatCommandOpensTheChannelsRoom()
+	{
+		var g = await NewCluster("af8");
+		Shows("RoseGarden Chatroom", await g.Member.GetStringAsync("Default.aspx?ChatRoseGarden"));
+		Shows("Chatroom Command Invalid", await g.Member.GetStringAsync("Default.aspx?Chat"));
 	}
 }
