@@ -1,0 +1,50 @@
+using static Serf.Tests.CourseSteps;
+
+namespace Serf.Tests;
+
+[Collection("Serf")]
+public class AnnouncementsTests(SerfSite site)
+{
+	[Fact]
+	public async Task AnnouncementIsPostedEditedAndSeenByTheStudent()
+	{
+		var admin = await Admin(site);
+		string ins = await NewUser(admin, "Instructor", "ctains"), stu = await NewUser(admin, "Student", "ctastu");
+		await NewCourse(admin, "CTANN", ins);
+		await Enrol(admin, stu);
+		var teacher = await LogOn(site, "ctains");
+		await EditStyle(site, teacher, ("HomePageLayout", "1"));
+		string id = AnnouncementID(await Announce(teacher, "<p>Lab 1 is <b>Monday</b> (ctann).</p>"), "Lab 1 is <b>Monday</b> (ctann).");
+		var edit = Form(await teacher.GetStringAsync("Default.aspx?EditAnnouncement.496." + id), "editAnnouncement", ("Message", "<p>Lab 1 moved to <b>Tuesday</b> (ctann).</p>"));
+		Assert.Contains("Lab 1 moved to <b>Tuesday</b> (ctann).", await SerfSite.Post(teacher, "editAnnouncement", edit));
+
+		string course = await SerfSite.LogOn(site.NewBrowser(), "ctastu", "ctastu");
+		Assert.Contains("Lab 1 moved to <b>Tuesday</b> (ctann).", course);
+		Assert.DoesNotContain("Monday</b> (ctann)", course);
+	}
+
+	[Fact]
+	public async Task WizardCopiesAnAnnouncementIntoAnotherCourse()
+	{
+		var admin = await Admin(site);
+		string ins = await NewUser(admin, "Instructor", "ctwins");
+		string from = await NewCourse(admin, "CTWZA", ins), to = await NewCourse(admin, "CTWZB", ins);
+		var teacher = await LogOn(site, "ctwins");
+		await teacher.GetStringAsync("Default.aspx?switchCourse." + from);
+		await Announce(teacher, "Bring goggles (ctwz).");
+		string wizard = await teacher.GetStringAsync("Default.aspx?AnnouncementsWizard");
+		Assert.Contains("Bring goggles (ctwz).", wizard);
+		Assert.Contains("copied 1 announcement", await SerfSite.Post(teacher, "announcementsWizard", Form(wizard, "announcementsWizard", ("CourseID", to))));
+		await teacher.GetStringAsync("Default.aspx?switchCourse." + to);
+		Assert.Contains("Bring goggles (ctwz).", await teacher.GetStringAsync("Default.aspx?AnnouncementsWizard"));
+	}
+
+	[Fact]
+	public async Task AnnouncementWithoutDateIsRefused()
+	{
+		var admin = await Admin(site);
+		await NewCourse(admin, "CTAND", await NewUser(admin, "Instructor", "ctdains"));
+		var teacher = await LogOn(site, "ctdains");
+		Assert.Contains("no date was entered", await SerfSite.Post(teacher, "insertAnnouncement", ("Category", "1"), ("StartYear", ""), ("Message", "x")));
+	}
+}
