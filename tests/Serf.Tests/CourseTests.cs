@@ -106,6 +106,7 @@ public class CourseTests(SerfSite site)
 		Assert.Contains("You left a field blank on the Roster page", await SerfSite.Post(admin, "addStudentToRoster", ("RosterID", "1"), ("UserID", "")));
 		Assert.Contains("A field was left blank on the team teaching form", await SerfSite.Post(admin, "addTeamTeacher", ("InstructorID", "")));
 		Assert.Contains("You left a field blank on the Assign a Teaching Assistant form", await SerfSite.Post(admin, "assignAssistantToRoster", ("AssistantID", "")));
+		Assert.Contains("because the registration form was blank", await SerfSite.Post(admin, "registerEmail", ("Email", "")));
 	}
 
 	[Fact]
@@ -121,6 +122,17 @@ public class CourseTests(SerfSite site)
 		string courses = await student.GetStringAsync("Default.aspx?SwitchCourse");
 		Assert.Contains("CTMINE-1-1-F26", courses);
 		Assert.DoesNotContain("CTOTHER", courses);
+	}
+
+	[Fact]
+	public async Task StudentMayNotEditTheCourseStyleNorItsRoster()
+	{
+		var admin = await Admin(site);
+		await NewCourse(admin, "CTNOT", await NewUser(admin, "Instructor", "ctnins"));
+		await Enrol(admin, await NewUser(admin, "Student", "ctnstu"));
+		var student = await LogOn(site, "ctnstu");
+		Assert.Contains("Style Access Denied", await student.GetStringAsync("Default.aspx?EditStyle"));
+		Assert.Contains("You are not authorized to add students", await student.GetStringAsync("Default.aspx?AddStudentToRoster"));
 	}
 
 	[Fact]
