@@ -54,6 +54,9 @@ namespace Serf
 			// styles
 			dropIndexIfItExists ( "styles", "styles_index", errorReportArrayList, userHash, responseBodyArrayList );
 		
+			// modulestatus
+			dropIndexIfItExists ( "modulestatus", "modulestatus", errorReportArrayList, userHash, responseBodyArrayList );
+		
 			// modules
 			dropIndexIfItExists ( "modules", "modules", errorReportArrayList, userHash, responseBodyArrayList );
 			

@@ -32,6 +32,10 @@ sealed class Database {
 	static readonly Regex NumberThenKeyword = new Regex(@"\b(\d+)(order|and|or)\b", I);
 	// a text column in create/alter table: compared without regard to case, as SQL Server's default collation does
 	static readonly Regex TextColumn = new Regex(@"((?:\w+|\[[^\]]*\])\s+(?:n?varchar|n?char|n?text)\b(?:\s*\(\s*-?\d+\s*\))?)", I);
+	// indexes: SQL Server names an index within its table (often after the table itself) and knows CLUSTERED;
+	// SQLite names indexes beside tables, so an index is named "table.index" here, as DROP INDEX table.index names it
+	static readonly Regex CreateIndex = new Regex(@"^\s*create\s+(unique\s+)?(?:(?:non)?clustered\s+)?index\s+(\w+)\s+on\s+(\w+)", I);
+	static readonly Regex DropIndex = new Regex(@"^\s*drop\s+index\s+(\w+)\s*\.\s*(\w+)", I);
 
 	readonly SqliteConnection connection;
 	readonly object gate = new object();
@@ -92,6 +96,8 @@ sealed class Database {
 	static string Rewrite(string sql) {
 		sql = ColLength.Replace(sql, m => "(SELECT serf_typelen(type) FROM pragma_table_info('" + m.Groups[1].Value +
 			"') WHERE name = '" + m.Groups[2].Value + "' COLLATE NOCASE)");
+		sql = CreateIndex.Replace(sql, "CREATE $1INDEX \"$3.$2\" ON $3");
+		sql = DropIndex.Replace(sql, "DROP INDEX \"$1.$2\"");
 		bool definition = TableDefinition.IsMatch(sql);
 		var output = new StringBuilder();
 		int i = 0;
