@@ -142,6 +142,26 @@ public class SystemTests(SerfSite site)
 		await LogOnAs("forgot1", "found");
 	}
 
+	[Fact]
+	public async Task ResetLinkServesItsOwnUserOnceWithMatchingPasswords()
+	{
+		var admin = await Admin();
+		await Create(admin, "Student", "Re", "Set", "reset1", "lost");
+		await SerfSite.Post(await LogOnAs("reset1", "lost"), "registerEmail", ("Email", "reset1@example.org"));
+		var visitor = site.NewBrowser();
+		await SerfSite.Post(visitor, "ResetPassword", ("Email", "reset1@example.org"));
+		string form = await visitor.GetStringAsync(await MailedLink("reset1@example.org"));
+		string key = Regex.Match(form, "name=\"SaltyKey\" id=\"SaltyKey\" value=\"([^\"]*)\"").Groups[1].Value;
+		Task<string> change(string name, string password1, string password2) => SerfSite.Post(visitor, "changeForgottenPassword",
+			("Password1", password1), ("Password2", password2), ("SerfName", name), ("SaltyKey", key));
+		Assert.Contains("did not match", await change("reset1", "a", "b"));
+		Assert.Contains("Credentials do not permit this action", await change("SerfAdmin", "x", "x"));
+		Assert.Contains("Password Changed", await change("reset1", "c", "c"));
+		Assert.Contains("Credentials do not permit this action", await change("reset1", "d", "d"));
+		await LogOnAs("reset1", "c");
+		await LogOnAs("SerfAdmin", "Serf");
+	}
+
 	// the reset link of the last message to an address, from the local SMTP server's log
 	async Task<string> MailedLink(string address)
 	{
