@@ -281,7 +281,8 @@ namespace Serf
 			return iSetting;
 		}
 
-		//<summary>a test item's parameters: "Type" (its category) and, for each element code (Parameter), the text of its first element</summary>
+		//<summary>a test item's parameters: "Type" (its category), for a true/false item "CorrectAnswer" (its answer prompt, element 5),
+		//"TrueFeedback" and "FalseFeedback" (elements 6 and 7), and for each element code (Parameter) the text of its first element</summary>
 		public void getTestItemParametersIntoHash(String sItemID, Hashtable hashTestItemParameters, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
 			int iItemID;
@@ -299,8 +300,12 @@ namespace Serf
 					while (dr.Read())
 					{
 						int iParameter = (int)dr["Parameter"];
+						String sText = dr["Text"].ToString().Trim();
 						if (!hashTestItemParameters.ContainsKey(iParameter))
-							hashTestItemParameters[iParameter] = dr["Text"].ToString().Trim();
+							hashTestItemParameters[iParameter] = sText;
+						if (iParameter == 5) hashTestItemParameters["CorrectAnswer"] = sText;
+						else if (iParameter == 6) hashTestItemParameters["TrueFeedback"] = sText;
+						else if (iParameter == 7) hashTestItemParameters["FalseFeedback"] = sText;
 					}
 					dr.Close();
 				}
