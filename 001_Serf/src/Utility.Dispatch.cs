@@ -229,14 +229,31 @@ namespace Serf
 
 			BeginHtmlFile(responseBodyArrayList, true, userHash);
 
-			if (!DispatchCommandToAreas(sCommand, userHash, responseBodyArrayList))
+			//the control panel's Change Levels links: a level at or below the highest one that the logon permits
+			int iChosenLevel = Array.IndexOf(new string[] { "ChangeLevelSystem", "ChangeLevelAdmin", "ChangeLevelInstructor", "ChangeLevelAssistant", "ChangeLevelStudent" }, sCommand) + 1;
+			if (iChosenLevel > 0)
+			{
+				if (iChosenLevel >= (int)userHash["Type"])
+				{
+					userHash["Level"] = iChosenLevel;
+					states.updateStateInfo(userHash, responseBodyArrayList);
+				}
+				AppendHtmlMenuBar(userHash, 1, responseBodyArrayList);
+				AppendHtmlBanner(userHash, 1, responseBodyArrayList);
+				AppendHtmlOptionsForUserTypeAndLevel(true, true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
+			}
+			else if (!DispatchCommandToAreas(sCommand, userHash, responseBodyArrayList))
 			{
 				AppendHtmlMenuBar(userHash, 1, responseBodyArrayList);
 				AppendHtmlBanner(userHash, 1, responseBodyArrayList);
 				AppendHtmlTotalFeedbackMessage("Unknown Command",
 					"Serf does not know the command " + HttpUtility.HtmlEncode(sCommand) + ".",
 					"Please choose one of the options below.", "", "", userHash, responseBodyArrayList);
-				AppendHtmlOptionsForUserTypeAndLevel(true, true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
+			}
+			//a handler that saved the state again (a course switch) gave it a new token
+			if (userHash.ContainsKey("Token") && (long)userHash["Token"] != lToken)
+			{
+				SetTokenCookie((long)userHash["Token"], response);
 			}
 
 			//a handler that served a file itself has written everything
@@ -258,7 +275,7 @@ namespace Serf
 			HttpCookie tokenCookie = new HttpCookie("TOKEN", lToken.ToString());
 			if (!c.bRamCookies)
 				tokenCookie.Expires = DateTime.Now.Add(new System.TimeSpan(0, 0, c.iCookieTime, 0));
-			response.AppendCookie(tokenCookie);
+			response.SetCookie(tokenCookie);
 			response.ExpiresAbsolute = DateTime.Now;
 		}
 	}
