@@ -829,7 +829,7 @@ namespace Serf
 						}
 						overallTitle = GetTranslatedOrDefaultText(c.TRANS_ItemTrue, userHash, responseBodyArrayList);
 						if (hasStyleSheet) BeginHtmlDivAsClass("true_button", responseBodyArrayList);
-						AppendHtmlRadioButton("Answer", overallTitle, radioButtonSetting, overallTitle, responseBodyArrayList);
+						AppendHtmlRadioButton("Answer", "True", radioButtonSetting, overallTitle, responseBodyArrayList);
 						if (hasStyleSheet) ConcludeHtmlDiv("true_button", responseBodyArrayList);
 						radioButtonSetting = false;
 						if (iPurpose == c.DISPLAYforSURVEY_REVIEW && sResponseToDisplay.Equals("False"))
@@ -838,7 +838,7 @@ namespace Serf
 						}
 						overallTitle = GetTranslatedOrDefaultText(c.TRANS_ItemFalse, userHash, responseBodyArrayList);
 						if (hasStyleSheet) BeginHtmlDivAsClass("false_button", responseBodyArrayList);
-						AppendHtmlRadioButton("Answer", overallTitle, radioButtonSetting, overallTitle, responseBodyArrayList);
+						AppendHtmlRadioButton("Answer", "False", radioButtonSetting, overallTitle, responseBodyArrayList);
 						if (hasStyleSheet) ConcludeHtmlDiv("false_button", responseBodyArrayList);
 						bAnswerButtonDefined = true;
 						if (!hasStyleSheet)
