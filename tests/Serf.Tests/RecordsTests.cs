@@ -323,12 +323,12 @@ static class Pages
 		return await (await browser.PostAsync("Default.aspx?" + action, form)).Content.ReadAsStringAsync();
 	}
 
-	// the value of the first option of a menu whose text starts with text
+	// the value of the first option of a menu whose text contains text
 	public static string OptionValue(string page, string menu, string text)
 	{
 		int at = page.IndexOf("name=\"" + menu + "\"");
 		Assert.True(at >= 0, "no menu " + menu);
-		var m = Regex.Match(page[at..page.IndexOf("</select>", at)], "<option value=\"([^\"]*)\"[^>]*>" + Regex.Escape(WebUtility.HtmlEncode(text).Replace("&quot;", "\"")));
+		var m = Regex.Match(page[at..page.IndexOf("</select>", at)], "<option value=\"([^\"]*)\"[^>]*>[^<]*" + Regex.Escape(WebUtility.HtmlEncode(text).Replace("&quot;", "\"")));
 		Assert.True(m.Success, "no option " + text + " in " + menu);
 		return m.Groups[1].Value;
 	}
