@@ -219,11 +219,9 @@ static class CourseSteps
 		return [.. fields, .. values.Where(v => !fields.Any(f => f.Item1 == v.Item1))];
 	}
 
-	// edits the style of the browser's course through its Edit Style form. The form's post is larger than nginx keeps in
-	// memory, so its workers (user nobody) write it under RUN/nginx/temp: the run folder (made 0700) is opened to them first.
+	// edits the style of the browser's course through its Edit Style form
 	public static async Task<string> EditStyle(SerfSite site, HttpClient browser, params (string, string)[] values)
 	{
-		File.SetUnixFileMode(site.RunFolder, (UnixFileMode)0b111_101_101);
 		return await SerfSite.Post(browser, "editStyle", Form(await browser.GetStringAsync("Default.aspx?EditStyle"), "editStyle", values));
 	}
 

@@ -20,6 +20,8 @@ public sealed class SerfSite : IDisposable
 		string root = AppContext.BaseDirectory;
 		while (!File.Exists(Path.Combine(root, "start.sh"))) root = Path.GetDirectoryName(root);
 		int[] ports = FreePorts(4);
+		// open to nginx's workers (user nobody), which keep large posts in RUN/nginx/temp
+		File.SetUnixFileMode(RunFolder, (UnixFileMode)0b111_101_101);
 		var info = new ProcessStartInfo("setsid", Path.Combine(root, "start.sh"))
 		{
 			RedirectStandardOutput = true, RedirectStandardError = true,
