@@ -623,6 +623,8 @@ namespace Serf
 
                   //Your server configured as SMTP server - mandatory
                   System.Web.Mail.SmtpMail.SmtpServer = Constants.sSmtpServer;
+                  //on the port that web.config's mailSettings give the program's other mail (25 when none)
+                  mailObj.Fields ["http://schemas.microsoft.com/cdo/configuration/smtpserverport"] = new System.Net.Mail.SmtpClient ().Port;
             
                   //send the mail - mandatory
                   System.Web.Mail.SmtpMail.Send (mailObj);

@@ -277,8 +277,9 @@ public class AffinityTests(SerfSite site)
 		Shows("Ezine: Gazette af6", contents);
 		Assert.Equal(issue, await g.Member.GetByteArrayAsync("Default.aspx?EzineDownload.Html." + LinkID(contents, "EzineDownload.Html.")));
 		string send = await Follow(g.Author, folder, "Distribute");
-		// the group's members with an address are ticked on the form that mails the issue to the group
-		Assert.Contains("name=\"" + g.MemberEmail + "\" value=\"Yes\" checked", Regex.Match(send, "<form[^>]*sendEzineToAffinityGroup.*?</form>", RegexOptions.Singleline).Value);
+		// the form mails the issue to the group's members with an address, all ticked
+		Assert.Contains("name=\"" + g.MemberEmail + "\" value=\"Yes\" checked", send);
+		Shows("The ezine issue was e-mailed to 1 user", await Submit(g.Author, send, "sendEzineToAffinityGroup", ("Subject", "Gazette af6: Winter"), ("Body", "This month's issue.")));
 	}
 
 	[Fact]
