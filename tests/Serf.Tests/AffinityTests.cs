@@ -158,6 +158,18 @@ public class AffinityTests(SerfSite site)
 		return new Cluster(admin, author, member, outsider, tag, groupID, email);
 	}
 
+	// the message that the local SMTP server logged (RUN/logs/smtp.log) with `text` in it, waiting up to 10 s; "" if none
+	async Task<string> Mailed(string text)
+	{
+		for (int i = 0; i < 20; i++, await Task.Delay(500))
+		{
+			string message = File.ReadAllText(Path.Combine(site.RunFolder, "logs", "smtp.log")).Split("END MESSAGE").FirstOrDefault(m => m.Contains(text));
+			if (message != null)
+				return message;
+		}
+		return "";
+	}
+
 	[Fact]
 	public async Task ClusterIsCreatedAndReconfigured()
 	{
@@ -248,6 +260,10 @@ public class AffinityTests(SerfSite site)
 		string several = await Follow(g.Author, email, "Send E-mail to Many Members");
 		Shows("The message was e-mailed to 1 user", await Submit(g.Author, several, "affinityEmailSeveral", (g.MemberEmail, "Yes"), ("Subject", "Garden meeting af5"), ("Body", "Saturday at the rose garden.")));
 
+		string mail = await Mailed("Subject: Garden meeting af5");
+		Assert.Contains("Subject: Garden meeting af5", mail);
+		Assert.Contains(g.MemberEmail, mail);
+
 		// the three settings forms keep what the author chose (the discussion form has no link in this menu)
 		(string link, string command, string action, string field, string value)[] settings = [
 			("Privacy Settings", "AffinityHideFromEmailSettings", "affinityEmailSettings", "AffinityEmail", "1"),
@@ -280,6 +296,9 @@ public class AffinityTests(SerfSite site)
 		// the form mails the issue to the group's members with an address, all ticked
 		Assert.Contains("name=\"" + g.MemberEmail + "\" value=\"Yes\" checked", send);
 		Shows("The ezine issue was e-mailed to 1 user", await Submit(g.Author, send, "sendEzineToAffinityGroup", ("Subject", "Gazette af6: Winter"), ("Body", "This month's issue.")));
+		string mail = await Mailed("Subject: Gazette af6: Winter");
+		Assert.Contains("Pruning season is here.", mail);
+		Assert.Contains(g.MemberEmail, mail);
 	}
 
 	[Fact]
