@@ -158,6 +158,10 @@ public class AffinityTests(SerfSite site)
 		return new Cluster(admin, author, member, outsider, tag, groupID, email);
 	}
 
+	// the author follows `link` of the group management menu and posts its form to `action` with the title given
+	static async Task<string> Create(HttpClient author, string link, string action, string title) =>
+		await Submit(author, await Follow(author, await author.GetStringAsync("Default.aspx?ManageAffinity"), link), action, ("Title", title));
+
 	// the message that the local SMTP server logged (RUN/logs/smtp.log) with `text` in it, waiting up to 10 s; "" if none
 	async Task<string> Mailed(string text)
 	{
@@ -202,7 +206,7 @@ public class AffinityTests(SerfSite site)
 	{
 		var g = await NewCluster("af3");
 		string manage = await g.Author.GetStringAsync("Default.aspx?ManageAffinity");
-		Shows("New Discussion Forum Created", await Submit(g.Author, await Follow(g.Author, manage, "Create a Discussion"), "createAffinityDiscussion", ("Title", "Forum af3")));
+		Shows("New Discussion Forum Created", await Create(g.Author, "Create a Discussion", "createAffinityDiscussion", "Forum af3"));
 
 		// the member starts a topic, the author replies, the member reads the reply
 		// the group's only forum opens at once
@@ -234,8 +238,7 @@ public class AffinityTests(SerfSite site)
 	public async Task LibraryDocumentIsUploadedToAFolderDownloadedAndFound()
 	{
 		var g = await NewCluster("af4");
-		string manage = await g.Author.GetStringAsync("Default.aspx?ManageAffinity");
-		string created = await Submit(g.Author, await Follow(g.Author, manage, "Create a Library"), "createAffinityLibrary", ("Title", "Library af4"));
+		string created = await Create(g.Author, "Create a Library", "createAffinityLibrary", "Library af4");
 		string library = await Follow(g.Author, created, "enter this library");
 		byte[] guide = "Prune roses in late winter.\nFeed them in spring.\n"u8.ToArray();
 		string folder = await Upload(g.Author, await Follow(g.Author, library, "Upload a New Document"), "uploadToNewLibraryFolder", "UploadedFile", "guide.txt", guide,
@@ -281,8 +284,7 @@ public class AffinityTests(SerfSite site)
 	public async Task EzineIssueIsUploadedDownloadedAndSentToTheGroup()
 	{
 		var g = await NewCluster("af6");
-		string manage = await g.Author.GetStringAsync("Default.aspx?ManageAffinity");
-		string created = await Submit(g.Author, await Follow(g.Author, manage, "Create an Ezine"), "createAffinityEzine", ("Title", "Gazette af6"));
+		string created = await Create(g.Author, "Create an Ezine", "createAffinityEzine", "Gazette af6");
 		string ezine = await Follow(g.Author, created, "enter this ezine");
 		byte[] issue = "<html><body><h1>Rose Gazette</h1>Pruning season is here.</body></html>"u8.ToArray();
 		string folder = await Upload(g.Author, await Follow(g.Author, ezine, "Upload a New Issue"), "uploadToNewEzineFolder", "UploadedFileHtml", "issue.html", issue,
@@ -317,5 +319,58 @@ public class AffinityTests(SerfSite site)
 		var g = await NewCluster("af8");
 		Shows("RoseGarden Chatroom", await g.Member.GetStringAsync("Default.aspx?ChatRoseGarden"));
 		Shows("Chatroom Command Invalid", await g.Member.GetStringAsync("Default.aspx?Chat"));
+	}
+
+	[Fact]
+	public async Task DuplicateAndBlankTitlesAreRefused()
+	{
+		var g = await NewCluster("afd");
+		string cluster = await g.Admin.GetStringAsync("Default.aspx?CreateAffinityCluster");
+		Shows("The affinity cluster \"Cluster afd\" was not created because it already exists", await Submit(g.Admin, cluster, "createAffinityCluster", ("Title", "Cluster afd")));
+		Shows("was not created because of a blank", await Submit(g.Admin, cluster, "createAffinityCluster", ("Title", "")));
+		string role = await g.Admin.GetStringAsync("Default.aspx?CreateAffinityRole");
+		Shows("The role \"Member\" was not created because it already exists", await Submit(g.Admin, role, "createAffinityRole", ("Title", "Member")));
+		Shows("The role was not created because of a blank", await Submit(g.Admin, role, "createAffinityRole", ("Title", "")));
+
+		Shows("The group \"Group afd\" was not created because it already exists", await Create(g.Author, "Create a Group", "createAffinity", "Group afd"));
+		Shows("The group was not created because of a blank", await Create(g.Author, "Create a Group", "createAffinity", ""));
+		await g.Author.GetStringAsync("Default.aspx?EnterAffinity." + g.GroupID);
+		Shows("A field was left blank on the forum creation form", await Create(g.Author, "Create a Discussion", "createAffinityDiscussion", ""));
+		Shows("A field was left blank on the library creation form", await Create(g.Author, "Create a Library", "createAffinityLibrary", ""));
+		Shows("A field was left blank on the ezine creation form", await Create(g.Author, "Create an Ezine", "createAffinityEzine", ""));
+	}
+
+	[Fact]
+	public async Task UsersWithoutThePrivilegeAreRefused()
+	{
+		var g = await NewCluster("afp");
+		await Create(g.Author, "Create a Discussion", "createAffinityDiscussion", "Forum afp");
+		string library = await Follow(g.Author, await Create(g.Author, "Create a Library", "createAffinityLibrary", "Library afp"), "enter this library");
+		string folder = await Upload(g.Author, await Follow(g.Author, library, "Upload a New Document"), "uploadToNewLibraryFolder", "UploadedFile", "notes.txt", "Mulch."u8.ToArray(),
+			("FolderName", "Notes"), ("Title", "Mulching"), ("Text", "Notes on mulch."));
+		string ezine = await Follow(g.Author, await Create(g.Author, "Create an Ezine", "createAffinityEzine", "Gazette afp"), "enter this ezine");
+		string issue = await Upload(g.Author, await Follow(g.Author, ezine, "Upload a New Issue"), "uploadToNewEzineFolder", "UploadedFilePlainText", "issue.txt", "Spring."u8.ToArray(),
+			("FolderName", "Spring"), ("Title", "Spring Issue"), ("Text", "Spring."));
+
+		// the member (a role without management privileges) sees no upload and may not edit the author's holding or issue
+		Shows("Upload a New Document", library);
+		string contents = await g.Member.GetStringAsync("Default.aspx?EnterAffinityLibraries");
+		Shows("Mulching", contents);
+		ShowsNot("Upload a New Document", contents);
+		Shows("You do not have the necessary permission to access this library holding", await g.Member.GetStringAsync("Default.aspx?EditLibraryPosting." + LinkID(folder, "EditLibraryPosting.")));
+		Shows("You do not have the necessary permission to access this ezine issue", await g.Member.GetStringAsync("Default.aspx?EditEzineIssue." + LinkID(issue, "EditEzineIssue.")));
+
+		// one who holds no role in the group, reaching it by its address, may not start a topic; the member may
+		Shows("Start a New Topic", await g.Member.GetStringAsync("Default.aspx?EnterAffinityDiscussions"));
+		await g.Outsider.GetStringAsync("Default.aspx?EnterAffinity." + g.GroupID);
+		string forum = await g.Outsider.GetStringAsync("Default.aspx?EnterAffinityDiscussions");
+		Shows("Discussion: Forum afp", forum);
+		ShowsNot("Start a New Topic", forum);
+
+		// a forum of another group is closed to the member
+		string other = await Create(g.Author, "Create a Group", "createAffinity", "Group afp2");
+		await g.Author.GetStringAsync("Default.aspx?EnterAffinity." + LinkID(other, "EnterAffinity."));
+		string otherForum = LinkID(await Create(g.Author, "Create a Discussion", "createAffinityDiscussion", "Forum afp2"), "EnterAffinityForum.");
+		Shows("it does not belong to the group you are in", await g.Member.GetStringAsync("Default.aspx?EnterAffinityForum." + otherForum));
 	}
 }
