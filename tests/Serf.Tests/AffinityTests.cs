@@ -77,13 +77,16 @@ public class AffinityTests(SerfSite site)
 		return await (await browser.PostAsync("Default.aspx?" + action, content)).Content.ReadAsStringAsync();
 	}
 
-	// follows the page's link whose text begins with `text`
-	static Task<string> Follow(HttpClient browser, string page, string text)
+	// the command of the page's link whose text begins with `text`
+	static string Href(string page, string text)
 	{
 		string command = Regex.Match(page, "href=\"[^\"]*Default\\.aspx\\?([^\"#]*)[^\"]*\"[^>]*>\\s*" + Regex.Escape(text)).Groups[1].Value;
 		Assert.True(command.Length > 0, "no link " + text + " in\n" + Text(page));
-		return browser.GetStringAsync("Default.aspx?" + command);
+		return command;
 	}
+
+	// follows the page's link whose text begins with `text`
+	static Task<string> Follow(HttpClient browser, string page, string text) => browser.GetStringAsync("Default.aspx?" + Href(page, text));
 
 	// the number after `command` in the page's first link to it ("EnterAffinity.12" gives 12)
 	static string LinkID(string page, string command) => Regex.Match(page, "Default\\.aspx\\?" + Regex.Escape(command) + "(\\d+)").Groups[1].Value;
@@ -199,6 +202,13 @@ public class AffinityTests(SerfSite site)
 		Shows("Enter a Discussion", group);
 		ShowsNot("Group Management", group);
 		Shows("does not have any groups that you can", await Follow(g.Outsider, await SerfSite.LogOn(g.Outsider, "af2o", "pw"), "Affinities"));
+
+		// the author reconfigures the group to give everyone on the roster the role Reader: the other student enters too
+		string pick = await Follow(g.Author, await g.Author.GetStringAsync("Default.aspx?ManageAffinity"), "Reconfigure a Group");
+		string form = await Submit(g.Author, pick, "reconfigureSpecificAffinity", ("AffinityID", g.GroupID));
+		string reader = Regex.Match(form, "name=\"(cbr\\.\\d+)\" value=\"Yes\"[^>]*>\\s*</td>\\s*<td[^>]*>\\s*Reader").Groups[1].Value;
+		Shows("Affinity Reconfigured", await Submit(g.Author, form, "reconfigureAffinity", (reader, "Yes")));
+		Shows("Welcome to the Group Named \"Group af2\"", await Follow(g.Outsider, await SerfSite.LogOn(g.Outsider, "af2o", "pw"), "Affinities"));
 	}
 
 	[Fact]
@@ -239,17 +249,25 @@ public class AffinityTests(SerfSite site)
 	{
 		var g = await NewCluster("af4");
 		string created = await Create(g.Author, "Create a Library", "createAffinityLibrary", "Library af4");
-		string library = await Follow(g.Author, created, "enter this library");
+		string entered = await Follow(g.Author, created, "enter this library");
 		byte[] guide = "Prune roses in late winter.\nFeed them in spring.\n"u8.ToArray();
-		string folder = await Upload(g.Author, await Follow(g.Author, library, "Upload a New Document"), "uploadToNewLibraryFolder", "UploadedFile", "guide.txt", guide,
+		string folder = await Upload(g.Author, await Follow(g.Author, entered, "Upload a New Document"), "uploadToNewLibraryFolder", "UploadedFile", "guide.txt", guide,
 			("FolderName", "Guides"), ("Title", "Pruning Guide"), ("Text", "A short guide to pruning."));
 		Shows("Guides Pruning Guide", folder);
+		byte[] feeding = "Feed monthly."u8.ToArray();
+		folder = await Upload(g.Author, await Follow(g.Author, folder, "Upload Here"), "uploadToLibraryFolder", "UploadedFile", "feeding.txt", feeding,
+			("Title", "Feeding Schedule"), ("Text", "When to feed."));
+		Shows("Guides Pruning Guide", folder);
 
-		string libraryID = LinkID(created, "EnterAffinityLibrary."), postID = LinkID(folder, "LibraryDownload");
-		Assert.Equal(guide, File.ReadAllBytes(Path.Combine(site.RunFolder, "site", "serflibrary", "Library" + libraryID, "Post" + postID)));
+		// each file is kept under the library's folder; the member finds it in the contents and downloads it as it was sent
+		string library = Path.Combine(site.RunFolder, "site", "serflibrary", "Library" + LinkID(created, "EnterAffinityLibrary."));
 		string contents = await g.Member.GetStringAsync("Default.aspx?EnterAffinityLibraries");
 		Shows("Library: Library af4", contents);
-		Assert.Equal(guide, await g.Member.GetByteArrayAsync("Default.aspx?LibraryDownload" + LinkID(contents, "LibraryDownload")));
+		foreach (var (title, file) in new[] { ("Pruning Guide", guide), ("Feeding Schedule", feeding) })
+		{
+			Assert.Equal(file, File.ReadAllBytes(Path.Combine(library, "Post" + Href(folder, title).Replace("LibraryDownload", ""))));
+			Assert.Equal(file, await g.Member.GetByteArrayAsync("Default.aspx?" + Href(await Follow(g.Member, contents, title), title)));
+		}
 		string search = await Follow(g.Member, contents, "Search the Library");
 		Shows("Pruning Guide", await Submit(g.Member, search, "searchLibrary", ("Keyword", "pruning")));
 		ShowsNot("Pruning Guide", await Submit(g.Member, search, "searchLibrary", ("Keyword", "tulips")));
