@@ -10,7 +10,7 @@ namespace Serf.Tests;
 [Collection("Serf")]
 public class AffinityTests(SerfSite site)
 {
-	record Cluster(HttpClient Admin, HttpClient Author, HttpClient Member, HttpClient Outsider, string Tag, string GroupID, string MemberEmail);
+	record Cluster(HttpClient Admin, HttpClient Author, HttpClient Member, HttpClient Outsider, string GroupID, string MemberEmail);
 
 	// the page's text as a reader sees it: no tags, one space for each run of white space
 	static string Text(string page) =>
@@ -53,10 +53,8 @@ public class AffinityTests(SerfSite site)
 	}
 
 	// posts the page's form for `action` as a browser does
-	static Task<string> Submit(HttpClient browser, string page, string action, params (string, string)[] fields)
-	{
-		return SerfSite.Post(browser, action, [.. Fields(page, action, fields)]);
-	}
+	static Task<string> Submit(HttpClient browser, string page, string action, params (string, string)[] fields) =>
+		SerfSite.Post(browser, action, [.. Fields(page, action, fields)]);
 
 	// posts the page's multipart form for `action` with one file, as a browser does (each part with its content type)
 	static async Task<string> Upload(HttpClient browser, string page, string action, string fileField, string fileName, byte[] file, params (string, string)[] fields)
@@ -130,7 +128,6 @@ public class AffinityTests(SerfSite site)
 		string home = await SerfSite.LogOn(author, tag + "a", "pw");
 		string style = await Follow(author, home, "Edit Style");
 		Shows("Style Changed", await Submit(author, style, "editStyle", ("AffinityCluster", Option(style, "AffinityCluster", "Cluster " + tag))));
-
 		await Submit(author, await Follow(author, home, "Register E-mail"), "registerEmail", ("Email", tag + "a@example.org"));
 
 		// SerfAdmin adds the role Member to the cluster and gives it privileges
@@ -151,14 +148,14 @@ public class AffinityTests(SerfSite site)
 		string memberID = Regex.Match(assign, "--" + tag + "m\\s*</td>.*?name=\"cbr\\.(\\d+)\\.", RegexOptions.Singleline).Groups[1].Value;
 		Shows("Number of New Roles Assigned: 1", await Submit(author, assign, "AssignAffinityRolesToUsers", ("cbr." + memberID + "." + Option(pick, "AffinityRoleID", "Member"), "Yes")));
 
+		// the member registers an e-mail address and enters the group from the control panel
 		var member = site.NewBrowser();
-		await SerfSite.LogOn(member, tag + "m", "pw");
-		string email = tag + "m@example.org";
-		await Submit(member, await member.GetStringAsync("Default.aspx?RegisterEmail"), "registerEmail", ("Email", email));
-		Shows("Welcome to the Group Named \"Group " + tag + "\"", await Follow(member, await SerfSite.LogOn(member, tag + "m", "pw"), "Affinities"));
+		string memberHome = await SerfSite.LogOn(member, tag + "m", "pw"), email = tag + "m@example.org";
+		await Submit(member, await Follow(member, memberHome, "Panel Register"), "registerEmail", ("Email", email));
+		Shows("Welcome to the Group Named \"Group " + tag + "\"", await Follow(member, memberHome, "Affinities"));
 		var outsider = site.NewBrowser();
 		await SerfSite.LogOn(outsider, tag + "o", "pw");
-		return new Cluster(admin, author, member, outsider, tag, groupID, email);
+		return new Cluster(admin, author, member, outsider, groupID, email);
 	}
 
 	// the author follows `link` of the group management menu and posts its form to `action` with the title given
@@ -218,11 +215,10 @@ public class AffinityTests(SerfSite site)
 		string manage = await g.Author.GetStringAsync("Default.aspx?ManageAffinity");
 		Shows("New Discussion Forum Created", await Create(g.Author, "Create a Discussion", "createAffinityDiscussion", "Forum af3"));
 
-		// the member starts a topic, the author replies, the member reads the reply
-		// the group's only forum opens at once
+		// the member starts a topic in the group's only forum (which opens at once), the author replies, the member reads the reply
 		string forum = await g.Member.GetStringAsync("Default.aspx?EnterAffinityDiscussions");
 		Shows("Discussion: Forum af3", forum);
-		Shows("When to prune roses? " + "Mem Maf3", await Submit(g.Member, await Follow(g.Member, forum, "Start a New Topic"), "createAffinityForumThread",
+		Shows("When to prune roses? Mem Maf3", await Submit(g.Member, await Follow(g.Member, forum, "Start a New Topic"), "createAffinityForumThread",
 			("Title", "When to prune roses?"), ("Text", "Late winter, before buds break.")));
 		await g.Author.GetStringAsync("Default.aspx?EnterAffinity." + g.GroupID);
 		string topic = await Follow(g.Author, await g.Author.GetStringAsync("Default.aspx?EnterAffinityDiscussions"), "When to prune roses?");
@@ -280,7 +276,6 @@ public class AffinityTests(SerfSite site)
 		string email = await Follow(g.Author, await g.Author.GetStringAsync("Default.aspx?EnterAffinity." + g.GroupID), "E-mail Services");
 		string several = await Follow(g.Author, email, "Send E-mail to Many Members");
 		Shows("The message was e-mailed to 1 user", await Submit(g.Author, several, "affinityEmailSeveral", (g.MemberEmail, "Yes"), ("Subject", "Garden meeting af5"), ("Body", "Saturday at the rose garden.")));
-
 		string mail = await Mailed("Subject: Garden meeting af5");
 		Assert.Contains("Subject: Garden meeting af5", mail);
 		Assert.Contains(g.MemberEmail, mail);
@@ -311,6 +306,8 @@ public class AffinityTests(SerfSite site)
 
 		string contents = await g.Member.GetStringAsync("Default.aspx?EnterAffinityEzines");
 		Shows("Ezine: Gazette af6", contents);
+		string issueID = LinkID(folder, "EzineDownload.Html.");
+		Assert.Equal(issue, File.ReadAllBytes(Path.Combine(site.RunFolder, "site", "serfezine", "Ezine" + LinkID(created, "EnterAffinityEzine."), "Html", "Issue" + issueID)));
 		Assert.Equal(issue, await g.Member.GetByteArrayAsync("Default.aspx?EzineDownload.Html." + LinkID(contents, "EzineDownload.Html.")));
 		string send = await Follow(g.Author, folder, "Distribute");
 		// the form mails the issue to the group's members with an address, all ticked
