@@ -267,6 +267,12 @@ public class AffinityTests(SerfSite site)
 		string search = await Follow(g.Member, contents, "Search the Library");
 		Shows("Pruning Guide", await Submit(g.Member, search, "searchLibrary", ("Keyword", "pruning")));
 		ShowsNot("Pruning Guide", await Submit(g.Member, search, "searchLibrary", ("Keyword", "tulips")));
+
+		// the author deletes a holding: its file goes too
+		string feedingID = Href(folder, "Feeding Schedule").Replace("LibraryDownload", "");
+		await Submit(g.Author, await g.Author.GetStringAsync("Default.aspx?DeleteLibraryPosting." + feedingID), "deleteLibraryPosting");
+		Assert.False(File.Exists(Path.Combine(library, "Post" + feedingID)));
+		ShowsNot("Feeding Schedule", await g.Member.GetStringAsync("Default.aspx?ListLibraryContents"));
 	}
 
 	[Fact]
