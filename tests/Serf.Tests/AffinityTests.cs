@@ -108,7 +108,7 @@ public class AffinityTests(SerfSite site)
 		string owner = "A" + tag + ", Ann";
 		string cluster = await admin.GetStringAsync("Default.aspx?CreateAffinityCluster");
 		Shows("Affinity Cluster Created", await Submit(admin, cluster, "createAffinityCluster", ("Title", "Cluster " + tag), ("OwnerID", Option(cluster, "OwnerID", owner))));
-		foreach (string part in new[] { "Style", "Roster" })
+		foreach (string part in new[] { "Style", "Roster", "Syllabus" })
 		{
 			string form = await admin.GetStringAsync("Default.aspx?Create" + part);
 			await Submit(admin, form, "create" + part, ("OwnerID", Option(form, "OwnerID", owner)), ("Title", part + " " + tag));
@@ -116,7 +116,7 @@ public class AffinityTests(SerfSite site)
 		string course = await admin.GetStringAsync("Default.aspx?CreateCourse");
 		Shows("New Course Created", await Submit(admin, course, "createCourse", ("Prefix", "AFF"), ("Suffix", tag), ("Section", "1"), ("Term", "F26"),
 			("Title", "Gardening " + tag), ("Instructor", Option(course, "Instructor", owner)), ("Roster", Option(course, "Roster", "Roster " + tag)),
-			("Syllabus", "0"), ("Room", "0"), ("Calendar", "0"), ("TimeZone", "0"), ("Style", Option(course, "Style", "Style " + tag))));
+			("Syllabus", Option(course, "Syllabus", "Syllabus " + tag)), ("Room", "0"), ("Calendar", "0"), ("TimeZone", "0"), ("Style", Option(course, "Style", "Style " + tag))));
 		foreach (string student in new[] { "M" + tag + ", Mem", "O" + tag + ", Out" })
 		{
 			string roster = await admin.GetStringAsync("Default.aspx?AddStudentToRoster");
@@ -175,16 +175,30 @@ public class AffinityTests(SerfSite site)
 	}
 
 	[Fact]
-	public async Task ClusterIsCreatedAndReconfigured()
+	public async Task ClusterIsCreatedAndReconfiguredWithACustomMenuBarAndBanner()
 	{
 		var g = await NewCluster("af1");
-		string list = await g.Admin.GetStringAsync("Default.aspx?ListAffinityClusters");
-		Shows("Cluster af1", list);
+		Shows("Cluster af1", await g.Admin.GetStringAsync("Default.aspx?ListAffinityClusters"));
+
+		// the author makes a menu bar and a banner in the syllabus editor
+		foreach (var (category, title) in new[] { ("Student Menu bar", "Rose Bar af1"), ("Banner", "Rose Banner af1") })
+		{
+			string insert = await g.Author.GetStringAsync("Default.aspx?InsertEvent-1");
+			await Submit(g.Author, await Submit(g.Author, insert, "createEvent", ("Category", Option(insert, "Category", category))), "insertItem", ("Title", title));
+		}
+
+		// SerfAdmin renames the cluster and makes them its defaults, which a group created afterwards takes
 		string pick = await Follow(g.Admin, await g.Admin.GetStringAsync("Default.aspx?AffinityClusters"), "Reconfigure an Affinity Cluster");
 		string form = await Submit(g.Admin, pick, "reconfigureSpecificAffinityCluster", ("AffinityClusterID", Option(pick, "AffinityClusterID", "Cluster af1")));
-		Shows("Affinity Cluster Reconfigured", await Submit(g.Admin, form, "reconfigureAffinityCluster", ("Title", "Cluster af1 Roses")));
+		string ItemOption(string page, string name, string title) => Regex.Match(page, "name=\"" + name + "\".*?<option value=\"(\\d+)\">Item \\d+: " + title, RegexOptions.Singleline).Groups[1].Value;
+		Shows("Affinity Cluster Reconfigured", await Submit(g.Admin, form, "reconfigureAffinityCluster", ("Title", "Cluster af1 Roses"),
+			("CustomMenuBar", ItemOption(form, "CustomMenuBar", "Rose Bar af1")), ("CustomBanner", ItemOption(form, "CustomBanner", "Rose Banner af1"))));
 		Shows("Cluster af1 Roses", await g.Admin.GetStringAsync("Default.aspx?ListAffinityClusters"));
 		Shows("cluster named Cluster af1 Roses", await g.Author.GetStringAsync("Default.aspx?ManageAffinity"));
+		string group = LinkID(await Create(g.Author, "Create a Group", "createAffinity", "Group af1 Climbers"), "EnterAffinity.");
+		string reconfigure = await Submit(g.Author, await g.Author.GetStringAsync("Default.aspx?ReconfigureAffinity"), "reconfigureSpecificAffinity", ("AffinityID", group));
+		Assert.Matches("name=\"CustomMenuBar\".*?selected>Item \\d+: Rose Bar af1", Regex.Replace(reconfigure, "\\s+", " "));
+		Assert.Matches("name=\"CustomBanner\".*?selected>Item \\d+: Rose Banner af1", Regex.Replace(reconfigure, "\\s+", " "));
 	}
 
 	[Fact]
