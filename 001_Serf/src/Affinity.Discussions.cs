@@ -39,10 +39,10 @@ namespace Serf
 
 			// TimeCreated holds JavaDate milliseconds as text of the same length, so it sorts as text.
 			string sSQL = "Select PostID, ThreadID, UserID, TimeCreated, Subject from ThreadedForumMessages"
-						+ " where ThreadedForumID = " + iThreadedForumID
+						+ " where ThreadedForumID = @p0"
 						+ " order by TimeCreated desc, PostID desc";
 
-			SqlDataReader MyReader = SubmitSqlExecuteReader(sSQL, true, userHash);
+			SqlDataReader MyReader = SubmitSqlExecuteReader(sSQL, true, userHash, iThreadedForumID);
 			if (MyReader != null)
 			{
 				int li = 0;
@@ -163,13 +163,13 @@ namespace Serf
 			}
 
 			string sSQL = "select PostID, ThreadID, PostLevel, UserID, TimeCreated, Subject from ThreadedForumMessages"
-						+ " where ThreadedForumID = " + iThreadedForumID;
+						+ " where ThreadedForumID = @p0";
 			if (bDisplayTopics)
 				sSQL += " and PostLevel = 1";
 			sSQL += " order by ThreadID, SortOrder";
 
 			int iCount = 0;
-			SqlDataReader MyReader = SubmitSqlExecuteReader(sSQL, true, userHash);
+			SqlDataReader MyReader = SubmitSqlExecuteReader(sSQL, true, userHash, iThreadedForumID);
 			if (MyReader != null)
 			{
 				while (MyReader.Read())

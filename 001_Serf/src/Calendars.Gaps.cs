@@ -13,7 +13,7 @@ namespace Serf
 		{
 			int iCalendarID;
 			if (sCalendarID == null || !int.TryParse(sCalendarID.Trim(), out iCalendarID)) return "";
-			object oTitle = Syllabus.SubmitSyllabusSqlScalar("select Title from CalendarIndex where CalendarID = @p0", iCalendarID);
+			object oTitle = Syllabus.SubmitSqlExecuteScalarWithParameters("select Title from CalendarIndex where CalendarID = @p0", iCalendarID);
 			if (oTitle == null) return "";
 			return ConvertHtmlHexCodesToChars(((string)oTitle).Trim(), false);
 		}

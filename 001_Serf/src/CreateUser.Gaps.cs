@@ -9,7 +9,7 @@ namespace Serf
 		//<summary>true when a user already holds this ticket (stored with its critical characters as HTML codes)
 		public bool doesTicketAlreadyExist(string sTicket, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			object oCount = SystemRequest.SubmitSqlExecuteScalarWithSqlParameters("select count(*) from Users where Ticket = @Ticket",
+			object oCount = SystemRequest.SubmitSqlExecuteScalarWithParameters("select count(*) from Users where Ticket = @Ticket",
 				new SqlParameter("@Ticket", ConvertCriticalCharsToHtmlHexCodes(sTicket)));
 			return (oCount != null) && (Convert.ToInt32(oCount) > 0);
 		}

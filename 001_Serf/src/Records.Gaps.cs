@@ -7,23 +7,6 @@ namespace Serf
 {
 	public partial class Records : Utility
 	{
-		//<summary>runs one query that returns one value, taking its values as parameters; null when nothing comes back</summary>
-		public static object SubmitSqlExecuteScalarWithParameters(string sSql, params SqlParameter[] parameters)
-		{
-			using (SqlConnection sqlConnection = new SqlConnection(c.sSqlConnectionString))
-			{
-				sqlConnection.Open();
-				SqlCommand sqlCommand = new SqlCommand(sSql, sqlConnection);
-				sqlCommand.Parameters.AddRange(parameters);
-				object oResult = sqlCommand.ExecuteScalar();
-				if (oResult is DBNull)
-				{
-					return null;
-				}
-				return oResult;
-			}
-		}
-
 		//<summary>true when the currently selected value of a menu is this option's value</summary>
 		public bool doesStringMatch(string sCurrentValue, string sOptionValue)
 		{

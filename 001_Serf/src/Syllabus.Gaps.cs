@@ -11,27 +11,6 @@ namespace Serf
 	//</summary>
 	public partial class Syllabus : Utility
 	{
-		//<summary>runs new SQL with its values as parameters @p0, @p1...; the first column of the first row, or null</summary>
-		public static object SubmitSyllabusSqlScalar(string sSql, params object[] values)
-		{
-			using (SqlConnection sqlConnection = new SqlConnection(c.sSqlConnectionString))
-			{
-				try
-				{
-					SqlCommand sqlCommand = new SqlCommand(sSql, sqlConnection);
-					for (int i = 0; i < values.Length; i++)
-						sqlCommand.Parameters.AddWithValue("@p" + i, values[i]);
-					sqlConnection.Open();
-					object oResult = sqlCommand.ExecuteScalar();
-					return (oResult == DBNull.Value) ? null : oResult;
-				}
-				catch (Exception)
-				{
-					return null;
-				}
-			}
-		}
-
 		//<summary>whether an ArrayList of ints holds the int</summary>
 		public bool IsIntInIntArrayList(int iValue, ArrayList intArrayList)
 		{

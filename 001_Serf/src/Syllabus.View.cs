@@ -126,7 +126,7 @@ namespace Serf
 			}
 
 			string sSyllabusTitle = "";
-			object oTitle = SubmitSyllabusSqlScalar("select Title from Syllabi where SyllabusID = @p0", nSyllabus);
+			object oTitle = SubmitSqlExecuteScalarWithParameters("select Title from Syllabi where SyllabusID = @p0", nSyllabus);
 			if (oTitle != null) sSyllabusTitle = ConvertHtmlHexCodesToChars(((string)oTitle).Trim(), false);
 
 			// the brief and the detailed index
@@ -326,7 +326,7 @@ namespace Serf
 				// assignments the box asks for a text box instead)
 				if ((int)trackings[i] == 1 && nType != 5 && nType != 9 && nType != 22)
 				{
-					object oDone = SubmitSyllabusSqlScalar("select count(*) from Records where UserID = @p0 and CourseID = @p1 and SyllabusID = @p2 and EventID = @p3",
+					object oDone = SubmitSqlExecuteScalarWithParameters("select count(*) from Records where UserID = @p0 and CourseID = @p1 and SyllabusID = @p2 and EventID = @p3",
 						nUserID, nCourse, nSyllabus, nEvent);
 					bool bDone = oDone != null && Convert.ToInt32(oDone) > 0;
 					string sLink = c.sMyIPAddress + "/Default.aspx?" + (bDone ? "UndoEvent" : "DoneEvent") + nEvent + ":" + nStart;

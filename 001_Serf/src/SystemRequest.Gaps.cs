@@ -8,23 +8,6 @@ namespace Serf
 {
 	public partial class SystemRequest : Utility
 	{
-		//<summary>runs one query that returns one value, taking its values as parameters; null when nothing (or DBNull) comes back
-		public static object SubmitSqlExecuteScalarWithSqlParameters(string sSql, params SqlParameter[] parameters)
-		{
-			using (SqlConnection sqlConnection = new SqlConnection(c.sSqlConnectionString))
-			{
-				sqlConnection.Open();
-				SqlCommand sqlCommand = new SqlCommand(sSql, sqlConnection);
-				sqlCommand.Parameters.AddRange(parameters);
-				object oResult = sqlCommand.ExecuteScalar();
-				if (oResult is DBNull)
-				{
-					return null;
-				}
-				return oResult;
-			}
-		}
-
 		//<summary>copies a file over any file of the same name; false when it could not be copied
 		public bool CopyFileFromTo(string sFromFilename, string sToFilename)
 		{
@@ -42,7 +25,7 @@ namespace Serf
 		//<summary>ItemID of the control panel (AdministratorsPanels) in the administrator's first or second place; 0 (the default panel) when none is set
 		public int GetAdministratorPanelSetting(int iAdministratorID, int iStackOrder, Hashtable userHash)
 		{
-			object oItemID = SubmitSqlExecuteScalarWithSqlParameters("select ItemID from AdministratorsPanels where UserID = @UserID and StackOrder = @StackOrder",
+			object oItemID = SubmitSqlExecuteScalarWithParameters("select ItemID from AdministratorsPanels where UserID = @UserID and StackOrder = @StackOrder",
 				new SqlParameter("@UserID", iAdministratorID), new SqlParameter("@StackOrder", iStackOrder));
 			return (oItemID == null) ? 0 : Convert.ToInt32(oItemID);
 		}
@@ -50,7 +33,7 @@ namespace Serf
 		//<summary>ItemID of the menu bar (InstructAdminMenuBars) in the user's first or second place; 0 (the default menu bar) when none is set
 		public int GetMenuBarSetting(int iUserID, int iStackOrder, Hashtable userHash)
 		{
-			object oItemID = SubmitSqlExecuteScalarWithSqlParameters("select ItemID from InstructAdminMenuBars where UserID = @UserID and StackOrder = @StackOrder",
+			object oItemID = SubmitSqlExecuteScalarWithParameters("select ItemID from InstructAdminMenuBars where UserID = @UserID and StackOrder = @StackOrder",
 				new SqlParameter("@UserID", iUserID), new SqlParameter("@StackOrder", iStackOrder));
 			return (oItemID == null) ? 0 : Convert.ToInt32(oItemID);
 		}
@@ -58,7 +41,7 @@ namespace Serf
 		//<summary>UserID of the user whose state (States) carries this session id as its token; -1 when there is none
 		public int getUserIDfromSessionID(string sSessionID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			object oUserID = SubmitSqlExecuteScalarWithSqlParameters("select ID from States where Token = @Token",
+			object oUserID = SubmitSqlExecuteScalarWithParameters("select ID from States where Token = @Token",
 				new SqlParameter("@Token", sSessionID));
 			return (oUserID == null) ? -1 : Convert.ToInt32(oUserID);
 		}
@@ -89,7 +72,7 @@ namespace Serf
 		//<summary>OwnerID of the syllabus (Syllabi); 0 when there is no such syllabus
 		public int GetOwnerOfSyllabus(int iSyllabusID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			object oOwnerID = SubmitSqlExecuteScalarWithSqlParameters("select OwnerID from Syllabi where SyllabusID = @SyllabusID",
+			object oOwnerID = SubmitSqlExecuteScalarWithParameters("select OwnerID from Syllabi where SyllabusID = @SyllabusID",
 				new SqlParameter("@SyllabusID", iSyllabusID));
 			return (oOwnerID == null) ? 0 : Convert.ToInt32(oOwnerID);
 		}

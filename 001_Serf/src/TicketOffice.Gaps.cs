@@ -11,7 +11,7 @@ namespace Serf
 		{
 			int iTicketOfficeID;
 			if (!int.TryParse(sTicketOfficeID, out iTicketOfficeID)) return 0;
-			object oItemID = SystemRequest.SubmitSqlExecuteScalarWithSqlParameters("select ItemID from TicketOfficeIndex where TicketOfficeID = @TicketOfficeID",
+			object oItemID = SystemRequest.SubmitSqlExecuteScalarWithParameters("select ItemID from TicketOfficeIndex where TicketOfficeID = @TicketOfficeID",
 				new SqlParameter("@TicketOfficeID", iTicketOfficeID));
 			return (oItemID == null) ? 0 : Convert.ToInt32(oItemID);
 		}
@@ -19,7 +19,7 @@ namespace Serf
 		//<summary>true when a user already has this e-mail address (stored with its critical characters as HTML codes)
 		public bool doesEmailAlreadyExist(string sEmail, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			object oCount = SystemRequest.SubmitSqlExecuteScalarWithSqlParameters("select count(*) from Users where Email = @Email",
+			object oCount = SystemRequest.SubmitSqlExecuteScalarWithParameters("select count(*) from Users where Email = @Email",
 				new SqlParameter("@Email", ConvertCriticalCharsToHtmlHexCodes(sEmail)));
 			return (oCount != null) && (Convert.ToInt32(oCount) > 0);
 		}
@@ -27,7 +27,7 @@ namespace Serf
 		//<summary>OwnerID of the roster (RosterIndex); 0 when there is no such roster
 		public int getOwnerIDofRoster(short nRosterID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			object oOwnerID = SystemRequest.SubmitSqlExecuteScalarWithSqlParameters("select OwnerID from RosterIndex where RosterID = @RosterID",
+			object oOwnerID = SystemRequest.SubmitSqlExecuteScalarWithParameters("select OwnerID from RosterIndex where RosterID = @RosterID",
 				new SqlParameter("@RosterID", (int)nRosterID));
 			return (oOwnerID == null) ? 0 : Convert.ToInt32(oOwnerID);
 		}

@@ -54,9 +54,9 @@ namespace Serf
 		}
 
 		//<summary> the value of a portal's parameter in the Portals table, as stored, or "" when it has none
-		private string GetPortalParameter(int iPortalID, int iParameter, Hashtable userHash)
+		protected string GetPortalParameter(int iPortalID, int iParameter, Hashtable userHash)
 		{
-			object O = SubmitSqlExecuteScalar("select Value from Portals where PortalID = " + iPortalID + " and Parameter = " + iParameter, userHash);
+			object O = SubmitSqlExecuteScalarWithParameters("select Value from Portals where PortalID = @p0 and Parameter = @p1", iPortalID, iParameter);
 			if (O == null || !(O is string))
 				return "";
 			return ((string)O).Trim();
@@ -92,7 +92,7 @@ namespace Serf
 			int iCourseID = 0;
 			if (!int.TryParse(GetPortalParameter(iPortalID, 2, userHash), out iCourseID))
 				return -1;
-			object O = SubmitSqlExecuteScalar("select StyleID from Courses where CourseID = " + iCourseID, userHash);
+			object O = SubmitSqlExecuteScalarWithParameters("select StyleID from Courses where CourseID = @p0", iCourseID);
 			if (O == null || !(O is int))
 				return -1;
 			return (int)O;
@@ -106,7 +106,7 @@ namespace Serf
 		{
 			if (sName == null || sName == "" || sPassword == null || sPassword == "")
 				return "";
-			object O = SubmitSqlExecuteScalar("select Password from Users where SerfName = '" + ConvertCriticalCharsToHtmlHexCodes(sName) + "' and Hash is not null", userHash);
+			object O = SubmitSqlExecuteScalarWithParameters("select Password from Users where SerfName = @p0 and Hash is not null", ConvertCriticalCharsToHtmlHexCodes(sName));
 			if (O == null || !(O is string))
 				return "";
 			return CreatePasswordHash(sPassword, (string)O);
@@ -115,7 +115,7 @@ namespace Serf
 		//<summary> the syllabus position where the user last was (Users.Event)
 		public int GetEventPositionFromUsersTable(int iID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			object O = SubmitSqlExecuteScalar("select Event from Users where UserID = " + iID, userHash);
+			object O = SubmitSqlExecuteScalarWithParameters("select Event from Users where UserID = @p0", iID);
 			if (O == null || !(O is int))
 				return 0;
 			return (int)O;

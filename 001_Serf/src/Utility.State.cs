@@ -22,9 +22,9 @@ namespace Serf
 		public Hashtable GetUserStateValuesFromStatesTable(Hashtable userHash, HttpRequest request)
 		{
 			Hashtable states = new Hashtable();
-			string sUserHostAddress = request.UserHostAddress.Replace("'", "''");
 			string sWhere = null;
 			long lToken = 0;
+			Object oKey = null;
 
 			if (c.iAuthentication == c.AUTHENTICATEbySESSIONIDinURL)
 			{
@@ -38,26 +38,30 @@ namespace Serf
 						sSessionID = rawURL.Substring(firstLeftParen + 1, firstRightParen - (firstLeftParen + 1));
 				}
 				if (sSessionID != null && sSessionID.Length > 0)
-					sWhere = "Token = '" + sSessionID.Replace("'", "''") + "'";
+				{
+					sWhere = "Token = @p0";
+					oKey = sSessionID;
+				}
 			}
 			else
 			{
 				HttpCookie tokenCookie = request.Cookies["TOKEN"];
 				if (tokenCookie != null && long.TryParse(tokenCookie.Value, out lToken))
 				{
+					oKey = (c.iAuthentication == c.AUTHENTICATEbyIPADDRESS) ? (Object)("" + lToken) : lToken;
 					if (c.iAuthentication == c.AUTHENTICATEbyIPADDRESS)
-						sWhere = "Token = '" + lToken + "' and URL = '" + sUserHostAddress + "'";
+						sWhere = "Token = @p0 and URL = @p1";
 					else if (c.iAuthentication == c.AUTHENTICATEbyUSERIDandIPADDRESS)
-						sWhere = "ID = " + lToken + " and URL = '" + sUserHostAddress + "'";
+						sWhere = "ID = @p0 and URL = @p1";
 					else if (c.iAuthentication == c.AUTHENTICATEbyUSERID)
-						sWhere = "ID = " + lToken;
+						sWhere = "ID = @p0";
 				}
 			}
 			if (sWhere == null)
 				return states;
 
 			string sql = "select ID, DateTime, Type, Aim, Course, Syllabus, Event, Calendar, Style from States where " + sWhere;
-			SqlDataReader dataReader = SubmitSqlExecuteReader(sql, true, userHash);
+			SqlDataReader dataReader = SubmitSqlExecuteReader(sql, true, userHash, oKey, request.UserHostAddress);
 			if (dataReader == null)
 				return states;
 			if (dataReader.Read())
@@ -159,7 +163,7 @@ namespace Serf
 				"ItemCopyItemID", "ItemCopyStartPosition", "ItemCopyStopPosition" };
 			for (int i = 0; i < columns.Length; i++)
 				userHash[columns[i]] = 0;
-			SqlDataReader dataReader = SubmitSqlExecuteReader("select * from CopyPaste where UserID = " + (int)userHash["ID"], true, userHash);
+			SqlDataReader dataReader = SubmitSqlExecuteReader("select * from CopyPaste where UserID = @p0", true, userHash, (int)userHash["ID"]);
 			if (dataReader == null)
 				return;
 			while (dataReader.Read())
