@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Data.SqlClient;
 using System.IO;
-using System.Text.RegularExpressions;
 
 namespace Serf
 {
@@ -77,51 +76,18 @@ namespace Serf
 			return (oOwnerID == null) ? 0 : Convert.ToInt32(oOwnerID);
 		}
 
-		//<summary>the long-strings table (as c.EVENTSTRINGS...) that an old text file's name stands for, with the file name's pattern; the keys
-		//come in the table's column order, and for the Calendar, UserCalendar, Style and Trans tables the last one is the DateTime or Parameter text
-		static string[][] textFileLongStringNames = new string[][] {
-			new string[] {"1", @"^Syllabus(-?\d+)Event(-?\d+)\.txt$"},
-			new string[] {"14", @"^LongAnswerSyl(-?\d+)Course(-?\d+)Event(-?\d+)User(-?\d+)Attempt(-?\d+)\.txt$"},
-			new string[] {"3", @"^CommentSyl(-?\d+)Event(-?\d+)User(-?\d+)Attempt(-?\d+)\.txt$"},
-			new string[] {"2", @"^AnswerSyl(-?\d+)Event(-?\d+)User(-?\d+)Attempt(-?\d+)\.txt$"},
-			new string[] {"5", @"^UserCalendar(-?\d+)Date(-?\d+)\.txt$"},
-			new string[] {"4", @"^Calendar(-?\d+)Date(-?\d+)\.txt$"},
-			new string[] {"6", @"^Style(-?\d+)Parm(.+)\.txt$"},
-			new string[] {"8", @"^TestItem(-?\d+)Position(-?\d+)Type(-?\d+)\.txt$"},
-			new string[] {"9", @"^Exam(-?\d+)Section(-?\d+)Type(-?\d+)\.txt$"},
-			new string[] {"10", @"^ItemResult(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)Type(-?\d+)\.txt$"},
-			new string[] {"11", @"^Diagnosis(-?\d+)Type(-?\d+)\.txt$"},
-			new string[] {"12", @"^Trans(-?\d+)Parm(.+)\.txt$"},
-			new string[] {"7", @"^Forum(-?\d+)Topic(-?\d+)Response(-?\d+)\.txt$"},
-			new string[] {"13", @"^Backpack(-?\d+)Dataset(-?\d+)Var(-?\d+)\.txt$"}
-		};
-
 		//<summary>moves an old text file (named as a "~~file~~" value names it) into its long-strings table, in place of any string kept
 		//there under the same keys; 1 when it was moved, 0 when the name stands for no long string or it could not be stored
 		public int PutTextFileIntoLongStringsTable(string sStrippedFilename, string sFilename, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			foreach (string[] name in textFileLongStringNames)
-			{
-				Match m = Regex.Match(sStrippedFilename, name[1]);
-				if (!m.Success) continue;
-				int iTable = Convert.ToInt32(name[0]);
-				bool bLastKeyIsText = (iTable == 4 || iTable == 5 || iTable == 6 || iTable == 12);
-				int[] k = new int[13];
-				string s1 = "", s2 = "";
-				int iKeys = m.Groups.Count - 1;
-				if (bLastKeyIsText)
-				{
-					iKeys--;
-					if (iTable == 4 || iTable == 5) s1 = m.Groups[m.Groups.Count - 1].Value;
-					else s2 = m.Groups[m.Groups.Count - 1].Value;
-				}
-				for (int i = 0; i < iKeys; i++) k[i] = Convert.ToInt32(m.Groups[i + 1].Value);
-				string sText = File.ReadAllText(sFilename);
-				DeleteLongStringFromLongStringsTable(iTable, k[0], k[1], k[2], k[3], k[4], k[5], k[6], k[7], k[8], k[9], k[10], k[11], k[12], s1, s2, userHash, responseBodyArrayList);
-				bool bStored = PutStringIntoLongStringsTable(sText, iTable, k[0], k[1], k[2], k[3], k[4], k[5], k[6], k[7], k[8], k[9], k[10], k[11], k[12], s1, s2, userHash, responseBodyArrayList);
-				return bStored ? 1 : 0;
-			}
-			return 0;
+			int[] k = new int[13];
+			string s1, s2;
+			int iTable = GetLongStringKeysFromName(sStrippedFilename, k, out s1, out s2);
+			if (iTable == 0) return 0;
+			string sText = File.ReadAllText(sFilename);
+			DeleteLongStringFromLongStringsTable(iTable, k[0], k[1], k[2], k[3], k[4], k[5], k[6], k[7], k[8], k[9], k[10], k[11], k[12], s1, s2, userHash, responseBodyArrayList);
+			bool bStored = PutStringIntoLongStringsTable(sText, iTable, k[0], k[1], k[2], k[3], k[4], k[5], k[6], k[7], k[8], k[9], k[10], k[11], k[12], s1, s2, userHash, responseBodyArrayList);
+			return bStored ? 1 : 0;
 		}
 	}
 }
