@@ -7,28 +7,6 @@ namespace Serf
 {
 	public partial class Utility
 	{
-		//<summary>The first column of the first row of a query with parameters (name, value, name, value...); null if none.</summary>
-		Object SelectScalarWithParameters(string sSql, params Object[] parameters)
-		{
-			using (SqlConnection connection = new SqlConnection(c.sSqlConnectionString))
-			{
-				try
-				{
-					connection.Open();
-					SqlCommand command = new SqlCommand(sSql, connection);
-					for (int i = 0; i + 1 < parameters.Length; i += 2)
-						command.Parameters.AddWithValue((string)parameters[i], parameters[i + 1] == null ? (Object)DBNull.Value : parameters[i + 1]);
-					Object oResult = command.ExecuteScalar();
-					return (oResult == DBNull.Value) ? null : oResult;
-				}
-				catch (Exception e)
-				{
-					AppendToSerfMonitorTable(e.Message + " (" + sSql + ")");
-					return null;
-				}
-			}
-		}
-
 		int IntOrZero(Object o)
 		{
 			return (o == null) ? 0 : Convert.ToInt32(o);
@@ -49,17 +27,17 @@ namespace Serf
 
 		public string GetFirstNameFromUserID(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return StringOrEmpty(SelectScalarWithParameters("select FirstName from Users where UserID = @UserID", "@UserID", iUserID));
+			return StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select FirstName from Users where UserID = @p0", iUserID));
 		}
 
 		public string GetLastNameFromUserID(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return StringOrEmpty(SelectScalarWithParameters("select LastName from Users where UserID = @UserID", "@UserID", iUserID));
+			return StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select LastName from Users where UserID = @p0", iUserID));
 		}
 
 		public string GetEmailFromUserID(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return StringOrEmpty(SelectScalarWithParameters("select Email from Users where UserID = @UserID", "@UserID", iUserID));
+			return StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select Email from Users where UserID = @p0", iUserID));
 		}
 
 		public string GetEmailAddressForUser(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
@@ -69,13 +47,13 @@ namespace Serf
 
 		public string GetSerfNameFromUserID(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return StringOrEmpty(SelectScalarWithParameters("select SerfName from Users where UserID = @UserID", "@UserID", iUserID));
+			return StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select SerfName from Users where UserID = @p0", iUserID));
 		}
 
 		//<summary>Users.UserType (1 system staff ... 5 student); 0 if there is no such user.</summary>
 		public int GetUserTypeOfUserID(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SelectScalarWithParameters("select UserType from Users where UserID = @UserID", "@UserID", iUserID));
+			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select UserType from Users where UserID = @p0", iUserID));
 		}
 
 		//<summary>A user's first and last names, as they are shown.</summary>
@@ -89,45 +67,43 @@ namespace Serf
 		//<summary>True if some account already has this Serf name.</summary>
 		public bool doesUserAlreadyExist(string sSerfName, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SelectScalarWithParameters("select count(*) from Users where SerfName = @SerfName", "@SerfName", sSerfName)) > 0;
+			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select count(*) from Users where SerfName = @p0", sSerfName)) > 0;
 		}
 
 		//<summary>The CD (local drive) setting of the user named by userHash "ID".</summary>
 		public string GetCdInfo(Hashtable userHash)
 		{
 			if (userHash == null || !(userHash["ID"] is int)) return "";
-			return StringOrEmpty(SelectScalarWithParameters("select CD from Users where UserID = @UserID", "@UserID", (int)userHash["ID"]));
+			return StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select CD from Users where UserID = @p0", (int)userHash["ID"]));
 		}
 
 		//<summary>A user's setting for one kind of automatic notification in a course (AutomaticNotifications); 0 (off) if never set.</summary>
 		public int GetAutomaticNotificationsSetting(int iSettingID, int iUserID, int iCourseID, Hashtable userHash)
 		{
-			return IntOrZero(SelectScalarWithParameters("select SettingValue from AutomaticNotifications where UserID = @UserID and CourseID = @CourseID and SettingID = @SettingID",
-				"@UserID", iUserID, "@CourseID", iCourseID, "@SettingID", iSettingID));
+			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select SettingValue from AutomaticNotifications where UserID = @p0 and CourseID = @p1 and SettingID = @p2", iUserID, iCourseID, iSettingID));
 		}
 
 		// ---------------- COURSES AND ROSTERS ----------------
 
 		public int GetInstructorIDofCourse(int iCourseID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SelectScalarWithParameters("select InstructorID from Courses where CourseID = @CourseID", "@CourseID", iCourseID));
+			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select InstructorID from Courses where CourseID = @p0", iCourseID));
 		}
 
 		public int GetSyllabusIDofCourse(int iCourseID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SelectScalarWithParameters("select SyllabusID from Courses where CourseID = @CourseID", "@CourseID", iCourseID));
+			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select SyllabusID from Courses where CourseID = @p0", iCourseID));
 		}
 
 		public int GetTimeZoneForCourse(int iCourseID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SelectScalarWithParameters("select TimeZone from Courses where CourseID = @CourseID", "@CourseID", iCourseID));
+			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select TimeZone from Courses where CourseID = @p0", iCourseID));
 		}
 
 		//<summary>True if the user teaches the course as a team teacher (TeamTeaching).</summary>
 		public bool IsUserTeamTeacherInCourse(int iCourseID, int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SelectScalarWithParameters("select count(*) from TeamTeaching where CourseID = @CourseID and InstructorID = @InstructorID",
-				"@CourseID", iCourseID, "@InstructorID", iUserID)) > 0;
+			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select count(*) from TeamTeaching where CourseID = @p0 and InstructorID = @p1", iCourseID, iUserID)) > 0;
 		}
 
 		//<summary>A course as Serf names it: Prefix-Suffix-Sect-Term: Title.</summary>
@@ -163,13 +139,13 @@ namespace Serf
 
 		public string GetRosterTitle(string sRosterID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return ConvertHtmlHexCodesToChars(StringOrEmpty(SelectScalarWithParameters("select Title from RosterIndex where RosterID = @RosterID", "@RosterID", EventIDOf(sRosterID))), false);
+			return ConvertHtmlHexCodesToChars(StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select Title from RosterIndex where RosterID = @p0", EventIDOf(sRosterID))), false);
 		}
 
 		//<summary>The RosterID of the roster with this title, as text; "" if there is none.</summary>
 		public string GetRosterIDfromTitle(string sTitle, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			Object oID = SelectScalarWithParameters("select RosterID from RosterIndex where Title = @Title", "@Title", ConvertCriticalCharsToHtmlHexCodes(sTitle));
+			Object oID = SubmitSqlExecuteScalarWithParameters("select RosterID from RosterIndex where Title = @p0", ConvertCriticalCharsToHtmlHexCodes(sTitle));
 			return (oID == null) ? "" : oID.ToString();
 		}
 
@@ -177,20 +153,19 @@ namespace Serf
 
 		public string GetSyllabusTitle(string sSyllabusID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return ConvertHtmlHexCodesToChars(StringOrEmpty(SelectScalarWithParameters("select Title from Syllabi where SyllabusID = @SyllabusID", "@SyllabusID", EventIDOf(sSyllabusID))), false);
+			return ConvertHtmlHexCodesToChars(StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select Title from Syllabi where SyllabusID = @p0", EventIDOf(sSyllabusID))), false);
 		}
 
 		//<summary>The position of an event in its syllabus (Events.Position); -1 if it is not there.</summary>
 		public int WhatSyllabusPositionIsThisEventID(int iSyllabusID, int iEventID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			Object oPosition = SelectScalarWithParameters("select Position from Events where SyllabusID = @SyllabusID and EventID = @EventID",
-				"@SyllabusID", iSyllabusID, "@EventID", iEventID);
+			Object oPosition = SubmitSqlExecuteScalarWithParameters("select Position from Events where SyllabusID = @p0 and EventID = @p1", iSyllabusID, iEventID);
 			return (oPosition == null) ? -1 : Convert.ToInt32(oPosition);
 		}
 
 		public string GetHeadingFromEventID(int iEventID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return ConvertHtmlHexCodesToChars(StringOrEmpty(SelectScalarWithParameters("select Heading from Events where EventID = @EventID", "@EventID", iEventID)), false);
+			return ConvertHtmlHexCodesToChars(StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select Heading from Events where EventID = @p0", iEventID)), false);
 		}
 
 		public string GetHeadingOfSyllabusEvent(string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
@@ -200,29 +175,28 @@ namespace Serf
 
 		public int GetTypeOfSyllabusEvent(string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SelectScalarWithParameters("select Type from Events where EventID = @EventID", "@EventID", EventIDOf(sEventID)));
+			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select Type from Events where EventID = @p0", EventIDOf(sEventID)));
 		}
 
 		public int GetWeightOfSyllabusEvent(string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SelectScalarWithParameters("select Weight from Events where EventID = @EventID", "@EventID", EventIDOf(sEventID)));
+			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select Weight from Events where EventID = @p0", EventIDOf(sEventID)));
 		}
 
 		public int GetGallerySettingOfSyllabusEvent(string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SelectScalarWithParameters("select Gallery from Events where EventID = @EventID", "@EventID", EventIDOf(sEventID)));
+			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select Gallery from Events where EventID = @p0", EventIDOf(sEventID)));
 		}
 
 		public int GetSyllabusIDofSyllabusEvent(string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SelectScalarWithParameters("select SyllabusID from Events where EventID = @EventID", "@EventID", EventIDOf(sEventID)));
+			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select SyllabusID from Events where EventID = @p0", EventIDOf(sEventID)));
 		}
 
 		//<summary>True if the syllabus tracks this event in the grade book (Events.Tracking 1, the Tracking checkbox).</summary>
 		public bool IsTrackingSetForEvent(string sEventID, int iSyllabusID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SelectScalarWithParameters("select Tracking from Events where EventID = @EventID and SyllabusID = @SyllabusID",
-				"@EventID", EventIDOf(sEventID), "@SyllabusID", iSyllabusID)) == 1;
+			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select Tracking from Events where EventID = @p0 and SyllabusID = @p1", EventIDOf(sEventID), iSyllabusID)) == 1;
 		}
 
 		//<summary>The extension (without the dot) of the file a student last submitted for an event: the Records answer
