@@ -1,7 +1,6 @@
 using static Serf.c;
 using System;
 using System.Collections;
-using System.Data.SqlClient;
 
 namespace Serf {
 public partial class Course : Utility {
@@ -23,20 +22,8 @@ public bool RefuseAccessBasedOnAdministratorAssignments(int nUserID,
 														Hashtable userHash,
 														ArrayList responseBodyArrayList) {
 	bool bRefuse = true;
-	if (nUserType <= 2) {
-		using (SqlConnection connection = new SqlConnection(sSqlConnectionString)) {
-			try {
-				connection.Open();
-				SqlCommand command = new SqlCommand("select count(*) from Courses where CourseID = @CourseID", connection);
-				command.Parameters.AddWithValue("@CourseID", nCourseID);
-				if (Convert.ToInt32(command.ExecuteScalar()) > 0)
-					bRefuse = false;
-			}
-			catch (Exception e) {
-				AppendToSerfMonitorTable(e.Message + " (administrator access to course " + nCourseID + ")");
-			}
-		}
-	}
+	if (nUserType <= 2 && Convert.ToInt32(SubmitSqlExecuteScalarWithParameters("select count(*) from Courses where CourseID = @p0", nCourseID)) > 0)
+		bRefuse = false;
 	if (bRefuse && bIssueFeedbackMessage)
 		AppendHtmlTotalFeedbackMessage("Access to Course Denied",
 									   "Your logon is not assigned to this course,",

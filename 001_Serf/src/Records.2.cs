@@ -1412,6 +1412,6 @@ namespace Serf
             AppendHtmlTransparentSpacer(BIGGERSPACER, userHash, responseBodyArrayList);
             AppendHtmlOptionsForUserTypeAndLevel(true, true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
         }  // end of     public void displayGradeSpecificEventForm(Hashtable userHash, ArrayList responseBodyArrayList)
-    }  // end of    public partial class Records : Utility
+    }  // end of    public class Records : Utility
 
 }  // end of   namespace Serf

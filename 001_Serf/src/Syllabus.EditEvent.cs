@@ -35,13 +35,9 @@ namespace Serf
 			int iType = 0, iTracking = 0, iWeight = 0, iDeadline = 0, iColumns = 0, iFormatting = 3, iGallery = 0, iIndexing = 0;
 			string sHeading = "", sText = "", sIndexLabel = "", sIndexIcon = "";
 			bool bFound = false;
-			using (SqlConnection sqlConnection = new SqlConnection(c.sSqlConnectionString))
+			SqlDataReader rdr = SubmitSqlExecuteReader("select * from Events where EventID = @p0 and SyllabusID = @p1", true, userHash, iEventID, iSyllabusID);
+			if (rdr != null)
 			{
-				SqlCommand sqlCommand = new SqlCommand("select * from Events where EventID = @p0 and SyllabusID = @p1", sqlConnection);
-				sqlCommand.Parameters.AddWithValue("@p0", iEventID);
-				sqlCommand.Parameters.AddWithValue("@p1", iSyllabusID);
-				sqlConnection.Open();
-				SqlDataReader rdr = sqlCommand.ExecuteReader();
 				if (rdr.Read())
 				{
 					bFound = true;
