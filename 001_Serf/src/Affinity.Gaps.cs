@@ -46,57 +46,14 @@ namespace Serf
 		//<summary> Returns the columns of the first row that the query finds, or null when none.
 		private object[] GetFirstRowOfAffinityQuery(string sSql, params object[] values)
 		{
-			try
-			{
-				using (SqlConnection connection = new SqlConnection(c.sSqlConnectionString))
-				{
-					SqlCommand command = new SqlCommand(sSql, connection);
-					for (int i = 0; i < values.Length; i++)
-						command.Parameters.AddWithValue("@p" + i, values[i]);
-					connection.Open();
-					using (SqlDataReader reader = command.ExecuteReader())
-					{
-						if (!reader.Read())
-							return null;
-						object[] row = new object[reader.FieldCount];
-						reader.GetValues(row);
-						return row;
-					}
-				}
-			}
-			catch (Exception)
-			{
+			SqlDataReader reader = SubmitSqlExecuteReader(sSql, true, null, values);
+			if (reader == null)
 				return null;
-			}
-		}
-
-		//<summary> Returns the first column of the first row, or null when there is none.
-		private object GetScalarOfAffinityQuery(string sSql, params object[] values)
-		{
-			object[] row = GetFirstRowOfAffinityQuery(sSql, values);
-			if (row == null || row[0] == DBNull.Value)
-				return null;
-			return row[0];
-		}
-
-		//<summary> Runs an insert, update or delete and returns the rows affected (0 on failure).
-		private int SubmitAffinityNonQuery(string sSql, params object[] values)
-		{
-			try
-			{
-				using (SqlConnection connection = new SqlConnection(c.sSqlConnectionString))
-				{
-					SqlCommand command = new SqlCommand(sSql, connection);
-					for (int i = 0; i < values.Length; i++)
-						command.Parameters.AddWithValue("@p" + i, values[i]);
-					connection.Open();
-					return command.ExecuteNonQuery();
-				}
-			}
-			catch (Exception)
-			{
-				return 0;
-			}
+			object[] row = reader.Read() ? new object[reader.FieldCount] : null;
+			if (row != null)
+				reader.GetValues(row);
+			reader.Close();
+			return row;
 		}
 
 		//<summary> The next free ID of a table's key column; asked twice, as the callers do, when the first answer is 0.
@@ -120,7 +77,7 @@ namespace Serf
 		//<summary> The text of a column that a query finds, or "" when no row is found.
 		private string GetTextOfAffinityQuery(string sSql, params object[] values)
 		{
-			object o = GetScalarOfAffinityQuery(sSql, values);
+			object o = SubmitSqlExecuteScalarWithParameters(sSql, values);
 			return (o == null) ? "" : o.ToString();
 		}
 
@@ -131,9 +88,9 @@ namespace Serf
 		//<summary> Records the affinity, forum, library, ezine or community that the user is now in.
 		public void RegisterAffinityStatus(int iStatusCode, int iUserID, string sSetting, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			SubmitAffinityNonQuery("delete from AffinityStatus where UserID = @p0 and StatusCode = @p1", iUserID, iStatusCode);
+			SubmitSQLExecuteNonQuery("delete from AffinityStatus where UserID = @p0 and StatusCode = @p1", userHash, iUserID, iStatusCode);
 			int iID = GetNextAffinityIdentity("AffinityStatus", "AffinityStatusID", userHash, responseBodyArrayList);
-			SubmitAffinityNonQuery("insert into AffinityStatus values (@p0, @p1, @p2, @p3)", iID, iUserID, iStatusCode, (sSetting == null) ? "" : sSetting);
+			SubmitSQLExecuteNonQuery("insert into AffinityStatus values (@p0, @p1, @p2, @p3)", userHash, iID, iUserID, iStatusCode, (sSetting == null) ? "" : sSetting);
 		}
 
 		//<summary> The setting that RegisterAffinityStatus recorded for this user, or -1 when there is none.
@@ -284,7 +241,7 @@ namespace Serf
 		//<summary> The setting of one property of an affinity, cluster, community or forum; "-1" when unset.
 		private string GetValueOfIndexedProperty(string sOwner, int iPropertyID, string sOwnerID)
 		{
-			object o = GetScalarOfAffinityQuery("select Setting from " + sOwner + "Properties where " + sOwner + "ID = @p0 and PropertyID = @p1", ParseAffinityID(sOwnerID), iPropertyID);
+			object o = SubmitSqlExecuteScalarWithParameters("select Setting from " + sOwner + "Properties where " + sOwner + "ID = @p0 and PropertyID = @p1", ParseAffinityID(sOwnerID), iPropertyID);
 			return (o == null) ? "-1" : o.ToString();
 		}
 
@@ -296,15 +253,15 @@ namespace Serf
 				return;
 			if (sSetting == null)
 				sSetting = "";
-			object oRowID = GetScalarOfAffinityQuery("select " + sOwner + "PropertyID from " + sOwner + "Properties where " + sOwner + "ID = @p0 and PropertyID = @p1", iOwnerID, iPropertyID);
+			object oRowID = SubmitSqlExecuteScalarWithParameters("select " + sOwner + "PropertyID from " + sOwner + "Properties where " + sOwner + "ID = @p0 and PropertyID = @p1", iOwnerID, iPropertyID);
 			if (oRowID != null)
 			{
-				SubmitAffinityNonQuery("update " + sOwner + "Properties set Setting = @p0 where " + sOwner + "PropertyID = @p1", sSetting, (int)oRowID);
+				SubmitSQLExecuteNonQuery("update " + sOwner + "Properties set Setting = @p0 where " + sOwner + "PropertyID = @p1", userHash, sSetting, (int)oRowID);
 			}
 			else
 			{
 				int iID = GetNextAffinityIdentity(sOwner + "Properties", sOwner + "PropertyID", userHash, responseBodyArrayList);
-				SubmitAffinityNonQuery("insert into " + sOwner + "Properties values (@p0, @p1, @p2, @p3)", iID, iOwnerID, iPropertyID, sSetting);
+				SubmitSQLExecuteNonQuery("insert into " + sOwner + "Properties values (@p0, @p1, @p2, @p3)", userHash, iID, iOwnerID, iPropertyID, sSetting);
 			}
 		}
 
@@ -352,16 +309,16 @@ namespace Serf
 		public void SetValueOfLatestHit(int iUserID, int iPropertyID, int iSetting1, int iSetting2, int iSetting3, int iSetting4, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
 			string sNow = new JavaDate().getTime().ToString();
-			object oRowID = GetScalarOfAffinityQuery("select LatestHitID from LatestHits where UserID = @p0 and PropertyID = @p1", iUserID, iPropertyID);
+			object oRowID = SubmitSqlExecuteScalarWithParameters("select LatestHitID from LatestHits where UserID = @p0 and PropertyID = @p1", iUserID, iPropertyID);
 			if (oRowID != null)
 			{
-				SubmitAffinityNonQuery("update LatestHits set Setting1 = @p0, Setting2 = @p1, Setting3 = @p2, Setting4 = @p3, TimeHit = @p4 where LatestHitID = @p5",
+				SubmitSQLExecuteNonQuery("update LatestHits set Setting1 = @p0, Setting2 = @p1, Setting3 = @p2, Setting4 = @p3, TimeHit = @p4 where LatestHitID = @p5", userHash,
 					iSetting1, iSetting2, iSetting3, iSetting4, sNow, (int)oRowID);
 			}
 			else
 			{
 				int iID = GetNextAffinityIdentity("LatestHits", "LatestHitID", userHash, responseBodyArrayList);
-				SubmitAffinityNonQuery("insert into LatestHits values (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7)",
+				SubmitSQLExecuteNonQuery("insert into LatestHits values (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7)", userHash,
 					iID, iUserID, iPropertyID, iSetting1, iSetting2, iSetting3, iSetting4, sNow);
 			}
 		}
@@ -409,13 +366,13 @@ namespace Serf
 		//<summary> True when the user holds the role in the affinity (AffinityMembers).
 		public bool UserHasRoleInAffinity(int iUserID, int iRoleID, int iAffinityID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return GetScalarOfAffinityQuery("select AffinityMemberID from AffinityMembers where UserID = @p0 and AffinityRoleID = @p1 and AffinityID = @p2", iUserID, iRoleID, iAffinityID) != null;
+			return SubmitSqlExecuteScalarWithParameters("select AffinityMemberID from AffinityMembers where UserID = @p0 and AffinityRoleID = @p1 and AffinityID = @p2", iUserID, iRoleID, iAffinityID) != null;
 		}
 
 		//<summary> True when the affinity gives the role to everyone on the roster (set in ReconfigureAffinity).
 		public bool AffinityPropertyGivesRoleToEveryUserOnRoster(int iRoleID, int iAffinityID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return GetScalarOfAffinityQuery("select AffinityPropertyID from AffinityProperties where AffinityID = @p0 and PropertyID = @p1 and Setting = @p2",
+			return SubmitSqlExecuteScalarWithParameters("select AffinityPropertyID from AffinityProperties where AffinityID = @p0 and PropertyID = @p1 and Setting = @p2",
 				iAffinityID, c.AFFINITY_PROPERTY_ALL_ON_ROSTER_HAVE_THIS_ROLE, iRoleID.ToString()) != null;
 		}
 
@@ -429,16 +386,16 @@ namespace Serf
 			int iUserID = (int)userHash["ID"];
 			int iAffinityID = GetIDofCurrentAffinity(userHash, responseBodyArrayList);
 			int iClusterID = GetIDofCurrentAffinityCluster(userHash, responseBodyArrayList);
-			if (GetScalarOfAffinityQuery("select AffinityClusterID from AffinityClusterIndex where AffinityClusterID = @p0 and OwnerID = @p1", iClusterID, iUserID) != null)
+			if (SubmitSqlExecuteScalarWithParameters("select AffinityClusterID from AffinityClusterIndex where AffinityClusterID = @p0 and OwnerID = @p1", iClusterID, iUserID) != null)
 				return true;
 			if (iAffinityID == -1)
 				return false;
-			if (GetScalarOfAffinityQuery("select AffinityID from AffinityIndex where AffinityID = @p0 and OwnerID = @p1", iAffinityID, iUserID) != null)
+			if (SubmitSqlExecuteScalarWithParameters("select AffinityID from AffinityIndex where AffinityID = @p0 and OwnerID = @p1", iAffinityID, iUserID) != null)
 				return true;
-			if (GetScalarOfAffinityQuery("select m.AffinityMemberID from AffinityMembers as m inner join AffinityPrivileges as p on m.AffinityRoleID = p.AffinityRoleID"
+			if (SubmitSqlExecuteScalarWithParameters("select m.AffinityMemberID from AffinityMembers as m inner join AffinityPrivileges as p on m.AffinityRoleID = p.AffinityRoleID"
 				+ " where m.AffinityID = @p0 and m.UserID = @p1 and p.PrivilegeCode = @p2", iAffinityID, iUserID, iPrivilegeCode) != null)
 				return true;
-			return GetScalarOfAffinityQuery("select a.AffinityPropertyID from AffinityProperties as a inner join AffinityPrivileges as p on a.Setting = cast(p.AffinityRoleID as varchar(12))"
+			return SubmitSqlExecuteScalarWithParameters("select a.AffinityPropertyID from AffinityProperties as a inner join AffinityPrivileges as p on a.Setting = cast(p.AffinityRoleID as varchar(12))"
 				+ " where a.AffinityID = @p0 and a.PropertyID = @p1 and p.PrivilegeCode = @p2", iAffinityID, c.AFFINITY_PROPERTY_ALL_ON_ROSTER_HAVE_THIS_ROLE, iPrivilegeCode) != null;
 		}
 
@@ -449,10 +406,10 @@ namespace Serf
 			int iUserID = (int)userHash["ID"];
 			bool bRefuse = true;
 			if (iUserType < 4
-				|| GetScalarOfAffinityQuery("select AffinityMemberID from AffinityMembers where AffinityID = @p0 and UserID = @p1", iAffinityID, iUserID) != null
-				|| GetScalarOfAffinityQuery("select AffinityPropertyID from AffinityProperties where AffinityID = @p0 and (PropertyID = @p1 or (PropertyID = @p2 and Setting = 'Yes'))",
+				|| SubmitSqlExecuteScalarWithParameters("select AffinityMemberID from AffinityMembers where AffinityID = @p0 and UserID = @p1", iAffinityID, iUserID) != null
+				|| SubmitSqlExecuteScalarWithParameters("select AffinityPropertyID from AffinityProperties where AffinityID = @p0 and (PropertyID = @p1 or (PropertyID = @p2 and Setting = 'Yes'))",
 					iAffinityID, c.AFFINITY_PROPERTY_ALL_ON_ROSTER_HAVE_THIS_ROLE, c.AFFINITY_PROPERTY_ALL_ON_ROSTER_CAN_BROWSE_WITHOUT_BELONGING) != null
-				|| GetScalarOfAffinityQuery("select AffinityID from AffinityIndex where AffinityID = @p0 and OwnerID = @p1", iAffinityID, iUserID) != null)
+				|| SubmitSqlExecuteScalarWithParameters("select AffinityID from AffinityIndex where AffinityID = @p0 and OwnerID = @p1", iAffinityID, iUserID) != null)
 				bRefuse = false;
 			if (bRefuse && bIssueFeedbackMessage)
 				AppendHtmlTotalAffinityFeedbackMessage("Access Denied", "You are not a member of this group.", "If you think you should be, consult with your", "instructor or Serf system administrator.", "", userHash, responseBodyArrayList);

@@ -94,26 +94,10 @@ namespace Serf {
         public string getSocializationValueForProfileSetting(int iSettingCode, int intUserID,
             int intCourse, Hashtable userHash, ArrayList responseBodyArrayList) {
 
-            string sValue = "";
-            using (SqlConnection connection = new SqlConnection(Config.sSqlConnectionString)) {
-                try {
-                    connection.Open();
-                    SqlCommand command = new SqlCommand("select SettingValue from Profiles"
-                        + " where UserID = @UserID and CourseID = @CourseID and SettingCode = @SettingCode"
-                        + " order by ProfileSettingID desc", connection);
-                    command.Parameters.AddWithValue("@UserID", intUserID);
-                    command.Parameters.AddWithValue("@CourseID", intCourse);
-                    command.Parameters.AddWithValue("@SettingCode", iSettingCode);
-                    Object oValue = command.ExecuteScalar();
-                    if ( oValue != null && oValue != DBNull.Value ) {
-                        sValue = ((string) oValue).Trim();
-                    }
-                } catch (Exception e) {
-                    AppendToSerfMonitorTable(e.Message + " (profile setting " + iSettingCode
-                        + " of user " + intUserID + ")");
-                }
-            }
-            return sValue;
+            Object oValue = SubmitSqlExecuteScalarWithParameters("select SettingValue from Profiles"
+                + " where UserID = @p0 and CourseID = @p1 and SettingCode = @p2"
+                + " order by ProfileSettingID desc", intUserID, intCourse, iSettingCode);
+            return (oValue == null) ? "" : ((string) oValue).Trim();
 
         }
 
@@ -126,26 +110,11 @@ namespace Serf {
             if ( sValue == null ) { sValue = ""; }
             int iProfileSettingID = GetIdentityForColumnInTable("Profiles", "ProfileSettingID",
                 userHash, responseBodyArrayList);
-            using (SqlConnection connection = new SqlConnection(Config.sSqlConnectionString)) {
-                try {
-                    connection.Open();
-                    SqlCommand command = new SqlCommand("delete from Profiles"
-                        + " where UserID = @UserID and CourseID = @CourseID and SettingCode = @SettingCode", connection);
-                    command.Parameters.AddWithValue("@UserID", intUserID);
-                    command.Parameters.AddWithValue("@CourseID", intCourse);
-                    command.Parameters.AddWithValue("@SettingCode", iSettingCode);
-                    command.ExecuteNonQuery();
-                    command.CommandText = "insert into Profiles (ProfileSettingID, UserID, CourseID, CreatedDate, SettingCode, SettingValue)"
-                        + " values (@ProfileSettingID, @UserID, @CourseID, @CreatedDate, @SettingCode, @SettingValue)";
-                    command.Parameters.AddWithValue("@ProfileSettingID", iProfileSettingID);
-                    command.Parameters.AddWithValue("@CreatedDate", GetCurrentJavaTime().ToString());
-                    command.Parameters.AddWithValue("@SettingValue", sValue);
-                    command.ExecuteNonQuery();
-                } catch (Exception e) {
-                    AppendToSerfMonitorTable(e.Message + " (profile setting " + iSettingCode
-                        + " of user " + intUserID + ")");
-                }
-            }
+            SubmitSQLExecuteNonQuery("delete from Profiles"
+                + " where UserID = @p0 and CourseID = @p1 and SettingCode = @p2", userHash, intUserID, intCourse, iSettingCode);
+            SubmitSQLExecuteNonQuery("insert into Profiles (ProfileSettingID, UserID, CourseID, CreatedDate, SettingCode, SettingValue)"
+                + " values (@p0, @p1, @p2, @p3, @p4, @p5)", userHash, iProfileSettingID, intUserID, intCourse,
+                GetCurrentJavaTime().ToString(), iSettingCode, sValue);
 
         }
 
@@ -159,24 +128,10 @@ namespace Serf {
             if ( sSettingValue != null && sSettingValue.CompareTo("1") == 0 ) {
                 iSettingValue = 1;
             }
-            using (SqlConnection connection = new SqlConnection(Config.sSqlConnectionString)) {
-                try {
-                    connection.Open();
-                    SqlCommand command = new SqlCommand("delete from AutomaticNotifications"
-                        + " where UserID = @UserID and CourseID = @CourseID and SettingID = @SettingID", connection);
-                    command.Parameters.AddWithValue("@UserID", intUserID);
-                    command.Parameters.AddWithValue("@CourseID", intCourse);
-                    command.Parameters.AddWithValue("@SettingID", iSettingID);
-                    command.ExecuteNonQuery();
-                    command.CommandText = "insert into AutomaticNotifications (UserID, CourseID, SettingID, SettingValue)"
-                        + " values (@UserID, @CourseID, @SettingID, @SettingValue)";
-                    command.Parameters.AddWithValue("@SettingValue", iSettingValue);
-                    command.ExecuteNonQuery();
-                } catch (Exception e) {
-                    AppendToSerfMonitorTable(e.Message + " (automatic notification " + iSettingID
-                        + " of user " + intUserID + ")");
-                }
-            }
+            SubmitSQLExecuteNonQuery("delete from AutomaticNotifications"
+                + " where UserID = @p0 and CourseID = @p1 and SettingID = @p2", userHash, intUserID, intCourse, iSettingID);
+            SubmitSQLExecuteNonQuery("insert into AutomaticNotifications (UserID, CourseID, SettingID, SettingValue)"
+                + " values (@p0, @p1, @p2, @p3)", userHash, intUserID, intCourse, iSettingID, iSettingValue);
 
         }
 

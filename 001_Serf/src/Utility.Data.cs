@@ -110,25 +110,13 @@ namespace Serf
 		public string GetCourseNameAndTitle(string sCourseID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
 			string sName = "";
-			using (SqlConnection connection = new SqlConnection(c.sSqlConnectionString))
-			{
-				try
-				{
-					connection.Open();
-					SqlCommand command = new SqlCommand("select Prefix, Suffix, Sect, Term, Title from Courses where CourseID = @CourseID", connection);
-					command.Parameters.AddWithValue("@CourseID", EventIDOf(sCourseID.Trim()));
-					using (SqlDataReader reader = command.ExecuteReader())
-					{
-						if (reader.Read())
-							sName = ConvertHtmlHexCodesToChars(((string)reader["Prefix"]).Trim() + "-" + ((string)reader["Suffix"]).Trim() + "-"
-								+ ((string)reader["Sect"]).Trim() + "-" + ((string)reader["Term"]).Trim() + ": " + ((string)reader["Title"]).Trim(), false);
-					}
-				}
-				catch (Exception e)
-				{
-					AppendToSerfMonitorTable(e.Message + " (name of course " + sCourseID + ")");
-				}
-			}
+			SqlDataReader reader = SubmitSqlExecuteReader("select Prefix, Suffix, Sect, Term, Title from Courses where CourseID = @p0", true, userHash, EventIDOf(sCourseID.Trim()));
+			if (reader == null)
+				return sName;
+			if (reader.Read())
+				sName = ConvertHtmlHexCodesToChars(((string)reader["Prefix"]).Trim() + "-" + ((string)reader["Suffix"]).Trim() + "-"
+					+ ((string)reader["Sect"]).Trim() + "-" + ((string)reader["Term"]).Trim() + ": " + ((string)reader["Title"]).Trim(), false);
+			reader.Close();
 			return sName;
 		}
 
@@ -204,31 +192,17 @@ namespace Serf
 		public string GetOriginalFilenameExtensionForEvent(string sUserID, string sCourseID, string sSyllabusID, string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
 			string sExtension = "";
-			using (SqlConnection connection = new SqlConnection(c.sSqlConnectionString))
+			SqlDataReader reader = SubmitSqlExecuteReader("select Answer from Records where UserID = @p0 and CourseID = @p1 and SyllabusID = @p2 and EventID = @p3 order by datalength(DateTime), DateTime",
+				true, userHash, EventIDOf(sUserID), EventIDOf(sCourseID), EventIDOf(sSyllabusID), EventIDOf(sEventID));
+			if (reader == null)
+				return sExtension;
+			while (reader.Read())
 			{
-				try
-				{
-					connection.Open();
-					SqlCommand command = new SqlCommand("select Answer from Records where UserID = @UserID and CourseID = @CourseID and SyllabusID = @SyllabusID and EventID = @EventID order by datalength(DateTime), DateTime", connection);
-					command.Parameters.AddWithValue("@UserID", EventIDOf(sUserID));
-					command.Parameters.AddWithValue("@CourseID", EventIDOf(sCourseID));
-					command.Parameters.AddWithValue("@SyllabusID", EventIDOf(sSyllabusID));
-					command.Parameters.AddWithValue("@EventID", EventIDOf(sEventID));
-					using (SqlDataReader reader = command.ExecuteReader())
-					{
-						while (reader.Read())
-						{
-							string sAnswer = (reader["Answer"] == DBNull.Value) ? "" : ConvertHtmlHexCodesToChars((string)reader["Answer"], false);
-							int iNameEnd = sAnswer.IndexOf(c.FILENAMEDELIMITER);
-							if (iNameEnd >= 0) sExtension = Path.GetExtension(sAnswer.Substring(0, iNameEnd)).TrimStart('.');
-						}
-					}
-				}
-				catch (Exception e)
-				{
-					AppendToSerfMonitorTable(e.Message + " (submitted file of event " + sEventID + ")");
-				}
+				string sAnswer = (reader["Answer"] == DBNull.Value) ? "" : ConvertHtmlHexCodesToChars((string)reader["Answer"], false);
+				int iNameEnd = sAnswer.IndexOf(c.FILENAMEDELIMITER);
+				if (iNameEnd >= 0) sExtension = Path.GetExtension(sAnswer.Substring(0, iNameEnd)).TrimStart('.');
 			}
+			reader.Close();
 			return sExtension;
 		}
 
