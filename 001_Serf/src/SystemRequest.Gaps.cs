@@ -2,29 +2,11 @@ using System;
 using System.Collections;
 using System.Data.SqlClient;
 using System.IO;
-using System.Text.RegularExpressions;
 
 namespace Serf
 {
 	public partial class SystemRequest : Utility
 	{
-		//<summary>runs one query that returns one value, taking its values as parameters; null when nothing (or DBNull) comes back
-		public static object SubmitSqlExecuteScalarWithSqlParameters(string sSql, params SqlParameter[] parameters)
-		{
-			using (SqlConnection sqlConnection = new SqlConnection(c.sSqlConnectionString))
-			{
-				sqlConnection.Open();
-				SqlCommand sqlCommand = new SqlCommand(sSql, sqlConnection);
-				sqlCommand.Parameters.AddRange(parameters);
-				object oResult = sqlCommand.ExecuteScalar();
-				if (oResult is DBNull)
-				{
-					return null;
-				}
-				return oResult;
-			}
-		}
-
 		//<summary>copies a file over any file of the same name; false when it could not be copied
 		public bool CopyFileFromTo(string sFromFilename, string sToFilename)
 		{
@@ -42,7 +24,7 @@ namespace Serf
 		//<summary>ItemID of the control panel (AdministratorsPanels) in the administrator's first or second place; 0 (the default panel) when none is set
 		public int GetAdministratorPanelSetting(int iAdministratorID, int iStackOrder, Hashtable userHash)
 		{
-			object oItemID = SubmitSqlExecuteScalarWithSqlParameters("select ItemID from AdministratorsPanels where UserID = @UserID and StackOrder = @StackOrder",
+			object oItemID = SubmitSqlExecuteScalarWithParameters("select ItemID from AdministratorsPanels where UserID = @UserID and StackOrder = @StackOrder",
 				new SqlParameter("@UserID", iAdministratorID), new SqlParameter("@StackOrder", iStackOrder));
 			return (oItemID == null) ? 0 : Convert.ToInt32(oItemID);
 		}
@@ -50,7 +32,7 @@ namespace Serf
 		//<summary>ItemID of the menu bar (InstructAdminMenuBars) in the user's first or second place; 0 (the default menu bar) when none is set
 		public int GetMenuBarSetting(int iUserID, int iStackOrder, Hashtable userHash)
 		{
-			object oItemID = SubmitSqlExecuteScalarWithSqlParameters("select ItemID from InstructAdminMenuBars where UserID = @UserID and StackOrder = @StackOrder",
+			object oItemID = SubmitSqlExecuteScalarWithParameters("select ItemID from InstructAdminMenuBars where UserID = @UserID and StackOrder = @StackOrder",
 				new SqlParameter("@UserID", iUserID), new SqlParameter("@StackOrder", iStackOrder));
 			return (oItemID == null) ? 0 : Convert.ToInt32(oItemID);
 		}
@@ -58,7 +40,7 @@ namespace Serf
 		//<summary>UserID of the user whose state (States) carries this session id as its token; -1 when there is none
 		public int getUserIDfromSessionID(string sSessionID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			object oUserID = SubmitSqlExecuteScalarWithSqlParameters("select ID from States where Token = @Token",
+			object oUserID = SubmitSqlExecuteScalarWithParameters("select ID from States where Token = @Token",
 				new SqlParameter("@Token", sSessionID));
 			return (oUserID == null) ? -1 : Convert.ToInt32(oUserID);
 		}
@@ -89,56 +71,23 @@ namespace Serf
 		//<summary>OwnerID of the syllabus (Syllabi); 0 when there is no such syllabus
 		public int GetOwnerOfSyllabus(int iSyllabusID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			object oOwnerID = SubmitSqlExecuteScalarWithSqlParameters("select OwnerID from Syllabi where SyllabusID = @SyllabusID",
+			object oOwnerID = SubmitSqlExecuteScalarWithParameters("select OwnerID from Syllabi where SyllabusID = @SyllabusID",
 				new SqlParameter("@SyllabusID", iSyllabusID));
 			return (oOwnerID == null) ? 0 : Convert.ToInt32(oOwnerID);
 		}
-
-		//<summary>the long-strings table (as c.EVENTSTRINGS...) that an old text file's name stands for, with the file name's pattern; the keys
-		//come in the table's column order, and for the Calendar, UserCalendar, Style and Trans tables the last one is the DateTime or Parameter text
-		static string[][] textFileLongStringNames = new string[][] {
-			new string[] {"1", @"^Syllabus(-?\d+)Event(-?\d+)\.txt$"},
-			new string[] {"14", @"^LongAnswerSyl(-?\d+)Course(-?\d+)Event(-?\d+)User(-?\d+)Attempt(-?\d+)\.txt$"},
-			new string[] {"3", @"^CommentSyl(-?\d+)Event(-?\d+)User(-?\d+)Attempt(-?\d+)\.txt$"},
-			new string[] {"2", @"^AnswerSyl(-?\d+)Event(-?\d+)User(-?\d+)Attempt(-?\d+)\.txt$"},
-			new string[] {"5", @"^UserCalendar(-?\d+)Date(-?\d+)\.txt$"},
-			new string[] {"4", @"^Calendar(-?\d+)Date(-?\d+)\.txt$"},
-			new string[] {"6", @"^Style(-?\d+)Parm(.+)\.txt$"},
-			new string[] {"8", @"^TestItem(-?\d+)Position(-?\d+)Type(-?\d+)\.txt$"},
-			new string[] {"9", @"^Exam(-?\d+)Section(-?\d+)Type(-?\d+)\.txt$"},
-			new string[] {"10", @"^ItemResult(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)\.(-?\d+)Type(-?\d+)\.txt$"},
-			new string[] {"11", @"^Diagnosis(-?\d+)Type(-?\d+)\.txt$"},
-			new string[] {"12", @"^Trans(-?\d+)Parm(.+)\.txt$"},
-			new string[] {"7", @"^Forum(-?\d+)Topic(-?\d+)Response(-?\d+)\.txt$"},
-			new string[] {"13", @"^Backpack(-?\d+)Dataset(-?\d+)Var(-?\d+)\.txt$"}
-		};
 
 		//<summary>moves an old text file (named as a "~~file~~" value names it) into its long-strings table, in place of any string kept
 		//there under the same keys; 1 when it was moved, 0 when the name stands for no long string or it could not be stored
 		public int PutTextFileIntoLongStringsTable(string sStrippedFilename, string sFilename, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			foreach (string[] name in textFileLongStringNames)
-			{
-				Match m = Regex.Match(sStrippedFilename, name[1]);
-				if (!m.Success) continue;
-				int iTable = Convert.ToInt32(name[0]);
-				bool bLastKeyIsText = (iTable == 4 || iTable == 5 || iTable == 6 || iTable == 12);
-				int[] k = new int[13];
-				string s1 = "", s2 = "";
-				int iKeys = m.Groups.Count - 1;
-				if (bLastKeyIsText)
-				{
-					iKeys--;
-					if (iTable == 4 || iTable == 5) s1 = m.Groups[m.Groups.Count - 1].Value;
-					else s2 = m.Groups[m.Groups.Count - 1].Value;
-				}
-				for (int i = 0; i < iKeys; i++) k[i] = Convert.ToInt32(m.Groups[i + 1].Value);
-				string sText = File.ReadAllText(sFilename);
-				DeleteLongStringFromLongStringsTable(iTable, k[0], k[1], k[2], k[3], k[4], k[5], k[6], k[7], k[8], k[9], k[10], k[11], k[12], s1, s2, userHash, responseBodyArrayList);
-				bool bStored = PutStringIntoLongStringsTable(sText, iTable, k[0], k[1], k[2], k[3], k[4], k[5], k[6], k[7], k[8], k[9], k[10], k[11], k[12], s1, s2, userHash, responseBodyArrayList);
-				return bStored ? 1 : 0;
-			}
-			return 0;
+			int[] k = new int[13];
+			string s1, s2;
+			int iTable = GetLongStringKeysFromName(sStrippedFilename, k, out s1, out s2);
+			if (iTable == 0) return 0;
+			string sText = File.ReadAllText(sFilename);
+			DeleteLongStringFromLongStringsTable(iTable, k[0], k[1], k[2], k[3], k[4], k[5], k[6], k[7], k[8], k[9], k[10], k[11], k[12], s1, s2, userHash, responseBodyArrayList);
+			bool bStored = PutStringIntoLongStringsTable(sText, iTable, k[0], k[1], k[2], k[3], k[4], k[5], k[6], k[7], k[8], k[9], k[10], k[11], k[12], s1, s2, userHash, responseBodyArrayList);
+			return bStored ? 1 : 0;
 		}
 	}
 }
