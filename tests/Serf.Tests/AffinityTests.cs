@@ -202,12 +202,13 @@ public class AffinityTests(SerfSite site)
 	}
 
 	[Fact]
-	public async Task MemberEntersTheGroupAndSeesWhatTheRoleAllows()
+	public async Task MemberEntersTheGroupAndTheWholeRosterOnceReconfigured()
 	{
 		var g = await NewCluster("af2");
 		string roles = await g.Admin.GetStringAsync("Default.aspx?ListAffinityRoles");
 		foreach (string role in new[] { "Administrator", "Moderator", "Author", "Reader", "Member" })
 			Shows(role, roles);
+		// the member's role shows the group's services but not its management; one without a role finds no group
 		string group = await Follow(g.Member, await SerfSite.LogOn(g.Member, "af2m", "pw"), "Affinities");
 		Shows("Welcome to the Group Named \"Group af2\"", group);
 		Shows("Enter a Discussion", group);
