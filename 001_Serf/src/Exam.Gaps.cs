@@ -19,45 +19,31 @@ namespace Serf
 		{
 			String sSql = "select ItemID, ParameterID, PoolID, Position, Round, Response, DateTime from ItemResults where UserID = @p0 and ModuleID = @p1 and Section = @p2 and Retry = @p3 and Round <= @p4 and SyllabusID = @p5 and CourseID = @p6 and EventID = @p7 order by DateTime";
 			ArrayList keys = new ArrayList();
-			try
+			SqlDataReader dr = SubmitSqlExecuteReader(sSql, true, userHash, iUserID, iModuleID, iSection, iTry, iRound, iSyllabusID, iCourseID, iEventID);
+			while (dr != null && dr.Read())
 			{
-				using (SqlConnection conn = new SqlConnection(c.sSqlConnectionString))
+				int iPool = (int)dr["PoolID"];
+				int iPosition = (int)dr["Position"];
+				int iRowRound = (int)dr["Round"];
+				String sResponse = dr["Response"].ToString().Trim();
+				String sKey = iPool + "." + iPosition + "." + iRowRound;
+				int k = keys.IndexOf(sKey);
+				if (k == -1)
 				{
-					SqlCommand cmd = new SqlCommand(sSql, conn);
-					object[] values = { iUserID, iModuleID, iSection, iTry, iRound, iSyllabusID, iCourseID, iEventID };
-					for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-					conn.Open();
-					SqlDataReader dr = cmd.ExecuteReader();
-					while (dr.Read())
-					{
-						int iPool = (int)dr["PoolID"];
-						int iPosition = (int)dr["Position"];
-						int iRowRound = (int)dr["Round"];
-						String sResponse = dr["Response"].ToString().Trim();
-						String sKey = iPool + "." + iPosition + "." + iRowRound;
-						int k = keys.IndexOf(sKey);
-						if (k == -1)
-						{
-							keys.Add(sKey);
-							alItemIDs.Add((int)dr["ItemID"]);
-							alPools.Add(iPool);
-							alResponses.Add(sResponse);
-							alRounds.Add(iRowRound);
-							alCommentBox.Add(0);
-							alPositions.Add(iPosition);
-							alPresentTimes.Add(dr["DateTime"].ToString().Trim());
-						}
-						// The row of the answer (not the row of the question being asked, 26) holds the response.
-						else if ((int)dr["ParameterID"] != 26)
-							alResponses[k] = sResponse;
-					}
-					dr.Close();
+					keys.Add(sKey);
+					alItemIDs.Add((int)dr["ItemID"]);
+					alPools.Add(iPool);
+					alResponses.Add(sResponse);
+					alRounds.Add(iRowRound);
+					alCommentBox.Add(0);
+					alPositions.Add(iPosition);
+					alPresentTimes.Add(dr["DateTime"].ToString().Trim());
 				}
+				// The row of the answer (not the row of the question being asked, 26) holds the response.
+				else if ((int)dr["ParameterID"] != 26)
+					alResponses[k] = sResponse;
 			}
-			catch (Exception ex)
-			{
-				AppendToSerfMonitorTable("SQL failed: " + sSql + ": " + ex.Message);
-			}
+			if (dr != null) dr.Close();
 			for (int i = 0; i < alPools.Count; i++)
 				alCommentBox[i] = getCommentBoxSettingForItemInPool((int)alPools[i], (int)alPositions[i], userHash, responseBodyArrayList);
 		}
@@ -65,8 +51,8 @@ namespace Serf
 		//<summary>whether the question at this pool position was already asked in this try and round of the section</summary>
 		public bool hasQuestionBeenAsked(int iPosition, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			object o = SubmitItemsSqlScalar("select count(*) from ItemResults where UserID = @p0 and ModuleID = @p1 and Section = @p2 and PoolID = @p3 and Position = @p4 and Retry = @p5 and Round = @p6 and CourseID = @p7 and SyllabusID = @p8 and EventID = @p9",
-				c.sSqlConnectionString, (int)userHash["ID"], (int)userHash["ModuleID"], (int)userHash["ModuleSection"], (int)userHash["SectionPoolID"],
+			object o = SubmitSqlExecuteScalarWithParameters("select count(*) from ItemResults where UserID = @p0 and ModuleID = @p1 and Section = @p2 and PoolID = @p3 and Position = @p4 and Retry = @p5 and Round = @p6 and CourseID = @p7 and SyllabusID = @p8 and EventID = @p9",
+				(int)userHash["ID"], (int)userHash["ModuleID"], (int)userHash["ModuleSection"], (int)userHash["SectionPoolID"],
 				iPosition, (int)userHash["ModuleTry"], (int)userHash["ModuleRound"], (int)userHash["Course"], (int)userHash["Syllabus"], (int)userHash["ModuleEventID"]);
 			return o != null && Convert.ToInt32(o) > 0;
 		}
@@ -117,8 +103,8 @@ namespace Serf
 		{
 			int iItemID;
 			if (!int.TryParse(sItemID, out iItemID)) return "";
-			object o = SubmitItemsSqlScalar("select UserComment from ItemResults where UserID = @p0 and ItemID = @p1 and ModuleID = @p2 and Section = @p3 and PoolID = @p4 and Position = @p5 and Retry = @p6 and Round = @p7 and CourseID = @p8 and SyllabusID = @p9 and EventID = @p10 and UserComment <> ''",
-				c.sSqlConnectionString, iUserID, iItemID, iModuleID, iSection, iPoolID, iPosition, iTry, iRound, iCourseID, iSyllabusID, iEventID);
+			object o = SubmitSqlExecuteScalarWithParameters("select UserComment from ItemResults where UserID = @p0 and ItemID = @p1 and ModuleID = @p2 and Section = @p3 and PoolID = @p4 and Position = @p5 and Retry = @p6 and Round = @p7 and CourseID = @p8 and SyllabusID = @p9 and EventID = @p10 and UserComment <> ''",
+				iUserID, iItemID, iModuleID, iSection, iPoolID, iPosition, iTry, iRound, iCourseID, iSyllabusID, iEventID);
 			if (o == null) return "";
 			return o.ToString().Trim();
 		}

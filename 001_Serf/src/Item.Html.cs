@@ -46,30 +46,16 @@ namespace Serf
 			int iSyllabusID = (int)userHash["Syllabus"];
 			BeginHtmlDropdownMenu(sName, 1, responseBodyArrayList);
 			AppendHtmlDropdownMenu("-1", sFirstLabel, sCurrent == null || sCurrent.Length == 0 || sCurrent.Equals("-1"), responseBodyArrayList);
-			string sSql = "select Position, Heading from Events where SyllabusID = @p0 order by Position";
-			try
+			SqlDataReader dr = SubmitSqlExecuteReader("select Position, Heading from Events where SyllabusID = @p0 order by Position", true, userHash, iSyllabusID);
+			while (dr != null && dr.Read())
 			{
-				using (SqlConnection conn = new SqlConnection(c.sSqlConnectionString))
-				{
-					SqlCommand cmd = new SqlCommand(sSql, conn);
-					cmd.Parameters.AddWithValue("@p0", iSyllabusID);
-					conn.Open();
-					SqlDataReader dr = cmd.ExecuteReader();
-					while (dr.Read())
-					{
-						int iPosition = (int)dr["Position"];
-						string sValue = "Event" + (iPosition - 1);
-						string sHeading = ConvertHtmlHexCodesToChars(StripHtml(dr["Heading"].ToString().Trim()), false);
-						if (sHeading.Length > 50) sHeading = sHeading.Substring(0, 50) + "...";
-						AppendHtmlDropdownMenu(sValue, iPosition + ": " + sHeading, sValue.Equals(sCurrent), responseBodyArrayList);
-					}
-					dr.Close();
-				}
+				int iPosition = (int)dr["Position"];
+				string sValue = "Event" + (iPosition - 1);
+				string sHeading = ConvertHtmlHexCodesToChars(StripHtml(dr["Heading"].ToString().Trim()), false);
+				if (sHeading.Length > 50) sHeading = sHeading.Substring(0, 50) + "...";
+				AppendHtmlDropdownMenu(sValue, iPosition + ": " + sHeading, sValue.Equals(sCurrent), responseBodyArrayList);
 			}
-			catch (Exception ex)
-			{
-				AppendToSerfMonitorTable("SQL failed: " + sSql + ": " + ex.Message);
-			}
+			if (dr != null) dr.Close();
 			ConcludeHtmlDropdownMenu(responseBodyArrayList);
 		}
 
@@ -204,13 +190,13 @@ namespace Serf
 			object oVar, oDataset;
 			if (sDatasetID != null && int.TryParse(sDatasetID.Trim(), out iDatasetID))
 			{
-				oVar = SubmitItemsSqlScalar("select VarID from Variables where VarName = @p0 and DatasetID = @p1", c.sSqlConnectionString, sHtmlName, iDatasetID);
+				oVar = SubmitSqlExecuteScalarWithParameters("select VarID from Variables where VarName = @p0 and DatasetID = @p1", sHtmlName, iDatasetID);
 				oDataset = iDatasetID;
 			}
 			else
 			{
-				oVar = SubmitItemsSqlScalar("select VarID from Variables where VarName = @p0", c.sSqlConnectionString, sHtmlName);
-				oDataset = SubmitItemsSqlScalar("select DatasetID from Variables where VarName = @p0", c.sSqlConnectionString, sHtmlName);
+				oVar = SubmitSqlExecuteScalarWithParameters("select VarID from Variables where VarName = @p0", sHtmlName);
+				oDataset = SubmitSqlExecuteScalarWithParameters("select DatasetID from Variables where VarName = @p0", sHtmlName);
 			}
 			if (oVar == null || oDataset == null)
 			{
@@ -219,11 +205,11 @@ namespace Serf
 			}
 			string sNow = new JavaDate().getTime().ToString();
 			string sContent = ConvertCriticalCharsToHtmlHexCodes(sValue == null ? "" : sValue);
-			int iRows = SubmitItemsSqlNonQuery("update Backpacks set Content = @p0, DateTimeUpdated = @p1 where UserID = @p2 and VarID = @p3",
-				c.sSqlConnectionString, sContent, sNow, iUserID, (int)oVar);
+			int iRows = SubmitSQLExecuteNonQuery("update Backpacks set Content = @p0, DateTimeUpdated = @p1 where UserID = @p2 and VarID = @p3",
+				userHash, sContent, sNow, iUserID, (int)oVar);
 			if (iRows == 0)
-				SubmitItemsSqlNonQuery("insert into Backpacks values (@p0, @p1, @p2, @p3, @p4, @p5, @p5)",
-					c.sSqlConnectionString, iUserID, (int)oVar, Convert.ToInt32(oDataset), sHtmlName, sContent, sNow);
+				SubmitSQLExecuteNonQuery("insert into Backpacks values (@p0, @p1, @p2, @p3, @p4, @p5, @p5)",
+					userHash, iUserID, (int)oVar, Convert.ToInt32(oDataset), sHtmlName, sContent, sNow);
 		}
 
 		//<summary>no customized control panels any more</summary>

@@ -10,54 +10,10 @@ namespace Serf
 	//</summary>
 	public partial class Utility
 	{
-		//runs SQL whose values go as parameters @p0, @p1, ...; returns the first column of the first row, or null
-		protected object SubmitItemsSqlScalar(String sSql, String sConnectionString, params object[] values)
-		{
-			try
-			{
-				using (SqlConnection conn = new SqlConnection(sConnectionString))
-				{
-					SqlCommand cmd = new SqlCommand(sSql, conn);
-					for (int i = 0; i < values.Length; i++)
-						cmd.Parameters.AddWithValue("@p" + i, values[i]);
-					conn.Open();
-					object o = cmd.ExecuteScalar();
-					if (o == DBNull.Value) o = null;
-					return o;
-				}
-			}
-			catch (Exception ex)
-			{
-				AppendToSerfMonitorTable("SQL failed: " + sSql + ": " + ex.Message);
-				return null;
-			}
-		}
-
-		//runs SQL whose values go as parameters @p0, @p1, ...; returns the rows it changed, 0 when it fails
-		protected int SubmitItemsSqlNonQuery(String sSql, String sConnectionString, params object[] values)
-		{
-			try
-			{
-				using (SqlConnection conn = new SqlConnection(sConnectionString))
-				{
-					SqlCommand cmd = new SqlCommand(sSql, conn);
-					for (int i = 0; i < values.Length; i++)
-						cmd.Parameters.AddWithValue("@p" + i, values[i]);
-					conn.Open();
-					return cmd.ExecuteNonQuery();
-				}
-			}
-			catch (Exception ex)
-			{
-				AppendToSerfMonitorTable("SQL failed: " + sSql + ": " + ex.Message);
-				return 0;
-			}
-		}
-
 		//the text of a column of the first row, trimmed, or "" when there is none
 		protected String GetItemsSqlString(String sSql, params object[] values)
 		{
-			object o = SubmitItemsSqlScalar(sSql, c.sSqlConnectionString, values);
+			object o = SubmitSqlExecuteScalarWithParameters(sSql, values);
 			if (o == null) return "";
 			return o.ToString().Trim();
 		}
@@ -65,7 +21,7 @@ namespace Serf
 		//an int column of the first row, or iDefault when there is none
 		protected int GetItemsSqlInt(String sSql, int iDefault, params object[] values)
 		{
-			object o = SubmitItemsSqlScalar(sSql, c.sSqlConnectionString, values);
+			object o = SubmitSqlExecuteScalarWithParameters(sSql, values);
 			if (o == null) return iDefault;
 			return Convert.ToInt32(o);
 		}
@@ -77,8 +33,8 @@ namespace Serf
 			if (!int.TryParse(sItemID, out iItemID) || !int.TryParse(sPosition, out iPosition)) return 0;
 			String sIn = "";
 			for (int i = 0; i < parameters.Length; i++) sIn += (i > 0 ? ", " : "") + parameters[i];
-			object o = SubmitItemsSqlScalar("select count(*) from Items where ItemID = @p0 and Parameter in (" + sIn + ") and Position <= @p1", c.sSqlConnectionString, iItemID, iPosition);
-			object oThis = SubmitItemsSqlScalar("select count(*) from Items where ItemID = @p0 and Parameter in (" + sIn + ") and Position = @p1", c.sSqlConnectionString, iItemID, iPosition);
+			object o = SubmitSqlExecuteScalarWithParameters("select count(*) from Items where ItemID = @p0 and Parameter in (" + sIn + ") and Position <= @p1", iItemID, iPosition);
+			object oThis = SubmitSqlExecuteScalarWithParameters("select count(*) from Items where ItemID = @p0 and Parameter in (" + sIn + ") and Position = @p1", iItemID, iPosition);
 			if (o == null || oThis == null || Convert.ToInt32(oThis) == 0) return 0;
 			return Convert.ToInt32(o);
 		}
@@ -188,27 +144,11 @@ namespace Serf
 			{
 				String sSql = "select Setting1, Setting2 from ModuleProperties where PropertyCode = @p0 and CourseID = @p1 and SyllabusID = @p2 and EventID = @p3";
 				if (iPass == 0) sSql += " and UserID = @p4";
-				try
-				{
-					using (SqlConnection conn = new SqlConnection(c.sSqlConnectionString))
-					{
-						SqlCommand cmd = new SqlCommand(sSql, conn);
-						cmd.Parameters.AddWithValue("@p0", iPropertyCode);
-						cmd.Parameters.AddWithValue("@p1", iCourseID);
-						cmd.Parameters.AddWithValue("@p2", iSyllabusID);
-						cmd.Parameters.AddWithValue("@p3", iEventID);
-						cmd.Parameters.AddWithValue("@p4", iUserID);
-						conn.Open();
-						SqlDataReader dr = cmd.ExecuteReader();
-						if (dr.Read())
-							settings = new String[] { dr["Setting1"].ToString().Trim(), dr["Setting2"].ToString().Trim() };
-						dr.Close();
-					}
-				}
-				catch (Exception ex)
-				{
-					AppendToSerfMonitorTable("SQL failed: " + sSql + ": " + ex.Message);
-				}
+				SqlDataReader dr = SubmitSqlExecuteReader(sSql, true, null, iPropertyCode, iCourseID, iSyllabusID, iEventID, iUserID);
+				if (dr == null) continue;
+				if (dr.Read())
+					settings = new String[] { dr["Setting1"].ToString().Trim(), dr["Setting2"].ToString().Trim() };
+				dr.Close();
 			}
 			return settings;
 		}
@@ -288,32 +228,19 @@ namespace Serf
 			int iItemID;
 			if (sItemID == null || !int.TryParse(sItemID.Trim(), out iItemID)) return;
 			hashTestItemParameters["Type"] = GetItemCategory(sItemID, userHash);
-			String sSql = "select Parameter, Text from Items where ItemID = @p0 order by Position";
-			try
+			SqlDataReader dr = SubmitSqlExecuteReader("select Parameter, Text from Items where ItemID = @p0 order by Position", true, userHash, iItemID);
+			if (dr == null) return;
+			while (dr.Read())
 			{
-				using (SqlConnection conn = new SqlConnection(c.sSqlConnectionString))
-				{
-					SqlCommand cmd = new SqlCommand(sSql, conn);
-					cmd.Parameters.AddWithValue("@p0", iItemID);
-					conn.Open();
-					SqlDataReader dr = cmd.ExecuteReader();
-					while (dr.Read())
-					{
-						int iParameter = (int)dr["Parameter"];
-						String sText = dr["Text"].ToString().Trim();
-						if (!hashTestItemParameters.ContainsKey(iParameter))
-							hashTestItemParameters[iParameter] = sText;
-						if (iParameter == 5) hashTestItemParameters["CorrectAnswer"] = sText;
-						else if (iParameter == 6) hashTestItemParameters["TrueFeedback"] = sText;
-						else if (iParameter == 7) hashTestItemParameters["FalseFeedback"] = sText;
-					}
-					dr.Close();
-				}
+				int iParameter = (int)dr["Parameter"];
+				String sText = dr["Text"].ToString().Trim();
+				if (!hashTestItemParameters.ContainsKey(iParameter))
+					hashTestItemParameters[iParameter] = sText;
+				if (iParameter == 5) hashTestItemParameters["CorrectAnswer"] = sText;
+				else if (iParameter == 6) hashTestItemParameters["TrueFeedback"] = sText;
+				else if (iParameter == 7) hashTestItemParameters["FalseFeedback"] = sText;
 			}
-			catch (Exception ex)
-			{
-				AppendToSerfMonitorTable("SQL failed: " + sSql + ": " + ex.Message);
-			}
+			dr.Close();
 		}
 
 		//<summary>name of a backpack variable (Variables) from its ID; a text that is no ID is returned as it is</summary>
@@ -381,7 +308,19 @@ namespace Serf
 		//<summary>runs an SQL command on a data source; returns the rows it changed</summary>
 		public int SubmitSQLExecuteNonQuerySpecifyDatasource(String sSqlCommand, int iDataSourceID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return SubmitItemsSqlNonQuery(sSqlCommand, GetDataSourceConnectionString(iDataSourceID, userHash, responseBodyArrayList));
+			try
+			{
+				using (SqlConnection conn = new SqlConnection(GetDataSourceConnectionString(iDataSourceID, userHash, responseBodyArrayList)))
+				{
+					conn.Open();
+					return new SqlCommand(sSqlCommand, conn).ExecuteNonQuery();
+				}
+			}
+			catch (Exception ex)
+			{
+				AppendToSerfMonitorTable("SQL failed: " + sSqlCommand + ": " + ex.Message);
+				return 0;
+			}
 		}
 
 		//<summary>saves the user's copy-and-paste buffer (the copy settings in userHash) in CopyPaste</summary>
@@ -393,8 +332,8 @@ namespace Serf
 			values[0] = iUserID;
 			for (int i = 0; i < keys.Length; i++)
 				values[i + 1] = (userHash[keys[i]] == null) ? 0 : (int)userHash[keys[i]];
-			SubmitItemsSqlNonQuery("delete from CopyPaste where UserID = @p0", c.sSqlConnectionString, iUserID);
-			SubmitItemsSqlNonQuery("insert into CopyPaste values (@p0, @p1, @p2, @p3, @p4, @p5, @p6)", c.sSqlConnectionString, values);
+			SubmitSQLExecuteNonQuery("delete from CopyPaste where UserID = @p0", userHash, iUserID);
+			SubmitSQLExecuteNonQuery("insert into CopyPaste values (@p0, @p1, @p2, @p3, @p4, @p5, @p6)", userHash, values);
 		}
 	}
 }
