@@ -300,9 +300,9 @@ namespace Serf
       }
       String sItemID = "" + itemID;
 
-      // insert into the pool
+      // insert into the pool (the form's PoolPosition is the slot the new item takes; insertItemIntoPool puts it after the one before)
       if (insertItemIntoPool(sItemID, weight, minutes, seconds, commentBox,
-        poolPosition, poolID, moduleID, syllabusPosition,
+        "" + (Convert.ToInt32(poolPosition) - 1), poolID, moduleID, syllabusPosition,
         eventID, syllabusID, userHash, responseBodyArrayList) == false)
       {
         return;

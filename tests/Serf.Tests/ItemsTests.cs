@@ -1,0 +1,130 @@
+using System.Net;
+using System.Text.RegularExpressions;
+
+namespace Serf.Tests;
+
+// The pages an instructor and a student of a course reach, for ItemsTests and ExamsTests: links followed and forms
+// posted as a browser posts them (hidden fields, checked radios, selected options and text areas, with the given fields).
+static class ItemPages
+{
+	public static Task<string> Get(HttpClient browser, string command) => browser.GetStringAsync("Default.aspx?" + command);
+
+	// the command of the first (or last) link to Default.aspx?prefix...
+	public static string Link(string page, string prefix, bool last = false)
+	{
+		var links = Regex.Matches(page, "Default\\.aspx\\?(" + Regex.Escape(prefix) + "[^\"#]*)");
+		Assert.True(links.Count > 0, "no link " + prefix + " in\n" + Text(page));
+		return WebUtility.HtmlDecode((last ? links.Last() : links.First()).Groups[1].Value);
+	}
+
+	// the value of the option of select `name` whose text holds `label`
+	public static string Option(string page, string name, string label)
+	{
+		string select = Regex.Match(page, "<select name=\"" + name + "\".*?</select>", RegexOptions.Singleline).Value;
+		var option = Regex.Match(select, "<option value=\"(-?\\d+)\"[^>]*>[^<]*" + Regex.Escape(label));
+		Assert.True(option.Success, "no option " + label + " in " + name + "\n" + Text(page));
+		return option.Groups[1].Value;
+	}
+
+	// the value of the radio button `name` whose label begins with `label`
+	public static string Radio(string page, string name, string label) =>
+		Regex.Match(page, "name=\"" + name + "\" value=\"([^\"]*)\"[^>]*>\\s*" + Regex.Escape(label)).Groups[1].Value;
+
+	// posts the page's form whose command begins with `action` (the first form if null)
+	public static Task<string> Submit(HttpClient browser, string page, string action, params (string, string)[] fields)
+	{
+		var form = Regex.Matches(page, "<form method=\"post\" action=\"[^\"]*\\?([^\"#]*)[^\"]*\"[^>]*>(.*?)</form>", RegexOptions.Singleline)
+			.FirstOrDefault(f => action == null || f.Groups[1].Value.StartsWith(action));
+		Assert.True(form != null, "no form " + action + " in\n" + Text(page));
+		string body = form.Groups[2].Value;
+		var values = new List<(string, string)>();
+		foreach (Match input in Regex.Matches(body, "<input ([^>]*)>"))
+		{
+			string Attribute(string name) => Regex.Match(input.Groups[1].Value, "\\b" + name + "=\"([^\"]*)\"").Groups[1].Value;
+			string type = Attribute("type"), name = Attribute("name");
+			if (name != "" && (type == "hidden" || type == "text" || input.Value.Contains(" checked") || (type == "submit" && !values.Any(v => v.Item1 == name))))
+				values.Add((name, WebUtility.HtmlDecode(Attribute("value"))));
+		}
+		foreach (Match select in Regex.Matches(body, "<select name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+		{
+			var option = Regex.Match(select.Groups[2].Value, "<option value=\"([^\"]*)\" selected");
+			if (!option.Success) option = Regex.Match(select.Groups[2].Value, "<option value=\"([^\"]*)\"");
+			values.Add((select.Groups[1].Value, option.Groups[1].Value));
+		}
+		foreach (Match area in Regex.Matches(body, "<textarea name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
+			values.Add((area.Groups[1].Value, WebUtility.HtmlDecode(area.Groups[2].Value)));
+		values.RemoveAll(v => fields.Any(f => f.Item1 == v.Item1));
+		return SerfSite.Post(browser, form.Groups[1].Value, [.. values, .. fields]);
+	}
+
+	// a page's text without its tags
+	public static string Text(string html) => Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(html, "<[^>]*>", " ")), @"\s+", " ");
+
+	// SerfAdmin creates the instructor "<tag>i", the student "<tag>s" and a course with its own syllabus and roster,
+	// rosters the student; returns both users' browsers, logged on
+	public static async Task<(HttpClient instructor, HttpClient student)> Course(SerfSite site, string tag)
+	{
+		var admin = site.NewBrowser();
+		await SerfSite.LogOn(admin, "SerfAdmin", "Serf");
+		await SerfSite.Post(admin, "createInstructor", ("FirstName", "Ina"), ("LastName", "I" + tag), ("SerfName", tag + "i"), ("Password", "pw"), ("Token", ""));
+		await SerfSite.Post(admin, "createStudent", ("FirstName", "Stu"), ("LastName", "S" + tag), ("SerfName", tag + "s"), ("Password", "pw"), ("Token", ""));
+		foreach (string part in new[] { "Syllabus", "Roster" })
+		{
+			string form = await Get(admin, "Create" + part);
+			Assert.Contains("New " + part + " Created", await Submit(admin, form, null, ("OwnerID", Option(form, "OwnerID", "I" + tag + ", Ina")), ("Title", part + " " + tag)));
+		}
+		string course = await Get(admin, "CreateCourse");
+		Assert.Contains("New Course Created", await Submit(admin, course, null, ("Prefix", "ITM"), ("Suffix", tag), ("Section", "1"), ("Term", "F26"),
+			("Title", "Cells " + tag), ("Instructor", Option(course, "Instructor", "I" + tag + ", Ina")), ("Roster", Option(course, "Roster", "Roster " + tag)),
+			("Syllabus", Option(course, "Syllabus", "Syllabus " + tag)), ("Calendar", "0"), ("Style", Option(course, "Style", "Serf Default Style"))));
+		string roster = await Get(admin, "AddStudentToRoster");
+		Assert.Contains("Student Added to Roster", await Submit(admin, roster, null, ("UserID", Option(roster, "UserID", "S" + tag + ", Stu"))));
+		var instructor = site.NewBrowser();
+		await SerfSite.LogOn(instructor, tag + "i", "pw");
+		var student = site.NewBrowser();
+		await SerfSite.LogOn(student, tag + "s", "pw");
+		return (instructor, student);
+	}
+
+	// a new module ("Exam", "Survey", "Strand", "Diagnostic") from the Modules menu: its editor
+	public static async Task<string> NewModule(HttpClient ina, string kind, string title) =>
+		await Submit(ina, await Get(ina, Link(await Get(ina, "AuthorModuleMenu"), "Create" + kind)), null, ("Title", title));
+
+	// a new pool from a module's editor: the pool's editor
+	public static async Task<string> NewPool(HttpClient ina, string module, string title) =>
+		await Submit(ina, await Get(ina, Link(module, "CreatePool")), null, ("Title", title));
+
+	// a new item of a kind (its label on the Create an Item form) at the end of a pool: the item's editor
+	public static async Task<string> NewItem(HttpClient ina, string pool, string title, string kind)
+	{
+		string form = await Get(ina, Link(await Get(ina, Link(pool, "InsertPoolItem", last: true)), "CreateItem"));
+		return await Submit(ina, form, null, ("Title", title), ("Category", Radio(form, "Category", kind)));
+	}
+
+	// a new element of a kind (its label on the Insert menu) at the end of an item: the item's editor
+	public static async Task<string> AddElement(HttpClient ina, string item, string kind, params (string, string)[] fields)
+	{
+		string menu = await Get(ina, Link(item, "InsertElement", last: true));
+		return await Submit(ina, await Submit(ina, menu, null, ("Parameter", Option(menu, "Parameter", kind))), null, fields);
+	}
+
+	// a section drawing on a pool, added to a module from its editor: the module's editor
+	public static async Task<string> AddSection(HttpClient ina, string module, string title, string pool, params (string, string)[] fields)
+	{
+		string form = await Get(ina, Link(module, "InsertSection"));
+		return await Submit(ina, form, null, [("Title", title), ("Weight", "1"), ("PoolID", Option(form, "PoolID", ": " + pool)), .. fields]);
+	}
+
+	// a syllabus event of a category (its label on the Insert menu) for a module: the syllabus editor
+	public static async Task<string> OnSyllabus(HttpClient ina, string category, string module, params (string, string)[] fields)
+	{
+		string menu = await Get(ina, Link(await Get(ina, "EditSyllabus"), "InsertEvent", last: true));
+		string form = await Submit(ina, menu, null, ("Category", Option(menu, "Category", category)));
+		return await Submit(ina, form, null, [("ModuleID", Option(form, "ModuleID", ": " + module)), .. fields]);
+	}
+}
+
+[Collection("Serf")]
+public class ItemsTests(SerfSite site)
+{
+}
