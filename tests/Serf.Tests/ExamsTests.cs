@@ -66,47 +66,122 @@ public class ExamsTests(SerfSite site)
 		return await Get(ina, Link(item, "EditPoolAtItem"));
 	}
 
-	// an exam of one section asking the items that `items` add to its pool, on the syllabus with weight 10
-	static async Task Exam(HttpClient ina, string title, params Func<HttpClient, string, string, Task<string>>[] items)
+	// a module of a kind ("Exam", "Survey", "Strand", "Diagnostic") of one section asking the items that `items` add to
+	// its pool, on the syllabus under a category (its label on the syllabus's Insert menu) with weight 10
+	static async Task Module(HttpClient ina, string kind, string category, string title, params Func<HttpClient, string, string, Task<string>>[] items)
 	{
-		string exam = await NewModule(ina, "Exam", title), pool = await NewPool(ina, exam, title + " pool");
+		string module = await NewModule(ina, kind, title), pool = await NewPool(ina, module, title + " pool");
 		for (int i = 0; i < items.Length; i++)
 			pool = await items[i](ina, pool, title + " Q" + (i + 1));
-		exam = await AddSection(ina, exam, "Part A", title + " pool", ("Foreward", "Answer each question."));
-		Assert.Contains("Part A", exam);
-		Assert.Contains(title + " on the syllabus", Text(await OnSyllabus(ina, "Examination", title, ("Text", title + " on the syllabus"), ("Weight", "10"))));
+		Assert.Contains("Part A", await AddSection(ina, module, "Part A", title + " pool", ("Foreward", "Answer each question."), ("Afterward", "Thanks.")));
+		Assert.Contains(title + " on the syllabus", Text(await OnSyllabus(ina, category, title, ("Text", title + " on the syllabus"), ("Weight", "10"))));
 	}
 
 	// the student starts a module from the syllabus's link to `command`: the first question
 	static async Task<string> Begin(HttpClient stu, string command)
 	{
-		string start = await Get(stu, Link(await Get(stu, "ViewSyllabus"), command));
-		return await Submit(stu, await Submit(stu, start, null), null);
+		string page = await Get(stu, Link(await Get(stu, "ViewSyllabus"), command));
+		for (int i = 0; i < 3 && !page.Contains("Default.aspx?Judge\""); i++)
+			page = await Submit(stu, page, null);
+		return page;
 	}
 
-	// the student answers a question (a field's value, or the link to an area or notch): the next page
-	static async Task<string> Answer(HttpClient stu, string question, string answer)
+	// the student answers a question (a field's value, or the link to an area or notch): the feedback and the next page
+	static async Task<(string said, string next)> Answer(HttpClient stu, string question, string answer)
 	{
-		string feedback = answer.StartsWith("Area") || answer.StartsWith("Slider") ? await Get(stu, Link(question, answer))
+		string said = answer.StartsWith("Area") || answer.StartsWith("Slider") ? await Get(stu, Link(question, answer))
 			: await Submit(stu, question, "Judge", ("Answer", answer));
-		File.AppendAllText("/tmp/itemstests.log", Text(feedback) + "\n\n");
-		return await Submit(stu, feedback, null);
+		return (Text(said), said.Contains("Item Feedback") ? await Submit(stu, said, null) : said);
+	}
+
+	// the student answers each question in turn, each answer's feedback holding its text: the page after the last
+	static async Task<string> Answers(HttpClient stu, string page, params (string answer, string feedback)[] answers)
+	{
+		foreach (var (answer, feedback) in answers)
+		{
+			(string said, page) = await Answer(stu, page, answer);
+			Assert.Contains(feedback, said);
+		}
+		return page;
+	}
+
+	// the student goes on past the section's end: the module's closing page
+	static async Task<string> Finish(HttpClient stu, string page)
+	{
+		for (int i = 0; i < 2 && !page.Contains("Module End Of"); i++)
+			page = await Submit(stu, page, null);
+		return page;
 	}
 
 	[Fact]
 	public async Task StudentTakesAnExamScoredByEachItemsRulesAndSeesTheGrade()
 	{
 		var (ina, stu) = await Course(site, "ex1");
-		await Exam(ina, "Cells ex1", MultipleChoice, TrueFalse, FillIn, ShortAnswer, ImageMap, Slider);
-		string page = await Begin(stu, "takeExam");
-		foreach (string answer in new[] { "1", "True", "guanine", "A variant form of a Gene", "Area1", "Slider2" })
-		{
-			File.AppendAllText("/tmp/itemstests.log", Text(page) + "\n\n");
-			page = await Answer(stu, page, answer);
-		}
-		File.AppendAllText("/tmp/itemstests.log", Text(page) + "\n\n");
-		page = await Submit(stu, page, null);
-		File.AppendAllText("/tmp/itemstests.log", Text(page) + "\n\n");
-		File.AppendAllText("/tmp/itemstests.log", Text(await Get(stu, "PersonalGrades")) + "\n\n");
+		await Module(ina, "Exam", "Examination", "Cells ex1", MultipleChoice, TrueFalse, FillIn, ShortAnswer, ImageMap, Slider);
+		string end = await Answers(stu, await Begin(stu, "takeExam"), ("1", "Right: the mitochondrion."), ("True", "True: it does."),
+			("guanine", "No: adenine pairs with thymine."), ("A variant form of a Gene", "Yes, a version of a gene."), ("Area1", "That is the nucleus."),
+			("Slider2", "Noted: right."));
+		end = await Finish(stu, end);
+		Assert.Contains("Score On Exam Is Begin83Module", Text(end)); // five of six right
+		await Submit(stu, end, null);
+		Assert.Contains("Cells ex1 83%", Text(await Get(stu, "PersonalGrades")));
+	}
+
+	[Fact]
+	public async Task WrongAnswersScoreNothingShortAnswersIgnoreCaseAndRetriesAreCounted()
+	{
+		var (ina, stu) = await Course(site, "ex2");
+		await Module(ina, "Exam", "Examination", "Cells ex2", MultipleChoice, TrueFalse, ShortAnswer, ImageMap);
+		string end = await Answers(stu, await Begin(stu, "takeExam"), ("2", "No: ribosomes make proteins."), ("False", "It does hold it."),
+			("ONE FORM OF A GENE", "Yes, a version of a gene."), ("Area2", "That is a vacuole."));
+		end = await Finish(stu, end);
+		Assert.Contains("Score On Exam Is Begin25Module", Text(end)); // only the short answer, in capitals
+		await Submit(stu, end, null);
+		Assert.Contains("Cells ex2 25%", Text(await Get(stu, "PersonalGrades")));
+
+		// no retries by default: a second try is refused until the instructor allows two
+		string again = await Get(stu, Link(await Get(stu, "ViewSyllabus"), "takeExam"));
+		Assert.True(again.Contains("Module Max Times"), Text(again));
+		string menu = await Get(ina, "AuthorModuleMenu");
+		string exam = await Submit(ina, menu, "editModule", ("ExamID", Option(menu, "ExamID", ": Cells ex2")));
+		await Submit(ina, exam, "changeModuleSection", ("Mode", "1"), ("Reviewing", "Yes"), ("Retries", "2")); // Mode and Reviewing have no default
+		Assert.Contains("Cells ex2 Q1", Text(await Begin(stu, "takeExam")));
+	}
+
+	[Fact]
+	public async Task InstructorSeesTheItemAnalysisOfAnExamFromTheGradebook()
+	{
+		var (ina, stu) = await Course(site, "ex3");
+		await Module(ina, "Exam", "Examination", "Cells ex3", MultipleChoice, TrueFalse);
+		await Submit(stu, await Finish(stu, await Answers(stu, await Begin(stu, "takeExam"), ("1", "Right"), ("False", "It does hold it."))), null);
+		string book = await Get(ina, "ClassGrades");
+		string grades = await Submit(ina, book, "GradeAssignmentForAll", ("Assignment", Option(book, "Assignment", "Cells ex3")));
+		string analysis = Text(await Get(ina, Link(grades, "ItemAnalysis2")));
+		Assert.Contains("Choice Frequency Percent 1 1 100.0% 2 0 0%", analysis);
+		Assert.Contains("Answer Frequency Percent True 0 0.0% False 1 100.0%", analysis);
+	}
+
+	[Fact]
+	public async Task StudentAnswersASurvey()
+	{
+		var (ina, stu) = await Course(site, "ex4");
+		await Module(ina, "Survey", "Survey", "Views ex4", Slider, TrueFalse);
+		string end = await Answers(stu, await Begin(stu, "takeSurvey"), ("Slider3", "Views ex4 Q2"), ("True", "End of Section 1 Part A"));
+		Assert.Contains("Thanks.", Text(end));
+		Assert.Contains("Views ex4 on the syllabus", Text(await Submit(stu, end, null)));
+	}
+
+	[Fact]
+	public async Task StudentWorksThroughAStrandAndASelfAssessment()
+	{
+		var (ina, stu) = await Course(site, "ex5");
+		await Module(ina, "Strand", "Strand", "Tour ex5", Slider, TrueFalse);
+		await Module(ina, "Diagnostic", "Diagnostic", "Habits ex5", Slider, TrueFalse);
+		string end = await Answers(stu, await Begin(stu, "beginStrand"), ("Slider1", "Noted: slow."), ("True", "True: it does."));
+		end = await Finish(stu, end);
+		Assert.Contains("Module End Of Strand Tour ex5", Text(end));
+		await Submit(stu, end, null);
+		end = await Answers(stu, await Begin(stu, "beginDiagnostic"), ("Slider3", "Habits ex5 Q2"), ("False", "End of Section 1 Part A"));
+		Assert.Contains("Module End Of Assess Habits ex5", Text(await Finish(stu, end)));
 	}
 }
