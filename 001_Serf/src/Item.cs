@@ -1213,6 +1213,7 @@ namespace Serf
 							AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, resultString, false, responseBodyArrayList);
 						}
 
+						if (arrayListMouseOversArraySize > 0){ // a slider whose notches are not yet inserted has no center notch
 						titleForGivenImage=(string)arrayListMouseOvers[numToDisplay];
 						numToDisplay++;
 						if (postCustomSubmission){
@@ -1237,6 +1238,7 @@ namespace Serf
 						ConcludeHtmlTableCell(responseBodyArrayList);
 						BeginHtmlTableCell(responseBodyArrayList, 2, 2, "", null);
 						AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, resultString, false, responseBodyArrayList);
+						}
 
 						for (retryIndex=0;retryIndex<numOnRightSide;retryIndex++){
 							titleForGivenImage=(string)arrayListMouseOvers[numToDisplay];

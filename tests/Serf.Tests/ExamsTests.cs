@@ -59,10 +59,9 @@ public class ExamsTests(SerfSite site)
 	{
 		string item = await NewItem(ina, pool, title, "Slider question");
 		item = await AddElement(ina, item, "Text block", ("Text", "How was the pace?"));
-		// the notches first: the editor's preview of a slider without notches fails (Item.cs reads a notch that isn't there)
+		item = await AddElement(ina, item, "Slider", ("Text", "Too slow"), ("Feedback", "Too fast"));
 		foreach (string notch in new[] { "slow", "right", "fast" })
 			item = await AddElement(ina, item, "Notch", ("Shuffle", notch == "right" ? "1" : "2"), ("Feedback", "Noted: " + notch + "."), ("Wrongback", notch));
-		item = await AddElement(ina, item, "Slider", ("Text", "Too slow"), ("Feedback", "Too fast"));
 		return await Get(ina, Link(item, "EditPoolAtItem"));
 	}
 
