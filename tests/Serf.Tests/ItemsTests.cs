@@ -1,5 +1,6 @@
 using System.Net;
 using System.Text.RegularExpressions;
+using static Serf.Tests.ItemPages;
 
 namespace Serf.Tests;
 
@@ -124,7 +125,45 @@ static class ItemPages
 	}
 }
 
+// Items built and edited by an instructor through the item editor, on the syllabus and in pools; data sources and
+// a database viewer; the titles and placements the editors refuse.
 [Collection("Serf")]
 public class ItemsTests(SerfSite site)
 {
+	// the command of the item editor's link `verb`Element for element n (from 1)
+	static string Element(string editor, string verb, int n) =>
+		WebUtility.HtmlDecode(Regex.Matches(editor, "Default\\.aspx\\?(" + verb + "Element[^\"#]*)").ElementAt(n - 1).Groups[1].Value);
+
+	// the elements of an item as its Move form lists them ("1: Text block (...)", ...)
+	static async Task<string> Elements(HttpClient ina, string editor) =>
+		string.Join(" | ", Regex.Matches(await Get(ina, Element(editor, "Move", 1)), "<option value=\"\\d+\">(\\d+: [^<]*)").Select(m => m.Groups[1].Value));
+
+	[Fact]
+	public async Task InstructorPutsAQuestionOnTheSyllabusEditsItsElementsAndTheStudentAnswersIt()
+	{
+		var (ina, stu) = await Course(site, "it1");
+		string menu = await Get(ina, Link(await Get(ina, "EditSyllabus"), "InsertEvent", last: true));
+		string form = await Submit(ina, menu, null, ("Category", Option(menu, "Category", "Multiple choice question")));
+		string item = await Submit(ina, form, null, ("Title", "Osmosis it1"), ("Weight", "5"));
+		Assert.Contains("Editing a Multiple Choice Question", Text(item));
+		item = await AddElement(ina, item, "Text block", ("Text", "Water crosses a membrane by"));
+		item = await AddElement(ina, item, "Correct answer", ("Text", "osmosis"), ("Feedback", "Yes."));
+		item = await AddElement(ina, item, "Distractor", ("Text", "magic"), ("Feedback", "No: not magic."));
+		// edit the correct answer's feedback; copy the distractor, paste it at the end and make it "diffusion"
+		item = await Submit(ina, await Get(ina, Element(item, "Edit", 2)), null, ("Feedback", "Yes: osmosis."));
+		item = await Submit(ina, await Get(ina, Element(item, "Copy", 3)), null);
+		item = await Get(ina, Link(item, "PasteElement", last: true));
+		item = await Submit(ina, await Get(ina, Element(item, "Edit", 4)), null, ("Text", "diffusion"), ("Feedback", "No: that is diffusion."));
+		// move it in front of the correct answer, delete "magic"
+		string move = await Get(ina, Element(item, "Move", 4));
+		item = await Submit(ina, move, null, ("Slot", Option(move, "Slot", "2: Correct Answer")));
+		item = await Get(ina, Element(item, "Delete", 4));
+		Assert.Equal("1: Text block (Water crosses a membrane by) | 2: Distractor (diffusion) | 3: Correct Answer (osmosis)", await Elements(ina, item));
+
+		string syllabus = await Get(stu, "ViewSyllabus");
+		Assert.Matches("Water crosses a membrane by.*diffusion.*osmosis", Text(syllabus));
+		Assert.DoesNotContain("magic", Text(syllabus));
+		Assert.Contains("Yes: osmosis.", Text(await Submit(stu, syllabus, "Judge", ("Answer", "2"))));
+		Assert.Contains("Osmosis it1 100%", Text(await Get(stu, "PersonalGrades")));
+	}
 }
