@@ -130,13 +130,17 @@ static class ItemPages
 [Collection("Serf")]
 public class ItemsTests(SerfSite site)
 {
-	// the command of the item editor's link `verb`Element for element n (from 1)
-	static string Element(string editor, string verb, int n) =>
-		WebUtility.HtmlDecode(Regex.Matches(editor, "Default\\.aspx\\?(" + verb + "Element[^\"#]*)").ElementAt(n - 1).Groups[1].Value);
+	// the command of an editor's link `command` (e.g. EditElement, DeletePoolItem) for the element or item at position n
+	static string At(string editor, string command, int n)
+	{
+		var link = Regex.Match(editor, "Default\\.aspx\\?(" + command + "\\d+\\." + n + "\\.[^\"#]*)");
+		Assert.True(link.Success, "no link " + command + " at " + n + " in\n" + Text(editor));
+		return WebUtility.HtmlDecode(link.Groups[1].Value);
+	}
 
 	// the elements of an item as its Move form lists them ("1: Text block (...)", ...)
 	static async Task<string> Elements(HttpClient ina, string editor) =>
-		string.Join(" | ", Regex.Matches(await Get(ina, Element(editor, "Move", 1)), "<option value=\"\\d+\">(\\d+: [^<]*)").Select(m => m.Groups[1].Value));
+		string.Join(" | ", Regex.Matches(await Get(ina, Link(editor, "MoveElement")), "<option value=\"\\d+\">(\\d+: [^<]*)").Select(m => m.Groups[1].Value));
 
 	[Fact]
 	public async Task InstructorPutsAQuestionOnTheSyllabusEditsItsElementsAndTheStudentAnswersIt()
@@ -150,14 +154,14 @@ public class ItemsTests(SerfSite site)
 		item = await AddElement(ina, item, "Correct answer", ("Text", "osmosis"), ("Feedback", "Yes."));
 		item = await AddElement(ina, item, "Distractor", ("Text", "magic"), ("Feedback", "No: not magic."));
 		// edit the correct answer's feedback; copy the distractor, paste it at the end and make it "diffusion"
-		item = await Submit(ina, await Get(ina, Element(item, "Edit", 2)), null, ("Feedback", "Yes: osmosis."));
-		item = await Submit(ina, await Get(ina, Element(item, "Copy", 3)), null);
+		item = await Submit(ina, await Get(ina, At(item, "EditElement", 2)), null, ("Feedback", "Yes: osmosis."));
+		item = await Submit(ina, await Get(ina, At(item, "CopyElement", 3)), null);
 		item = await Get(ina, Link(item, "PasteElement", last: true));
-		item = await Submit(ina, await Get(ina, Element(item, "Edit", 4)), null, ("Text", "diffusion"), ("Feedback", "No: that is diffusion."));
+		item = await Submit(ina, await Get(ina, At(item, "EditElement", 4)), null, ("Text", "diffusion"), ("Feedback", "No: that is diffusion."));
 		// move it in front of the correct answer, delete "magic"
-		string move = await Get(ina, Element(item, "Move", 4));
+		string move = await Get(ina, At(item, "MoveElement", 4));
 		item = await Submit(ina, move, null, ("Slot", Option(move, "Slot", "2: Correct Answer")));
-		item = await Get(ina, Element(item, "Delete", 4));
+		item = await Get(ina, At(item, "DeleteElement", 4));
 		Assert.Equal("1: Text block (Water crosses a membrane by) | 2: Distractor (diffusion) | 3: Correct Answer (osmosis)", await Elements(ina, item));
 
 		string syllabus = await Get(stu, "ViewSyllabus");
@@ -165,5 +169,37 @@ public class ItemsTests(SerfSite site)
 		Assert.DoesNotContain("magic", Text(syllabus));
 		Assert.Contains("Yes: osmosis.", Text(await Submit(stu, syllabus, "Judge", ("Answer", "2"))));
 		Assert.Contains("Osmosis it1 100%", Text(await Get(stu, "PersonalGrades")));
+	}
+
+	// the items of a pool as its Move form lists them ("1: title", ...)
+	static async Task<string> PoolItems(HttpClient ina, string pool) =>
+		string.Join(" | ", Regex.Matches(await Get(ina, Link(pool, "MovePoolItem")), "<option value=\"\\d+\">(\\d+: [^<]*)").Select(m => m.Groups[1].Value));
+
+	[Fact]
+	public async Task PoolItemsAreCreatedInsertedMovedAndDeleted()
+	{
+		var (ina, _) = await Course(site, "it2");
+		string exam = await NewModule(ina, "Exam", "Genes it2");
+		string first = await NewPool(ina, exam, "First it2");
+		first = await Get(ina, Link(await NewItem(ina, first, "Gene A it2", "True/false question"), "EditPoolAtItem"));
+		first = await Get(ina, Link(await NewItem(ina, first, "Gene B it2", "True/false question"), "EditPoolAtItem"));
+		Assert.Equal("1: Gene A it2 | 2: Gene B it2", await PoolItems(ina, first));
+		string move = await Get(ina, At(first, "MovePoolItem", 2));
+		first = await Submit(ina, move, "movePoolItem", ("Slot", Option(move, "Slot", "1: Gene A it2")));
+		Assert.Equal("1: Gene B it2 | 2: Gene A it2", await PoolItems(ina, first));
+
+		// the same items, already made, go into a second pool; one is taken out again
+		string second = await NewPool(ina, exam, "Second it2");
+		foreach (string title in new[] { "Gene A it2", "Gene B it2" })
+		{
+			string insert = await Get(ina, Link(second, "InsertPoolItem", last: true));
+			second = await Submit(ina, insert, "insertPoolItem", ("ItemID", Option(insert, "ItemID", ": " + title)));
+		}
+		Assert.Equal("1: Gene A it2 | 2: Gene B it2", await PoolItems(ina, second));
+		second = await Get(ina, Link(second, "EditPoolAtItem0.")); // the editor shows the pool from the item inserted: back to the beginning
+		second = await Get(ina, Link(await Get(ina, At(second, "DeletePoolItem", 1)), "EditPoolAtItem0."));
+		Assert.Contains("Gene B it2", Text(second));
+		Assert.DoesNotContain("Gene A it2", Text(second));
+		Assert.Equal("1: Gene B it2 | 2: Gene A it2", await PoolItems(ina, first));
 	}
 }
