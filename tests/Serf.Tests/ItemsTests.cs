@@ -202,4 +202,36 @@ public class ItemsTests(SerfSite site)
 		Assert.DoesNotContain("Gene A it2", Text(second));
 		Assert.Equal("1: Gene B it2 | 2: Gene A it2", await PoolItems(ina, first));
 	}
+
+	[Fact]
+	public async Task DataSourcesAreRegisteredAndReconfiguredAndADatabaseViewerReadsOne()
+	{
+		var (ina, stu) = await Course(site, "it3");
+		var admin = site.NewBrowser();
+		await SerfSite.LogOn(admin, "SerfAdmin", "Serf");
+		string connection = File.ReadLines(Path.Combine(site.RunFolder, "site", "Serf.config"))
+			.First(line => line.StartsWith("sSqlConnectionString")).Split('=', 2)[1].Trim();
+		string form = await Get(admin, Link(await Get(admin, "DataSources"), "CreateDataSource"));
+		(string, string)[] source = [("Title", "Roster it3"), ("DataSource", connection), ("OwnerID", Option(form, "OwnerID", "Iit3, Ina"))];
+		Assert.Contains("Data Source Created", Text(await Submit(admin, form, null, source)));
+		Assert.Contains("already exists", Text(await Submit(admin, form, null, source)));
+		Assert.Contains("was not created because of a blank", Text(await Submit(admin, form, null, ("Title", ""), ("DataSource", connection))));
+		string pick = await Get(admin, "ReconfigureDataSource");
+		string edit = await Submit(admin, pick, null, ("DataSourceID", Option(pick, "DataSourceID", "Roster it3")));
+		await Submit(admin, edit, null, ("Title", "Users it3"));
+		string list = Text(await Get(admin, "ListDataSources"));
+		Assert.Contains("Users it3", list);
+		Assert.DoesNotContain("Roster it3", list);
+
+		// the instructor's database viewer on the syllabus shows a field of a row it retrieves through the data source
+		Assert.DoesNotContain("Sit3", Text(await Get(stu, "ViewSyllabus")));
+		string menu = await Get(ina, Link(await Get(ina, "EditSyllabus"), "InsertEvent", last: true));
+		string viewer = await Submit(ina, await Submit(ina, menu, null, ("Category", Option(menu, "Category", "Database viewer"))), null, ("Title", "Classmate it3"));
+		string insert = await Get(ina, Link(viewer, "InsertElement", last: true));
+		string retrieve = await Submit(ina, insert, null, ("Parameter", Option(insert, "Parameter", "Retrieve data")));
+		viewer = await Submit(ina, retrieve, null, ("Shuffle", Option(retrieve, "Shuffle", "Users it3")),
+			("Text", "select LastName from Users where SerfName = 'it3s'"), ("Feedback", "Users"));
+		viewer = await AddElement(ina, viewer, "Display a field", ("Wrongback", "Users"), ("Text", "LastName"));
+		Assert.Contains("Sit3", Text(await Get(stu, "ViewSyllabus")));
+	}
 }
