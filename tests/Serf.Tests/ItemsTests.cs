@@ -234,4 +234,26 @@ public class ItemsTests(SerfSite site)
 		viewer = await AddElement(ina, viewer, "Display a field", ("Wrongback", "Users"), ("Text", "LastName"));
 		Assert.Contains("Sit3", Text(await Get(stu, "ViewSyllabus")));
 	}
+
+	[Fact]
+	public async Task BlankTitlesAndAnExamPlacedTwiceAreRefused()
+	{
+		var (ina, stu) = await Course(site, "it4");
+		string create = await Get(ina, Link(await Get(ina, "AuthorModuleMenu"), "CreateExam"));
+		Assert.Contains("Module Not Created", Text(await Submit(ina, create, null, ("Title", ""))));
+		string exam = await NewModule(ina, "Exam", "Twice it4"), pool = await NewPool(ina, exam, "Pool it4");
+		string item = await Get(ina, Link(await Get(ina, Link(pool, "InsertPoolItem", last: true)), "CreateItem"));
+		Assert.Contains("Item Not Inserted", Text(await Submit(ina, item, null, ("Title", ""), ("Category", Radio(item, "Category", "True/false question")))));
+		Assert.Contains("Section Not Inserted", Text(await AddSection(ina, exam, "", "Pool it4")));
+		Assert.Contains("Part A it4", Text(await AddSection(ina, exam, "Part A it4", "Pool it4")));
+
+		Assert.Contains("First it4", Text(await OnSyllabus(ina, "Examination", "Twice it4", ("Text", "First it4"))));
+		string twice = Text(await OnSyllabus(ina, "Examination", "Twice it4", ("Text", "Second it4")));
+		Assert.Contains("you may not insert the same exam again", twice);
+		Assert.DoesNotContain("Second it4", twice);
+		string menu = await Get(ina, Link(await Get(ina, "EditSyllabus"), "InsertEvent", last: true));
+		string question = await Submit(ina, menu, null, ("Category", Option(menu, "Category", "True/false question")));
+		Assert.Contains("Item Not Created", Text(await Submit(ina, question, null, ("Title", "")))); // no title, and no item chosen
+		Assert.DoesNotContain("Second it4", Text(await Get(stu, "ViewSyllabus")));
+	}
 }
