@@ -256,4 +256,29 @@ public class ItemsTests(SerfSite site)
 		Assert.Contains("Item Not Created", Text(await Submit(ina, question, null, ("Title", "")))); // no title, and no item chosen
 		Assert.DoesNotContain("Second it4", Text(await Get(stu, "ViewSyllabus")));
 	}
+
+	[Fact]
+	public async Task ItemsOfEveryOtherKindAreCreatedInAPoolWithATextBlock()
+	{
+		var (ina, _) = await Course(site, "it5");
+		string pool = await NewPool(ina, await NewModule(ina, "Strand", "Kinds it5"), "Kinds it5 pool");
+		string[] kinds = ["Expository frame", "Externally scored object", "Ungraded external process", "Control panel", "Menu bar", "Banner",
+			"Trailer", "Left Sidebar", "Right Sidebar", "Table", "Logon", "Logout"];
+		foreach (string kind in kinds)
+		{
+			string item = await NewItem(ina, pool, kind + " it5", kind);
+			Assert.Contains("Editing", Text(item));
+			item = await AddElement(ina, item, "Text block", ("Text", "Text of " + kind + " it5"));
+			Assert.Contains("Text of " + kind + " it5", Text(item));
+			pool = await Get(ina, Link(item, "EditPoolAtItem"));
+		}
+		// the externally scored object launches its process with a button that carries a variable
+		string lab = await NewItem(ina, pool, "Lab it5", "Externally scored object");
+		lab = await AddElement(ina, lab, "External launch variable", ("Text", "lab"), ("Feedback", "cells-it5"));
+		lab = await AddElement(ina, lab, "External launch button", ("Text", "Start the lab it5"), ("Feedback", "http://127.0.0.1/lab"));
+		Assert.Contains("Start the lab it5", lab);
+		Assert.Contains("cells-it5", lab);
+		Assert.Equal(kinds.Select((kind, i) => (i + 1) + ": " + kind + " it5").Append((kinds.Length + 1) + ": Lab it5"),
+			Regex.Matches(await Get(ina, Link(await Get(ina, Link(lab, "EditPoolAtItem")), "MovePoolItem")), "<option value=\"\\d+\">(\\d+: [^<]*)").Select(m => m.Groups[1].Value));
+	}
 }
