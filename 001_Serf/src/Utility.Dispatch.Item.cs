@@ -77,6 +77,7 @@ namespace Serf
 			// pools
 			else if (sCommand.StartsWith("CreatePool")) item.displayCreatePoolForm(userHash, responseBodyArrayList);
 			else if (sCommand == "createPool") item.createPool(userHash, responseBodyArrayList);
+			else if (sCommand == "changePoolTitle") item.changePoolTitle(userHash, responseBodyArrayList);
 			else if (sCommand.StartsWith("EditPoolAtItem")) item.editPoolStartingAtAnItem(userHash, responseBodyArrayList);
 			else if (sCommand.StartsWith("EditPoolItem")) item.editPoolItem(userHash, responseBodyArrayList);
 			else if (sCommand.StartsWith("InsertPoolItem")) item.displayInsertPoolItemForm(userHash, responseBodyArrayList);

@@ -200,6 +200,9 @@ public class ItemsTests(SerfSite site)
 		Assert.Contains("Gene B it2", Text(second));
 		Assert.DoesNotContain("Gene A it2", Text(second));
 		Assert.Equal("1: Gene B it2 | 2: Gene A it2", await PoolItems(ina, first));
+		// the second pool gets a new title, which the section form's pool menu shows
+		Assert.Contains("Editing Pool Renamed it2", Text(await Submit(ina, second, "changePoolTitle", ("Title", "Renamed it2"))));
+		Assert.Contains(": Renamed it2", Text(await Get(ina, Link(exam, "InsertSection"))));
 	}
 
 	[Fact]
