@@ -168,6 +168,8 @@ public class ExamsTests(SerfSite site)
 		string end = await Answers(stu, await Begin(stu, "takeSurvey"), ("Slider3", "Views ex4 Q2"), ("True", "End of Section 1 Part A"));
 		Assert.Contains("Thanks.", Text(end));
 		Assert.Contains("Views ex4 on the syllabus", Text(await Submit(stu, end, null)));
+		// the student's review of the survey shows the answer given
+		Assert.Contains("<input type=\"radio\" name=\"Answer\" value=\"True\" checked>", await Get(stu, Link(await Get(stu, "InspectAssignments"), "reviewSurvey")));
 	}
 
 	[Fact]
