@@ -130,13 +130,13 @@ public class ExamsTests(SerfSite site)
 	public async Task WrongAnswersScoreNothingShortAnswersIgnoreCaseAndRetriesAreCounted()
 	{
 		var (ina, stu) = await Course(site, "ex2");
-		await Module(ina, "Exam", "Examination", "Cells ex2", MultipleChoice, TrueFalse, ShortAnswer, ImageMap);
+		await Module(ina, "Exam", "Examination", "Cells ex2", MultipleChoice, TrueFalse, FillIn, ShortAnswer, ImageMap, Slider);
 		string end = await Answers(stu, await Begin(stu, "takeExam"), ("2", "No: ribosomes make proteins."), ("False", "It does hold it."),
-			("ONE FORM OF A GENE", "Yes, a version of a gene."), ("Area2", "That is a vacuole."));
+			("Thymine", "Correct: A-T."), ("ONE FORM OF A GENE", "Yes, a version of a gene."), ("Area2", "That is a vacuole."), ("Slider1", "Noted: slow."));
 		end = await Finish(stu, end);
-		Assert.Contains("Score On Exam Is Begin25Module", Text(end)); // only the short answer, in capitals
+		Assert.Contains("Score On Exam Is Begin33Module", Text(end)); // only the fill-in and the short answer, whatever their capitals
 		await Submit(stu, end, null);
-		Assert.Contains("Cells ex2 25%", Text(await Get(stu, "PersonalGrades")));
+		Assert.Contains("Cells ex2 33%", Text(await Get(stu, "PersonalGrades")));
 
 		// no retries by default: a second try is refused until the instructor allows two
 		string again = await Get(stu, Link(await Get(stu, "ViewSyllabus"), "takeExam"));
