@@ -269,7 +269,7 @@ public class ItemsTests(SerfSite site)
 		foreach (string kind in kinds)
 		{
 			string item = await NewItem(ina, pool, kind + " it5", kind);
-			Assert.Contains("Editing", Text(item));
+			Assert.Matches("Editing an? [A-Za-z/ -]+ " + kind + " it5", Text(item));
 			item = await AddElement(ina, item, "Text block", ("Text", "Text of " + kind + " it5"));
 			Assert.Contains("Text of " + kind + " it5", Text(item));
 			pool = await Get(ina, Link(item, "EditPoolAtItem"));
@@ -280,7 +280,6 @@ public class ItemsTests(SerfSite site)
 		lab = await AddElement(ina, lab, "External launch button", ("Text", "Start the lab it5"), ("Feedback", "http://127.0.0.1/lab"));
 		Assert.Contains("Start the lab it5", lab);
 		Assert.Contains("cells-it5", lab);
-		Assert.Equal(kinds.Select((kind, i) => (i + 1) + ": " + kind + " it5").Append((kinds.Length + 1) + ": Lab it5"),
-			Regex.Matches(await Get(ina, Link(await Get(ina, Link(lab, "EditPoolAtItem")), "MovePoolItem")), "<option value=\"\\d+\">(\\d+: [^<]*)").Select(m => m.Groups[1].Value));
+		Assert.Equal(string.Join(" | ", kinds.Append("Lab").Select((kind, i) => (i + 1) + ": " + kind + " it5")), await PoolItems(ina, await Get(ina, Link(lab, "EditPoolAtItem"))));
 	}
 }
