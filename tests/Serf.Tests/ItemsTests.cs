@@ -28,8 +28,12 @@ static class ItemPages
 	}
 
 	// the value of the radio button `name` whose label begins with `label`
-	public static string Radio(string page, string name, string label) =>
-		Regex.Match(page, "name=\"" + name + "\" value=\"([^\"]*)\"[^>]*>\\s*" + Regex.Escape(label)).Groups[1].Value;
+	public static string Radio(string page, string name, string label)
+	{
+		var radio = Regex.Match(page, "name=\"" + name + "\" value=\"([^\"]*)\"[^>]*>\\s*" + Regex.Escape(label));
+		Assert.True(radio.Success, "no radio button " + label + " in\n" + Text(page));
+		return radio.Groups[1].Value;
+	}
 
 	// posts the page's form whose command begins with `action` (the first form if null)
 	public static Task<string> Submit(HttpClient browser, string page, string action, params (string, string)[] fields)
