@@ -1,0 +1,289 @@
+using System.Net;
+using System.Text.RegularExpressions;
+using static Serf.Tests.ItemPages;
+
+namespace Serf.Tests;
+
+// The pages an instructor and a student of a course reach, for ItemsTests and ExamsTests: links followed and forms
+// posted as a browser posts them (hidden fields, checked radios, selected options and text areas, with the given fields).
+static class ItemPages
+{
+	public static Task<string> Get(HttpClient browser, string command) => browser.GetStringAsync("Default.aspx?" + command);
+
+	// the command of the first (or last) link to Default.aspx?prefix...
+	public static string Link(string page, string prefix, bool last = false)
+	{
+		var links = Regex.Matches(page, "Default\\.aspx\\?(" + Regex.Escape(prefix) + "[^\"#]*)");
+		Assert.True(links.Count > 0, "no link " + prefix + " in\n" + Text(page));
+		return WebUtility.HtmlDecode((last ? links.Last() : links.First()).Groups[1].Value);
+	}
+
+	// the value of the option of select `name` whose text holds `label`
+	public static string Option(string page, string name, string label)
+	{
+		string select = Regex.Match(page, "<select name=\"" + name + "\".*?</select>", RegexOptions.Singleline).Value;
+		var option = Regex.Match(select, "<option value=\"(-?\\d+)\"[^>]*>[^<]*" + Regex.Escape(label));
+		Assert.True(option.Success, "no option " + label + " in " + name + "\n" + Text(page));
+		return option.Groups[1].Value;
+	}
+
+	// the value of the radio button `name` whose label begins with `label`
+	public static string Radio(string page, string name, string label)
+	{
+		var radio = Regex.Match(page, "name=\"" + name + "\" value=\"([^\"]*)\"[^>]*>\\s*" + Regex.Escape(label));
+		Assert.True(radio.Success, "no radio button " + label + " in\n" + Text(page));
+		return radio.Groups[1].Value;
+	}
+
+	// posts the page's form whose command begins with `action` (the first form if null)
+	public static Task<string> Submit(HttpClient browser, string page, string action, params (string, string)[] fields)
+	{
+		var form = Regex.Matches(page, "<form method=\"post\" action=\"[^\"]*\\?([^\"#]*)[^\"]*\"[^>]*>(.*?)</form>", RegexOptions.Singleline)
+			.FirstOrDefault(f => action == null || f.Groups[1].Value.StartsWith(action));
+		Assert.True(form != null, "no form " + action + " in\n" + Text(page));
+		string body = form.Groups[2].Value;
+		var values = new List<(string, string)>();
+		foreach (Match input in Regex.Matches(body, "<input ([^>]*)>"))
+		{
+			string Attribute(string name) => Regex.Match(input.Groups[1].Value, "\\b" + name + "=\"([^\"]*)\"").Groups[1].Value;
+			string type = Attribute("type"), name = Attribute("name");
+			if (name != "" && (type == "hidden" || type == "text" || input.Value.Contains(" checked") || (type == "submit" && !values.Any(v => v.Item1 == name))))
+				values.Add((name, WebUtility.HtmlDecode(Attribute("value"))));
+		}
+		foreach (Match select in Regex.Matches(body, "<select name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+		{
+			var option = Regex.Match(select.Groups[2].Value, "<option value=\"([^\"]*)\" selected");
+			if (!option.Success) option = Regex.Match(select.Groups[2].Value, "<option value=\"([^\"]*)\"");
+			values.Add((select.Groups[1].Value, option.Groups[1].Value));
+		}
+		foreach (Match area in Regex.Matches(body, "<textarea name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
+			values.Add((area.Groups[1].Value, WebUtility.HtmlDecode(area.Groups[2].Value)));
+		values.RemoveAll(v => fields.Any(f => f.Item1 == v.Item1));
+		return SerfSite.Post(browser, form.Groups[1].Value, [.. values, .. fields]);
+	}
+
+	// a page's text without its tags
+	public static string Text(string html) => Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(html, "<[^>]*>", " ")), @"\s+", " ");
+
+	// SerfAdmin creates the instructor "<tag>i", the student "<tag>s" and a course with its own syllabus and roster,
+	// rosters the student; returns both users' browsers, logged on
+	public static async Task<(HttpClient instructor, HttpClient student)> Course(SerfSite site, string tag)
+	{
+		var admin = site.NewBrowser();
+		await SerfSite.LogOn(admin, "SerfAdmin", "Serf");
+		await SerfSite.Post(admin, "createInstructor", ("FirstName", "Ina"), ("LastName", "I" + tag), ("SerfName", tag + "i"), ("Password", "pw"), ("Token", ""));
+		await SerfSite.Post(admin, "createStudent", ("FirstName", "Stu"), ("LastName", "S" + tag), ("SerfName", tag + "s"), ("Password", "pw"), ("Token", ""));
+		foreach (string part in new[] { "Syllabus", "Roster" })
+		{
+			string form = await Get(admin, "Create" + part);
+			Assert.Contains("New " + part + " Created", await Submit(admin, form, null, ("OwnerID", Option(form, "OwnerID", "I" + tag + ", Ina")), ("Title", part + " " + tag)));
+		}
+		string course = await Get(admin, "CreateCourse");
+		Assert.Contains("New Course Created", await Submit(admin, course, null, ("Prefix", "ITM"), ("Suffix", tag), ("Section", "1"), ("Term", "F26"),
+			("Title", "Cells " + tag), ("Instructor", Option(course, "Instructor", "I" + tag + ", Ina")), ("Roster", Option(course, "Roster", "Roster " + tag)),
+			("Syllabus", Option(course, "Syllabus", "Syllabus " + tag)), ("Calendar", "0"), ("Style", Option(course, "Style", "Serf Default Style"))));
+		string roster = await Get(admin, "AddStudentToRoster");
+		Assert.Contains("Student Added to Roster", await Submit(admin, roster, null, ("UserID", Option(roster, "UserID", "S" + tag + ", Stu"))));
+		var instructor = site.NewBrowser();
+		await SerfSite.LogOn(instructor, tag + "i", "pw");
+		var student = site.NewBrowser();
+		await SerfSite.LogOn(student, tag + "s", "pw");
+		return (instructor, student);
+	}
+
+	// a new module ("Exam", "Survey", "Strand", "Diagnostic") from the Modules menu: its editor
+	public static async Task<string> NewModule(HttpClient ina, string kind, string title) =>
+		await Submit(ina, await Get(ina, Link(await Get(ina, "AuthorModuleMenu"), "Create" + kind)), null, ("Title", title));
+
+	// a new pool from a module's editor: the pool's editor
+	public static async Task<string> NewPool(HttpClient ina, string module, string title) =>
+		await Submit(ina, await Get(ina, Link(module, "CreatePool")), null, ("Title", title));
+
+	// a new item of a kind (its label on the Create an Item form) at the end of a pool: the item's editor
+	public static async Task<string> NewItem(HttpClient ina, string pool, string title, string kind)
+	{
+		string form = await Get(ina, Link(await Get(ina, Link(pool, "InsertPoolItem", last: true)), "CreateItem"));
+		return await Submit(ina, form, null, ("Title", title), ("Category", Radio(form, "Category", kind)));
+	}
+
+	// a new element of a kind (its label on the Insert menu) at the end of an item: the item's editor
+	public static async Task<string> AddElement(HttpClient ina, string item, string kind, params (string, string)[] fields)
+	{
+		string menu = await Get(ina, Link(item, "InsertElement", last: true));
+		return await Submit(ina, await Submit(ina, menu, null, ("Parameter", Option(menu, "Parameter", kind))), null, fields);
+	}
+
+	// a section drawing on a pool, added to a module from its editor: the module's editor
+	public static async Task<string> AddSection(HttpClient ina, string module, string title, string pool, params (string, string)[] fields)
+	{
+		string form = await Get(ina, Link(module, "InsertSection"));
+		return await Submit(ina, form, null, [("Title", title), ("Weight", "1"), ("PoolID", Option(form, "PoolID", ": " + pool)), .. fields]);
+	}
+
+	// a syllabus event of a category (its label on the Insert menu) for a module: the syllabus editor
+	public static async Task<string> OnSyllabus(HttpClient ina, string category, string module, params (string, string)[] fields)
+	{
+		string menu = await Get(ina, Link(await Get(ina, "EditSyllabus"), "InsertEvent", last: true));
+		string form = await Submit(ina, menu, null, ("Category", Option(menu, "Category", category)));
+		return await Submit(ina, form, null, [("ModuleID", Option(form, "ModuleID", ": " + module)), .. fields]);
+	}
+}
+
+// Items built and edited by an instructor through the item editor, on the syllabus and in pools; data sources and
+// a database viewer; the titles and placements the editors refuse.
+[Collection("Serf")]
+public class ItemsTests(SerfSite site)
+{
+	// the command of an editor's link `command` (e.g. EditElement, DeletePoolItem) for the element or item at position n
+	static string At(string editor, string command, int n)
+	{
+		var link = Regex.Match(editor, "Default\\.aspx\\?(" + command + "\\d+\\." + n + "\\.[^\"#]*)");
+		Assert.True(link.Success, "no link " + command + " at " + n + " in\n" + Text(editor));
+		return WebUtility.HtmlDecode(link.Groups[1].Value);
+	}
+
+	// the elements of an item as its Move form lists them ("1: Text block (...)", ...)
+	static async Task<string> Elements(HttpClient ina, string editor) =>
+		string.Join(" | ", Regex.Matches(await Get(ina, Link(editor, "MoveElement")), "<option value=\"\\d+\">(\\d+: [^<]*)").Select(m => m.Groups[1].Value));
+
+	[Fact]
+	public async Task InstructorPutsAQuestionOnTheSyllabusEditsItsElementsAndTheStudentAnswersIt()
+	{
+		var (ina, stu) = await Course(site, "it1");
+		string menu = await Get(ina, Link(await Get(ina, "EditSyllabus"), "InsertEvent", last: true));
+		string form = await Submit(ina, menu, null, ("Category", Option(menu, "Category", "Multiple choice question")));
+		string item = await Submit(ina, form, null, ("Title", "Osmosis it1"), ("Weight", "5"));
+		Assert.Contains("Editing a Multiple Choice Question", Text(item));
+		item = await AddElement(ina, item, "Text block", ("Text", "Water crosses a membrane by"));
+		item = await AddElement(ina, item, "Correct answer", ("Text", "osmosis"), ("Feedback", "Yes."));
+		item = await AddElement(ina, item, "Distractor", ("Text", "magic"), ("Feedback", "No: not magic."));
+		// edit the correct answer's feedback; copy the distractor, paste it at the end and make it "diffusion"
+		item = await Submit(ina, await Get(ina, At(item, "EditElement", 2)), null, ("Feedback", "Yes: osmosis."));
+		item = await Submit(ina, await Get(ina, At(item, "CopyElement", 3)), null);
+		item = await Get(ina, Link(item, "PasteElement", last: true));
+		item = await Submit(ina, await Get(ina, At(item, "EditElement", 4)), null, ("Text", "diffusion"), ("Feedback", "No: that is diffusion."));
+		// move it in front of the correct answer, delete "magic"
+		string move = await Get(ina, At(item, "MoveElement", 4));
+		item = await Submit(ina, move, null, ("Slot", Option(move, "Slot", "2: Correct Answer")));
+		item = await Get(ina, At(item, "DeleteElement", 4));
+		Assert.Equal("1: Text block (Water crosses a membrane by) | 2: Distractor (diffusion) | 3: Correct Answer (osmosis)", await Elements(ina, item));
+
+		string syllabus = await Get(stu, "ViewSyllabus");
+		Assert.Matches("Water crosses a membrane by.*diffusion.*osmosis", Text(syllabus));
+		Assert.DoesNotContain("magic", Text(syllabus));
+		Assert.Contains("Yes: osmosis.", Text(await Submit(stu, syllabus, "Judge", ("Answer", "2"))));
+	}
+
+	// the items of a pool as its Move form lists them ("1: title", ...)
+	static async Task<string> PoolItems(HttpClient ina, string pool) =>
+		string.Join(" | ", Regex.Matches(await Get(ina, Link(pool, "MovePoolItem")), "<option value=\"\\d+\">(\\d+: [^<]*)").Select(m => m.Groups[1].Value));
+
+	[Fact]
+	public async Task PoolItemsAreCreatedInsertedMovedAndDeleted()
+	{
+		var (ina, _) = await Course(site, "it2");
+		string exam = await NewModule(ina, "Exam", "Genes it2");
+		string first = await NewPool(ina, exam, "First it2");
+		first = await Get(ina, Link(await NewItem(ina, first, "Gene A it2", "True/false question"), "EditPoolAtItem"));
+		first = await Get(ina, Link(await NewItem(ina, first, "Gene B it2", "True/false question"), "EditPoolAtItem"));
+		Assert.Equal("1: Gene A it2 | 2: Gene B it2", await PoolItems(ina, first));
+		string move = await Get(ina, At(first, "MovePoolItem", 2));
+		first = await Submit(ina, move, "movePoolItem", ("Slot", Option(move, "Slot", "1: Gene A it2")));
+		Assert.Equal("1: Gene B it2 | 2: Gene A it2", await PoolItems(ina, first));
+
+		// the same items, already made, go into a second pool; one is taken out again
+		string second = await NewPool(ina, exam, "Second it2");
+		foreach (string title in new[] { "Gene A it2", "Gene B it2" })
+		{
+			string insert = await Get(ina, Link(second, "InsertPoolItem", last: true));
+			second = await Submit(ina, insert, "insertPoolItem", ("ItemID", Option(insert, "ItemID", ": " + title)));
+		}
+		Assert.Equal("1: Gene A it2 | 2: Gene B it2", await PoolItems(ina, second));
+		second = await Get(ina, Link(second, "EditPoolAtItem0.")); // the editor shows the pool from the item inserted: back to the beginning
+		second = await Get(ina, Link(await Get(ina, At(second, "DeletePoolItem", 1)), "EditPoolAtItem0."));
+		Assert.Contains("Gene B it2", Text(second));
+		Assert.DoesNotContain("Gene A it2", Text(second));
+		Assert.Equal("1: Gene B it2 | 2: Gene A it2", await PoolItems(ina, first));
+		// the second pool gets a new title, which the section form's pool menu shows
+		Assert.Contains("Editing Pool Renamed it2", Text(await Submit(ina, second, "changePoolTitle", ("Title", "Renamed it2"))));
+		Assert.Contains(": Renamed it2", Text(await Get(ina, Link(exam, "InsertSection"))));
+	}
+
+	[Fact]
+	public async Task DataSourcesAreRegisteredAndReconfiguredAndADatabaseViewerReadsOne()
+	{
+		var (ina, stu) = await Course(site, "it3");
+		var admin = site.NewBrowser();
+		await SerfSite.LogOn(admin, "SerfAdmin", "Serf");
+		string connection = File.ReadLines(Path.Combine(site.RunFolder, "site", "Serf.config"))
+			.First(line => line.StartsWith("sSqlConnectionString")).Split('=', 2)[1].Trim();
+		string form = await Get(admin, Link(await Get(admin, "DataSources"), "CreateDataSource"));
+		(string, string)[] source = [("Title", "Roster it3"), ("DataSource", connection), ("OwnerID", Option(form, "OwnerID", "Iit3, Ina"))];
+		Assert.Contains("Data Source Created", Text(await Submit(admin, form, null, source)));
+		Assert.Contains("already exists", Text(await Submit(admin, form, null, source)));
+		Assert.Contains("was not created because of a blank", Text(await Submit(admin, form, null, ("Title", ""), ("DataSource", connection))));
+		string pick = await Get(admin, "ReconfigureDataSource");
+		string edit = await Submit(admin, pick, null, ("DataSourceID", Option(pick, "DataSourceID", "Roster it3")));
+		await Submit(admin, edit, null, ("Title", "Users it3"));
+		string list = Text(await Get(admin, "ListDataSources"));
+		Assert.Contains("Users it3", list);
+		Assert.DoesNotContain("Roster it3", list);
+
+		// the instructor's database viewer on the syllabus shows a field of a row it retrieves through the data source
+		Assert.DoesNotContain("Sit3", Text(await Get(stu, "ViewSyllabus")));
+		string menu = await Get(ina, Link(await Get(ina, "EditSyllabus"), "InsertEvent", last: true));
+		string viewer = await Submit(ina, await Submit(ina, menu, null, ("Category", Option(menu, "Category", "Database viewer"))), null, ("Title", "Classmate it3"));
+		string insert = await Get(ina, Link(viewer, "InsertElement", last: true));
+		string retrieve = await Submit(ina, insert, null, ("Parameter", Option(insert, "Parameter", "Retrieve data")));
+		viewer = await Submit(ina, retrieve, null, ("Shuffle", Option(retrieve, "Shuffle", "Users it3")),
+			("Text", "select LastName from Users where SerfName = 'it3s'"), ("Feedback", "Users"));
+		viewer = await AddElement(ina, viewer, "Display a field", ("Wrongback", "Users"), ("Text", "LastName"));
+		Assert.Contains("Sit3", Text(await Get(stu, "ViewSyllabus")));
+	}
+
+	[Fact]
+	public async Task BlankTitlesAndAnExamPlacedTwiceAreRefused()
+	{
+		var (ina, stu) = await Course(site, "it4");
+		string create = await Get(ina, Link(await Get(ina, "AuthorModuleMenu"), "CreateExam"));
+		Assert.Contains("Module Not Created", Text(await Submit(ina, create, null, ("Title", ""))));
+		string exam = await NewModule(ina, "Exam", "Twice it4"), pool = await NewPool(ina, exam, "Pool it4");
+		string item = await Get(ina, Link(await Get(ina, Link(pool, "InsertPoolItem", last: true)), "CreateItem"));
+		Assert.Contains("Item Not Inserted", Text(await Submit(ina, item, null, ("Title", ""), ("Category", Radio(item, "Category", "True/false question")))));
+		Assert.Contains("Section Not Inserted", Text(await AddSection(ina, exam, "", "Pool it4")));
+		Assert.Contains("Part A it4", Text(await AddSection(ina, exam, "Part A it4", "Pool it4")));
+
+		Assert.Contains("First it4", Text(await OnSyllabus(ina, "Examination", "Twice it4", ("Text", "First it4"))));
+		string twice = Text(await OnSyllabus(ina, "Examination", "Twice it4", ("Text", "Second it4")));
+		Assert.Contains("you may not insert the same exam again", twice);
+		Assert.DoesNotContain("Second it4", twice);
+		string menu = await Get(ina, Link(await Get(ina, "EditSyllabus"), "InsertEvent", last: true));
+		string question = await Submit(ina, menu, null, ("Category", Option(menu, "Category", "True/false question")));
+		Assert.Contains("Item Not Created", Text(await Submit(ina, question, null, ("Title", "")))); // no title, and no item chosen
+		Assert.DoesNotContain("Second it4", Text(await Get(stu, "ViewSyllabus")));
+	}
+
+	[Fact]
+	public async Task ItemsOfEveryOtherKindAreCreatedInAPoolWithATextBlock()
+	{
+		var (ina, _) = await Course(site, "it5");
+		string pool = await NewPool(ina, await NewModule(ina, "Strand", "Kinds it5"), "Kinds it5 pool");
+		string[] kinds = ["Expository frame", "Externally scored object", "Ungraded external process", "Control panel", "Menu bar", "Banner",
+			"Trailer", "Left Sidebar", "Right Sidebar", "Table", "Logon", "Logout"];
+		foreach (string kind in kinds)
+		{
+			string item = await NewItem(ina, pool, kind + " it5", kind);
+			Assert.Matches("Editing an? [A-Za-z/ -]+ " + kind + " it5", Text(item));
+			item = await AddElement(ina, item, "Text block", ("Text", "Text of " + kind + " it5"));
+			Assert.Contains("Text of " + kind + " it5", Text(item));
+			pool = await Get(ina, Link(item, "EditPoolAtItem"));
+		}
+		// the externally scored object launches its process with a button that carries a variable
+		string lab = await NewItem(ina, pool, "Lab it5", "Externally scored object");
+		lab = await AddElement(ina, lab, "External launch variable", ("Text", "lab"), ("Feedback", "cells-it5"));
+		lab = await AddElement(ina, lab, "External launch button", ("Text", "Start the lab it5"), ("Feedback", "http://127.0.0.1/lab"));
+		Assert.Contains("Start the lab it5", lab);
+		Assert.Contains("cells-it5", lab);
+		Assert.Equal(string.Join(" | ", kinds.Append("Lab").Select((kind, i) => (i + 1) + ": " + kind + " it5")), await PoolItems(ina, await Get(ina, Link(lab, "EditPoolAtItem"))));
+	}
+}
