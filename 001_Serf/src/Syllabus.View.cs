@@ -285,8 +285,9 @@ namespace Serf
 				{
 					// an item: the item shows itself
 					Item item = new Item();
-					item.HtmlDisplayItem(sEventText, c.DISPLAYforSYLLABUS, 0, nFormatting, "" + nEvent, sEventText, "" + nSyllabus,
-						"" + i, "", "", "", "", userHash, responseBodyArrayList);
+					item.HtmlDisplayItem(sEventText, c.DISPLAYforSYLLABUS, 0, nFormatting,
+						"" + WhatSyllabusPositionIsThisEventID(nSyllabus, nEvent, userHash, responseBodyArrayList), "" + nEvent,
+						"", "", "", "", "", "", userHash, responseBodyArrayList);
 				}
 				else if (nType == c.ITEM_INCLUDE_FILE)
 				{

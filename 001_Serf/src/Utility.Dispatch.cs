@@ -51,7 +51,7 @@ namespace Serf
 			if (pos == -1)
 				sCommand = "";
 			else
-				sCommand = sCommand.Substring(pos + 1);
+				sCommand = Uri.UnescapeDataString(sCommand.Substring(pos + 1)); //browsers send a link's ">" as %3E
 			if (c.iAuthentication == c.AUTHENTICATEbySESSIONIDinURL)
 			{
 				string sSessionID = "";

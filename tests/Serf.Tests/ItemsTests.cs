@@ -172,6 +172,7 @@ public class ItemsTests(SerfSite site)
 		Assert.Matches("Water crosses a membrane by.*diffusion.*osmosis", Text(syllabus));
 		Assert.DoesNotContain("magic", Text(syllabus));
 		Assert.Contains("Yes: osmosis.", Text(await Submit(stu, syllabus, "Judge", ("Answer", "2"))));
+		Assert.Contains("Osmosis it1 100%", Text(await Get(stu, "PersonalGrades")));
 	}
 
 	// the items of a pool as its Move form lists them ("1: title", ...)
