@@ -12,10 +12,6 @@ public class AffinityTests(SerfSite site)
 {
 	record Cluster(HttpClient Admin, HttpClient Author, HttpClient Member, HttpClient Outsider, string GroupID, string MemberEmail);
 
-	// the page's text as a reader sees it: no tags, one space for each run of white space
-	static string Text(string page) =>
-		Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(page, "<(script|style).*?</\\1>", "", RegexOptions.Singleline), "<[^>]*>", " ")), "\\s+", " ");
-
 	static void Shows(string text, string page) => Assert.True(Text(page).Contains(text), "no " + text + " in\n" + Text(page));
 	static void ShowsNot(string text, string page) => Assert.DoesNotContain(text, Text(page));
 

@@ -10,11 +10,11 @@ public class ImportExportTests(SerfSite site)
 	public async Task ExportedExamImportsIntoAnotherCourseWithTheSameItems()
 	{
 		var (admin, ivy) = await Instructor("iemx");
-		string exam = await Pages.Submit(ivy, await Get(ivy, Pages.Link(await Get(ivy, "AuthorModuleMenu"), "CreateExam", "exam")), "createExam", ("Title", "iemx Quiz"));
-		string pool = await Pages.Submit(ivy, await Get(ivy, Pages.Link(exam, "CreatePool", "Create a Pool")), "createPool", ("Title", "iemx Pool"));
-		string item = await Get(ivy, Pages.Link(await Get(ivy, Pages.Link(pool, "InsertPoolItem", "Insert")), "CreateItem", "create a new item"));
+		string exam = await Pages.Submit(ivy, await Get(ivy, Link(await Get(ivy, "AuthorModuleMenu"), "CreateExam", "exam")), "createExam", ("Title", "iemx Quiz"));
+		string pool = await Pages.Submit(ivy, await Get(ivy, Link(exam, "CreatePool", "Create a Pool")), "createPool", ("Title", "iemx Pool"));
+		string item = await Get(ivy, Link(await Get(ivy, Link(pool, "InsertPoolItem", "Insert")), "CreateItem", "create a new item"));
 		await Pages.Submit(ivy, item, "createItemForPool", ("Title", "Nucleus TF"), ("Category", "13"));
-		string section = await Get(ivy, Pages.Link(exam, "InsertSection", "Add a Section"));
+		string section = await Get(ivy, Link(exam, "InsertSection", "Add a Section"));
 		await Pages.Submit(ivy, section, "insertSection", ("Title", "Organelles"), ("Weight", "1"), ("PoolID", Pages.OptionValue(section, "PoolID", ": iemx Pool")));
 
 		string choose = await Pages.Submit(ivy, await Get(ivy, "InstructorExport"), "exportObject", ("ExportObject", "Examination"));
@@ -22,7 +22,7 @@ public class ImportExportTests(SerfSite site)
 		string file = await ivy.GetStringAsync(Regex.Match(exported, "href=\"(http[^\"]*\\.txt)\"").Groups[1].Value);
 		Assert.StartsWith("Serf Exported Module", file);
 
-		await Get(ivy, Pages.Link(await Get(ivy, "SwitchCourse"), "switchCourse", "IEMX-102"));
+		await Get(ivy, Link(await Get(ivy, "SwitchCourse"), "switchCourse", "IEMX-102"));
 		string import = await Pages.Submit(admin, await Get(admin, "ImportModuleMenu"), "importObject", ("ImportObject", "Examination"));
 		Assert.Contains("has been imported into ModuleID", await Pages.Upload(admin, import, "importModule", "ImportFrom", "quiz.txt", file,
 			("OwnerID", Pages.OptionValue(import, "OwnerID", "iemx, Ivy--")), ("Title", "iemx Copy")));
@@ -31,7 +31,7 @@ public class ImportExportTests(SerfSite site)
 		string copy = await Pages.Submit(ivy, menu, "editModule", ("ExamID", Pages.OptionValue(menu, "ExamID", ": iemx Copy")));
 		Assert.Contains("Organelles", copy);
 		Assert.NotEqual(Pages.OptionValue(section, "PoolID", ": iemx Pool"), Regex.Match(copy, "<option value=\"(\\d+)\" selected>Pool").Groups[1].Value);
-		string copiedPool = Pages.Text(await Get(ivy, Pages.Link(copy, "EditPoolAtItem", "")));
+		string copiedPool = Text(await Get(ivy, Link(copy, "EditPoolAtItem", "")));
 		Assert.Contains("Editing Pool iemx Pool", copiedPool);
 		Assert.Contains("True False Type Nucleus TF", copiedPool);
 	}
@@ -44,27 +44,27 @@ public class ImportExportTests(SerfSite site)
 		var (_, ivy) = await Instructor("iebp");
 		string up = await Pages.Upload(ivy, await Get(ivy, "uploadToBackpack"), "UploadToBackpack", "UploadedFile", "cells.txt", "cell data 42\n", ("Directory", "labs"));
 		Assert.Contains("labs/cells.txt", up);
-		string bag = await Get(ivy, Pages.Link(up, "ViewBackpack", "View Backpack"));
-		string folder = await Get(ivy, Pages.Link(bag, "ViewBackpackItem", "[labs]"));
-		Assert.Equal("cell data 42\n", await Get(ivy, Pages.Link(folder, "ViewBackpackItem", "cells.txt")));
+		string bag = await Get(ivy, Link(up, "ViewBackpack", "View Backpack"));
+		string folder = await Get(ivy, Link(bag, "ViewBackpackItem", "[labs]"));
+		Assert.Equal("cell data 42\n", await Get(ivy, Link(folder, "ViewBackpackItem", "cells.txt")));
 
 		// download into the backpack: Serf fetches the address itself (here its own logon page)
-		string down = await Pages.Submit(ivy, await Get(ivy, Pages.Link(bag, "downloadToBackpack", "Download")), "DownloadToBackpack",
+		string down = await Pages.Submit(ivy, await Get(ivy, Link(bag, "downloadToBackpack", "Download")), "DownloadToBackpack",
 			("WebAddress", site.Url + "Default.aspx"), ("Filename", "logon.html"), ("Directory", "web"));
 		Assert.Contains("File Downloaded Successfully", down);
-		string web = await Get(ivy, Pages.Link(await Get(ivy, "ViewBackpack"), "ViewBackpackItem", "[web]"));
-		Assert.Contains("name=\"Password\"", await Get(ivy, Pages.Link(web, "ViewBackpackItem", "logon.html")));
+		string web = await Get(ivy, Link(await Get(ivy, "ViewBackpack"), "ViewBackpackItem", "[web]"));
+		Assert.Contains("name=\"Password\"", await Get(ivy, Link(web, "ViewBackpackItem", "logon.html")));
 	}
 
 	[Fact]
 	public async Task SystemBackpackDatasetIsCreatedListedAndDeleted()
 	{
 		var (admin, _) = await Instructor("iesb");
-		string menu = await Get(admin, Pages.Link(await SerfSite.LogOn(admin, "SerfAdmin", "Serf"), "SysBackpacks", "Backpacks"));
-		string create = await Get(admin, Pages.Link(menu, "CreateDataset", "Create"));
+		string menu = await Get(admin, Link(await SerfSite.LogOn(admin, "SerfAdmin", "Serf"), "SysBackpacks", "Backpacks"));
+		string create = await Get(admin, Link(menu, "CreateDataset", "Create"));
 		Assert.Contains("New Dataset Created", await Pages.Submit(admin, create, "createDataset", ("OwnerID", Pages.OptionValue(create, "OwnerID", "iesb, Ivy--")), ("Title", "iesb Data")));
-		Assert.Contains("iesb Data", await Get(admin, Pages.Link(menu, "ListDatasets", "List")));
-		string delete = await Get(admin, Pages.Link(menu, "DeleteDataset", "Delete"));
+		Assert.Contains("iesb Data", await Get(admin, Link(menu, "ListDatasets", "List")));
+		string delete = await Get(admin, Link(menu, "DeleteDataset", "Delete"));
 		Assert.Contains("Dataset Deleted", await Pages.Submit(admin, delete, "deleteDataset", ("DatasetID", Pages.OptionValue(delete, "DatasetID", "iesb Data"))));
 		Assert.DoesNotContain("iesb Data", await Get(admin, "ListDatasets"));
 	}
@@ -73,13 +73,13 @@ public class ImportExportTests(SerfSite site)
 	public async Task RosterIsImportedFromAFileOfNamesAndTickets()
 	{
 		var admin = site.NewBrowser();
-		string form = await Get(admin, Pages.Link(await SerfSite.LogOn(admin, "SerfAdmin", "Serf"), "ImportRoster", "Roster"));
-		string done = Pages.Text(await Pages.Upload(admin, form, "importRoster", "ImportFrom", "class.csv", "Rita,Rost,T-917-1\nOtto,Rost,T-917-2\n", RosterFields("iero Roster")));
+		string form = await Get(admin, Link(await SerfSite.LogOn(admin, "SerfAdmin", "Serf"), "ImportRoster", "Roster"));
+		string done = Text(await Pages.Upload(admin, form, "importRoster", "ImportFrom", "class.csv", "Rita,Rost,T-917-1\nOtto,Rost,T-917-2\n", RosterFields("iero Roster")));
 		Assert.Contains("Serf created a new student named Rita Rost with the ticket T9171.", done);
 		Assert.Contains("Serf created a new student named Otto Rost with the ticket T9172.", done);
 		Assert.Contains("All done; the roster named \"iero Roster\" has the Serf RosterID", done);
 		Assert.Contains("iero Roster", await Get(admin, "ListRosters"));
-		string again = Pages.Text(await Pages.Upload(admin, form, "importRoster", "ImportFrom", "class.csv", "Rita,Rost,T-917-1\n", RosterFields("iero Roster 2")));
+		string again = Text(await Pages.Upload(admin, form, "importRoster", "ImportFrom", "class.csv", "Rita,Rost,T-917-1\n", RosterFields("iero Roster 2")));
 		Assert.Contains("A user with the Ticket T9171 already existed, so that user was placed on the roster.", again);
 	}
 
@@ -110,7 +110,7 @@ public class ImportExportTests(SerfSite site)
 		Assert.Contains("not inside your backpack", await Pages.Upload(ivy, form, "UploadToBackpack", "UploadedFile", "x.txt", "x", ("Directory", "../escape")));
 		Assert.Contains("because the filename field was empty", await Pages.Upload(ivy, form, "UploadToBackpack", "UploadedFile", "x.txt", "x", ("Directory", "")));
 		string up = await Pages.Upload(ivy, form, "UploadToBackpack", "UploadedFile", "mine.txt", "mine", ("Directory", "own"));
-		string item = Pages.Link(await Get(ivy, Pages.Link(up, "ViewBackpack", "View Backpack")), "ViewBackpackItem", "[own]");
+		string item = Link(await Get(ivy, Link(up, "ViewBackpack", "View Backpack")), "ViewBackpackItem", "[own]");
 		Assert.Contains("you do not own it", await Get(other, item));
 	}
 

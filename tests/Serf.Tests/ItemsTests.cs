@@ -10,14 +10,6 @@ static class ItemPages
 {
 	public static Task<string> Get(HttpClient browser, string command) => browser.GetStringAsync("Default.aspx?" + command);
 
-	// the command of the first (or last) link to Default.aspx?prefix...
-	public static string Link(string page, string prefix, bool last = false)
-	{
-		var links = Regex.Matches(page, "Default\\.aspx\\?(" + Regex.Escape(prefix) + "[^\"#]*)");
-		Assert.True(links.Count > 0, "no link " + prefix + " in\n" + Text(page));
-		return WebUtility.HtmlDecode((last ? links.Last() : links.First()).Groups[1].Value);
-	}
-
 	// the value of the option of select `name` whose text holds `label`
 	public static string Option(string page, string name, string label)
 	{
@@ -61,9 +53,6 @@ static class ItemPages
 		values.RemoveAll(v => fields.Any(f => f.Item1 == v.Item1));
 		return SerfSite.Post(browser, form.Groups[1].Value, [.. values, .. fields]);
 	}
-
-	// a page's text without its tags
-	public static string Text(string html) => Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(html, "<[^>]*>", " ")), @"\s+", " ");
 
 	// SerfAdmin creates the instructor "<tag>i", the student "<tag>s" and a course with its own syllabus and roster,
 	// rosters the student; returns both users' browsers, logged on

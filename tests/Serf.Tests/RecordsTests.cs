@@ -37,8 +37,8 @@ public class RecordsTests(SerfSite site)
 	public async Task GradingAnEventFromTheStudentsGradesPageRecordsTheGrade()
 	{
 		var k = await Class.Create(site, "rtge", ("Field Notes", 10));
-		string grades = await k.Get(k.Instructor, Pages.Link(await k.Gradebook(), "ListGradesFor", "Able, Sam"));
-		string form = await k.Get(k.Instructor, Pages.Link(grades, "GradeEvent", "Field Notes"));
+		string grades = await k.Get(k.Instructor, Link(await k.Gradebook(), "ListGradesFor", "Able, Sam"));
+		string form = await k.Get(k.Instructor, Link(grades, "GradeEvent", "Field Notes"));
 		Assert.Contains("assign a grade to the student named Sam Able", form);
 		string done = await Pages.Submit(k.Instructor, form, "SubmitGrade", ("Text", "Neat work"), ("Percent", "81"));
 		Assert.Contains("Grade Recorded", done);
@@ -52,9 +52,9 @@ public class RecordsTests(SerfSite site)
 	{
 		var k = await Class.Create(site, "rtac", ("Lab Report", 10), ("Problem Set", 20));
 		await k.QuickGrade("Lab Report", ("Sam", "A", null));
-		string grades = await k.Get(k.Instructor, Pages.Link(await k.Gradebook(), "ListGradesFor", "Baker, Tess"));
-		string grading = await k.Get(k.Instructor, Pages.Link(grades, "GradeEvent", "Problem Set"));
-		string form = await k.Get(k.Instructor, Pages.Link(grading, "AutoCompleteGrading", "Automated Grading"));
+		string grades = await k.Get(k.Instructor, Link(await k.Gradebook(), "ListGradesFor", "Baker, Tess"));
+		string grading = await k.Get(k.Instructor, Link(grades, "GradeEvent", "Problem Set"));
+		string form = await k.Get(k.Instructor, Link(grading, "AutoCompleteGrading", "Automated Grading"));
 		Assert.Contains("Current Student (Tess Baker)", form);
 		string done = await Pages.Submit(k.Instructor, form, "autoCompleteGrades", ("Scope", "All"), ("LetterGrade", "F"));
 		Assert.Contains("The total number of grades recorded is 3.", done);
@@ -70,8 +70,8 @@ public class RecordsTests(SerfSite site)
 		await k.QuickGrade("Quiz One", ("Sam", "B", null));
 		string own = await k.Get(k.Students[0], "PersonalGrades");
 		Assert.Contains("for the work done by Sam Able", own);
-		Assert.Contains("cannot be computed because some of your assignments do not have grades yet", Pages.Text(own));
-		Assert.Contains("your current average in the course is 86.0%, and therefore your current grade in this class is B.", Pages.Text(own));
+		Assert.Contains("cannot be computed because some of your assignments do not have grades yet", Text(own));
+		Assert.Contains("your current average in the course is 86.0%, and therefore your current grade in this class is B.", Text(own));
 		Assert.DoesNotContain("Tess", own);
 	}
 
@@ -85,13 +85,13 @@ public class RecordsTests(SerfSite site)
 		string answer = await Pages.Submit(k.Students[0], submit, "SubmitAssignment", ("Assignments", Pages.OptionValue(submit, "Assignments", "Web Query")));
 		await Pages.Submit(k.Students[0], answer, "SubmitWebAssignment", ("Answer", "Cells divide."));
 
-		string records = await k.Get(k.Admin, Pages.Link(await SerfSite.LogOn(k.Admin, "SerfAdmin", "Serf"), "Records", "Records"));
+		string records = await k.Get(k.Admin, Link(await SerfSite.LogOn(k.Admin, "SerfAdmin", "Serf"), "Records", "Records"));
 		string course = Pages.OptionValue(records, "CourseID", "RTSD-101-1-F26");
 		int year = DateTime.Now.Year;
 		string inRange = await Pages.Submit(k.Admin, records, "viewSubmissionStatistics", ("CourseID", course), ("BeginYear", "2019"),
 			("EndYear", year.ToString()), ("EndMonth", "11"), ("EndDate", "31"), ("EndHour", "23"), ("EndMinute", "59"));
 		Assert.Contains("Assignment Submission Metrics", inRange);
-		Assert.Contains("Ina rtsd 1 1 2 1 50.0%", Pages.Text(inRange));
+		Assert.Contains("Ina rtsd 1 1 2 1 50.0%", Text(inRange));
 		string before = await Pages.Submit(k.Admin, records, "viewSubmissionStatistics", ("CourseID", course), ("BeginYear", "2019"), ("BeginMonth", "0"),
 			("BeginDate", "1"), ("EndYear", "2019"), ("EndMonth", "11"), ("EndDate", "31"));
 		Assert.DoesNotContain("Ina rtsd", before);
@@ -103,14 +103,14 @@ public class RecordsTests(SerfSite site)
 		var k = await Class.Create(site, "rtar", ("Reading", 10));
 		await k.Get(k.Students[0], "PersonalGrades");
 		await k.Get(k.Students[0], "SubmitAssignments");
-		string form = await k.Get(k.Instructor, Pages.Link(await k.Gradebook(), "ViewStudentActivityReport", "view statistics"));
+		string form = await k.Get(k.Instructor, Link(await k.Gradebook(), "ViewStudentActivityReport", "view statistics"));
 		int year = DateTime.Now.Year;
 		string report = await Pages.Submit(k.Instructor, form, "viewStudentActivityReport", ("BeginYear", year.ToString()), ("BeginMonth", "0"),
 			("BeginDate", "1"), ("BeginHour", "0"), ("BeginMinute", "0"), ("EndYear", year.ToString()), ("EndMonth", "11"), ("EndDate", "31"), ("EndHour", "23"), ("EndMinute", "59"));
 		Assert.Contains("Whole Class Activity Report", report);
-		Assert.Matches(@"Able, Sam 1 \d\d:\d\d:\d\d 3 ", Pages.Text(report));
-		Assert.Matches(@"Baker, Tess 1 \d\d:\d\d:\d\d 1 ", Pages.Text(report));
-		Assert.Matches(@"Grand Totals 2 \d\d:\d\d:\d\d 4 ", Pages.Text(report));
+		Assert.Matches(@"Able, Sam 1 \d\d:\d\d:\d\d 3 ", Text(report));
+		Assert.Matches(@"Baker, Tess 1 \d\d:\d\d:\d\d 1 ", Text(report));
+		Assert.Matches(@"Grand Totals 2 \d\d:\d\d:\d\d 4 ", Text(report));
 	}
 
 	[Fact]
@@ -118,7 +118,7 @@ public class RecordsTests(SerfSite site)
 	{
 		var k = await Class.Create(site, "rtsv", ("Reading", 10));
 		string panel = await SerfSite.LogOn(k.Admin, "SerfAdmin", "Serf");
-		string records = await k.Get(k.Admin, Pages.Link(panel, "Records", "Records"));
+		string records = await k.Get(k.Admin, Link(panel, "Records", "Records"));
 		Assert.Contains("View Submission Statistics", records);
 		Assert.NotNull(Pages.OptionValue(records, "CourseID", "RTSV-101-1-F26: rtsv class"));
 		Assert.NotNull(Pages.OptionValue(records, "InstructorID", "rtsv, Ina -- rtsvi"));
@@ -167,7 +167,7 @@ public class RecordsTests(SerfSite site)
 	public async Task StatisticsNeedAllDatesAndAStartBeforeTheEnd()
 	{
 		var admin = site.NewBrowser();
-		string records = await admin.GetStringAsync("Default.aspx?" + Pages.Link(await SerfSite.LogOn(admin, "SerfAdmin", "Serf"), "Records", "Records"));
+		string records = await admin.GetStringAsync("Default.aspx?" + Link(await SerfSite.LogOn(admin, "SerfAdmin", "Serf"), "Records", "Records"));
 		Assert.Contains("chronologically earlier than the start date",
 			await Pages.Submit(admin, records, "viewSubmissionStatistics", ("BeginYear", "2019"), ("EndYear", "2018")));
 		Assert.Contains("was left blank", await Pages.Submit(admin, records, "viewSubmissionStatistics", ("EndMinute", "")));
@@ -332,21 +332,6 @@ static class Pages
 		Assert.True(m.Success, "no option " + text + " in " + menu);
 		return m.Groups[1].Value;
 	}
-
-	// the command (the text after Default.aspx?) of the first link to a command starting with command whose anchor,
-	// or the text just before it (a row's heading), contains text
-	public static string Link(string page, string command, string text)
-	{
-		foreach (Match m in Regex.Matches(page, "href=\"[^\"]*Default\\.aspx\\?(" + Regex.Escape(command) + "[^\"]*)\"[^>]*>(.*?)</a>", RegexOptions.Singleline))
-		{
-			if (m.Groups[2].Value.Contains(text) || page[Math.Max(0, m.Index - 120)..m.Index].Contains(text)) return WebUtility.HtmlDecode(m.Groups[1].Value);
-		}
-		Assert.Fail("no link " + command + " with " + text);
-		return null;
-	}
-
-	// the page's text as a reader sees it, one space between words
-	public static string Text(string page) => Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(page, "<[^>]+>", " ")), @"\s+", " ");
 
 	static string Attribute(string tag, string name)
 	{

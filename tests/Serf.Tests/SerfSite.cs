@@ -1,7 +1,9 @@
+global using static Serf.Tests.SerfSite;
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Serf.Tests;
 
@@ -62,6 +64,21 @@ public sealed class SerfSite : IDisposable
 
 	public static Task<string> LogOn(HttpClient browser, string name, string password) =>
 		Post(browser, "HomePage", ("Name", name), ("Password", password));
+
+	// the page's text as a reader sees it: no tags, one space for each run of white space
+	public static string Text(string page) =>
+		Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(page, "<(script|style).*?</\\1>", "", RegexOptions.Singleline), "<[^>]*>", " ")), "\\s+", " ");
+
+	// the command (the text after Default.aspx?) of the first (or last) link to a command starting with `command`,
+	// whose anchor or the text just before it (a row's heading) holds `text` if given
+	public static string Link(string page, string command, string text = null, bool last = false)
+	{
+		string target = "Default\\.aspx\\?(" + Regex.Escape(command) + "[^\"#]*)";
+		var links = Regex.Matches(page, text == null ? target : "href=\"[^\"]*" + target + "[^\"]*\"[^>]*>(.*?)</a>", RegexOptions.Singleline)
+			.Where(m => text == null || m.Groups[2].Value.Contains(text) || page[Math.Max(0, m.Index - 120)..m.Index].Contains(text)).ToList();
+		Assert.True(links.Count > 0, "no link " + command + " " + text + " in\n" + Text(page));
+		return WebUtility.HtmlDecode((last ? links.Last() : links.First()).Groups[1].Value);
+	}
 
 	static int[] FreePorts(int count)
 	{

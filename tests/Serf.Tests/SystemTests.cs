@@ -24,9 +24,6 @@ public class SystemTests(SerfSite site)
 	static Task<string> Create(HttpClient admin, string kind, string first, string last, string name, string password, string ticket = "") =>
 		SerfSite.Post(admin, "create" + kind, ("FirstName", first), ("LastName", last), ("SerfName", name), ("Password", password), ("Token", ticket));
 
-	// a page's text without its tags
-	static string Text(string html) => Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(html, "<[^>]*>", " ")), @"\s+", " ");
-
 	// the rows of a page's innermost tables, each as its cells' text
 	static List<string[]> Rows(string html) =>
 		Regex.Matches(html, "<tr[^>]*>((?:(?!<tr).)*?)</tr>", RegexOptions.Singleline)
