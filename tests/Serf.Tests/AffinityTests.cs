@@ -1,4 +1,3 @@
-using System.Net;
 using System.Text.RegularExpressions;
 
 namespace Serf.Tests;
@@ -14,43 +13,6 @@ public class AffinityTests(SerfSite site)
 
 	static void Shows(string text, string page) => Assert.True(Text(page).Contains(text), "no " + text + " in\n" + Text(page));
 	static void ShowsNot(string text, string page) => Assert.DoesNotContain(text, Text(page));
-
-	// the value of the option of select `name` whose text begins with `label`
-	static string Option(string page, string name, string label)
-	{
-		string select = Regex.Match(page, "<select name=\"" + name + "\".*?</select>", RegexOptions.Singleline).Value;
-		return Regex.Match(select, "<option value=\"(-?\\d+)\"[^>]*>\\s*" + Regex.Escape(label)).Groups[1].Value;
-	}
-
-	// the fields that a browser sends for the form posting to `action`, in the page's order: inputs (ticked boxes only),
-	// each select's chosen (or first) option and textareas; `fields` replace those of the same name or are added
-	static List<(string, string)> Fields(string page, string action, (string, string)[] fields)
-	{
-		string form = Regex.Match(page, "<form[^>]*action=\"[^\"]*\\?" + Regex.Escape(action) + "(#[^\"]*)?\"[^>]*>.*?</form>", RegexOptions.Singleline).Value;
-		Assert.True(form.Length > 0, "no form posting to " + action + " in\n" + page);
-		var sent = new List<(string, string)>();
-		foreach (Match m in Regex.Matches(form, "<input([^>]*)>|<select([^>]*)>(.*?)(?=</select>|</td>|<select|<input|<textarea)|<textarea([^>]*)>(.*?)</textarea>", RegexOptions.Singleline))
-		{
-			string attributes = m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Success ? m.Groups[2].Value : m.Groups[4].Value;
-			string name = Regex.Match(attributes, "name=\"([^\"]*)\"").Groups[1].Value, type = Regex.Match(attributes, "type=\"([^\"]*)\"").Groups[1].Value.ToLower();
-			if (name.Length == 0 || type is "submit" or "file" || (type is "checkbox" or "radio" && !attributes.Contains("checked")))
-				continue;
-			string value = m.Groups[1].Success ? Regex.Match(attributes, "value=\"([^\"]*)\"").Groups[1].Value
-				: m.Groups[2].Success ? Regex.Matches(m.Groups[3].Value, "<option value=\"([^\"]*)\"( selected)?").OrderByDescending(o => o.Groups[2].Success).Select(o => o.Groups[1].Value).FirstOrDefault() ?? ""
-				: m.Groups[5].Value;
-			sent.Add((name, WebUtility.HtmlDecode(value)));
-		}
-		foreach (var (name, value) in fields)
-		{
-			int i = sent.FindIndex(f => f.Item1 == name);
-			if (i >= 0) sent[i] = (name, value); else sent.Add((name, value));
-		}
-		return sent;
-	}
-
-	// posts the page's form for `action` as a browser does
-	static Task<string> Submit(HttpClient browser, string page, string action, params (string, string)[] fields) =>
-		SerfSite.Post(browser, action, [.. Fields(page, action, fields)]);
 
 	// posts the page's multipart form for `action` with one file, as a browser does (each part with its content type)
 	static async Task<string> Upload(HttpClient browser, string page, string action, string fileField, string fileName, byte[] file, params (string, string)[] fields)

@@ -15,8 +15,8 @@ public class AnnouncementsTests(SerfSite site)
 		var teacher = await LogOn(site, "ctains");
 		await EditStyle(site, teacher, ("HomePageLayout", "1"));
 		string id = AnnouncementID(await Announce(teacher, "<p>Lab 1 is <b>Monday</b> (ctann).</p>"), "Lab 1 is <b>Monday</b> (ctann).");
-		var edit = Form(await teacher.GetStringAsync("Default.aspx?EditAnnouncement.496." + id), "editAnnouncement", ("Message", "<p>Lab 1 moved to <b>Tuesday</b> (ctann).</p>"));
-		Assert.Contains("Lab 1 moved to <b>Tuesday</b> (ctann).", await SerfSite.Post(teacher, "editAnnouncement", edit));
+		Assert.Contains("Lab 1 moved to <b>Tuesday</b> (ctann).", await Submit(teacher, await teacher.GetStringAsync("Default.aspx?EditAnnouncement.496." + id), "editAnnouncement",
+			("Message", "<p>Lab 1 moved to <b>Tuesday</b> (ctann).</p>")));
 
 		string course = await SerfSite.LogOn(site.NewBrowser(), "ctastu", "ctastu");
 		Assert.Contains("Lab 1 moved to <b>Tuesday</b> (ctann).", course);
@@ -34,7 +34,7 @@ public class AnnouncementsTests(SerfSite site)
 		await Announce(teacher, "Bring goggles (ctwz).");
 		string wizard = await teacher.GetStringAsync("Default.aspx?AnnouncementsWizard");
 		Assert.Contains("Bring goggles (ctwz).", wizard);
-		Assert.Contains("copied 1 announcement", await SerfSite.Post(teacher, "announcementsWizard", Form(wizard, "announcementsWizard", ("CourseID", to))));
+		Assert.Contains("copied 1 announcement", await Submit(teacher, wizard, "announcementsWizard", ("CourseID", to)));
 		await teacher.GetStringAsync("Default.aspx?switchCourse." + to);
 		Assert.Contains("Bring goggles (ctwz).", await teacher.GetStringAsync("Default.aspx?AnnouncementsWizard"));
 	}

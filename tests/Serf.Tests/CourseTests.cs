@@ -1,4 +1,3 @@
-using System.Net;
 using System.Text.RegularExpressions;
 using static Serf.Tests.CourseSteps;
 
@@ -53,8 +52,7 @@ public class CourseTests(SerfSite site)
 		Assert.Contains("has been added to roster", await Enrol(admin, sue));
 		await Enrol(admin, dan);
 		Assert.Contains("has been assigned to roster", await SerfSite.Post(admin, "assignAssistantToRoster", ("AssistantID", amy)));
-		var drop = Form(await admin.GetStringAsync("Default.aspx?DropStudentFromRoster"), "dropStudentFromRoster", ("UserID", dan));
-		Assert.Contains("has been dropped from roster", await SerfSite.Post(admin, "dropStudentFromRoster", drop));
+		Assert.Contains("has been dropped from roster", await Submit(admin, await admin.GetStringAsync("Default.aspx?DropStudentFromRoster"), "dropStudentFromRoster", ("UserID", dan)));
 
 		string roster = await admin.GetStringAsync("Default.aspx?ViewRoster");
 		Assert.Contains("ctrsue", roster);
@@ -154,10 +152,6 @@ static class CourseSteps
 	public static string Match(string page, string pattern) =>
 		Regex.Match(page, pattern, RegexOptions.Singleline).Groups[1].Value;
 
-	// the value of the option whose text begins with text
-	public static string Option(string page, string text) =>
-		Match(page, "<option value=\"(\\d+)\"[^>]*>\\s*" + Regex.Escape(text));
-
 	public static Task<HttpClient> Admin(SerfSite site) => LogOn(site, "SerfAdmin", "Serf");
 
 	public static async Task<HttpClient> LogOn(SerfSite site, string name, string password = null)
@@ -182,47 +176,22 @@ static class CourseSteps
 		await SerfSite.Post(admin, "createStyle", ("OwnerID", instructorID), ("Title", tag + " Style"));
 		string form = await admin.GetStringAsync("Default.aspx?CreateCourse");
 		await SerfSite.Post(admin, "createCourse", ("Prefix", tag), ("Suffix", "1"), ("Section", "1"), ("Term", "F26"), ("Title", tag + " Course"),
-			("Instructor", instructorID), ("Roster", Option(form, tag + " Roster")), ("Syllabus", "0"), ("Room", "0"), ("Calendar", "0"),
-			("TimeZone", "0"), ("Style", Option(form, tag + " Style")));
+			("Instructor", instructorID), ("Roster", Option(form, "Roster", tag + " Roster")), ("Syllabus", "0"), ("Room", "0"), ("Calendar", "0"),
+			("TimeZone", "0"), ("Style", Option(form, "Style", tag + " Style")));
 		return Match(await admin.GetStringAsync("Default.aspx?SwitchCourse"), "switchCourse\\.(\\d+)\"[^>]*>" + tag + "-");
 	}
 
 	// adds the student to the roster of the course the admin works on
 	public static async Task<string> Enrol(HttpClient admin, string studentID)
 	{
-		string rosterID = Form(await admin.GetStringAsync("Default.aspx?AddStudentToRoster"), "addStudentToRoster").First(f => f.Item1 == "RosterID").Item2;
+		string rosterID = Fields(await admin.GetStringAsync("Default.aspx?AddStudentToRoster"), "addStudentToRoster").First(f => f.Item1 == "RosterID").Item2;
 		return await SerfSite.Post(admin, "addStudentToRoster", ("RosterID", rosterID), ("UserID", studentID));
-	}
-
-	// the fields that a browser sends from the page's form that posts to action (hidden and text inputs, checked boxes,
-	// text areas, selects, which end at their cell as in a browser), with the given values instead
-	public static (string, string)[] Form(string page, string action, params (string, string)[] values)
-	{
-		string form = Match(page, "(<form[^>]*\\?" + action + "\".*?</form>)");
-		var fields = new List<(string, string)>();
-		foreach (Match m in Regex.Matches(form, "<input([^>]*)>|<textarea[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</textarea>|<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</(?:select|td)>", RegexOptions.Singleline))
-		{
-			if (m.Groups[2].Success) fields.Add((m.Groups[2].Value, WebUtility.HtmlDecode(m.Groups[3].Value)));
-			else if (m.Groups[4].Success)
-			{
-				var options = Regex.Matches(m.Groups[5].Value, "<option value=\"([^\"]*)\"( selected)?");
-				fields.Add((m.Groups[4].Value, (options.FirstOrDefault(o => o.Groups[2].Success) ?? options.FirstOrDefault())?.Groups[1].Value ?? ""));
-			}
-			else
-			{
-				string input = m.Groups[1].Value, name = Match(input, "name=\"([^\"]*)\""), type = Match(input, "type=\"([^\"]*)\"");
-				if (name == "" || type is "submit" or "button" or "file" || type is "checkbox" or "radio" && !input.Contains("checked")) continue;
-				fields.Add((name, WebUtility.HtmlDecode(Match(input, "value=\"([^\"]*)\""))));
-			}
-		}
-		fields = fields.Select(f => values.Any(v => v.Item1 == f.Item1) ? values.First(v => v.Item1 == f.Item1) : f).ToList();
-		return [.. fields, .. values.Where(v => !fields.Any(f => f.Item1 == v.Item1))];
 	}
 
 	// edits the style of the browser's course through its Edit Style form
 	public static async Task<string> EditStyle(SerfSite site, HttpClient browser, params (string, string)[] values)
 	{
-		return await SerfSite.Post(browser, "editStyle", Form(await browser.GetStringAsync("Default.aspx?EditStyle"), "editStyle", values));
+		return await Submit(browser, await browser.GetStringAsync("Default.aspx?EditStyle"), "editStyle", values);
 	}
 
 	// posts an announcement of the category (1 instructor announcements) shown from yesterday for a month; returns the page

@@ -25,9 +25,9 @@ public class EmailTests(SerfSite site)
 	{
 		var teacher = await Course("ctev", "stu");
 		Assert.Contains("ctevins@example.org", await teacher.GetStringAsync("Default.aspx?MyEmail"));
-		var mail = Form(await teacher.GetStringAsync("Default.aspx?EmailEveryone"), "emailGroup", ("Subject", "Field trip (ctev)"), ("Body", "<p>Bring boots.</p>"));
+		var mail = Fields(await teacher.GetStringAsync("Default.aspx?EmailEveryone"), "emailGroup", ("Subject", "Field trip (ctev)"), ("Body", "<p>Bring boots.</p>"));
 		Assert.Contains(("ctevstu@example.org", "1"), mail);
-		Assert.Contains("the message was e-mailed to 2 users", await SerfSite.Post(teacher, "emailGroup", mail));
+		Assert.Contains("the message was e-mailed to 2 users", await SerfSite.Post(teacher, "emailGroup", [.. mail]));
 		var messages = await Mail(site, "Bring boots.");
 		Assert.Contains(messages, m => m.Contains("To: ctevstu@example.org") && m.Contains("Subject: Field trip (ctev)") && m.Contains("<p>Bring boots.</p>"));
 		Assert.Contains(messages, m => m.Contains("To: ctevins@example.org") && m.Contains("Subject: Field trip (ctev)"));
@@ -39,8 +39,8 @@ public class EmailTests(SerfSite site)
 		var teacher = await Course("ctse", "ann", "bob", "cat");
 		string form = await teacher.GetStringAsync("Default.aspx?EmailMoreThanOne");
 		Assert.Contains("name=\"ctsecat@example.org\"", form);
-		var mail = Form(form, "emailGroup", ("Subject", "Lab partners (ctse)"), ("Body", "You two pair up."), ("ctseann@example.org", "1"), ("ctsebob@example.org", "1"));
-		Assert.Contains("the message was e-mailed to 2 users", await SerfSite.Post(teacher, "emailGroup", mail));
+		Assert.Contains("the message was e-mailed to 2 users", await Submit(teacher, form, "emailGroup", ("Subject", "Lab partners (ctse)"), ("Body", "You two pair up."),
+			("ctseann@example.org", "1"), ("ctsebob@example.org", "1")));
 		var sent = (await Mail(site, "You two pair up.")).Where(m => m.Contains("Subject: Lab partners (ctse)")).ToList();
 		Assert.Equal(2, sent.Count);
 		Assert.DoesNotContain(sent, m => m.Contains("To: ctsecat@example.org"));
@@ -52,7 +52,7 @@ public class EmailTests(SerfSite site)
 		var teacher = await Course("ctno", "stu");
 		var student = await LogOn(site, "ctnostu");
 		Assert.Contains("have been saved", await SerfSite.Post(student, "automaticNotifications", ("ReceiveAnnouncements", "1")));
-		Assert.Contains(("ReceiveAnnouncements", "1"), Form(await student.GetStringAsync("Default.aspx?AutomaticNotifications"), "automaticNotifications"));
+		Assert.Contains(("ReceiveAnnouncements", "1"), Fields(await student.GetStringAsync("Default.aspx?AutomaticNotifications"), "automaticNotifications"));
 		await SerfSite.Post(teacher, "automaticNotifications", ("SendAnnouncements", "1"));
 		await Announce(teacher, "Quiz on Friday (ctno).");
 		Assert.Contains(await Mail(site, "Quiz on Friday (ctno)."), m => m.Contains("To: ctnostu@example.org") && m.Contains("Subject: Automatic Notification from CTNO-1-1-F26: CTNO Course"));

@@ -10,27 +10,27 @@ public class ImportExportTests(SerfSite site)
 	public async Task ExportedExamImportsIntoAnotherCourseWithTheSameItems()
 	{
 		var (admin, ivy) = await Instructor("iemx");
-		string exam = await Pages.Submit(ivy, await Get(ivy, Link(await Get(ivy, "AuthorModuleMenu"), "CreateExam", "exam")), "createExam", ("Title", "iemx Quiz"));
-		string pool = await Pages.Submit(ivy, await Get(ivy, Link(exam, "CreatePool", "Create a Pool")), "createPool", ("Title", "iemx Pool"));
+		string exam = await Submit(ivy, await Get(ivy, Link(await Get(ivy, "AuthorModuleMenu"), "CreateExam", "exam")), "createExam", ("Title", "iemx Quiz"));
+		string pool = await Submit(ivy, await Get(ivy, Link(exam, "CreatePool", "Create a Pool")), "createPool", ("Title", "iemx Pool"));
 		string item = await Get(ivy, Link(await Get(ivy, Link(pool, "InsertPoolItem", "Insert")), "CreateItem", "create a new item"));
-		await Pages.Submit(ivy, item, "createItemForPool", ("Title", "Nucleus TF"), ("Category", "13"));
+		await Submit(ivy, item, "createItemForPool", ("Title", "Nucleus TF"), ("Category", "13"));
 		string section = await Get(ivy, Link(exam, "InsertSection", "Add a Section"));
-		await Pages.Submit(ivy, section, "insertSection", ("Title", "Organelles"), ("Weight", "1"), ("PoolID", Pages.OptionValue(section, "PoolID", ": iemx Pool")));
+		await Submit(ivy, section, "insertSection", ("Title", "Organelles"), ("Weight", "1"), ("PoolID", Option(section, "PoolID", ": iemx Pool")));
 
-		string choose = await Pages.Submit(ivy, await Get(ivy, "InstructorExport"), "exportObject", ("ExportObject", "Examination"));
-		string exported = await Pages.Submit(ivy, choose, "exportModule", ("ModuleID", Pages.OptionValue(choose, "ModuleID", ": iemx Quiz")));
+		string choose = await Submit(ivy, await Get(ivy, "InstructorExport"), "exportObject", ("ExportObject", "Examination"));
+		string exported = await Submit(ivy, choose, "exportModule", ("ModuleID", Option(choose, "ModuleID", ": iemx Quiz")));
 		string file = await ivy.GetStringAsync(Regex.Match(exported, "href=\"(http[^\"]*\\.txt)\"").Groups[1].Value);
 		Assert.StartsWith("Serf Exported Module", file);
 
 		await Get(ivy, Link(await Get(ivy, "SwitchCourse"), "switchCourse", "IEMX-102"));
-		string import = await Pages.Submit(admin, await Get(admin, "ImportModuleMenu"), "importObject", ("ImportObject", "Examination"));
+		string import = await Submit(admin, await Get(admin, "ImportModuleMenu"), "importObject", ("ImportObject", "Examination"));
 		Assert.Contains("has been imported into ModuleID", await Pages.Upload(admin, import, "importModule", "ImportFrom", "quiz.txt", file,
-			("OwnerID", Pages.OptionValue(import, "OwnerID", "iemx, Ivy--")), ("Title", "iemx Copy")));
+			("OwnerID", Option(import, "OwnerID", "iemx, Ivy--")), ("Title", "iemx Copy")));
 
 		string menu = await Get(ivy, "AuthorModuleMenu");
-		string copy = await Pages.Submit(ivy, menu, "editModule", ("ExamID", Pages.OptionValue(menu, "ExamID", ": iemx Copy")));
+		string copy = await Submit(ivy, menu, "editModule", ("ExamID", Option(menu, "ExamID", ": iemx Copy")));
 		Assert.Contains("Organelles", copy);
-		Assert.NotEqual(Pages.OptionValue(section, "PoolID", ": iemx Pool"), Regex.Match(copy, "<option value=\"(\\d+)\" selected>Pool").Groups[1].Value);
+		Assert.NotEqual(Option(section, "PoolID", ": iemx Pool"), Regex.Match(copy, "<option value=\"(\\d+)\" selected>Pool").Groups[1].Value);
 		string copiedPool = Text(await Get(ivy, Link(copy, "EditPoolAtItem", "")));
 		Assert.Contains("Editing Pool iemx Pool", copiedPool);
 		Assert.Contains("True False Type Nucleus TF", copiedPool);
@@ -49,7 +49,7 @@ public class ImportExportTests(SerfSite site)
 		Assert.Equal("cell data 42\n", await Get(ivy, Link(folder, "ViewBackpackItem", "cells.txt")));
 
 		// download into the backpack: Serf fetches the address itself (here its own logon page)
-		string down = await Pages.Submit(ivy, await Get(ivy, Link(bag, "downloadToBackpack", "Download")), "DownloadToBackpack",
+		string down = await Submit(ivy, await Get(ivy, Link(bag, "downloadToBackpack", "Download")), "DownloadToBackpack",
 			("WebAddress", site.Url + "Default.aspx"), ("Filename", "logon.html"), ("Directory", "web"));
 		Assert.Contains("File Downloaded Successfully", down);
 		string web = await Get(ivy, Link(await Get(ivy, "ViewBackpack"), "ViewBackpackItem", "[web]"));
@@ -62,10 +62,10 @@ public class ImportExportTests(SerfSite site)
 		var (admin, _) = await Instructor("iesb");
 		string menu = await Get(admin, Link(await SerfSite.LogOn(admin, "SerfAdmin", "Serf"), "SysBackpacks", "Backpacks"));
 		string create = await Get(admin, Link(menu, "CreateDataset", "Create"));
-		Assert.Contains("New Dataset Created", await Pages.Submit(admin, create, "createDataset", ("OwnerID", Pages.OptionValue(create, "OwnerID", "iesb, Ivy--")), ("Title", "iesb Data")));
+		Assert.Contains("New Dataset Created", await Submit(admin, create, "createDataset", ("OwnerID", Option(create, "OwnerID", "iesb, Ivy--")), ("Title", "iesb Data")));
 		Assert.Contains("iesb Data", await Get(admin, Link(menu, "ListDatasets", "List")));
 		string delete = await Get(admin, Link(menu, "DeleteDataset", "Delete"));
-		Assert.Contains("Dataset Deleted", await Pages.Submit(admin, delete, "deleteDataset", ("DatasetID", Pages.OptionValue(delete, "DatasetID", "iesb Data"))));
+		Assert.Contains("Dataset Deleted", await Submit(admin, delete, "deleteDataset", ("DatasetID", Option(delete, "DatasetID", "iesb Data"))));
 		Assert.DoesNotContain("iesb Data", await Get(admin, "ListDatasets"));
 	}
 
@@ -87,9 +87,9 @@ public class ImportExportTests(SerfSite site)
 	public async Task ImportsRefuseABadFileABlankTitleAndATakenRosterName()
 	{
 		var (admin, ivy) = await Instructor("ieer");
-		Assert.Contains("Module Not Created", await Pages.Submit(ivy, await Get(ivy, "CreateExam"), "createExam", ("Title", "")));
-		string import = await Pages.Submit(admin, await Get(admin, "ImportModuleMenu"), "importObject", ("ImportObject", "Examination"));
-		(string, string) owner = ("OwnerID", Pages.OptionValue(import, "OwnerID", "ieer, Ivy--"));
+		Assert.Contains("Module Not Created", await Submit(ivy, await Get(ivy, "CreateExam"), "createExam", ("Title", "")));
+		string import = await Submit(admin, await Get(admin, "ImportModuleMenu"), "importObject", ("ImportObject", "Examination"));
+		(string, string) owner = ("OwnerID", Option(import, "OwnerID", "ieer, Ivy--"));
 		Assert.Contains("First line of header invalid", await Pages.Upload(admin, import, "importModule", "ImportFrom", "notes.txt", "just notes\n", owner, ("Title", "ieer Bad")));
 		Assert.Contains("A field was left blank on the Module Import form", await Pages.Upload(admin, import, "importModule", "ImportFrom", "notes.txt", "x\n", owner, ("Title", "")));
 		Assert.DoesNotContain("ieer Bad", await Get(ivy, "AuthorModuleMenu"));
@@ -133,15 +133,15 @@ public class ImportExportTests(SerfSite site)
 	{
 		HttpClient admin = site.NewBrowser(), ivy = site.NewBrowser();
 		await SerfSite.LogOn(admin, "SerfAdmin", "Serf");
-		await Pages.Submit(admin, await Get(admin, "CreateInstructor"), "createInstructor", ("FirstName", "Ivy"), ("LastName", tag), ("SerfName", tag + "i"), ("Password", "pw"));
+		await Submit(admin, await Get(admin, "CreateInstructor"), "createInstructor", ("FirstName", "Ivy"), ("LastName", tag), ("SerfName", tag + "i"), ("Password", "pw"));
 		foreach (string number in new[] { "101", "102" })
 		{
 			string syllabus = await Get(admin, "CreateSyllabus");
-			await Pages.Submit(admin, syllabus, "createSyllabus", ("OwnerID", Pages.OptionValue(syllabus, "OwnerID", tag + ", Ivy--")), ("Title", tag + " " + number));
+			await Submit(admin, syllabus, "createSyllabus", ("OwnerID", Option(syllabus, "OwnerID", tag + ", Ivy--")), ("Title", tag + " " + number));
 			string course = await Get(admin, "CreateCourse");
-			Assert.Contains("New Course Created", await Pages.Submit(admin, course, "createCourse", ("Prefix", tag.ToUpper()), ("Suffix", number), ("Section", "1"),
-				("Term", "F26"), ("Title", tag + " course"), ("Instructor", Pages.OptionValue(course, "Instructor", tag + ", Ivy --")),
-				("Syllabus", Pages.OptionValue(course, "Syllabus", tag + " " + number))));
+			Assert.Contains("New Course Created", await Submit(admin, course, "createCourse", ("Prefix", tag.ToUpper()), ("Suffix", number), ("Section", "1"),
+				("Term", "F26"), ("Title", tag + " course"), ("Instructor", Option(course, "Instructor", tag + ", Ivy --")),
+				("Syllabus", Option(course, "Syllabus", tag + " " + number))));
 		}
 		await SerfSite.LogOn(ivy, tag + "i", "pw");
 		return (admin, ivy);

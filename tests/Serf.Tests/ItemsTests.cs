@@ -10,48 +10,12 @@ static class ItemPages
 {
 	public static Task<string> Get(HttpClient browser, string command) => browser.GetStringAsync("Default.aspx?" + command);
 
-	// the value of the option of select `name` whose text holds `label`
-	public static string Option(string page, string name, string label)
-	{
-		string select = Regex.Match(page, "<select name=\"" + name + "\".*?</select>", RegexOptions.Singleline).Value;
-		var option = Regex.Match(select, "<option value=\"(-?\\d+)\"[^>]*>[^<]*" + Regex.Escape(label));
-		Assert.True(option.Success, "no option " + label + " in " + name + "\n" + Text(page));
-		return option.Groups[1].Value;
-	}
-
 	// the value of the radio button `name` whose label begins with `label`
 	public static string Radio(string page, string name, string label)
 	{
 		var radio = Regex.Match(page, "name=\"" + name + "\" value=\"([^\"]*)\"[^>]*>\\s*" + Regex.Escape(label));
 		Assert.True(radio.Success, "no radio button " + label + " in\n" + Text(page));
 		return radio.Groups[1].Value;
-	}
-
-	// posts the page's form whose command begins with `action` (the first form if null)
-	public static Task<string> Submit(HttpClient browser, string page, string action, params (string, string)[] fields)
-	{
-		var form = Regex.Matches(page, "<form method=\"post\" action=\"[^\"]*\\?([^\"#]*)[^\"]*\"[^>]*>(.*?)</form>", RegexOptions.Singleline)
-			.FirstOrDefault(f => action == null || f.Groups[1].Value.StartsWith(action));
-		Assert.True(form != null, "no form " + action + " in\n" + Text(page));
-		string body = form.Groups[2].Value;
-		var values = new List<(string, string)>();
-		foreach (Match input in Regex.Matches(body, "<input ([^>]*)>"))
-		{
-			string Attribute(string name) => Regex.Match(input.Groups[1].Value, "\\b" + name + "=\"([^\"]*)\"").Groups[1].Value;
-			string type = Attribute("type"), name = Attribute("name");
-			if (name != "" && (type == "hidden" || type == "text" || input.Value.Contains(" checked") || (type == "submit" && !values.Any(v => v.Item1 == name))))
-				values.Add((name, WebUtility.HtmlDecode(Attribute("value"))));
-		}
-		foreach (Match select in Regex.Matches(body, "<select name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
-		{
-			var option = Regex.Match(select.Groups[2].Value, "<option value=\"([^\"]*)\" selected");
-			if (!option.Success) option = Regex.Match(select.Groups[2].Value, "<option value=\"([^\"]*)\"");
-			values.Add((select.Groups[1].Value, option.Groups[1].Value));
-		}
-		foreach (Match area in Regex.Matches(body, "<textarea name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
-			values.Add((area.Groups[1].Value, WebUtility.HtmlDecode(area.Groups[2].Value)));
-		values.RemoveAll(v => fields.Any(f => f.Item1 == v.Item1));
-		return SerfSite.Post(browser, form.Groups[1].Value, [.. values, .. fields]);
 	}
 
 	// SerfAdmin creates the instructor "<tag>i", the student "<tag>s" and a course with its own syllabus and roster,

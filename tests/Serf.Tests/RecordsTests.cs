@@ -1,4 +1,3 @@
-using System.Net;
 using System.Text.RegularExpressions;
 
 namespace Serf.Tests;
@@ -40,7 +39,7 @@ public class RecordsTests(SerfSite site)
 		string grades = await k.Get(k.Instructor, Link(await k.Gradebook(), "ListGradesFor", "Able, Sam"));
 		string form = await k.Get(k.Instructor, Link(grades, "GradeEvent", "Field Notes"));
 		Assert.Contains("assign a grade to the student named Sam Able", form);
-		string done = await Pages.Submit(k.Instructor, form, "SubmitGrade", ("Text", "Neat work"), ("Percent", "81"));
+		string done = await Submit(k.Instructor, form, "SubmitGrade", ("Text", "Neat work"), ("Percent", "81"));
 		Assert.Contains("Grade Recorded", done);
 		Assert.Contains("Final Grade: B-", done);
 		Assert.Equal(["1 of 1", "B-", "81.0%", "B-"], k.Row(await k.Gradebook(), "Sam"));
@@ -56,7 +55,7 @@ public class RecordsTests(SerfSite site)
 		string grading = await k.Get(k.Instructor, Link(grades, "GradeEvent", "Problem Set"));
 		string form = await k.Get(k.Instructor, Link(grading, "AutoCompleteGrading", "Automated Grading"));
 		Assert.Contains("Current Student (Tess Baker)", form);
-		string done = await Pages.Submit(k.Instructor, form, "autoCompleteGrades", ("Scope", "All"), ("LetterGrade", "F"));
+		string done = await Submit(k.Instructor, form, "autoCompleteGrades", ("Scope", "All"), ("LetterGrade", "F"));
 		Assert.Contains("The total number of grades recorded is 3.", done);
 		string book = await k.Gradebook();
 		Assert.Equal(["2 of 2", "C-", "71.3%", "C-"], k.Row(book, "Sam"));
@@ -82,17 +81,17 @@ public class RecordsTests(SerfSite site)
 	{
 		var k = await Class.Create(site, "rtsd", ("Web Query", 0, 9));
 		string submit = await k.Get(k.Students[0], "SubmitAssignments");
-		string answer = await Pages.Submit(k.Students[0], submit, "SubmitAssignment", ("Assignments", Pages.OptionValue(submit, "Assignments", "Web Query")));
-		await Pages.Submit(k.Students[0], answer, "SubmitWebAssignment", ("Answer", "Cells divide."));
+		string answer = await Submit(k.Students[0], submit, "SubmitAssignment", ("Assignments", Option(submit, "Assignments", "Web Query")));
+		await Submit(k.Students[0], answer, "SubmitWebAssignment", ("Answer", "Cells divide."));
 
 		string records = await k.Get(k.Admin, Link(await SerfSite.LogOn(k.Admin, "SerfAdmin", "Serf"), "Records", "Records"));
-		string course = Pages.OptionValue(records, "CourseID", "RTSD-101-1-F26");
+		string course = Option(records, "CourseID", "RTSD-101-1-F26");
 		int year = DateTime.Now.Year;
-		string inRange = await Pages.Submit(k.Admin, records, "viewSubmissionStatistics", ("CourseID", course), ("BeginYear", "2019"),
+		string inRange = await Submit(k.Admin, records, "viewSubmissionStatistics", ("CourseID", course), ("BeginYear", "2019"),
 			("EndYear", year.ToString()), ("EndMonth", "11"), ("EndDate", "31"), ("EndHour", "23"), ("EndMinute", "59"));
 		Assert.Contains("Assignment Submission Metrics", inRange);
 		Assert.Contains("Ina rtsd 1 1 2 1 50.0%", Text(inRange));
-		string before = await Pages.Submit(k.Admin, records, "viewSubmissionStatistics", ("CourseID", course), ("BeginYear", "2019"), ("BeginMonth", "0"),
+		string before = await Submit(k.Admin, records, "viewSubmissionStatistics", ("CourseID", course), ("BeginYear", "2019"), ("BeginMonth", "0"),
 			("BeginDate", "1"), ("EndYear", "2019"), ("EndMonth", "11"), ("EndDate", "31"));
 		Assert.DoesNotContain("Ina rtsd", before);
 	}
@@ -105,7 +104,7 @@ public class RecordsTests(SerfSite site)
 		await k.Get(k.Students[0], "SubmitAssignments");
 		string form = await k.Get(k.Instructor, Link(await k.Gradebook(), "ViewStudentActivityReport", "view statistics"));
 		int year = DateTime.Now.Year;
-		string report = await Pages.Submit(k.Instructor, form, "viewStudentActivityReport", ("BeginYear", year.ToString()), ("BeginMonth", "0"),
+		string report = await Submit(k.Instructor, form, "viewStudentActivityReport", ("BeginYear", year.ToString()), ("BeginMonth", "0"),
 			("BeginDate", "1"), ("BeginHour", "0"), ("BeginMinute", "0"), ("EndYear", year.ToString()), ("EndMonth", "11"), ("EndDate", "31"), ("EndHour", "23"), ("EndMinute", "59"));
 		Assert.Contains("Whole Class Activity Report", report);
 		Assert.Matches(@"Able, Sam 1 \d\d:\d\d:\d\d 3 ", Text(report));
@@ -120,9 +119,9 @@ public class RecordsTests(SerfSite site)
 		string panel = await SerfSite.LogOn(k.Admin, "SerfAdmin", "Serf");
 		string records = await k.Get(k.Admin, Link(panel, "Records", "Records"));
 		Assert.Contains("View Submission Statistics", records);
-		Assert.NotNull(Pages.OptionValue(records, "CourseID", "RTSV-101-1-F26: rtsv class"));
-		Assert.NotNull(Pages.OptionValue(records, "InstructorID", "rtsv, Ina -- rtsvi"));
-		Assert.NotNull(Pages.OptionValue(records, "StudentID", "Able, Sam -- rtsv1"));
+		Assert.NotNull(Option(records, "CourseID", "RTSV-101-1-F26: rtsv class"));
+		Assert.NotNull(Option(records, "InstructorID", "rtsv, Ina -- rtsvi"));
+		Assert.NotNull(Option(records, "StudentID", "Able, Sam -- rtsv1"));
 	}
 
 	// The letter boundaries (a grade covers the percents above the next lower letter's, up to its own), weights,
@@ -169,8 +168,8 @@ public class RecordsTests(SerfSite site)
 		var admin = site.NewBrowser();
 		string records = await admin.GetStringAsync("Default.aspx?" + Link(await SerfSite.LogOn(admin, "SerfAdmin", "Serf"), "Records", "Records"));
 		Assert.Contains("chronologically earlier than the start date",
-			await Pages.Submit(admin, records, "viewSubmissionStatistics", ("BeginYear", "2019"), ("EndYear", "2018")));
-		Assert.Contains("was left blank", await Pages.Submit(admin, records, "viewSubmissionStatistics", ("EndMinute", "")));
+			await Submit(admin, records, "viewSubmissionStatistics", ("BeginYear", "2019"), ("EndYear", "2018")));
+		Assert.Contains("was left blank", await Submit(admin, records, "viewSubmissionStatistics", ("EndMinute", "")));
 	}
 
 	// SerfAdmin makes an instructor "Ina <tag>", students Sam Able and Tess Baker, a roster, a syllabus and the course
@@ -189,33 +188,33 @@ public class RecordsTests(SerfSite site)
 			var k = new Class { Admin = site.NewBrowser(), Instructor = site.NewBrowser(), Students = [site.NewBrowser(), site.NewBrowser()] };
 			k.names = ["Able, Sam", "Baker, Tess"];
 			await SerfSite.LogOn(k.Admin, "SerfAdmin", "Serf");
-			await Pages.Submit(k.Admin, await k.Get(k.Admin, "CreateInstructor"), "createInstructor",
+			await Submit(k.Admin, await k.Get(k.Admin, "CreateInstructor"), "createInstructor",
 				("FirstName", "Ina"), ("LastName", tag), ("SerfName", tag + "i"), ("Password", "pw"));
 			for (int i = 0; i < 2; i++)
 			{
 				string[] name = k.names[i].Split(", ");
-				await Pages.Submit(k.Admin, await k.Get(k.Admin, "CreateStudent"), "createStudent",
+				await Submit(k.Admin, await k.Get(k.Admin, "CreateStudent"), "createStudent",
 					("FirstName", name[1]), ("LastName", name[0]), ("SerfName", tag + (i + 1)), ("Password", "pw"));
 			}
 			foreach (var (form, action) in new[] { ("CreateRoster", "createRoster"), ("CreateSyllabus", "createSyllabus") })
 			{
 				string page = await k.Get(k.Admin, form);
-				await Pages.Submit(k.Admin, page, action, ("OwnerID", Pages.OptionValue(page, "OwnerID", tag + ", Ina--")), ("Title", tag + " " + action));
+				await Submit(k.Admin, page, action, ("OwnerID", Option(page, "OwnerID", tag + ", Ina--")), ("Title", tag + " " + action));
 			}
 			string course = await k.Get(k.Admin, "CreateCourse");
-			Assert.Contains("New Course Created", await Pages.Submit(k.Admin, course, "createCourse", ("Prefix", tag.ToUpper()), ("Suffix", "101"),
-				("Section", "1"), ("Term", "F26"), ("Title", tag + " class"), ("Instructor", Pages.OptionValue(course, "Instructor", tag + ", Ina --")),
-				("Roster", Pages.OptionValue(course, "Roster", tag + " createRoster")), ("Syllabus", Pages.OptionValue(course, "Syllabus", tag + " createSyllabus"))));
+			Assert.Contains("New Course Created", await Submit(k.Admin, course, "createCourse", ("Prefix", tag.ToUpper()), ("Suffix", "101"),
+				("Section", "1"), ("Term", "F26"), ("Title", tag + " class"), ("Instructor", Option(course, "Instructor", tag + ", Ina --")),
+				("Roster", Option(course, "Roster", tag + " createRoster")), ("Syllabus", Option(course, "Syllabus", tag + " createSyllabus"))));
 			string add = await k.Get(k.Admin, "AddStudentToRoster");
 			for (int i = 0; i < 2; i++)
 			{
-				await Pages.Submit(k.Admin, add, "addStudentToRoster", ("UserID", Pages.OptionValue(add, "UserID", k.names[i] + "; \"" + tag + (i + 1) + "\"")));
+				await Submit(k.Admin, add, "addStudentToRoster", ("UserID", Option(add, "UserID", k.names[i] + "; \"" + tag + (i + 1) + "\"")));
 			}
 			await SerfSite.LogOn(k.Instructor, tag + "i", "pw");
 			foreach (var (heading, weight, category) in events)
 			{
-				string kind = await Pages.Submit(k.Instructor, await k.Get(k.Instructor, "InsertEvent-1"), "createEvent", ("Category", category.ToString()));
-				await Pages.Submit(k.Instructor, kind, "insertEventAssignment", ("Heading", heading), ("Text", heading + " to do."), ("Weight", weight.ToString()));
+				string kind = await Submit(k.Instructor, await k.Get(k.Instructor, "InsertEvent-1"), "createEvent", ("Category", category.ToString()));
+				await Submit(k.Instructor, kind, "insertEventAssignment", ("Heading", heading), ("Text", heading + " to do."), ("Weight", weight.ToString()));
 			}
 			for (int i = 0; i < 2; i++)
 			{
@@ -233,8 +232,8 @@ public class RecordsTests(SerfSite site)
 		public async Task<string> QuickGrade(string assignment, params (string first, string letter, string percent)[] grades)
 		{
 			string book = await Gradebook();
-			string form = await Pages.Submit(Instructor, book, "GradeAssignmentForAll", ("Assignment", Pages.OptionValue(book, "Assignment", assignment)));
-			var fields = Pages.Fields(form, "SubmitQuickGrades");
+			string form = await Submit(Instructor, book, "GradeAssignmentForAll", ("Assignment", Option(book, "Assignment", assignment)));
+			var fields = Fields(form, "SubmitQuickGrades");
 			foreach (var (first, letter, percent) in grades)
 			{
 				int row = fields.FindIndex(f => f.Item1.StartsWith(UserID(form, first) + "."));
@@ -262,80 +261,13 @@ public class RecordsTests(SerfSite site)
 // Reads the forms and links of Serf's pages as a browser does.
 static class Pages
 {
-	// the fields a browser posts from the form whose action is Default.aspx?action: every field in page order with its
-	// shown value (the selected or first option, checked radios and boxes, the first submit button)
-	public static List<(string, string)> Fields(string page, string action)
-	{
-		int at = page.IndexOf("Default.aspx?" + action + "\"");
-		Assert.True(at >= 0, "no form posts to " + action);
-		int start = page.LastIndexOf("<form", at), end = page.IndexOf("</form>", at);
-		string form = page[start..(end < 0 ? page.Length : end)];
-		var fields = new List<(string, string)>();
-		bool submitted = false;
-		foreach (Match m in Regex.Matches(form, @"<input\b[^>]*>|<select\b.*?</select>|<textarea\b.*?</textarea>", RegexOptions.Singleline))
-		{
-			string tag = m.Value, name = Attribute(tag, "name");
-			if (name == null) continue;
-			if (tag.StartsWith("<select"))
-			{
-				var options = Regex.Matches(tag, "<option value=\"([^\"]*)\"( selected)?");
-				var chosen = options.FirstOrDefault(o => o.Groups[2].Success) ?? options.FirstOrDefault();
-				fields.Add((name, chosen == null ? "" : WebUtility.HtmlDecode(chosen.Groups[1].Value)));
-			}
-			else if (tag.StartsWith("<textarea"))
-			{
-				fields.Add((name, WebUtility.HtmlDecode(Regex.Match(tag, ">(.*)</textarea>", RegexOptions.Singleline).Groups[1].Value)));
-			}
-			else
-			{
-				string type = Attribute(tag, "type") ?? "text";
-				if ((type == "radio" || type == "checkbox") && !tag.Contains(" checked")) continue;
-				if (type == "file" || (type == "submit" && submitted)) continue;
-				submitted |= type == "submit";
-				fields.Add((name, WebUtility.HtmlDecode(Attribute(tag, "value") ?? "")));
-			}
-		}
-		return fields;
-	}
-
-	// the form's fields with some set by name (a name the form lacks, such as an unchecked radio group, is added)
-	public static (string, string)[] Fill(string page, string action, params (string, string)[] values)
-	{
-		var fields = Fields(page, action);
-		foreach (var (name, value) in values)
-		{
-			int i = fields.FindIndex(f => f.Item1 == name);
-			if (i < 0) fields.Add((name, value)); else fields[i] = (name, value);
-		}
-		return [.. fields];
-	}
-
-	public static Task<string> Submit(HttpClient browser, string page, string action, params (string, string)[] values) =>
-		SerfSite.Post(browser, action, Fill(page, action, values));
-
 	// posts a multipart form with a file in its file field
 	public static async Task<string> Upload(HttpClient browser, string page, string action, string fileField, string fileName, string content,
 		params (string, string)[] values)
 	{
 		var form = new MultipartFormDataContent();
-		foreach (var (name, value) in Fill(page, action, values)) form.Add(new StringContent(value), name);
+		foreach (var (name, value) in Fields(page, action, values)) form.Add(new StringContent(value), name);
 		form.Add(new ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(content)), fileField, fileName);
 		return await (await browser.PostAsync("Default.aspx?" + action, form)).Content.ReadAsStringAsync();
-	}
-
-	// the value of the first option of a menu whose text contains text
-	public static string OptionValue(string page, string menu, string text)
-	{
-		int at = page.IndexOf("name=\"" + menu + "\"");
-		Assert.True(at >= 0, "no menu " + menu);
-		var m = Regex.Match(page[at..page.IndexOf("</select>", at)], "<option value=\"([^\"]*)\"[^>]*>[^<]*" + Regex.Escape(WebUtility.HtmlEncode(text).Replace("&quot;", "\"")));
-		Assert.True(m.Success, "no option " + text + " in " + menu);
-		return m.Groups[1].Value;
-	}
-
-	static string Attribute(string tag, string name)
-	{
-		var m = Regex.Match(tag, "\\b" + name + "=\"([^\"]*)\"");
-		return m.Success ? m.Groups[1].Value : null;
 	}
 }

@@ -69,6 +69,58 @@ public sealed class SerfSite : IDisposable
 	public static string Text(string page) =>
 		Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(page, "<(script|style).*?</\\1>", "", RegexOptions.Singleline), "<[^>]*>", " ")), "\\s+", " ");
 
+	// the page's form posting to Default.aspx?action, else the first posting to a command beginning with action (the first
+	// form if null): its command and its body, which ends at </form> or the page's end
+	static Match Form(string page, string action)
+	{
+		var forms = Regex.Matches(page, "<form[^>]*action=\"[^\"]*\\?([^\"#]*)[^\"]*\"[^>]*>(.*?)(</form>|$)", RegexOptions.Singleline);
+		var form = forms.FirstOrDefault(f => f.Groups[1].Value == action) ?? forms.FirstOrDefault(f => f.Groups[1].Value.StartsWith(action ?? ""));
+		Assert.True(form != null, "no form " + action + " in\n" + Text(page));
+		return form;
+	}
+
+	// the fields that a browser sends from that form, in page order: inputs (checked boxes and radios only, the first
+	// submit button), each select's selected (or first) option (an unclosed select ends at its cell) and text areas;
+	// each of `values` takes the place of the first field of its name or is added
+	public static List<(string, string)> Fields(string page, string action, params (string, string)[] values)
+	{
+		var sent = new List<(string, string)>();
+		bool submitted = false;
+		foreach (Match m in Regex.Matches(Form(page, action).Groups[2].Value, "<input([^>]*)>|<select([^>]*)>(.*?)(?=</select>|</td>|<select|<input|<textarea|$)|<textarea([^>]*)>(.*?)</textarea>", RegexOptions.Singleline))
+		{
+			string attributes = m.Groups[1].Value + m.Groups[2].Value + m.Groups[4].Value;
+			string Attribute(string name) => Regex.Match(attributes, "\\b" + name + "=\"([^\"]*)\"").Groups[1].Value;
+			string name = Attribute("name"), type = Attribute("type").ToLower();
+			if (name == "" || type is "file" or "button" or "reset" || type is "checkbox" or "radio" && !attributes.Contains(" checked") || type == "submit" && submitted)
+				continue;
+			submitted |= type == "submit";
+			string value = m.Groups[1].Success ? Attribute("value")
+				: m.Groups[2].Success ? Regex.Matches(m.Groups[3].Value, "<option value=\"([^\"]*)\"( selected)?").OrderByDescending(o => o.Groups[2].Success).Select(o => o.Groups[1].Value).FirstOrDefault() ?? ""
+				: m.Groups[5].Value;
+			sent.Add((name, WebUtility.HtmlDecode(value)));
+		}
+		foreach (var (name, value) in values)
+		{
+			int i = sent.FindIndex(f => f.Item1 == name);
+			if (i >= 0) sent[i] = (name, value); else sent.Add((name, value));
+		}
+		return sent;
+	}
+
+	// posts the page's form (as Fields finds it) to its own command as a browser does
+	public static Task<string> Submit(HttpClient browser, string page, string action, params (string, string)[] values) =>
+		Post(browser, Form(page, action).Groups[1].Value, [.. Fields(page, action, values)]);
+
+	// the value of the first option of select `name` whose text holds `label` (one that begins with it first); the last if no label
+	public static string Option(string page, string name, string label = null)
+	{
+		var options = Regex.Matches(Regex.Match(page, "<select[^>]*name=\"" + name + "\".*?</select>", RegexOptions.Singleline).Value, "<option value=\"([^\"]*)\"[^>]*>([^<]*)")
+			.Select(o => (value: o.Groups[1].Value, text: WebUtility.HtmlDecode(o.Groups[2].Value).TrimStart()))
+			.Where(o => o.text.Contains(label ?? "")).OrderBy(o => !o.text.StartsWith(label ?? "")).ToList();
+		Assert.True(options.Count > 0, "no option " + label + " in " + name + "\n" + Text(page));
+		return label == null ? options.Last().value : options.First().value;
+	}
+
 	// the command (the text after Default.aspx?) of the first (or last) link to a command starting with `command`,
 	// whose anchor or the text just before it (a row's heading) holds `text` if given
 	public static string Link(string page, string command, string text = null, bool last = false)

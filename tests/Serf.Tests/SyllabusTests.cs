@@ -1,5 +1,3 @@
-using System.Text.RegularExpressions;
-
 namespace Serf.Tests;
 
 // The syllabus and calendars of a course, through the program's own forms: SerfAdmin sets up an instructor, a
@@ -7,25 +5,6 @@ namespace Serf.Tests;
 [Collection("Serf")]
 public class SyllabusTests(SerfSite site)
 {
-	// the value of the option of select `name` whose text begins with `label`
-	static string Option(string page, string name, string label)
-	{
-		string select = Regex.Match(page, "<select name=\"" + name + "\".*?</select>", RegexOptions.Singleline).Value;
-		return Regex.Match(select, "<option value=\"(-?\\d+)\"[^>]*>" + Regex.Escape(label)).Groups[1].Value;
-	}
-
-	static string LastOption(string page, string name) =>
-		Regex.Matches(Regex.Match(page, "<select name=\"" + name + "\".*?</select>", RegexOptions.Singleline).Value, "<option value=\"(-?\\d+)\"").Last().Groups[1].Value;
-
-	// posts the page's first form to its own command, with its hidden fields and the given ones
-	static Task<string> Submit(HttpClient browser, string page, params (string, string)[] fields)
-	{
-		string form = Regex.Match(page, "<form method=\"post\".*?</form>", RegexOptions.Singleline).Value;
-		string command = Regex.Match(form, "action=\"[^\"]*\\?([^\"]*)\"").Groups[1].Value;
-		var hidden = Regex.Matches(form, "<input type=\"hidden\" name=\"([^\"]*)\"[^>]*value=\"([^\"]*)\"").Select(m => (m.Groups[1].Value, m.Groups[2].Value));
-		return SerfSite.Post(browser, command, [.. hidden, .. fields]);
-	}
-
 	// the EventID that the syllabus editor shows above an event's heading
 	static string EventIdOf(string editor, string heading) =>
 		editor.Split("EventID=").Skip(1).First(part => part.Contains(">" + heading + "<")).Split('<')[0];
@@ -41,15 +20,15 @@ public class SyllabusTests(SerfSite site)
 		foreach (string part in new[] { "Syllabus", "Calendar", "Roster" })
 		{
 			string form = await admin.GetStringAsync("Default.aspx?Create" + part);
-			Assert.Contains("New " + part + " Created", await Submit(admin, form, ("OwnerID", Option(form, "OwnerID", "I" + tag + ", Ina")), ("Title", part + " " + tag)));
+			Assert.Contains("New " + part + " Created", await Submit(admin, form, null, ("OwnerID", Option(form, "OwnerID", "I" + tag + ", Ina")), ("Title", part + " " + tag)));
 		}
 		string course = await admin.GetStringAsync("Default.aspx?CreateCourse");
-		Assert.Contains("New Course Created", await Submit(admin, course, ("Prefix", "SYL"), ("Suffix", tag), ("Section", "1"), ("Term", "F26"),
+		Assert.Contains("New Course Created", await Submit(admin, course, null, ("Prefix", "SYL"), ("Suffix", tag), ("Section", "1"), ("Term", "F26"),
 			("Title", "Cells " + tag), ("Instructor", Option(course, "Instructor", "I" + tag + ", Ina")), ("Roster", Option(course, "Roster", "Roster " + tag)),
 			("Syllabus", Option(course, "Syllabus", "Syllabus " + tag)), ("Room", "0"), ("Calendar", Option(course, "Calendar", "Calendar " + tag)),
 			("TimeZone", "0"), ("Style", Option(course, "Style", "Serf Default Style"))));
 		string roster = await admin.GetStringAsync("Default.aspx?AddStudentToRoster");
-		Assert.Contains("Student Added to Roster", await Submit(admin, roster, ("UserID", Option(roster, "UserID", "S" + tag + ", Stu"))));
+		Assert.Contains("Student Added to Roster", await Submit(admin, roster, null, ("UserID", Option(roster, "UserID", "S" + tag + ", Stu"))));
 		var instructor = site.NewBrowser();
 		await SerfSite.LogOn(instructor, tag + "i", "pw");
 		var student = site.NewBrowser();
@@ -64,15 +43,15 @@ public class SyllabusTests(SerfSite site)
 		// a class date on the course's calendar
 		Assert.Contains("Default.aspx?InsertDate-1", await ina.GetStringAsync("Default.aspx?EditCalendar"));
 		string insertDate = await ina.GetStringAsync("Default.aspx?InsertDate-1");
-		string classDate = await Submit(ina, insertDate, ("Category", Option(insertDate, "Category", "Class")));
-		string year = LastOption(classDate, "Year");
-		Assert.Contains("March 14, " + year, await Submit(ina, classDate, ("Year", year), ("Month", "2"), ("Date", "14"), ("Hour", "10"), ("Minute", "0"), ("Second", "0")));
+		string classDate = await Submit(ina, insertDate, null, ("Category", Option(insertDate, "Category", "Class")));
+		string year = Option(classDate, "Year");
+		Assert.Contains("March 14, " + year, await Submit(ina, classDate, null, ("Year", year), ("Month", "2"), ("Date", "14"), ("Hour", "10"), ("Minute", "0"), ("Second", "0")));
 
 		// class titles and an assignment, each added at the end through the editor's Insert
 		async Task<string> Insert(string category, params (string, string)[] fields)
 		{
 			string menu = await ina.GetStringAsync("Default.aspx?InsertEvent-1");
-			return await Submit(ina, await Submit(ina, menu, ("Category", Option(menu, "Category", category))), fields);
+			return await Submit(ina, await Submit(ina, menu, null, ("Category", Option(menu, "Category", category))), null, fields);
 		}
 		await Insert("Class title", ("Heading", "Cell Walls"));
 		await Insert("Observational assignment", ("Heading", "Observe mitosis"), ("Text", "Watch cells divide"), ("Format", "1"), ("Columns", "1"),
@@ -81,7 +60,7 @@ public class SyllabusTests(SerfSite site)
 
 		// Membranes moves to the first slot; Cell Walls is deleted
 		string move = await ina.GetStringAsync("Default.aspx?MoveEvent" + EventIdOf(editor, "Membranes"));
-		await Submit(ina, move, ("Slot", Option(move, "Slot", "1: Cell Walls")), ("Block", LastOption(move, "Block")));
+		await Submit(ina, move, null, ("Slot", Option(move, "Slot", "1: Cell Walls")), ("Block", Option(move, "Block")));
 		editor = await ina.GetStringAsync("Default.aspx?EditSyllabus");
 		editor = await ina.GetStringAsync("Default.aspx?DeleteEvent" + EventIdOf(editor, "Cell Walls"));
 		Assert.DoesNotContain("Cell Walls", editor);
@@ -100,8 +79,8 @@ public class SyllabusTests(SerfSite site)
 	{
 		var (_, stu) = await Course("sy2");
 		string add = await stu.GetStringAsync("Default.aspx?AddToPersonalCalendar");
-		string year = LastOption(add, "Year");
-		Assert.Contains("Date Added to Calendar", await Submit(stu, add, ("Category", Option(add, "Category", "Reminder")), ("Year", year), ("Month", "2"),
+		string year = Option(add, "Year");
+		Assert.Contains("Date Added to Calendar", await Submit(stu, add, null, ("Category", Option(add, "Category", "Reminder")), ("Year", year), ("Month", "2"),
 			("Date", "15"), ("Hour", "9"), ("Minute", "30"), ("Title", "Lab notebook due"), ("Text", "Bring it"), ("Forewarn", "0")));
 		long day = new DateTimeOffset(int.Parse(year), 3, 15, 0, 0, 0, TimeSpan.Zero).ToUnixTimeMilliseconds();
 		foreach (string view in new[] { "DailyCalendar", "WeeklyCalendar", "MonthlyCalendar" })
@@ -116,9 +95,9 @@ public class SyllabusTests(SerfSite site)
 		var (ina, stu) = await Course("sy3");
 		Assert.Contains("Syllabus Access Denied", await stu.GetStringAsync("Default.aspx?EditSyllabus"));
 		Assert.Contains("Calendar Access Denied", await stu.GetStringAsync("Default.aspx?EditCalendar"));
-		Assert.Contains("no category was specified", await Submit(ina, await ina.GetStringAsync("Default.aspx?InsertEvent-1")));
+		Assert.Contains("no category was specified", await Submit(ina, await ina.GetStringAsync("Default.aspx?InsertEvent-1"), null, ("Category", "")));
 		string add = await stu.GetStringAsync("Default.aspx?AddToPersonalCalendar");
-		Assert.Contains("no title was entered", await Submit(stu, add, ("Category", "1"), ("Year", LastOption(add, "Year")), ("Month", "2"),
+		Assert.Contains("no title was entered", await Submit(stu, add, null, ("Category", "1"), ("Year", Option(add, "Year")), ("Month", "2"),
 			("Date", "15"), ("Hour", "9"), ("Minute", "30"), ("Title", ""), ("Text", ""), ("Forewarn", "0")));
 	}
 }
