@@ -55,36 +55,17 @@ namespace Serf {
 
 	/* ======================================================= */
 
-        //<summary>A grid of classmates' names, each linked to that classmate's socialization profile (ViewProfile<UserID>).
+        //<summary>A grid of classmates' names, each linked to that classmate's socialization profile (ViewProfile<UserID>): the names grid of mode 0 with no addresses.
         public void DisplayHtmlSocializationNameLinkGrid(int iMode, ArrayList indexArrayList,
             ArrayList userArrayList, ArrayList emailArrayList,
             Hashtable userHash, ArrayList responseBodyArrayList) {
 
-            int iColumns = 3;
-            string sColCellPadding = (string) userHash["ColCellPadding"];
-            int intColCellPadding = 0;
-            if ( sColCellPadding != null && sColCellPadding.CompareTo("") != 0 ) {
-                intColCellPadding = System.Convert.ToInt32(sColCellPadding);
-            }
-            string sFillColor1 = (string) userHash["FillColor1"];
-
-            BeginHtmlSizedTable(true, 1, 0, intColCellPadding, 0, "", sFillColor1,
-                "", responseBodyArrayList);
+            ArrayList linkArrayList = new ArrayList();
             for (int i = 0; i < userArrayList.Count; i++) {
-                if ( i % iColumns == 0 ) {
-                    BeginHtmlTableRow(responseBodyArrayList);
-                }
-                BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", null);
-                AppendHtmlText("", Config.SCREENTEXTCOLOR, userHash,
-                    "<a href=\"" + Config.sMyIPAddress + "/Default.aspx?ViewProfile"
-                    + (int) indexArrayList[i] + "\">" + (string) userArrayList[i] + "</a>",
-                    false, responseBodyArrayList);
-                ConcludeHtmlTableCell(responseBodyArrayList);
-                if ( i % iColumns == iColumns - 1 || i == userArrayList.Count - 1 ) {
-                    ConcludeHtmlTableRow(responseBodyArrayList);
-                }
+                linkArrayList.Add("<a href=\"" + Config.sMyIPAddress + "/Default.aspx?ViewProfile"
+                    + (int) indexArrayList[i] + "\">" + (string) userArrayList[i] + "</a>");
             }
-            ConcludeHtmlTable(responseBodyArrayList, true);
+            DisplayHtmlNameLinkGrid(0, linkArrayList, new ArrayList(), userHash, responseBodyArrayList);
 
         }
 

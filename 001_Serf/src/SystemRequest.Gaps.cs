@@ -48,24 +48,7 @@ namespace Serf
 		//<summary>undoes EncryptSerfVariableWithSerfVariableShifter: each digit shifted back by the Serf variable shifter (sSerfVariableShifter), other characters as they are
 		public string DecryptSerfVariableWithSerfVariableShifter(string sValue)
 		{
-			if (sValue == null || c.sSerfVariableShifter == null || c.sSerfVariableShifter.Length == 0) return sValue;
-			string sResult = "";
-			int iWhichShifter = -1;
-			for (int z = 0; z < sValue.Length; z++)
-			{
-				int ichar = sValue[z];
-				iWhichShifter++;
-				if (iWhichShifter == c.sSerfVariableShifter.Length) iWhichShifter = 0;
-				if (ichar < 48 || ichar > 57)
-				{
-					sResult = sResult + (char)ichar;
-					continue;
-				}
-				int iNewChar = ichar - c.sSerfVariableShifter[iWhichShifter];
-				while (iNewChar < 48) iNewChar = iNewChar + 10;
-				sResult = sResult + (char)iNewChar;
-			}
-			return sResult;
+			return new Item().EncryptSerfVariableWithSerfVariableShifter(sValue, -1);
 		}
 
 		//<summary>OwnerID of the syllabus (Syllabi); 0 when there is no such syllabus
