@@ -443,30 +443,17 @@ namespace Serf
 			concludeExportByWritingOutFileAndConcludingMessage(outputFileArrayList, (int)userHash["Course"], (int)userHash["ID"], "ExportedModuleID", iModuleID, userHash, responseBodyArrayList);
 		}
 
-		//<summary>exportPool (the Export a Pool form): the chosen PoolID with its items and diagnoses</summary>
-		public void exportPool(Hashtable userHash, ArrayList responseBodyArrayList)
+		//<summary>exportPool and exportTestItem (the Export a Pool / Test Item forms): the chosen PoolID with its items and diagnoses, or the chosen ItemID with its diagnoses</summary>
+		public void exportPoolOrTestItem(bool bPool, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			HttpRequest request = (HttpRequest)userHash["HttpRequest"];
-			int iPoolID = NumberInName("" + request["PoolID"]);
+			string sIDName = bPool ? "PoolID" : "ItemID";
+			int iID = NumberInName("" + ((HttpRequest)userHash["HttpRequest"])[sIDName]);
 			ArrayList outputFileArrayList = new ArrayList();
-			ArrayList poolArrayList = new ArrayList();
-			poolArrayList.Add("" + iPoolID);
-			exportPoolsItemsAndDiagnosesIntoArrayList(poolArrayList, new ArrayList(), outputFileArrayList, userHash, responseBodyArrayList);
+			ArrayList idArrayList = new ArrayList();
+			idArrayList.Add("" + iID);
+			exportPoolsItemsAndDiagnosesIntoArrayList(bPool ? idArrayList : new ArrayList(), bPool ? new ArrayList() : idArrayList, outputFileArrayList, userHash, responseBodyArrayList);
 			outputFileArrayList.RemoveAt(0);
-			concludeExportByWritingOutFileAndConcludingMessage(outputFileArrayList, (int)userHash["Course"], (int)userHash["ID"], "ExportedPoolID", iPoolID, userHash, responseBodyArrayList);
-		}
-
-		//<summary>exportTestItem (the Export a Test Item form): the chosen ItemID with its diagnoses</summary>
-		public void exportTestItem(Hashtable userHash, ArrayList responseBodyArrayList)
-		{
-			HttpRequest request = (HttpRequest)userHash["HttpRequest"];
-			int iItemID = NumberInName("" + request["ItemID"]);
-			ArrayList outputFileArrayList = new ArrayList();
-			ArrayList itemArrayList = new ArrayList();
-			itemArrayList.Add("" + iItemID);
-			exportPoolsItemsAndDiagnosesIntoArrayList(new ArrayList(), itemArrayList, outputFileArrayList, userHash, responseBodyArrayList);
-			outputFileArrayList.RemoveAt(0);
-			concludeExportByWritingOutFileAndConcludingMessage(outputFileArrayList, (int)userHash["Course"], (int)userHash["ID"], "ExportedItemID", iItemID, userHash, responseBodyArrayList);
+			concludeExportByWritingOutFileAndConcludingMessage(outputFileArrayList, (int)userHash["Course"], (int)userHash["ID"], "Exported" + sIDName, iID, userHash, responseBodyArrayList);
 		}
 
 		//<summary>the column of each imported table that takes the ID of the object being imported</summary>

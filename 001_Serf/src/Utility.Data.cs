@@ -7,16 +7,6 @@ namespace Serf
 {
 	public partial class Utility
 	{
-		int IntOrZero(Object o)
-		{
-			return (o == null) ? 0 : Convert.ToInt32(o);
-		}
-
-		string StringOrEmpty(Object o)
-		{
-			return (o == null) ? "" : ((string)o).Trim();
-		}
-
 		int EventIDOf(string sEventID)
 		{
 			int iEventID;
@@ -27,17 +17,17 @@ namespace Serf
 
 		public string GetFirstNameFromUserID(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select FirstName from Users where UserID = @p0", iUserID));
+			return GetItemsSqlString("select FirstName from Users where UserID = @p0", iUserID);
 		}
 
 		public string GetLastNameFromUserID(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select LastName from Users where UserID = @p0", iUserID));
+			return GetItemsSqlString("select LastName from Users where UserID = @p0", iUserID);
 		}
 
 		public string GetEmailFromUserID(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select Email from Users where UserID = @p0", iUserID));
+			return GetItemsSqlString("select Email from Users where UserID = @p0", iUserID);
 		}
 
 		public string GetEmailAddressForUser(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
@@ -47,13 +37,13 @@ namespace Serf
 
 		public string GetSerfNameFromUserID(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select SerfName from Users where UserID = @p0", iUserID));
+			return GetItemsSqlString("select SerfName from Users where UserID = @p0", iUserID);
 		}
 
 		//<summary>Users.UserType (1 system staff ... 5 student); 0 if there is no such user.</summary>
 		public int GetUserTypeOfUserID(int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select UserType from Users where UserID = @p0", iUserID));
+			return GetItemsSqlInt("select UserType from Users where UserID = @p0", 0, iUserID);
 		}
 
 		//<summary>A user's first and last names, as they are shown.</summary>
@@ -67,43 +57,43 @@ namespace Serf
 		//<summary>True if some account already has this Serf name.</summary>
 		public bool doesUserAlreadyExist(string sSerfName, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select count(*) from Users where SerfName = @p0", sSerfName)) > 0;
+			return GetItemsSqlInt("select count(*) from Users where SerfName = @p0", 0, sSerfName) > 0;
 		}
 
 		//<summary>The CD (local drive) setting of the user named by userHash "ID".</summary>
 		public string GetCdInfo(Hashtable userHash)
 		{
 			if (userHash == null || !(userHash["ID"] is int)) return "";
-			return StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select CD from Users where UserID = @p0", (int)userHash["ID"]));
+			return GetItemsSqlString("select CD from Users where UserID = @p0", (int)userHash["ID"]);
 		}
 
 		//<summary>A user's setting for one kind of automatic notification in a course (AutomaticNotifications); 0 (off) if never set.</summary>
 		public int GetAutomaticNotificationsSetting(int iSettingID, int iUserID, int iCourseID, Hashtable userHash)
 		{
-			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select SettingValue from AutomaticNotifications where UserID = @p0 and CourseID = @p1 and SettingID = @p2", iUserID, iCourseID, iSettingID));
+			return GetItemsSqlInt("select SettingValue from AutomaticNotifications where UserID = @p0 and CourseID = @p1 and SettingID = @p2", 0, iUserID, iCourseID, iSettingID);
 		}
 
 		// ---------------- COURSES AND ROSTERS ----------------
 
 		public int GetInstructorIDofCourse(int iCourseID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select InstructorID from Courses where CourseID = @p0", iCourseID));
+			return GetItemsSqlInt("select InstructorID from Courses where CourseID = @p0", 0, iCourseID);
 		}
 
 		public int GetSyllabusIDofCourse(int iCourseID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select SyllabusID from Courses where CourseID = @p0", iCourseID));
+			return GetItemsSqlInt("select SyllabusID from Courses where CourseID = @p0", 0, iCourseID);
 		}
 
 		public int GetTimeZoneForCourse(int iCourseID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select TimeZone from Courses where CourseID = @p0", iCourseID));
+			return GetItemsSqlInt("select TimeZone from Courses where CourseID = @p0", 0, iCourseID);
 		}
 
 		//<summary>True if the user teaches the course as a team teacher (TeamTeaching).</summary>
 		public bool IsUserTeamTeacherInCourse(int iCourseID, int iUserID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select count(*) from TeamTeaching where CourseID = @p0 and InstructorID = @p1", iCourseID, iUserID)) > 0;
+			return GetItemsSqlInt("select count(*) from TeamTeaching where CourseID = @p0 and InstructorID = @p1", 0, iCourseID, iUserID) > 0;
 		}
 
 		//<summary>A course as Serf names it: Prefix-Suffix-Sect-Term: Title.</summary>
@@ -127,33 +117,31 @@ namespace Serf
 
 		public string GetRosterTitle(string sRosterID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return ConvertHtmlHexCodesToChars(StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select Title from RosterIndex where RosterID = @p0", EventIDOf(sRosterID))), false);
+			return ConvertHtmlHexCodesToChars(GetItemsSqlString("select Title from RosterIndex where RosterID = @p0", EventIDOf(sRosterID)), false);
 		}
 
 		//<summary>The RosterID of the roster with this title, as text; "" if there is none.</summary>
 		public string GetRosterIDfromTitle(string sTitle, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			Object oID = SubmitSqlExecuteScalarWithParameters("select RosterID from RosterIndex where Title = @p0", ConvertCriticalCharsToHtmlHexCodes(sTitle));
-			return (oID == null) ? "" : oID.ToString();
+			return GetItemsSqlString("select RosterID from RosterIndex where Title = @p0", ConvertCriticalCharsToHtmlHexCodes(sTitle));
 		}
 
 		// ---------------- SYLLABI AND EVENTS ----------------
 
 		public string GetSyllabusTitle(string sSyllabusID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return ConvertHtmlHexCodesToChars(StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select Title from Syllabi where SyllabusID = @p0", EventIDOf(sSyllabusID))), false);
+			return ConvertHtmlHexCodesToChars(GetItemsSqlString("select Title from Syllabi where SyllabusID = @p0", EventIDOf(sSyllabusID)), false);
 		}
 
 		//<summary>The position of an event in its syllabus (Events.Position); -1 if it is not there.</summary>
 		public int WhatSyllabusPositionIsThisEventID(int iSyllabusID, int iEventID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			Object oPosition = SubmitSqlExecuteScalarWithParameters("select Position from Events where SyllabusID = @p0 and EventID = @p1", iSyllabusID, iEventID);
-			return (oPosition == null) ? -1 : Convert.ToInt32(oPosition);
+			return GetItemsSqlInt("select Position from Events where SyllabusID = @p0 and EventID = @p1", -1, iSyllabusID, iEventID);
 		}
 
 		public string GetHeadingFromEventID(int iEventID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return ConvertHtmlHexCodesToChars(StringOrEmpty(SubmitSqlExecuteScalarWithParameters("select Heading from Events where EventID = @p0", iEventID)), false);
+			return ConvertHtmlHexCodesToChars(GetItemsSqlString("select Heading from Events where EventID = @p0", iEventID), false);
 		}
 
 		public string GetHeadingOfSyllabusEvent(string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
@@ -163,28 +151,28 @@ namespace Serf
 
 		public int GetTypeOfSyllabusEvent(string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select Type from Events where EventID = @p0", EventIDOf(sEventID)));
+			return GetItemsSqlInt("select Type from Events where EventID = @p0", 0, EventIDOf(sEventID));
 		}
 
 		public int GetWeightOfSyllabusEvent(string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select Weight from Events where EventID = @p0", EventIDOf(sEventID)));
+			return GetItemsSqlInt("select Weight from Events where EventID = @p0", 0, EventIDOf(sEventID));
 		}
 
 		public int GetGallerySettingOfSyllabusEvent(string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select Gallery from Events where EventID = @p0", EventIDOf(sEventID)));
+			return GetItemsSqlInt("select Gallery from Events where EventID = @p0", 0, EventIDOf(sEventID));
 		}
 
 		public int GetSyllabusIDofSyllabusEvent(string sEventID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select SyllabusID from Events where EventID = @p0", EventIDOf(sEventID)));
+			return GetItemsSqlInt("select SyllabusID from Events where EventID = @p0", 0, EventIDOf(sEventID));
 		}
 
 		//<summary>True if the syllabus tracks this event in the grade book (Events.Tracking 1, the Tracking checkbox).</summary>
 		public bool IsTrackingSetForEvent(string sEventID, int iSyllabusID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			return IntOrZero(SubmitSqlExecuteScalarWithParameters("select Tracking from Events where EventID = @p0 and SyllabusID = @p1", EventIDOf(sEventID), iSyllabusID)) == 1;
+			return GetItemsSqlInt("select Tracking from Events where EventID = @p0 and SyllabusID = @p1", 0, EventIDOf(sEventID), iSyllabusID) == 1;
 		}
 
 		//<summary>The extension (without the dot) of the file a student last submitted for an event: the Records answer

@@ -35,8 +35,7 @@ namespace Serf
 			else if (sCommand == "archiveObject") importExport.archiveObject(userHash, responseBodyArrayList);
 			else if (sCommand == "ExportModuleMenu") importExport.displayExportModuleMenuForm(userHash, responseBodyArrayList);
 			else if (sCommand == "exportModule") importExport.exportModule(userHash, responseBodyArrayList);
-			else if (sCommand == "exportPool") importExport.exportPool(userHash, responseBodyArrayList);
-			else if (sCommand == "exportTestItem") importExport.exportTestItem(userHash, responseBodyArrayList);
+			else if (sCommand == "exportPool" || sCommand == "exportTestItem") importExport.exportPoolOrTestItem(sCommand == "exportPool", userHash, responseBodyArrayList);
 			else if (sCommand == "ImportModuleMenu") importExport.displayImportModuleMenuForm(userHash, responseBodyArrayList);
 			else if (sCommand == "importObject") importExport.importObject(userHash, responseBodyArrayList);
 			else if (sCommand == "importModule") importExport.importModule(userHash, responseBodyArrayList);

@@ -191,34 +191,34 @@ namespace Serf
 			return c.SCHEDULING_WHEN_STUDENT_CAN_ANSWER_IS_NOW;
 		}
 
+		//Setting1 of a module property of an event as a number, -1 when none is set
+		long GetModulePropertySetting1(int iPropertyCode, int iEventID, int iUserID, int iCourseID, int iSyllabusID)
+		{
+			long lSetting;
+			String[] settings = GetModulePropertySettings(iPropertyCode, iEventID, iUserID, iCourseID, iSyllabusID);
+			if (settings == null || !long.TryParse(settings[0], out lSetting)) return -1;
+			return lSetting;
+		}
+
 		//<summary>feedback mode set for answering this event, -1 when none overrides the module's</summary>
 		public int getFeedbackSettingBasedOnModulePropertiesForAnsweringThisEvent(int iEventID, int iUserID, int iCourseID, int iSyllabusID,
 			Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			int iSetting;
-			String[] settings = GetModulePropertySettings(c.MODULE_PROPERTY_FEEDBACK, iEventID, iUserID, iCourseID, iSyllabusID);
-			if (settings == null || !int.TryParse(settings[0], out iSetting)) return -1;
-			return iSetting;
+			return (int)GetModulePropertySetting1(c.MODULE_PROPERTY_FEEDBACK, iEventID, iUserID, iCourseID, iSyllabusID);
 		}
 
 		//<summary>time limit (seconds) set for answering this event, -1 when none overrides the module's</summary>
 		public long getTimeLimitSettingBasedOnModulePropertiesForAnsweringThisEvent(int iEventID, int iUserID, int iCourseID, int iSyllabusID,
 			Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			long lSetting;
-			String[] settings = GetModulePropertySettings(c.MODULE_PROPERTY_TIME_LIMIT, iEventID, iUserID, iCourseID, iSyllabusID);
-			if (settings == null || !long.TryParse(settings[0], out lSetting)) return -1;
-			return lSetting;
+			return GetModulePropertySetting1(c.MODULE_PROPERTY_TIME_LIMIT, iEventID, iUserID, iCourseID, iSyllabusID);
 		}
 
 		//<summary>skipping (1 allowed, 0 not) set for answering this event, -1 when none overrides the section's</summary>
 		public int getSkippingSettingBasedOnModulePropertiesForAnsweringThisEvent(int iEventID, int iUserID, int iCourseID, int iSyllabusID,
 			Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			int iSetting;
-			String[] settings = GetModulePropertySettings(c.MODULE_PROPERTY_SKIPPING, iEventID, iUserID, iCourseID, iSyllabusID);
-			if (settings == null || !int.TryParse(settings[0], out iSetting)) return -1;
-			return iSetting;
+			return (int)GetModulePropertySetting1(c.MODULE_PROPERTY_SKIPPING, iEventID, iUserID, iCourseID, iSyllabusID);
 		}
 
 		//<summary>a test item's parameters: "Type" (its category), for a true/false item "CorrectAnswer" (its answer prompt, element 5),

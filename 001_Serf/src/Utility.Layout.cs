@@ -55,10 +55,8 @@ namespace Serf
 					sCustom = sCustomForLevel;
 				if (sCustom == null || sCustom.Trim().Length == 0 || sCustom.Trim().ToLower() == "none" || sCustom.Trim() == "0")
 					continue;
-				if (!userHash.ContainsKey(sCustomizedParts[i] + "ArrayList"))
-					userHash[sCustomizedParts[i] + "ArrayList"] = new ArrayList();
 				userHash["SuppressDefault" + sCustomizedParts[i]] = true;
-				((ArrayList)userHash[sCustomizedParts[i] + "ArrayList"]).Add(sCustom.Trim());
+				AddItemToPartArrayList(sCustomizedParts[i], sCustom.Trim(), userHash);
 			}
 		}
 
