@@ -154,25 +154,16 @@ namespace Serf
 				}
 				return;
 			}
-			if (sCommand == "Ticket")
+			if (sCommand == "Ticket" || sCommand == "TicketValidation" || sCommand == "UserSelectedNameAndPassword")
 			{
 				FillHashWithCriticalStyleValues(userHash);
 				FillHashWithStyleParameters(0, userHash, userHash, responseBodyArrayList);
-				logonRequest.DisplayTicketForm(userHash, responseBodyArrayList);
-				return;
-			}
-			if (sCommand == "TicketValidation")
-			{
-				FillHashWithCriticalStyleValues(userHash);
-				FillHashWithStyleParameters(0, userHash, userHash, responseBodyArrayList);
-				logonRequest.TicketValidation(userHash, responseBodyArrayList);
-				return;
-			}
-			if (sCommand == "UserSelectedNameAndPassword")
-			{
-				FillHashWithCriticalStyleValues(userHash);
-				FillHashWithStyleParameters(0, userHash, userHash, responseBodyArrayList);
-				logonRequest.UserSelectedNameAndPassword(userHash, responseBodyArrayList);
+				if (sCommand == "Ticket")
+					logonRequest.DisplayTicketForm(userHash, responseBodyArrayList);
+				else if (sCommand == "TicketValidation")
+					logonRequest.TicketValidation(userHash, responseBodyArrayList);
+				else
+					logonRequest.UserSelectedNameAndPassword(userHash, responseBodyArrayList);
 				return;
 			}
 

@@ -224,22 +224,19 @@ namespace Serf
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, ConvertHtmlHexCodesToChars(sAbove, false), true, responseBodyArrayList);
             }
             BeginHtmlSizedTable(bCenter, iBorder, iSpacing, iPadding, 0, "", GetStyleValue("LogonBG", userHash), "", responseBodyArrayList);
-            BeginHtmlTableRow(responseBodyArrayList);
-            BeginHtmlTableCell(responseBodyArrayList, 3, 2, "", null);
-            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, ConvertHtmlHexCodesToChars(sNamePrompt, false), true, responseBodyArrayList);
-            ConcludeHtmlTableCell(responseBodyArrayList);
-            BeginHtmlTableCell(responseBodyArrayList, 1, 2, "", null);
-            AppendHtmlField("", 1, null, 1, "Name", "", 20, 80, false, responseBodyArrayList);
-            ConcludeHtmlTableCell(responseBodyArrayList);
-            ConcludeHtmlTableRow(responseBodyArrayList);
-            BeginHtmlTableRow(responseBodyArrayList);
-            BeginHtmlTableCell(responseBodyArrayList, 3, 2, "", null);
-            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, ConvertHtmlHexCodesToChars(sPasswordPrompt, false), true, responseBodyArrayList);
-            ConcludeHtmlTableCell(responseBodyArrayList);
-            BeginHtmlTableCell(responseBodyArrayList, 1, 2, "", null);
-            AppendHtmlField("", 2, null, 2, "Password", "", 20, 80, false, responseBodyArrayList);
-            ConcludeHtmlTableCell(responseBodyArrayList);
-            ConcludeHtmlTableRow(responseBodyArrayList);
+            // a row a prompt: field type 1 Name, 2 Password
+            string[] sPrompts = { sNamePrompt, sPasswordPrompt }, sFields = { "Name", "Password" };
+            for (int i = 0; i < 2; i++)
+            {
+                BeginHtmlTableRow(responseBodyArrayList);
+                BeginHtmlTableCell(responseBodyArrayList, 3, 2, "", null);
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, ConvertHtmlHexCodesToChars(sPrompts[i], false), true, responseBodyArrayList);
+                ConcludeHtmlTableCell(responseBodyArrayList);
+                BeginHtmlTableCell(responseBodyArrayList, 1, 2, "", null);
+                AppendHtmlField("", i + 1, null, i + 1, sFields[i], "", 20, 80, false, responseBodyArrayList);
+                ConcludeHtmlTableCell(responseBodyArrayList);
+                ConcludeHtmlTableRow(responseBodyArrayList);
+            }
             BeginHtmlTableRow(responseBodyArrayList);
             responseBodyArrayList.Add("<td colspan=\"2\" align=\"center\">\r");
             if (bThisIsLogonControl) { AppendHtmlSubmitButtonForPostback(ConvertHtmlHexCodesToChars(sButtonWord, false), false, (string)userHash["UniqueID"], "HomePage", responseBodyArrayList); }

@@ -556,59 +556,18 @@ namespace Serf
             ConcludeHtmlDropdownMenu(responseBodyArrayList);
         }
 
-        //<summary> marks the request so that the default control panel is left out
-        public void SuppressDefaultControlPanel(Hashtable userHash)
-        {
-            userHash["SuppressDefaultControlPanel"] = true;
-        }
+        //<summary> mark the request so that the default control panel, menu bar, banner, trailer or sidebar is left out (userHash "SuppressDefault<Part>", as Utility.Layout sets it)
+        public void SuppressDefaultControlPanel(Hashtable userHash) { userHash["SuppressDefaultControlPanel"] = true; }
+        public void SuppressDefaultMenuBar(Hashtable userHash) { userHash["SuppressDefaultMenuBar"] = true; }
+        public void SuppressDefaultBanner(Hashtable userHash) { userHash["SuppressDefaultBanner"] = true; }
+        public void SuppressDefaultTrailer(Hashtable userHash) { userHash["SuppressDefaultTrailer"] = true; }
+        public void SuppressDefaultLeftSidebar(Hashtable userHash) { userHash["SuppressDefaultLeftSidebar"] = true; }
+        public void SuppressDefaultRightSidebar(Hashtable userHash) { userHash["SuppressDefaultRightSidebar"] = true; }
 
-        //<summary> marks the request so that the default menu bar is left out
-        public void SuppressDefaultMenuBar(Hashtable userHash)
-        {
-            userHash["SuppressDefaultMenuBar"] = true;
-        }
-
-        //<summary> marks the request so that the default banner is left out
-        public void SuppressDefaultBanner(Hashtable userHash)
-        {
-            userHash["SuppressDefaultBanner"] = true;
-        }
-
-        //<summary> marks the request so that the default trailer is left out
-        public void SuppressDefaultTrailer(Hashtable userHash)
-        {
-            userHash["SuppressDefaultTrailer"] = true;
-        }
-
-        //<summary> marks the request so that the default left sidebar is left out
-        public void SuppressDefaultLeftSidebar(Hashtable userHash)
-        {
-            userHash["SuppressDefaultLeftSidebar"] = true;
-        }
-
-        //<summary> marks the request so that the default right sidebar is left out
-        public void SuppressDefaultRightSidebar(Hashtable userHash)
-        {
-            userHash["SuppressDefaultRightSidebar"] = true;
-        }
-
-        //<summary> leaves the menu bar out of the logon screen when the style's NoMenuBarLogon says yes
-        public void SuppressMenuBarIfLogonSuppressStyleParmSaysTo(Hashtable userHash)
-        {
-            if (GetStyleValue("NoMenuBarLogon", userHash).ToLower() == "yes") { SuppressDefaultMenuBar(userHash); }
-        }
-
-        //<summary> leaves the banner out of the logon screen when the style's NoBannerLogon says yes
-        public void SuppressBannerIfLogonSuppressStyleParmSaysTo(Hashtable userHash)
-        {
-            if (GetStyleValue("NoBannerLogon", userHash).ToLower() == "yes") { SuppressDefaultBanner(userHash); }
-        }
-
-        //<summary> leaves the trailer out of the logon screen when the style's NoTrailerLogon says yes
-        public void SuppressTrailerIfLogonSuppressStyleParmSaysTo(Hashtable userHash)
-        {
-            if (GetStyleValue("NoTrailerLogon", userHash).ToLower() == "yes") { SuppressDefaultTrailer(userHash); }
-        }
+        //<summary> leave the menu bar, banner or trailer out of the logon screen when the style's NoMenuBarLogon, NoBannerLogon or NoTrailerLogon says yes
+        public void SuppressMenuBarIfLogonSuppressStyleParmSaysTo(Hashtable userHash) { if (GetStyleValue("NoMenuBarLogon", userHash).ToLower() == "yes") { SuppressDefaultMenuBar(userHash); } }
+        public void SuppressBannerIfLogonSuppressStyleParmSaysTo(Hashtable userHash) { if (GetStyleValue("NoBannerLogon", userHash).ToLower() == "yes") { SuppressDefaultBanner(userHash); } }
+        public void SuppressTrailerIfLogonSuppressStyleParmSaysTo(Hashtable userHash) { if (GetStyleValue("NoTrailerLogon", userHash).ToLower() == "yes") { SuppressDefaultTrailer(userHash); } }
 
         //<summary> opens an unordered list of the style sheet class sClass
         public void BeginHtmlUnorderedListWithStyle(string sClass, Hashtable userHash, ArrayList responseBodyArrayList)
