@@ -32,6 +32,17 @@ namespace Serf
             return sHtml + " alt=\"" + sAltText.Replace("\"", "&quot;") + "\"";
         }
 
+        //<summary> the img tag of a style picture sSrc (a name under the Serf web directory, or a full address) with the style's sKey + Width, Height and AltText
+        protected string HtmlStyleImageTag(string sSrc, string sKey, Hashtable userHash)
+        {
+            string sImage = "<img src=\"" + ((sSrc.IndexOf(':') < 0 && !sSrc.StartsWith("/")) ? c.sSerfWebDirectoryURL : "") + sSrc + "\" border=0";
+            string sWidth = GetStyleValue(sKey + "Width", userHash);
+            string sHeight = GetStyleValue(sKey + "Height", userHash);
+            if (sWidth.Length > 0) { sImage = sImage + " width=\"" + sWidth + "\""; }
+            if (sHeight.Length > 0) { sImage = sImage + " height=\"" + sHeight + "\""; }
+            return AppendAltTextTag(sImage, sKey + "AltText", userHash) + ">";
+        }
+
         //<summary> the bitmaps sPrefix1..iCount of the style (with their links sLinkPrefix1..), as one centred line of images
         private void AppendHtmlStyleBitmaps(string sPrefix, string sLinkPrefix, int iCount, Hashtable userHash, ArrayList responseBodyArrayList)
         {
@@ -40,14 +51,7 @@ namespace Serf
             {
                 string sBitmap = GetStyleValue(sPrefix + i, userHash);
                 if (!IsStyleValueSet(sBitmap)) { continue; }
-                string sImage = "<img src=\"";
-                if (sBitmap.IndexOf(':') < 0 && !sBitmap.StartsWith("/")) { sImage = sImage + c.sSerfWebDirectoryURL; }
-                sImage = sImage + sBitmap + "\" border=0";
-                string sWidth = GetStyleValue(sPrefix + i + "Width", userHash);
-                string sHeight = GetStyleValue(sPrefix + i + "Height", userHash);
-                if (sWidth.Length > 0) { sImage = sImage + " width=\"" + sWidth + "\""; }
-                if (sHeight.Length > 0) { sImage = sImage + " height=\"" + sHeight + "\""; }
-                sImage = AppendAltTextTag(sImage, sPrefix + i + "AltText", userHash) + ">";
+                string sImage = HtmlStyleImageTag(sBitmap, sPrefix + i, userHash);
                 string sLink = GetStyleValue(sLinkPrefix + i, userHash);
                 if (IsStyleValueSet(sLink))
                 {
@@ -101,15 +105,7 @@ namespace Serf
             {
                 string htmlString = "";
                 string sIcon = GetStyleValue("TrailerIcon", userHash);
-                if (IsStyleValueSet(sIcon))
-                {
-                    htmlString = "<img src=\"" + (sIcon.IndexOf(':') < 0 ? c.sSerfWebDirectoryURL : "") + sIcon + "\" border=0";
-                    string sWidth = GetStyleValue("TrailerIconWidth", userHash);
-                    string sHeight = GetStyleValue("TrailerIconHeight", userHash);
-                    if (sWidth.Length > 0) { htmlString = htmlString + " width=\"" + sWidth + "\""; }
-                    if (sHeight.Length > 0) { htmlString = htmlString + " height=\"" + sHeight + "\""; }
-                    htmlString = AppendAltTextTag(htmlString, "TrailerIconAltText", userHash) + "><br>";
-                }
+                if (IsStyleValueSet(sIcon)) { htmlString = HtmlStyleImageTag(sIcon, "TrailerIcon", userHash) + "<br>"; }
                 string sText = GetStyleValue("TrailerText", userHash);
                 if (IsStyleValueSet(sText)) { htmlString = htmlString + ConvertHtmlHexCodesToChars(sText, false); }
                 if (htmlString.Length > 0)

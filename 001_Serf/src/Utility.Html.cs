@@ -660,15 +660,9 @@ namespace Serf
         {
             AppendHtmlTransparentSpacer(iSpace, userHash, responseBodyArrayList);
             string sDivider = GetStyleValue("LongDivider", userHash);
-            if (sDivider.Length > 0 && sDivider.ToLower() != "none")
+            if (IsStyleValueSet(sDivider))
             {
-                string htmlString = "<center><img src=\"" + (sDivider.IndexOf(':') < 0 ? c.sSerfWebDirectoryURL : "") + sDivider + "\" border=0";
-                string sWidth = GetStyleValue("LongDividerWidth", userHash);
-                string sHeight = GetStyleValue("LongDividerHeight", userHash);
-                if (sWidth.Length > 0) { htmlString = htmlString + " width=\"" + sWidth + "\""; }
-                if (sHeight.Length > 0) { htmlString = htmlString + " height=\"" + sHeight + "\""; }
-                htmlString = AppendAltTextTag(htmlString, "LongDividerAltText", userHash) + "></center>";
-                responseBodyArrayList.Add(htmlString + "\r");
+                responseBodyArrayList.Add("<center>" + HtmlStyleImageTag(sDivider, "LongDivider", userHash) + "</center>\r");
             }
             else
             {

@@ -53,7 +53,7 @@ namespace Serf
 					sCustomForLevel = userHash["CustomAssistant" + sCustomizedParts[i]] as string;
 				if (sCustomForLevel != null && sCustomForLevel.Trim().Length > 0)
 					sCustom = sCustomForLevel;
-				if (sCustom == null || sCustom.Trim().Length == 0 || sCustom.Trim().ToLower() == "none" || sCustom.Trim() == "0")
+				if (!IsStyleValueSet(sCustom) || sCustom.Trim() == "0")
 					continue;
 				userHash["SuppressDefault" + sCustomizedParts[i]] = true;
 				AddItemToPartArrayList(sCustomizedParts[i], sCustom.Trim(), userHash);
@@ -99,7 +99,7 @@ namespace Serf
 		public void DisplayCourseBroadcastMessage(Hashtable userHash, ArrayList responseBodyArrayList)
 		{
 			string sMessage = userHash["BroadcastMessage"] as string;
-			if (sMessage == null || sMessage.Trim().Length == 0 || sMessage.Trim().ToLower() == "none")
+			if (!IsStyleValueSet(sMessage))
 				return;
 			ArrayList messages = new ArrayList();
 			if (sMessage.StartsWith("~~file~~"))
@@ -111,7 +111,7 @@ namespace Serf
 			sMessage = ReplaceSerfSpecialCodesInText(sMessage, userHash, messages);
 
 			string sTitle = userHash["BroadcastTitle"] as string;
-			if (sTitle != null && sTitle.Trim().Length > 0 && sTitle.Trim().ToLower() != "none")
+			if (IsStyleValueSet(sTitle))
 				AppendHtmlHeading(sTitle, true, false, 2, userHash, responseBodyArrayList);
 			BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
 			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);

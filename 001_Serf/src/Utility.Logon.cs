@@ -127,7 +127,7 @@ namespace Serf
 			for (int i = 1; i <= 3; i++)
 			{
 				string sStyleSheet = userHash["StyleSheet" + i] as string;
-				if (sStyleSheet == null || sStyleSheet.Trim().Length == 0 || sStyleSheet.Trim().ToLower() == "none")
+				if (!IsStyleValueSet(sStyleSheet))
 					continue;
 				sStyleSheet = sStyleSheet.Trim();
 				if (!sStyleSheet.StartsWith("http"))
