@@ -125,9 +125,7 @@ namespace Serf
 				return;
 			}
 
-			string sSyllabusTitle = "";
-			object oTitle = SubmitSqlExecuteScalarWithParameters("select Title from Syllabi where SyllabusID = @p0", nSyllabus);
-			if (oTitle != null) sSyllabusTitle = ConvertHtmlHexCodesToChars(((string)oTitle).Trim(), false);
+			string sSyllabusTitle = GetSyllabusTitle("" + nSyllabus, userHash, responseBodyArrayList);
 
 			// the brief and the detailed index
 			if (iMode == 3 || iMode == 4)
@@ -327,9 +325,8 @@ namespace Serf
 				// assignments the box asks for a text box instead)
 				if ((int)trackings[i] == 1 && nType != 5 && nType != 9 && nType != 22)
 				{
-					object oDone = SubmitSqlExecuteScalarWithParameters("select count(*) from Records where UserID = @p0 and CourseID = @p1 and SyllabusID = @p2 and EventID = @p3",
-						nUserID, nCourse, nSyllabus, nEvent);
-					bool bDone = oDone != null && Convert.ToInt32(oDone) > 0;
+					bool bDone = GetItemsSqlInt("select count(*) from Records where UserID = @p0 and CourseID = @p1 and SyllabusID = @p2 and EventID = @p3",
+						0, nUserID, nCourse, nSyllabus, nEvent) > 0;
 					string sLink = c.sMyIPAddress + "/Default.aspx?" + (bDone ? "UndoEvent" : "DoneEvent") + nEvent + ":" + nStart;
 					layoutSyllabusOpenEventAppendixWrapperIfNotAlreadyOpen(userHash, responseBodyArrayList);
 					appendSyllabusIconTextTableRow(userHash, responseBodyArrayList, sSerfWebDirectoryURL, (string)userHash["TrackingIcon"], sLink, "TrackingIconAltText",
