@@ -11,20 +11,6 @@ namespace Serf
 {
 	public partial class ImportExport : Utility
 	{
-		//<summary>opens a field frame in the fill colour given: a table with one row and one cell (closed by ConcludeHtmlColoredFieldFrame)</summary>
-		public void BeginHtmlColoredFieldFrame(bool bCentered, string sWidth, int iCellPadding, string sFillColor, Hashtable userHash, ArrayList responseBodyArrayList)
-		{
-			BeginHtmlSizedTable(bCentered, 0, 0, iCellPadding, 0, sWidth, sFillColor, "", responseBodyArrayList);
-			responseBodyArrayList.Add("<tr><td>\r");
-		}
-
-		//<summary>closes the cell, row and table that BeginHtmlColoredFieldFrame opened</summary>
-		public void ConcludeHtmlColoredFieldFrame(bool bCentered, ArrayList responseBodyArrayList)
-		{
-			responseBodyArrayList.Add("</td></tr>\r");
-			ConcludeHtmlTable(responseBodyArrayList, bCentered);
-		}
-
 		//<summary>a horizontal rule between archived records</summary>
 		public void AppendHtmlHorizontalRule(ArrayList responseBodyArrayList)
 		{

@@ -99,9 +99,7 @@ namespace Serf
 		//<summary>opens a multiple-choice dropdown list of iSize rows</summary>
 		public void BeginHtmlMultipleDropdownMenu(string sName, int iSize, ArrayList responseBodyArrayList)
 		{
-			string htmlString = "<select name=\"" + sName + "\" id=\"" + sName + "\" multiple";
-			if (iSize > 0) { htmlString = htmlString + " size=\"" + iSize + "\""; }
-			responseBodyArrayList.Add(htmlString + ">\r");
+			BeginHtmlDropdownMenu(sName, iSize, responseBodyArrayList, true);
 		}
 
 		//<summary>opens a form that sends by sMethod to sAction in a new window; bCenter centres it</summary>

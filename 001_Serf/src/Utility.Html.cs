@@ -146,10 +146,10 @@ namespace Serf
             responseBodyArrayList.Add("<h" + iLevel + " class=\"" + sClass + "\">" + sText + "</h" + iLevel + ">\r");
         }
 
-        //<summary> opens a dropdown menu (select) named sName showing iSize lines
-        public void BeginHtmlDropdownMenu(string sName, int iSize, ArrayList responseBodyArrayList)
+        //<summary> opens a dropdown menu (select) named sName showing iSize lines; bMultiple lets several be chosen
+        public void BeginHtmlDropdownMenu(string sName, int iSize, ArrayList responseBodyArrayList, bool bMultiple = false)
         {
-            string htmlString = "<select name=\"" + sName + "\" id=\"" + sName + "\"";
+            string htmlString = "<select name=\"" + sName + "\" id=\"" + sName + "\"" + (bMultiple ? " multiple" : "");
             if (iSize > 0) { htmlString = htmlString + " size=\"" + iSize + "\""; }
             responseBodyArrayList.Add(htmlString + ">\r");
         }

@@ -65,12 +65,10 @@ namespace Serf
 			return GetItemsSqlString("select Title from ModuleIndex where ModuleID = @p0", iModuleID);
 		}
 
-		//<summary>type of a module (c.MODULE_TYPE_...), -1 when there is no such module</summary>
+		//<summary>type of a module (c.MODULE_TYPE_...), -1 when there is no such module: Exam's GetModuleType, for the other classes</summary>
 		public int GetModuleType(String sModuleID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			int iModuleID;
-			if (sModuleID == null || !int.TryParse(sModuleID.Trim(), out iModuleID)) return -1;
-			return GetItemsSqlInt("select ModuleType from ModuleIndex where ModuleID = @p0", -1, iModuleID);
+			return new Exam().GetModuleType(sModuleID, userHash);
 		}
 
 		//<summary>mode of a module, from its module-wide settings (section 1)</summary>
