@@ -56,10 +56,7 @@ namespace Serf
 		//<summary> the value of a portal's parameter in the Portals table, as stored, or "" when it has none
 		protected string GetPortalParameter(int iPortalID, int iParameter, Hashtable userHash)
 		{
-			object O = SubmitSqlExecuteScalarWithParameters("select Value from Portals where PortalID = @p0 and Parameter = @p1", iPortalID, iParameter);
-			if (O == null || !(O is string))
-				return "";
-			return ((string)O).Trim();
+			return GetItemsSqlString("select Value from Portals where PortalID = @p0 and Parameter = @p1", iPortalID, iParameter);
 		}
 
 		//<summary> the portal's title bar text (Portals parameter 6)
@@ -92,10 +89,7 @@ namespace Serf
 			int iCourseID = 0;
 			if (!int.TryParse(GetPortalParameter(iPortalID, 2, userHash), out iCourseID))
 				return -1;
-			object O = SubmitSqlExecuteScalarWithParameters("select StyleID from Courses where CourseID = @p0", iCourseID);
-			if (O == null || !(O is int))
-				return -1;
-			return (int)O;
+			return GetItemsSqlInt("select StyleID from Courses where CourseID = @p0", -1, iCourseID);
 		}
 
 		//<summary>
@@ -115,10 +109,7 @@ namespace Serf
 		//<summary> the syllabus position where the user last was (Users.Event)
 		public int GetEventPositionFromUsersTable(int iID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			object O = SubmitSqlExecuteScalarWithParameters("select Event from Users where UserID = @p0", iID);
-			if (O == null || !(O is int))
-				return 0;
-			return (int)O;
+			return GetItemsSqlInt("select Event from Users where UserID = @p0", 0, iID);
 		}
 
 		//<summary> links the style sheets that the style names (StyleSheet1 to StyleSheet3; a name is under the Serf web directory)
