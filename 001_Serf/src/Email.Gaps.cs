@@ -1,7 +1,6 @@
 using Config = Serf.c;
 using System.Collections;
 using System;
-using System.Data.SqlClient;
 using System.Web;
 
 namespace Serf {
@@ -75,10 +74,9 @@ namespace Serf {
         public string getSocializationValueForProfileSetting(int iSettingCode, int intUserID,
             int intCourse, Hashtable userHash, ArrayList responseBodyArrayList) {
 
-            Object oValue = SubmitSqlExecuteScalarWithParameters("select SettingValue from Profiles"
+            return GetItemsSqlString("select SettingValue from Profiles"
                 + " where UserID = @p0 and CourseID = @p1 and SettingCode = @p2"
                 + " order by ProfileSettingID desc", intUserID, intCourse, iSettingCode);
-            return (oValue == null) ? "" : ((string) oValue).Trim();
 
         }
 

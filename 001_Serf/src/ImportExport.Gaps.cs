@@ -341,10 +341,9 @@ namespace Serf
 		{
 			ArrayList itemArrayList = new ArrayList();
 			int iPoolID = NumberInName(sPoolName);
-			object oTitle = Records.SubmitSqlExecuteScalarWithParameters("Select Title from PoolIndex where PoolID = @PoolID", new SqlParameter("@PoolID", iPoolID));
 			outputFileArrayList.Add("Serf Exported Pool ID=" + iPoolID + "\r");
 			outputFileArrayList.Add("\r");
-			AppendHtmlStringForExport(ConvertHtmlHexCodesToChars((oTitle == null) ? "" : (string)oTitle, false), "     Title: ", outputFileArrayList, userHash);
+			AppendHtmlStringForExport(ConvertHtmlHexCodesToChars(new Item().GetPoolTitle("" + iPoolID, userHash, responseBodyArrayList), false), "     Title: ", outputFileArrayList, userHash);
 			DataTable poolTable = SelectRowsWithParameters("Select * from Pools where PoolID = @PoolID order by Position", new SqlParameter("@PoolID", iPoolID));
 			exportRowsIntoArrayList(poolTable, outputFileArrayList, userHash);
 			foreach (DataRow dataRow in poolTable.Rows)
@@ -359,10 +358,9 @@ namespace Serf
 		{
 			ArrayList diagnosisArrayList = new ArrayList();
 			int iItemID = NumberInName(sItemText);
-			object oTitle = Records.SubmitSqlExecuteScalarWithParameters("Select Title from ItemIndex where ItemID = @ItemID", new SqlParameter("@ItemID", iItemID));
 			outputFileArrayList.Add("Serf Exported Item Type=" + sItemCategory + " ID=" + iItemID + "\r");
 			outputFileArrayList.Add("\r");
-			AppendHtmlStringForExport(ConvertHtmlHexCodesToChars((oTitle == null) ? "" : (string)oTitle, false), "     Title: ", outputFileArrayList, userHash);
+			AppendHtmlStringForExport(ConvertHtmlHexCodesToChars(GetItemTitle("" + iItemID, userHash, responseBodyArrayList), false), "     Title: ", outputFileArrayList, userHash);
 			DataTable itemTable = SelectRowsWithParameters("Select * from Items where ItemID = @ItemID order by Position", new SqlParameter("@ItemID", iItemID));
 			exportRowsIntoArrayList(itemTable, outputFileArrayList, userHash);
 			foreach (DataRow dataRow in itemTable.Rows)

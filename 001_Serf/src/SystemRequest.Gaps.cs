@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Data.SqlClient;
 using System.IO;
 
 namespace Serf
@@ -24,25 +23,19 @@ namespace Serf
 		//<summary>ItemID of the control panel (AdministratorsPanels) in the administrator's first or second place; 0 (the default panel) when none is set
 		public int GetAdministratorPanelSetting(int iAdministratorID, int iStackOrder, Hashtable userHash)
 		{
-			object oItemID = SubmitSqlExecuteScalarWithParameters("select ItemID from AdministratorsPanels where UserID = @UserID and StackOrder = @StackOrder",
-				new SqlParameter("@UserID", iAdministratorID), new SqlParameter("@StackOrder", iStackOrder));
-			return (oItemID == null) ? 0 : Convert.ToInt32(oItemID);
+			return GetItemsSqlInt("select ItemID from AdministratorsPanels where UserID = @p0 and StackOrder = @p1", 0, iAdministratorID, iStackOrder);
 		}
 
 		//<summary>ItemID of the menu bar (InstructAdminMenuBars) in the user's first or second place; 0 (the default menu bar) when none is set
 		public int GetMenuBarSetting(int iUserID, int iStackOrder, Hashtable userHash)
 		{
-			object oItemID = SubmitSqlExecuteScalarWithParameters("select ItemID from InstructAdminMenuBars where UserID = @UserID and StackOrder = @StackOrder",
-				new SqlParameter("@UserID", iUserID), new SqlParameter("@StackOrder", iStackOrder));
-			return (oItemID == null) ? 0 : Convert.ToInt32(oItemID);
+			return GetItemsSqlInt("select ItemID from InstructAdminMenuBars where UserID = @p0 and StackOrder = @p1", 0, iUserID, iStackOrder);
 		}
 
 		//<summary>UserID of the user whose state (States) carries this session id as its token; -1 when there is none
 		public int getUserIDfromSessionID(string sSessionID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			object oUserID = SubmitSqlExecuteScalarWithParameters("select ID from States where Token = @Token",
-				new SqlParameter("@Token", sSessionID));
-			return (oUserID == null) ? -1 : Convert.ToInt32(oUserID);
+			return GetItemsSqlInt("select ID from States where Token = @p0", -1, sSessionID);
 		}
 
 		//<summary>undoes EncryptSerfVariableWithSerfVariableShifter: each digit shifted back by the Serf variable shifter (sSerfVariableShifter), other characters as they are
@@ -54,9 +47,7 @@ namespace Serf
 		//<summary>OwnerID of the syllabus (Syllabi); 0 when there is no such syllabus
 		public int GetOwnerOfSyllabus(int iSyllabusID, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			object oOwnerID = SubmitSqlExecuteScalarWithParameters("select OwnerID from Syllabi where SyllabusID = @SyllabusID",
-				new SqlParameter("@SyllabusID", iSyllabusID));
-			return (oOwnerID == null) ? 0 : Convert.ToInt32(oOwnerID);
+			return GetItemsSqlInt("select OwnerID from Syllabi where SyllabusID = @p0", 0, iSyllabusID);
 		}
 
 		//<summary>moves an old text file (named as a "~~file~~" value names it) into its long-strings table, in place of any string kept
