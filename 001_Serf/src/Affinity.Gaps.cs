@@ -386,7 +386,7 @@ namespace Serf
 			int iUserID = (int)userHash["ID"];
 			int iAffinityID = GetIDofCurrentAffinity(userHash, responseBodyArrayList);
 			int iClusterID = GetIDofCurrentAffinityCluster(userHash, responseBodyArrayList);
-			if (SubmitSqlExecuteScalarWithParameters("select AffinityClusterID from AffinityClusterIndex where AffinityClusterID = @p0 and OwnerID = @p1", iClusterID, iUserID) != null)
+			if (getOwnerIDofAffinityCluster(iClusterID, userHash, responseBodyArrayList) == iUserID)
 				return true;
 			if (iAffinityID == -1)
 				return false;
@@ -399,18 +399,12 @@ namespace Serf
 				+ " where a.AffinityID = @p0 and a.PropertyID = @p1 and p.PrivilegeCode = @p2", iAffinityID, c.AFFINITY_PROPERTY_ALL_ON_ROSTER_HAVE_THIS_ROLE, iPrivilegeCode) != null;
 		}
 
-		//<summary> True (refused) when the user does not belong to the affinity: no membership, roster property or ownership; levels below 4 belong to every group.
+		//<summary> True (refused) when the affinity is not among the groups of the current cluster that the user may enter (getAllowableAffinityIDsAndTitlesIntoArrayLists).
 		public bool RefuseAccessBasedOnMembershipInAffinity(string sAffinityID, int iUserType, bool bIssueFeedbackMessage, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			int iAffinityID = ParseAffinityID(sAffinityID);
-			int iUserID = (int)userHash["ID"];
-			bool bRefuse = true;
-			if (iUserType < 4
-				|| SubmitSqlExecuteScalarWithParameters("select AffinityMemberID from AffinityMembers where AffinityID = @p0 and UserID = @p1", iAffinityID, iUserID) != null
-				|| SubmitSqlExecuteScalarWithParameters("select AffinityPropertyID from AffinityProperties where AffinityID = @p0 and (PropertyID = @p1 or (PropertyID = @p2 and Setting = 'Yes'))",
-					iAffinityID, c.AFFINITY_PROPERTY_ALL_ON_ROSTER_HAVE_THIS_ROLE, c.AFFINITY_PROPERTY_ALL_ON_ROSTER_CAN_BROWSE_WITHOUT_BELONGING) != null
-				|| SubmitSqlExecuteScalarWithParameters("select AffinityID from AffinityIndex where AffinityID = @p0 and OwnerID = @p1", iAffinityID, iUserID) != null)
-				bRefuse = false;
+			ArrayList allowedIDs = new ArrayList();
+			getAllowableAffinityIDsAndTitlesIntoArrayLists((int)userHash["Course"], (int)userHash["ID"], iUserType, new ArrayList(), new ArrayList(), allowedIDs, new ArrayList(), userHash, responseBodyArrayList);
+			bool bRefuse = !allowedIDs.Contains(ParseAffinityID(sAffinityID));
 			if (bRefuse && bIssueFeedbackMessage)
 				AppendHtmlTotalAffinityFeedbackMessage("Access Denied", "You are not a member of this group.", "If you think you should be, consult with your", "instructor or Serf system administrator.", "", userHash, responseBodyArrayList);
 			return bRefuse;
