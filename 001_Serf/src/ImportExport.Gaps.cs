@@ -11,20 +11,6 @@ namespace Serf
 {
 	public partial class ImportExport : Utility
 	{
-		//<summary>opens a field frame in the fill colour given: a table with one row and one cell (closed by ConcludeHtmlColoredFieldFrame)</summary>
-		public void BeginHtmlColoredFieldFrame(bool bCentered, string sWidth, int iCellPadding, string sFillColor, Hashtable userHash, ArrayList responseBodyArrayList)
-		{
-			BeginHtmlSizedTable(bCentered, 0, 0, iCellPadding, 0, sWidth, sFillColor, "", responseBodyArrayList);
-			responseBodyArrayList.Add("<tr><td>\r");
-		}
-
-		//<summary>closes the cell, row and table that BeginHtmlColoredFieldFrame opened</summary>
-		public void ConcludeHtmlColoredFieldFrame(bool bCentered, ArrayList responseBodyArrayList)
-		{
-			responseBodyArrayList.Add("</td></tr>\r");
-			ConcludeHtmlTable(responseBodyArrayList, bCentered);
-		}
-
 		//<summary>a horizontal rule between archived records</summary>
 		public void AppendHtmlHorizontalRule(ArrayList responseBodyArrayList)
 		{
@@ -355,10 +341,9 @@ namespace Serf
 		{
 			ArrayList itemArrayList = new ArrayList();
 			int iPoolID = NumberInName(sPoolName);
-			object oTitle = Records.SubmitSqlExecuteScalarWithParameters("Select Title from PoolIndex where PoolID = @PoolID", new SqlParameter("@PoolID", iPoolID));
 			outputFileArrayList.Add("Serf Exported Pool ID=" + iPoolID + "\r");
 			outputFileArrayList.Add("\r");
-			AppendHtmlStringForExport(ConvertHtmlHexCodesToChars((oTitle == null) ? "" : (string)oTitle, false), "     Title: ", outputFileArrayList, userHash);
+			AppendHtmlStringForExport(ConvertHtmlHexCodesToChars(new Item().GetPoolTitle("" + iPoolID, userHash, responseBodyArrayList), false), "     Title: ", outputFileArrayList, userHash);
 			DataTable poolTable = SelectRowsWithParameters("Select * from Pools where PoolID = @PoolID order by Position", new SqlParameter("@PoolID", iPoolID));
 			exportRowsIntoArrayList(poolTable, outputFileArrayList, userHash);
 			foreach (DataRow dataRow in poolTable.Rows)
@@ -373,10 +358,9 @@ namespace Serf
 		{
 			ArrayList diagnosisArrayList = new ArrayList();
 			int iItemID = NumberInName(sItemText);
-			object oTitle = Records.SubmitSqlExecuteScalarWithParameters("Select Title from ItemIndex where ItemID = @ItemID", new SqlParameter("@ItemID", iItemID));
 			outputFileArrayList.Add("Serf Exported Item Type=" + sItemCategory + " ID=" + iItemID + "\r");
 			outputFileArrayList.Add("\r");
-			AppendHtmlStringForExport(ConvertHtmlHexCodesToChars((oTitle == null) ? "" : (string)oTitle, false), "     Title: ", outputFileArrayList, userHash);
+			AppendHtmlStringForExport(ConvertHtmlHexCodesToChars(GetItemTitle("" + iItemID, userHash, responseBodyArrayList), false), "     Title: ", outputFileArrayList, userHash);
 			DataTable itemTable = SelectRowsWithParameters("Select * from Items where ItemID = @ItemID order by Position", new SqlParameter("@ItemID", iItemID));
 			exportRowsIntoArrayList(itemTable, outputFileArrayList, userHash);
 			foreach (DataRow dataRow in itemTable.Rows)
@@ -443,30 +427,17 @@ namespace Serf
 			concludeExportByWritingOutFileAndConcludingMessage(outputFileArrayList, (int)userHash["Course"], (int)userHash["ID"], "ExportedModuleID", iModuleID, userHash, responseBodyArrayList);
 		}
 
-		//<summary>exportPool (the Export a Pool form): the chosen PoolID with its items and diagnoses</summary>
-		public void exportPool(Hashtable userHash, ArrayList responseBodyArrayList)
+		//<summary>exportPool and exportTestItem (the Export a Pool / Test Item forms): the chosen PoolID with its items and diagnoses, or the chosen ItemID with its diagnoses</summary>
+		public void exportPoolOrTestItem(bool bPool, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			HttpRequest request = (HttpRequest)userHash["HttpRequest"];
-			int iPoolID = NumberInName("" + request["PoolID"]);
+			string sIDName = bPool ? "PoolID" : "ItemID";
+			int iID = NumberInName("" + ((HttpRequest)userHash["HttpRequest"])[sIDName]);
 			ArrayList outputFileArrayList = new ArrayList();
-			ArrayList poolArrayList = new ArrayList();
-			poolArrayList.Add("" + iPoolID);
-			exportPoolsItemsAndDiagnosesIntoArrayList(poolArrayList, new ArrayList(), outputFileArrayList, userHash, responseBodyArrayList);
+			ArrayList idArrayList = new ArrayList();
+			idArrayList.Add("" + iID);
+			exportPoolsItemsAndDiagnosesIntoArrayList(bPool ? idArrayList : new ArrayList(), bPool ? new ArrayList() : idArrayList, outputFileArrayList, userHash, responseBodyArrayList);
 			outputFileArrayList.RemoveAt(0);
-			concludeExportByWritingOutFileAndConcludingMessage(outputFileArrayList, (int)userHash["Course"], (int)userHash["ID"], "ExportedPoolID", iPoolID, userHash, responseBodyArrayList);
-		}
-
-		//<summary>exportTestItem (the Export a Test Item form): the chosen ItemID with its diagnoses</summary>
-		public void exportTestItem(Hashtable userHash, ArrayList responseBodyArrayList)
-		{
-			HttpRequest request = (HttpRequest)userHash["HttpRequest"];
-			int iItemID = NumberInName("" + request["ItemID"]);
-			ArrayList outputFileArrayList = new ArrayList();
-			ArrayList itemArrayList = new ArrayList();
-			itemArrayList.Add("" + iItemID);
-			exportPoolsItemsAndDiagnosesIntoArrayList(new ArrayList(), itemArrayList, outputFileArrayList, userHash, responseBodyArrayList);
-			outputFileArrayList.RemoveAt(0);
-			concludeExportByWritingOutFileAndConcludingMessage(outputFileArrayList, (int)userHash["Course"], (int)userHash["ID"], "ExportedItemID", iItemID, userHash, responseBodyArrayList);
+			concludeExportByWritingOutFileAndConcludingMessage(outputFileArrayList, (int)userHash["Course"], (int)userHash["ID"], "Exported" + sIDName, iID, userHash, responseBodyArrayList);
 		}
 
 		//<summary>the column of each imported table that takes the ID of the object being imported</summary>
