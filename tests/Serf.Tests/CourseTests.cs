@@ -146,7 +146,7 @@ public class CourseTests(SerfSite site)
 	}
 }
 
-// Steps the courses area's tests share: users and a course of their own, a form's fields, the announcement form, the mail log.
+// Steps the courses area's tests share: users and a course of their own, the announcement form, the mail log.
 static class CourseSteps
 {
 	public static string Match(string page, string pattern) =>

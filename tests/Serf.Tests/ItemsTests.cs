@@ -4,8 +4,7 @@ using static Serf.Tests.ItemPages;
 
 namespace Serf.Tests;
 
-// The pages an instructor and a student of a course reach, for ItemsTests and ExamsTests: links followed and forms
-// posted as a browser posts them (hidden fields, checked radios, selected options and text areas, with the given fields).
+// The pages an instructor and a student of a course reach, for ItemsTests and ExamsTests.
 static class ItemPages
 {
 	public static Task<string> Get(HttpClient browser, string command) => browser.GetStringAsync("Default.aspx?" + command);

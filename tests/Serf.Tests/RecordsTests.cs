@@ -258,7 +258,7 @@ public class RecordsTests(SerfSite site)
 	}
 }
 
-// Reads the forms and links of Serf's pages as a browser does.
+// Posts Serf's file forms as a browser does.
 static class Pages
 {
 	// posts a multipart form with a file in its file field
