@@ -21,6 +21,8 @@ SQLSERVER_DLL="$ROOT/stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll"
 
 mkdir -p "$RUN"
 RUN="$(cd "$RUN" && pwd)"
+# nginx's workers (user nobody when started as root) keep large posts in RUN/nginx/temp: open the run folder to them
+chmod o+x "$RUN"
 SITE="$RUN/site"
 LOGS="$RUN/logs"
 mkdir -p "$SITE" "$LOGS" "$RUN/nginx/temp"
@@ -75,8 +77,8 @@ dotnet "$SQLSERVER_DLL" "$SQL_PORT" "$RUN/Serf.db" > "$LOGS/sqlserver.log" 2>&1 
 PIDS+=($!)
 wait_port "$SQL_PORT" || fail "the SQL Server stand-in" "$LOGS/sqlserver.log"
 
-# Mail: a local SMTP server that prints every message to its log.
-/usr/bin/python3 -m aiosmtpd -n -l "127.0.0.1:$SMTP_PORT" > "$LOGS/smtp.log" 2>&1 &
+# Mail: a local SMTP server that prints every message to its log (unbuffered, so each message is there at once).
+/usr/bin/python3 -u -m aiosmtpd -n -l "127.0.0.1:$SMTP_PORT" > "$LOGS/smtp.log" 2>&1 &
 PIDS+=($!)
 wait_port "$SMTP_PORT" || fail "the SMTP server" "$LOGS/smtp.log"
 

@@ -594,6 +594,8 @@ namespace Serf
                         iFormatFinallyUsed = Constants.PREFERRED_EZINE_FORMAT_HTML;
                      }
                   }
+                  // a member who chose "Never Send Via E-mail" (no format left) gets no message
+                  if (iFormatFinallyUsed == -1) continue;
                   
                   if (iFormatFinallyUsed == Constants.PREFERRED_EZINE_FORMAT_HTML)
                   {

@@ -116,7 +116,6 @@ namespace Serf
 					return;
 				case "renameAffinityDiscussion": a.RenameAffinityDiscussionForum(h, r); return;
 				case "ListDiscussionTopics": a.ViewThreadedForumTableOfContents(false, false, true, true, a.GetIDofCurrentThreadedForum(h, r), false, h, r); return;
-				case "ListDiscussionIndex": a.ViewThreadedForumTableOfContents(false, false, false, true, a.GetIDofCurrentThreadedForum(h, r), false, h, r); return;
 				case "SortDiscussionByDate": a.SortDiscussionByDate(a.GetIDofCurrentThreadedForum(h, r), false, h, r); return;
 				case "SortDiscussionByAuthor": a.SortDiscussionByAuthor(a.GetIDofCurrentThreadedForum(h, r), false, h, r); return;
 				case "SearchDiscussion": a.DisplaySearchDiscussionForm(a.GetIDofCurrentThreadedForum(h, r), false, h, r); return;
@@ -156,8 +155,7 @@ namespace Serf
 					else a.DisplayRenameAffinityLibraryMenu(h, r);
 					return;
 				case "renameAffinityLibrary": a.RenameAffinityLibrary(h, r); return;
-				case "ListLibraryContents":
-				case "ViewLibraryContents": a.ViewLibraryTableOfContents(false, false, h, r); return;
+				case "ListLibraryContents": a.ViewLibraryTableOfContents(false, false, h, r); return;
 				case "SortLibraryByDate": a.SortLibraryByDate(a.GetIDofCurrentLibrary(h, r), false, h, r); return;
 				case "SortLibraryByAuthor": a.SortLibraryByAuthor(a.GetIDofCurrentLibrary(h, r), false, h, r); return;
 				case "SearchLibrary": a.DisplaySearchAffinityLibraryForm(false, h, r); return;

@@ -96,7 +96,6 @@ namespace Serf
 				case "deleteTrace": s.deleteTrace(h, r); return;
 				case "MonitorMemory": s.monitorMemory(h, r); return;
 				case "GarbageCollect": s.garbageCollect(h, r); return;
-				case "ReallyShutDown": s.reallyShutDown(h, r); return;
 
 				// ---------------- wizards ----------------
 				case "Jumpstart": s.displayJumpstartForm(h, r); return;

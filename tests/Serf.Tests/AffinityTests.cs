@@ -298,6 +298,36 @@ public class AffinityTests(SerfSite site)
 	}
 
 	[Fact]
+	public async Task EzineIsNotMailedToAMemberWhoChoseNeverSendViaEmail()
+	{
+		var g = await NewCluster("i20n");
+		await Submit(g.Member, await g.Member.GetStringAsync("Default.aspx?AffinityEzineEmailSettings"), "ezineEmailSettings", ("EzineFormat", "4"));
+		string ezine = await Follow(g.Author, await Create(g.Author, "Create an Ezine", "createAffinityEzine", "Gazette i20n"), "enter this ezine");
+		string folder = await Upload(g.Author, await Follow(g.Author, ezine, "Upload a New Issue"), "uploadToNewEzineFolder", "UploadedFileHtml", "issue.html", "<p>Comets.</p>"u8.ToArray(),
+			("FolderName", "Issues"), ("Title", "Spring Issue"), ("Text", "Comets."));
+		Shows("The ezine issue was e-mailed to 0 users", await Submit(g.Author, await Follow(g.Author, folder, "Distribute"), "sendEzineToAffinityGroup", ("Subject", "Gazette i20n"), ("Body", "Comets.")));
+		Assert.DoesNotContain("Gazette i20n", File.ReadAllText(Path.Combine(site.RunFolder, "logs", "smtp.log")));
+	}
+
+	[Fact]
+	public async Task MailIsInTheLogAsSoonAsItIsSent()
+	{
+		var g = await NewCluster("i20m");
+		string email = await Follow(g.Author, await g.Author.GetStringAsync("Default.aspx?EnterAffinity." + g.GroupID), "E-mail Services");
+		await Submit(g.Author, await Follow(g.Author, email, "Send E-mail to Many Members"), "affinityEmailSeveral", (g.MemberEmail, "Yes"), ("Subject", "Meteor night i20m"), ("Body", "Tonight."));
+		Assert.Contains("Subject: Meteor night i20m", File.ReadAllText(Path.Combine(site.RunFolder, "logs", "smtp.log")));
+	}
+
+	[Fact]
+	public async Task CommandsThatNothingLinksToAreUnknown()
+	{
+		var admin = site.NewBrowser();
+		await SerfSite.LogOn(admin, "SerfAdmin", "Serf");
+		foreach (string command in new[] { "ReallyShutDown", "ViewLibraryContents", "ListDiscussionIndex" })
+			Shows("Serf does not know the command " + command, await admin.GetStringAsync("Default.aspx?" + command));
+	}
+
+	[Fact]
 	public async Task GroupWelcomeIsEditedAndMembersSeeIt()
 	{
 		var g = await NewCluster("af7");

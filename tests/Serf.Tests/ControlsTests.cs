@@ -189,6 +189,15 @@ public class ControlsTests(SerfSite site)
 	}
 
 	[Fact]
+	public async Task DiscussionForumControlsMenuPostsBackToTheControl()
+	{
+		var browser = await Admin();
+		string page = await Page(browser, "DiscussionForum");
+		Assert.DoesNotContain("Default.aspx?SortDiscussionByDate", page);
+		Assert.Contains("lists the messages by date, the newest first", await Follow(browser, "DiscussionForum", page, "SortDiscussionByDate"));
+	}
+
+	[Fact]
 	public async Task EzineControlUploadsAnIssueThatDownloads()
 	{
 		var browser = await Admin();
@@ -236,6 +245,14 @@ public class ControlsTests(SerfSite site)
 		Assert.Contains("File Uploaded Successfully", html);
 		string file = Regex.Match(html, "http://[^ <]+/serfweb/[^ <]+/pages/mypage.html").Value;
 		Assert.Equal("<p>my own page</p>", await browser.GetStringAsync(file));
+	}
+
+	[Fact]
+	public async Task UploaderControlTakesAPostLargerThanNginxsBuffer()
+	{
+		var browser = await Instructor("ctlbig");
+		string html = await Upload(browser, "Uploader", await Page(browser, "Uploader"), "websiteUpload", ("UploadedFile", "big.txt", new string('x', 20000)), ("Directory", "big"));
+		Assert.Contains("File Uploaded Successfully", html);
 	}
 
 	// the rules the controls rest on

@@ -22,12 +22,11 @@ public sealed class SerfSite : IDisposable
 		string root = AppContext.BaseDirectory;
 		while (!File.Exists(Path.Combine(root, "start.sh"))) root = Path.GetDirectoryName(root);
 		int[] ports = FreePorts(4);
-		// open to nginx's workers (user nobody), which keep large posts in RUN/nginx/temp
-		File.SetUnixFileMode(RunFolder, (UnixFileMode)0b111_101_101);
 		var info = new ProcessStartInfo("setsid", Path.Combine(root, "start.sh"))
 		{
 			RedirectStandardOutput = true, RedirectStandardError = true,
 		};
+		info.Environment.Remove("PYTHONUNBUFFERED"); // how the mail log is written is start.sh's to say, not this machine's
 		info.Environment["SERF_RUN"] = RunFolder;
 		info.Environment["SERF_WEB_PORT"] = ports[0].ToString();
 		info.Environment["SERF_FASTCGI_PORT"] = ports[1].ToString();

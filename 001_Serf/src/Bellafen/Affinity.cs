@@ -757,10 +757,10 @@ public partial class Affinity : Utility {
             ArrayList responseBodyArrayList
             ){
     
-      // Only the presence of the "BellafenControl" key matters here; its value is never read. When
+      // Only the presence of the "SerfControl" key matters here; its value is never read. When
       // present, links post back instead of navigating to Default.aspx.
       bool isEnter = false;
-      if(userHash.ContainsKey("BellafenControl")){
+      if(userHash.ContainsKey("SerfControl")){
          isEnter=true;
       }
 
