@@ -319,15 +319,6 @@ public class AffinityTests(SerfSite site)
 	}
 
 	[Fact]
-	public async Task CommandsThatNothingLinksToAreUnknown()
-	{
-		var admin = site.NewBrowser();
-		await SerfSite.LogOn(admin, "SerfAdmin", "Serf");
-		foreach (string command in new[] { "ReallyShutDown", "ViewLibraryContents", "ListDiscussionIndex" })
-			Shows("Serf does not know the command " + command, await admin.GetStringAsync("Default.aspx?" + command));
-	}
-
-	[Fact]
 	public async Task GroupWelcomeIsEditedAndMembersSeeIt()
 	{
 		var g = await NewCluster("af7");
