@@ -542,7 +542,7 @@ namespace Serf
                 JavaDate dateService = new JavaDate();
                 int iCurrentYear = dateService.getYear() + 1900;
                 int iDropdownValue = 0;
-                for (int iAddingYear=2010;iAddingYear<2020;iAddingYear++) {
+                for (int iAddingYear=2010;iAddingYear<=DateTime.Now.Year + 1;iAddingYear++) {
                     iDropdownValue = iAddingYear;
                     if (iCurrentYear == iAddingYear) {
                         this.AppendHtmlDropdownMenu(iDropdownValue.ToString(), iDropdownValue.ToString(), true, responseBodyArrayList);
@@ -646,7 +646,7 @@ namespace Serf
                 JavaDate dateService = new JavaDate();
                 int iCurrentYear = dateService.getYear() + 1900;
                 int iDropdownValue = 0;
-                for (int iAddingYear=2010;iAddingYear<2020;iAddingYear++) {
+                for (int iAddingYear=2010;iAddingYear<=DateTime.Now.Year + 1;iAddingYear++) {
                     iDropdownValue = iAddingYear;
                     if (iCurrentYear == iAddingYear) {
                         this.AppendHtmlDropdownMenu(iDropdownValue.ToString(), iDropdownValue.ToString(), true, responseBodyArrayList);
@@ -1410,7 +1410,7 @@ namespace Serf
                 int minute = dateService.getMinutes();
                 int second = dateService.getSeconds();
                 int iDropdownValue = 0;
-                for (int iAddingYear=2010;iAddingYear<2020;iAddingYear++) {
+                for (int iAddingYear=2010;iAddingYear<=DateTime.Now.Year + 1;iAddingYear++) {
                     iDropdownValue = iAddingYear;
                     if (iAddingYear == iYear) {
                         this.AppendHtmlDropdownMenu(iDropdownValue.ToString(), iDropdownValue.ToString(), true, responseBodyArrayList);
@@ -2024,7 +2024,7 @@ namespace Serf
                 AppendHtmlText("", Context.SCREENTEXTCOLOR, userHash, localizedStringOfToday, true, responseBodyArrayList);
                 this.BeginHtmlDropdownMenu("Year", 1, responseBodyArrayList);
                 int iDropdownValue = 0;
-                for (int iAddingYear=2010;iAddingYear<2020;iAddingYear++) {
+                for (int iAddingYear=2010;iAddingYear<=DateTime.Now.Year + 1;iAddingYear++) {
                     iDropdownValue = iAddingYear;
                     if (iAddingYear == iSeedYear) {
                         checked_ = true;

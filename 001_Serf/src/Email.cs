@@ -2245,6 +2245,7 @@ namespace Serf {
 
                 HttpRequest httpRequest = (HttpRequest) userHash["HttpRequest"];
                 string sEmailAddress = httpRequest[sEmailField];
+                if ( sEmailAddress == null ) { continue; } // the form shows no field for this user
 
                 string sqlQuery;
                 int iRowsAffected;

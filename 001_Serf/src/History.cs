@@ -138,9 +138,8 @@ namespace Serf{
                 bool bDefaultWasSet = false;
                 BeginHtmlDropdownMenu("StartYear", 1, responseBodyArrayList);
                 int iValue = 0;
-                // The year menus cover only 2000 to 2019. If the current year is outside that
-                // range, no year is preselected and the browser shows the first option.
-                for (int i = 2000; i < 2020; i++)
+                // The year menus cover 2000 through next year.
+                for (int i = 2000; i <= DateTime.Now.Year + 1; i++)
                 {
                     iValue = i;
                     if (i == iStartYear)
@@ -263,7 +262,7 @@ namespace Serf{
             ConcludeHtmlTableCell(responseBodyArrayList);
             BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", null);
                 BeginHtmlDropdownMenu("StopYear", 1, responseBodyArrayList);
-                for (int i = 2000; i < 2020; i++)
+                for (int i = 2000; i <= DateTime.Now.Year + 1; i++)
                 {
                     iValue = i;
                     if (i == iStopYear)
@@ -483,7 +482,7 @@ namespace Serf{
                     bDefaultWasSet = false;
                     BeginHtmlDropdownMenu("TruncateYear", 1, responseBodyArrayList);
                     iValue = 0;
-                    for (int i = 2000; i < 2020; i++)
+                    for (int i = 2000; i <= DateTime.Now.Year + 1; i++)
                     {
                         iValue = i;
                         // The truncate form defaults to the earliest option, year 2000 at 00:00.
@@ -730,10 +729,6 @@ namespace Serf{
             if (sCommand.Length > 0)
             {
                 sSQL = sSQL + " and Command like '";
-                // A leading "/" is added when it is missing, so the filter is written the way the
-                // stored commands begin.
-                if (!sCommand.StartsWith("/"))
-                    sSQL = sSQL + '/';
                 sSQL = sSQL + sCommand.Replace("'", "''") + "'";
             }
             // Sorting by length before value gives true chronological order for the digit-string

@@ -135,6 +135,22 @@ namespace Serf {
 		
 					
 		
+		// the Import a Style and Import a Translation forms (sObject "Style" or "Translation"): the owner,
+		// the title and the file, posted to importStyle or importTranslation
+		public void displayImportStyleOrTranslationForm(String sObject, Hashtable userHash, ArrayList responseBodyArrayList) {
+			BeginHtmlMultipartForm("post",true,c.sMyIPAddress+"/Default.aspx?import"+sObject, userHash, responseBodyArrayList);
+			AppendHtmlHeading("Import a "+sObject,true,false,2, userHash,responseBodyArrayList);
+			BeginHtmlGenericFieldFrame(true, "", 7, userHash,responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Owner", true, responseBodyArrayList);
+			AppendHtmlDropdownMenuFedFromTable("OwnerID", 1, "Users", " ", "0", "UserID", "UserType < 4", "", "LastName", ", ", "FirstName", "--", "SerfName", "", "", "", "", 60, userHash, responseBodyArrayList);
+			AppendHtmlField("Title", 1, "Title", null, 40, 80, true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<input name=\"ImportFrom\" type=\"file\" value=\"\">", true, responseBodyArrayList);
+			AppendHtmlSubmitButton("Import",false,responseBodyArrayList);
+			ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
+			ConcludeHtmlForm(true,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true, true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
+		}
+
 		// ---------------------------------------------------------------------------
 		// import/export a translation
 		//

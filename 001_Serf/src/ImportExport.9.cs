@@ -288,13 +288,15 @@ namespace Serf
         }
 
         public void
-        importRoster(Hashtable userHash,ArrayList responseBodyArrayList)
-        {
+        importRoster(Hashtable userHash,ArrayList responseBodyArrayList,Boolean dropAdd=false)
+        { // dropAdd: the Drop/Add wizard, which updates the posted RosterID instead of creating a roster
             int iDBRetVal = -1;
             String sql=null;
             String strMessage=null;
             Boolean gotAtLeastOneRosterUser=false;
             int currentRosterID=-1;
+            int rosterOwnerID=0;
+            ArrayList listedUserIDs = new ArrayList();
             HttpRequest ocw = (HttpRequest)userHash["HttpRequest"];
             String sRosterOwnerID = ocw["OwnerID"];
             String sImportedRosterTitle =
@@ -332,11 +334,12 @@ namespace Serf
             String sRemoveHyphens = ocw["RemoveHyphens"];
 
             if (
-               (sRosterOwnerID == null)||
+               !dropAdd && ((sRosterOwnerID == null)||
                 (sRosterOwnerID.CompareTo("")==0)||
-                (!Int32.TryParse(sRosterOwnerID, out int rosterOwnerID))||
+                (!Int32.TryParse(sRosterOwnerID, out rosterOwnerID))||
                 (sImportedRosterTitle==null)||
-                (sImportedRosterTitle.CompareTo("")==0)||
+                (sImportedRosterTitle.CompareTo("")==0))||
+                (dropAdd && !Int32.TryParse(ocw["RosterID"], out currentRosterID))||
                 (hpfImportFile==null)||
                 (sFirstNameArrivalOrder==null)||
                 (sFirstNameArrivalOrder.CompareTo("")==0)||
@@ -647,6 +650,14 @@ namespace Serf
                 { // we are still in the middle of extracting this student
                     locationInReadingRosterData++;
                 }
+                else if (dropAdd)
+                { // the wizard adds the student by ticket, then reads on
+                    new SystemRequest().createAddStudentToRoster(userHash,responseBodyArrayList,firstName,lastName,ticket,currentRosterID);
+                    listedUserIDs.Add(SubmitSqlExecuteScalarWithParameters("select UserID from Users where Ticket = @p0",ConvertCriticalCharsToHtmlHexCodes(ticket)));
+                    locationInReadingRosterData = 1;
+                    if (kickoff == lastLineReadFromRosterData) kickoff++;
+                    lastLineReadFromRosterData = kickoff;
+                }
                 else
                 { // We're done teasing a student out of the roster data
                     this.AppendHtmlBreak(responseBodyArrayList);
@@ -820,6 +831,13 @@ namespace Serf
                 {
                     sequenceComplete = true;
                 }
+            }
+            if (dropAdd)
+            { // and drops the roster's students that the file does not list
+                foreach (System.Data.DataRow row in SelectRowsWithParameters("select UserID from Rosters where RosterID = @RosterID and UserID in (select UserID from Users where UserType = 5)",new SqlParameter("@RosterID",currentRosterID)).Rows)
+                    if (!listedUserIDs.Contains(row["UserID"])) new Roster().dropStudentFromRoster(userHash,responseBodyArrayList,"" + row["UserID"]);
+                ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
+                return;
             }
             // Inform the user of the results of Importing
             AppendHtmlBreak(responseBodyArrayList);

@@ -217,7 +217,7 @@ namespace Serf
 			return sField;
 		}
 
-		//<summary>fetches a URL over HTTP into lines; false when nothing came back (with a message unless bQuietly)</summary>
+		//<summary>fetches a URL over HTTP into lines, each with its line end; false when nothing came back (with a message unless bQuietly)</summary>
 		public bool getFileFromSocketIntoArrayList(bool bQuietly, string sUrl, ArrayList receiveArrayList, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
 			string sContent = null;
@@ -243,10 +243,7 @@ namespace Serf
 			{
 				return false;
 			}
-			foreach (string sLine in sContent.Replace("\r\n", "\n").Replace('\r', '\n').Split('\n'))
-			{
-				receiveArrayList.Add(sLine);
-			}
+			receiveArrayList.AddRange(System.Text.RegularExpressions.Regex.Split(sContent, "(?<=\n)"));
 			return true;
 		}
 

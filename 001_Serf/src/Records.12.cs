@@ -506,7 +506,7 @@ namespace Serf
       ThisHTML = "<center><table><tr><td align=right>Start:</td><td>";
       this.AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, ThisHTML, false, responseBodyArrayList );
       this.BeginHtmlDropdownMenu( "BeginYear", 1, responseBodyArrayList );
-      for ( int counter = 2010, counter2 = 0; counter < 2020; counter++ )
+      for ( int counter = 2010, counter2 = 0; counter <= DateTime.Now.Year + 1; counter++ )
       {
         counter2 = counter;
         isSelected = false;
@@ -609,7 +609,7 @@ namespace Serf
       ThisHTML = "</td></tr><tr><td align=right>Stop:</td><td>";
       this.AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, ThisHTML, false, responseBodyArrayList );
       this.BeginHtmlDropdownMenu( "EndYear", 1, responseBodyArrayList );
-      for ( int counter = 2010, counter2 = 0; counter < 2020; counter++ )
+      for ( int counter = 2010, counter2 = 0; counter <= DateTime.Now.Year + 1; counter++ )
       {
         counter2 = counter;
         isSelected = false;

@@ -72,11 +72,10 @@ namespace Serf
 
       // Start DateTime
       AppendHtmlText ("", c.SCREENTEXTCOLOR, userHash, "Start:", false, responseBodyArrayList);
-      // Only 2000 to 2019 are offered. If the computed year falls outside that range, no option is
-      // marked selected and the browser shows the first one.
+      // 2000 through next year are offered.
       BeginHtmlDropdownMenu ("BeginYear", 1, responseBodyArrayList);
       int nIndex = 0;
-      for (int i = 2000; i < 2020; i++) 
+      for (int i = 2000; i <= DateTime.Now.Year + 1; i++) 
       { 
         nIndex = i; 
         bSelected = false;
@@ -188,7 +187,7 @@ namespace Serf
       // EndMinute) must match what the handler reads.
       BeginHtmlDropdownMenu ("EndYear", 1, responseBodyArrayList);
       nIndex = 0;
-      for (int i = 2000; i < 2020; i++) 
+      for (int i = 2000; i <= DateTime.Now.Year + 1; i++) 
       { 
         nIndex = i; 
         bSelected = false;

@@ -219,9 +219,8 @@ namespace Serf
             AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Start:", false, responseBodyArrayList);
             BeginHtmlDropdownMenu("BeginYear", 1, responseBodyArrayList);
             int iYearValue = 0;
-            // Years run from 2000 through 2019. If the current year is outside that range, no year
-            // option is preselected.
-            for (int i = 2000; i < 2020; i++)
+            // Years run from 2000 through next year.
+            for (int i = 2000; i <= DateTime.Now.Year + 1; i++)
             {
                 iYearValue = i;
                 bOption = false;
@@ -370,7 +369,7 @@ namespace Serf
             BeginHtmlDropdownMenu("EndYear", 1, responseBodyArrayList);
             // The stop menus use the same ranges and value encoding as the start menus, so both
             // ends of the range are posted in the same form.
-            for (int i = 2000; i < 2020; i++)
+            for (int i = 2000; i <= DateTime.Now.Year + 1; i++)
             {
                 iYearValue = i;
                 bOption = false;

@@ -854,13 +854,13 @@ namespace Serf
             }
         } // addStudentToRoster
 
-        public void dropStudentFromRoster(Hashtable userHash, ArrayList responseBodyArrayList)
+        public void dropStudentFromRoster(Hashtable userHash, ArrayList responseBodyArrayList, string sGivenUserID = null)
         {
             int iCourseID = (int)userHash["Course"];
 
             HttpRequest Request = (HttpRequest)userHash["HttpRequest"];
             string sRosterID = Request["RosterID"];
-            string sUserID = Request["UserID"];
+            string sUserID = sGivenUserID ?? Request["UserID"];
 
             string sSQL = "";
             bool bError = false;

@@ -26,7 +26,7 @@ ____ _____ ____ ____ _  _ _  _ ____    ____ _  _ ___    _  _ ____    ____ ____ _
                                                                                         
 */
 
-        public void createAddStudentToRoster(Hashtable userHash, ArrayList responseBodyArrayList)            
+        public void createAddStudentToRoster(Hashtable userHash, ArrayList responseBodyArrayList, string sFirstName = null, string sLastName = null, string sTicket = null, int nGivenRosterID = 0)
         {
             bool bUserFoundInUsersTable = false;
             int nNewUserID = -1;
@@ -48,14 +48,14 @@ ____ _____ ____ ____ _  _ _  _ ____    ____ _  _ ___    _  _ ____    ____ ____ _
 
             int nCourseID = (int)userHash["Course"];
             Roster rosterObj = new Roster();
-            int nRosterID = rosterObj.getRosterIDforCourse(nCourseID, userHash, responseBodyArrayList);
+            int nRosterID = (nGivenRosterID != 0) ? nGivenRosterID : rosterObj.getRosterIDforCourse(nCourseID, userHash, responseBodyArrayList);
             
 // get the name and password hash values
 
             HttpRequest request = (HttpRequest)userHash["HttpRequest"];
-            sFirstNameFromRequestForm = request["FirstName"];
-            sLastNameFromRequestForm = request["LastName"];
-            sTicketFromRequestForm = request["Ticket"];
+            sFirstNameFromRequestForm = sFirstName ?? request["FirstName"];
+            sLastNameFromRequestForm = sLastName ?? request["LastName"];
+            sTicketFromRequestForm = sTicket ?? request["Ticket"];
 
             if ((sFirstNameFromRequestForm == null)
                 || (sFirstNameFromRequestForm.CompareTo("")==0))

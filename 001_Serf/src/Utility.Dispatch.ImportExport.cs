@@ -25,10 +25,12 @@ namespace Serf
 			else if (sCommand == "importCalendar") importExport.importCalendar(userHash, responseBodyArrayList);
 			else if (sCommand == "ExportStyle") importExport.displayExportStyleForm(userHash, responseBodyArrayList);
 			else if (sCommand == "exportStyle") importExport.exportStyle(userHash, responseBodyArrayList);
-			else if (sCommand.ToLower() == "importstyle") importExport.importStyle(userHash, responseBodyArrayList);
+			else if (sCommand == "ImportStyle") importExport.displayImportStyleOrTranslationForm("Style", userHash, responseBodyArrayList);
+			else if (sCommand == "importStyle") importExport.importStyle(userHash, responseBodyArrayList);
 			else if (sCommand == "ExportTranslation") importExport.displayExportTranslationForm(userHash, responseBodyArrayList);
 			else if (sCommand == "exportTranslation") importExport.exportTranslation(userHash, responseBodyArrayList);
-			else if (sCommand.ToLower() == "importtranslation") importExport.importTranslation(userHash, responseBodyArrayList);
+			else if (sCommand == "ImportTranslation") importExport.displayImportStyleOrTranslationForm("Translation", userHash, responseBodyArrayList);
+			else if (sCommand == "importTranslation") importExport.importTranslation(userHash, responseBodyArrayList);
 			else if (sCommand == "InstructorExport") importExport.displayInstructorExportForm(userHash, responseBodyArrayList);
 			else if (sCommand == "exportObject") importExport.exportObject(userHash, responseBodyArrayList);
 			else if (sCommand == "InstructorArchive") importExport.displayInstructorArchiveForm(userHash, responseBodyArrayList);
@@ -44,6 +46,7 @@ namespace Serf
 			else if (sCommand == "ImportRoster") importExport.displayImportRosterForm(userHash, responseBodyArrayList);
 			else if (sCommand == "importRoster") importExport.importRoster(userHash, responseBodyArrayList);
 			else if (sCommand == "DropAddWizard") importExport.displayDropAddWizardForm(userHash, responseBodyArrayList);
+			else if (sCommand == "dropAddWizard") importExport.importRoster(userHash, responseBodyArrayList, true);
 			else if (sCommand == "ExportGrades") importExport.displayExportGradesForm(0, userHash, responseBodyArrayList);
 			else if (sCommand == "exportGrades") importExport.exportGrades(userHash, responseBodyArrayList);
 			else if (sCommand == "exportGradesToExcel") importExport.exportGradesToExcel(userHash, responseBodyArrayList);

@@ -28,6 +28,8 @@ namespace Serf
 			else if (sCommand.StartsWith("ListGradesDDS")) records.listGradesForIndividualStudent(true, userHash, responseBodyArrayList);
 			else if (sCommand.StartsWith("ViewStudentComments")) records.viewStudentComments(userHash, responseBodyArrayList);
 			else if (sCommand == "ViewComments") records.viewComments((int)userHash["Course"], (int)userHash["Syllabus"], userHash, responseBodyArrayList);
+			else if (sCommand.StartsWith("ShowAllComments")) records.ShowAllComments(userHash, responseBodyArrayList); // ShowAllComments<course>.<syllabus>
+			else if (sCommand.StartsWith("HideComment")) records.HideComment(userHash, responseBodyArrayList); // HideComment<user>.<module>.<event>...<round>.<retry>
 			else if (sCommand == "InspectTracking") records.inspectTracking(userHash, responseBodyArrayList);
 			else if (sCommand.ToLower().StartsWith("inspectsurvey")) records.inspectSurvey(userHash, responseBodyArrayList);
 			else if (sCommand.StartsWith("InspectDiagnostic")) records.inspectDiagnostic(userHash, responseBodyArrayList);

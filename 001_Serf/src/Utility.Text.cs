@@ -185,12 +185,12 @@ namespace Serf
 			}
 		}
 
-		//<summary>Adds the lines of a file to the list; false if the file cannot be read.</summary>
+		//<summary>Adds the lines of a file to the list, each with its line end; false if the file cannot be read.</summary>
 		public bool GetFileIntoArrayList(string sPath, ArrayList lines)
 		{
 			try
 			{
-				lines.AddRange(File.ReadAllLines(sPath));
+				lines.AddRange(Regex.Split(File.ReadAllText(sPath), "(?<=\n)"));
 				return true;
 			}
 			catch (Exception)

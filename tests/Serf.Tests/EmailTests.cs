@@ -58,6 +58,24 @@ public class EmailTests(SerfSite site)
 		Assert.Contains(await Mail(site, "Quiz on Friday (ctno)."), m => m.Contains("To: ctnostu@example.org") && m.Contains("Subject: Automatic Notification from CTNO-1-1-F26: CTNO Course"));
 	}
 
+	// the Assign E-mail form shows the students only: the assistant's own address stays
+	[Fact]
+	public async Task AssigningStudentsAddressesLeavesTheAssistantsAddress()
+	{
+		var admin = await Admin(site);
+		await NewCourse(admin, "CTAE", await NewUser(admin, "Instructor", "ctaeins"));
+		string sam = await NewUser(admin, "Student", "ctaesam"), dan = await NewUser(admin, "Student", "ctaedan");
+		await Enrol(admin, sam);
+		await Enrol(admin, dan);
+		await SerfSite.Post(admin, "assignAssistantToRoster", ("AssistantID", await NewUser(admin, "Assistant", "ctaetom")));
+		var tom = await LogOn(site, "ctaetom");
+		await SerfSite.Post(tom, "registerEmail", ("Email", "tom.helper@example.org"));
+		Assert.Contains("were assigned as you requested", await Submit(admin, await admin.GetStringAsync("Default.aspx?AssignEmail"), "assignEmail",
+			("Email" + sam, "ctaesam@example.org"), ("Email" + dan, "ctaedan@example.org")));
+		Assert.Contains("value=\"ctaesam@example.org\"", await (await LogOn(site, "ctaesam")).GetStringAsync("Default.aspx?RegisterEmail"));
+		Assert.Contains("value=\"tom.helper@example.org\"", await tom.GetStringAsync("Default.aspx?RegisterEmail"));
+	}
+
 	[Fact]
 	public async Task EmailWithoutSubjectIsRefused()
 	{

@@ -53,7 +53,7 @@ public class ImportExportTests(SerfSite site)
 			("WebAddress", site.Url + "Default.aspx"), ("Filename", "logon.html"), ("Directory", "web"));
 		Assert.Contains("File Downloaded Successfully", down);
 		string web = await Get(ivy, Link(await Get(ivy, "ViewBackpack"), "ViewBackpackItem", "[web]"));
-		Assert.Contains("name=\"Password\"", await Get(ivy, Link(web, "ViewBackpackItem", "logon.html")));
+		Assert.Equal(await site.NewBrowser().GetStringAsync("Default.aspx"), await Get(ivy, Link(web, "ViewBackpackItem", "logon.html")));
 	}
 
 	[Fact]
@@ -81,6 +81,41 @@ public class ImportExportTests(SerfSite site)
 		Assert.Contains("iero Roster", await Get(admin, "ListRosters"));
 		string again = Text(await Pages.Upload(admin, form, "importRoster", "ImportFrom", "class.csv", "Rita,Rost,T-917-1\n", RosterFields("iero Roster 2")));
 		Assert.Contains("A user with the Ticket T9171 already existed, so that user was placed on the roster.", again);
+	}
+
+	// the roster holds Sam and Dan; the file lists Sam and Ned, a new ticket
+	[Fact]
+	public async Task DropAddWizardAddsAndDropsToMatchTheFile()
+	{
+		var admin = await CourseSteps.Admin(site);
+		await CourseSteps.NewCourse(admin, "IEDA", await CourseSteps.NewUser(admin, "Instructor", "iedains"));
+		foreach (var (first, ticket) in new[] { ("Sam", "T9191"), ("Dan", "T9192") })
+			await SerfSite.Post(admin, "createAddStudentToRoster", ("FirstName", first), ("LastName", "Ieda"), ("Ticket", ticket));
+		string form = await Get(admin, "DropAddWizard");
+		await Pages.Upload(admin, form, "dropAddWizard", "ImportFrom", "class.csv", "Sam,Ieda,T9191\nNed,Ieda,T9193\n",
+			[.. RosterFields("")[2..], ("RosterID", Option(form, "RosterID", "IEDA Roster"))]);
+		string roster = Text(await Get(admin, "ViewRoster"));
+		Assert.Contains("Ieda Sam T9191", roster);
+		Assert.Contains("Ieda Ned T9193", roster);
+		Assert.DoesNotContain("Dan", roster);
+	}
+
+	// the Serf Default Style exported, its ScreenBG changed in the file, imported from the control panel's Import Style form
+	[Fact]
+	public async Task StyleImportedFromAnEditedExportKeepsTheEdit()
+	{
+		var admin = site.NewBrowser();
+		string panel = await SerfSite.LogOn(admin, "SerfAdmin", "Serf");
+		async Task<string> Export(string title)
+		{
+			string choose = await Get(admin, "ExportStyle");
+			string exported = await Submit(admin, choose, "exportStyle", ("StyleID", Option(choose, "StyleID", title)));
+			return await admin.GetStringAsync(Regex.Match(exported, "href=\"(http[^\"]*\\.txt)\"").Groups[1].Value);
+		}
+		string file = Regex.Replace(await Export("Serf Default Style"), "(Parameter: ScreenBG\\s+Value: )\\w+", "${1}abcdef");
+		Assert.Contains("has been imported", await Pages.Upload(admin, await Get(admin, Link(panel, "ImportStyle")), "importStyle", "ImportFrom", "style.txt", file,
+			("OwnerID", "1"), ("Title", "iest Style")));
+		Assert.Matches("Parameter: ScreenBG\\s+Value: abcdef", await Export("iest Style"));
 	}
 
 	[Fact]

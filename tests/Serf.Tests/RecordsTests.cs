@@ -153,6 +153,21 @@ public class RecordsTests(SerfSite site)
 		Assert.Equal(["1 of 2", "F", "50.0%", "I"], k.Row(await k.Gradebook(), "Sam"));
 	}
 
+	// Sam's comment on a question (posted as the comment form posts it) is hidden from View Comments, then shown again
+	[Fact]
+	public async Task CommentIsHiddenAndShownAgain()
+	{
+		var k = await Class.Create(site, "rtcm", ("Quiz", 10));
+		string[] ids = Link(await k.Gradebook(), "ListGradesFor", "Able, Sam")["ListGradesFor".Length..].Split('.'); // user, course, syllabus
+		await SerfSite.Post(k.Students[0], "CommentOnExamQuestion", ("UserID", ids[0]), ("CourseID", ids[1]), ("SyllabusID", ids[2]), ("ModuleID", "1"),
+			("Section", "1"), ("ItemID", "1"), ("EventID", "1"), ("Round", "1"), ("Try", "1"), ("Position", "1"), ("PoolID", "1"), ("Comment", "Question 1 is unclear (rtcm)."));
+		string comments = await k.Get(k.Instructor, "ViewComments");
+		Assert.Contains("Question 1 is unclear (rtcm).", comments);
+		string hidden = await k.Get(k.Instructor, Link(comments, "HideComment"));
+		Assert.Contains("All of the comments are hidden.", hidden);
+		Assert.Contains("Question 1 is unclear (rtcm).", await k.Get(k.Instructor, Link(hidden, "ShowAllComments")));
+	}
+
 	[Fact]
 	public async Task StudentsAreDeniedStatistics()
 	{

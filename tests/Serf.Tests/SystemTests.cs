@@ -36,14 +36,14 @@ public class SystemTests(SerfSite site)
 			.Single(cells => cells.Length > 1 && cells[1] == name);
 
 	// the History form's fields for the days around today, with the filters given
-	static (string, string)[] HistoryRange(string userID, string detail)
+	static (string, string)[] HistoryRange(string userID, string detail, string command = "")
 	{
 		DateTime start = DateTime.Now.AddDays(-1), stop = DateTime.Now.AddDays(1);
 		return [("StartYear", start.Year.ToString()), ("StartMonth", (start.Month - 1).ToString()), ("StartDate", start.Day.ToString()),
 			("StartHour", "0"), ("StartMinute", "0"),
 			("StopYear", stop.Year.ToString()), ("StopMonth", (stop.Month - 1).ToString()), ("StopDate", stop.Day.ToString()),
 			("StopHour", "0"), ("StopMinute", "0"),
-			("UserID", userID), ("CourseID", ""), ("EventID", ""), ("SourceURL", ""), ("Command", ""), ("Detail", detail)];
+			("UserID", userID), ("CourseID", ""), ("EventID", ""), ("SourceURL", ""), ("Command", command), ("Detail", detail)];
 	}
 
 	[Fact]
@@ -203,8 +203,22 @@ public class SystemTests(SerfSite site)
 		// DateTime, UserID, CourseID, EventID, ms, SourceURL, Command
 		Assert.Contains(hits, cells => cells.Length == 7 && cells[1] == id && cells[6] == "HomePage");
 		Assert.Contains(hits, cells => cells.Length == 7 && cells[1] == id && cells[6] == "RegisterEmail");
+		Assert.Equal(["RegisterEmail"], Rows(await SerfSite.Post(admin, "viewHistory", HistoryRange(id, "2", "RegisterEmail")))
+			.Where(cells => cells.Length == 7 && cells[1] == id).Select(cells => cells[6]));
 		Assert.Contains(Rows(await SerfSite.Post(admin, "viewHistory", HistoryRange(id, "1"))),
 			cells => cells.Length == 4 && cells[0] == "Tory, His" && cells[2] == "2");
+	}
+
+	[Fact]
+	public async Task DateMenusOfferThisYearAndNext()
+	{
+		var admin = await Admin();
+		foreach (string form in new[] { "ViewHistory", "Records", "AddToPersonalCalendar" })
+		{
+			string page = await admin.GetStringAsync("Default.aspx?" + form);
+			Assert.Contains("<option value=\"" + DateTime.Now.Year + "\" selected>", page);
+			Assert.Contains("<option value=\"" + (DateTime.Now.Year + 1) + "\">", page);
+		}
 	}
 
 	[Fact]
