@@ -219,6 +219,7 @@ namespace Serf
 			for (int i = 0; i < nStart; i++)
 				if ((int)types[i] == 2) iClassCounter++;
 			bool bFirstShown = false;
+			bool bInPreamble = false;
 			int iShown = 0;
 			for (int i = nStart; i < nEnd; i++)
 			{
@@ -227,8 +228,11 @@ namespace Serf
 				string sHeading = ((string)headings[i]).Trim();
 				string sEventText = (string)texts[i];
 				if (nType == 2) iClassCounter++;
-				if (iMode == 6 && nType != 6 && nType != 7) continue;
-				if (iMode == 7 && (alSearch == null || !searchHeadingAndTextForValues(nType, sHeading, sEventText, alSearch, userHash, responseBodyArrayList))) continue;
+				// a preamble title starts a preamble cluster, which lasts to the next title; its textual content (type 1) is preamble
+				if (nType == 2 || nType == 4 || nType == 7) bInPreamble = (nType == 7);
+				int nCategory = (bInPreamble && nType == 1) ? 6 : nType;
+				if (iMode == 6 && nCategory != 6 && nType != 7) continue;
+				if (iMode == 7 && (alSearch == null || !searchHeadingAndTextForValues(nCategory, sHeading, sEventText, alSearch, userHash, responseBodyArrayList))) continue;
 				if (isPagePartSyllabusType(nType)) continue;
 				if (!bFirstShown)
 				{

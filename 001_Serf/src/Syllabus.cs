@@ -513,6 +513,22 @@ namespace Serf
         }
 
         /***********************************************************************************************************/
+        public void deleteSyllabus(System.Collections.Hashtable userHash,
+            System.Collections.ArrayList responseBodyArrayList)
+        {
+	        // As deleteCalendar does for a calendar: the syllabus's row, then its events; its cached copy is reloaded, empty.
+	        int iSyllabusID;
+	        int.TryParse(((HttpRequest) userHash["HttpRequest"])["SyllabusID"], out iSyllabusID);
+	        if(SubmitSQLExecuteNonQuery("delete from Syllabi where SyllabusID = @p0", userHash, iSyllabusID) != 0) {
+		        SubmitSQLExecuteNonQuery("delete from Events where SyllabusID = @p0", userHash, iSyllabusID);
+		        loadSyllabusIntoCache(true, iSyllabusID, userHash, responseBodyArrayList);
+		        AppendHtmlTotalFeedbackMessage("Syllabus Deleted", "The syllabus has been deleted.", "", "", "", userHash, responseBodyArrayList);
+	        }
+	        else
+		        AppendHtmlTotalFeedbackMessage("Syllabus Not Deleted", "An error has occurred.", "The syllabus was not deleted.", "", "", userHash, responseBodyArrayList);
+        }
+
+        /***********************************************************************************************************/
         public void displaySearchSyllabusForm(System.Collections.Hashtable userHash,
             System.Collections.ArrayList responseBodyArrayList)
         {

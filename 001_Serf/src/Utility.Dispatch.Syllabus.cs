@@ -52,7 +52,8 @@ namespace Serf
 			else if (sCommand == "ListSyllabi") syllabus.listSyllabi(userHash, responseBodyArrayList);
 			else if (sCommand == "CreateSyllabus") syllabus.displayCreateSyllabusForm(userHash, responseBodyArrayList); // posts createSyllabus
 			else if (sCommand == "createSyllabus") syllabus.createSyllabus(userHash, responseBodyArrayList);
-			else if (sCommand == "DeleteSyllabus") syllabus.displayDeleteSyllabusForm(userHash, responseBodyArrayList);
+			else if (sCommand == "DeleteSyllabus") syllabus.displayDeleteSyllabusForm(userHash, responseBodyArrayList); // posts deleteSyllabus
+			else if (sCommand == "deleteSyllabus") syllabus.deleteSyllabus(userHash, responseBodyArrayList);
 			else if (sCommand == "ReloadSyllabi") syllabus.reloadSyllabi(userHash, responseBodyArrayList);
 			// the system's calendars
 			else if (sCommand == "ListCalendars") calendars.listCalendars(userHash, responseBodyArrayList);

@@ -141,6 +141,28 @@ namespace Serf
             {
                 responseBodyArrayList.Add("<style type=\"text/css\">\r" + sStyle + "</style>\r");
             }
+            AppendHtmlSidebar("Left", userHash, responseBodyArrayList);
+            AppendHtmlSidebar("Right", userHash, responseBodyArrayList);
+        }
+
+        //<summary> the style's left or right sidebar (sSide), when it is displayed or holds customized items: a table at that side of the page, of the style's
+        //<summary> width, border, spacing, padding, background and text colour, holding the customized items
+        private void AppendHtmlSidebar(string sSide, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            ArrayList itemIDs = userHash[sSide + "SidebarArrayList"] as ArrayList;
+            if (GetStyleValue("Display" + sSide + "Sidebar", userHash).Trim().ToLower() != "yes" && (itemIDs == null || itemIDs.Count == 0)) { return; }
+            string htmlString = "<table align=\"" + sSide.ToLower() + "\"";
+            foreach (string sAttribute in new string[] { "Width", "Border", "CellSpacing", "CellPadding" })
+            {
+                string sValue = GetStyleValue(sSide + "Sidebar" + sAttribute, userHash);
+                if (IsStyleValueSet(sValue)) { htmlString = htmlString + " " + sAttribute.ToLower() + "=\"" + sValue.Trim() + "\""; }
+            }
+            string sColor = HtmlColorValue(GetStyleValue(sSide + "SidebarBG", userHash));
+            if (sColor.Length > 0) { htmlString = htmlString + " bgcolor=\"" + sColor + "\""; }
+            sColor = HtmlColorValue(GetStyleValue(sSide + "SidebarTextColor", userHash));
+            responseBodyArrayList.Add(htmlString + "><tr><td valign=\"top\"" + (sColor.Length > 0 ? " style=\"color: " + sColor + "\"" : "") + ">\r");
+            AppendHtmlCustomizedParts(sSide + "Sidebar", userHash, responseBodyArrayList);
+            responseBodyArrayList.Add("</td></tr></table>\r");
         }
 
         //<summary> the menu bar: the style's default (unless suppressed) with any customized menu bars; iWhich 0 before logon, 1 after; the banner comes first when the style positions it above the menu bar

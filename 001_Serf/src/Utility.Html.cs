@@ -369,10 +369,10 @@ namespace Serf
             AppendHtmlSubmitButton(sLabel, 0, bCenter, responseBodyArrayList);
         }
 
-        //<summary> a submit button labelled sLabel with a tab index
+        //<summary> a submit button labelled sLabel with a tab index; with it the form posts data=some, which the forms that parse every posted field read: the type indexing wizard as the end of its rows, quick grades as its first field
         public void AppendHtmlSubmitButton(string sLabel, int iTabIndex, bool bCenter, ArrayList responseBodyArrayList)
         {
-            string htmlString = "<input type=\"submit\" name=\"Submit\" value=\"" + (sLabel == null ? "" : sLabel.Replace("\"", "&quot;")) + "\"";
+            string htmlString = "<input type=\"hidden\" name=\"data\" value=\"some\"><input type=\"submit\" value=\"" + (sLabel == null ? "" : sLabel.Replace("\"", "&quot;")) + "\"";
             if (iTabIndex > 0) { htmlString = htmlString + " tabindex=\"" + iTabIndex + "\""; }
             htmlString = htmlString + ">";
             if (bCenter) { htmlString = "<center>" + htmlString + "</center>"; }
@@ -488,7 +488,7 @@ namespace Serf
             responseBodyArrayList.Add("</td></tr></table></center>\r");
         }
 
-        //<summary> the control panel for the user's type and the level now chosen: system (levels 1-2), instructor (3) or student (4-5), with any customized panels; bSpaceBefore puts a spacer above it
+        //<summary> the control panel for the user's type and the level now chosen: system (system staff and administrators, at every level), instructor (level 3) or student (4-5), with any customized panels; bSpaceBefore puts a spacer above it
         public void AppendHtmlOptionsForUserTypeAndLevel(bool bOptions, bool bSpaceBefore, Hashtable userHash, bool bCenter, ArrayList responseBodyArrayList)
         {
             // nobody is logged on: there is no panel to show
@@ -496,7 +496,7 @@ namespace Serf
             int iUserType = (int)userHash["Type"];
             int iChosenLevel = (int)userHash["Level"];
             int iDisplayType = 2;
-            if (iChosenLevel <= 2) { iDisplayType = 1; }
+            if (iUserType <= 2) { iDisplayType = 1; }
             else if (iChosenLevel == 3) { iDisplayType = 3; }
             if (bSpaceBefore) { AppendHtmlTransparentSpacer(7, userHash, responseBodyArrayList); }
 

@@ -36,7 +36,7 @@ namespace Serf
 
 		//<summary>
 		//Puts the custom parts that the style names (CustomMenuBar, CustomControlPanel, CustomBanner, CustomTrailer,
-		//CustomLeftSidebar, CustomRightSidebar; instructors and assistants their own menu bar and panel) in place of the defaults.
+		//CustomLeftSidebar, CustomRightSidebar; instructors and assistants their own menu bar and panel) in place of the defaults, then the menu bars and panels given to the user.
 		//</summary>
 		public void LoadCustomStyleSubstitutionsFromHashForMenuBarControlPanelBannerTrailer(Hashtable userHash)
 		{
@@ -58,6 +58,30 @@ namespace Serf
 				userHash["SuppressDefault" + sCustomizedParts[i]] = true;
 				AddItemToPartArrayList(sCustomizedParts[i], sCustom.Trim(), userHash);
 			}
+			// the menu bars (InstructAdminMenuBars) that administrators and instructors, and the panels (AdministratorsPanels) that
+			// administrators are given, while they work at their own level
+			if (!(userHash["ID"] is int) || !(userHash["Type"] is int) || (int)userHash["Type"] != iLevel)
+				return;
+			SystemRequest systemRequest = new SystemRequest();
+			int iID = (int)userHash["ID"];
+			PutGivenPartsInPlace("MenuBar", systemRequest.GetMenuBarSetting(iID, 1, userHash), systemRequest.GetMenuBarSetting(iID, 2, userHash), userHash);
+			PutGivenPartsInPlace("ControlPanel", systemRequest.GetAdministratorPanelSetting(iID, 1, userHash), systemRequest.GetAdministratorPanelSetting(iID, 2, userHash), userHash);
+		}
+
+		//<summary> the items given in a part's first and second place (0 the default part, -1 none) in place of the style's; none named, nothing changes
+		private void PutGivenPartsInPlace(string sPart, int iFirst, int iSecond, Hashtable userHash)
+		{
+			if (iFirst <= 0 && iSecond <= 0)
+				return;
+			userHash[sPart + "ArrayList"] = new ArrayList();
+			userHash.Remove("SuppressDefault" + sPart);
+			if (iFirst != 0 && iSecond != 0)
+				userHash["SuppressDefault" + sPart] = true;
+			PositionDefaultPart(sPart, (iFirst == 0) ? "Above" : "Below", userHash);
+			if (iFirst > 0)
+				AddItemToPartArrayList(sPart, "" + iFirst, userHash);
+			if (iSecond > 0)
+				AddItemToPartArrayList(sPart, "" + iSecond, userHash);
 		}
 
 		//<summary> the default part goes after (Below) or before (Above) the customized ones

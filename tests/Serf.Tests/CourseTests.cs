@@ -96,6 +96,17 @@ public class CourseTests(SerfSite site)
 	}
 
 	[Fact]
+	public async Task StyleLeftSidebarIsDrawnBesideThePage()
+	{
+		var admin = await Admin(site);
+		await NewCourse(admin, "CTSIDE", await NewUser(admin, "Instructor", "ctsidins"));
+		var teacher = await LogOn(site, "ctsidins");
+		Assert.DoesNotContain("<table align=\"left\"", await teacher.GetStringAsync("Default.aspx?ListCourses"));
+		await EditStyle(site, teacher, ("DisplayLeftSidebar", "Yes"), ("LeftSidebarBG", "ccffcc"));
+		Assert.Matches("<table align=\"left\"[^>]* bgcolor=\"#ccffcc\"", await teacher.GetStringAsync("Default.aspx?ListCourses"));
+	}
+
+	[Fact]
 	public async Task BlankFieldsAreRefused()
 	{
 		var admin = await Admin(site);

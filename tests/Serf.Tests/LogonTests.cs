@@ -71,6 +71,7 @@ public class LogonTests(SerfSite site)
 		await SerfSite.LogOn(browser, "SerfAdmin", "Serf");
 		string student = await browser.GetStringAsync("Default.aspx?ChangeLevelStudent");
 		Assert.DoesNotContain("ListSystemStaff", student);
+		Assert.Contains("Default.aspx?ChangeLevelSystem", student);
 		Assert.Contains("ListSystemStaff", await browser.GetStringAsync("Default.aspx?ChangeLevelSystem"));
 
 		await SerfSite.Post(browser, "createInstructor", ("FirstName", "Lev"), ("LastName", "El"), ("SerfName", "lev"), ("Password", "pw"), ("Token", ""));

@@ -77,6 +77,16 @@ public class RecordsTests(SerfSite site)
 	// A Web query assignment answered by Sam is one submission of two students in the class's range of dates,
 	// and none in a range that ends before it.
 	[Fact]
+	public async Task TypeIndexingWizardHidesATypeFromTheDetailedIndex()
+	{
+		var k = await Class.Create(site, "rtti", ("Pond Survey", 10));
+		Assert.Contains("Pond Survey", await k.Get(k.Students[0], "DetailedIndex"));
+		string wizard = await k.Get(k.Instructor, "TypeIndexWizard");
+		Assert.Contains("Type Indexing Succeeded", await Submit(k.Instructor, wizard, "RunTypeIndexWizard", ("Type8", Option(wizard, "Type8", "Hidden"))));
+		Assert.DoesNotContain("Pond Survey", await k.Get(k.Students[0], "DetailedIndex"));
+	}
+
+	[Fact]
 	public async Task SystemStaffCountSubmissionsBetweenTwoDates()
 	{
 		var k = await Class.Create(site, "rtsd", ("Web Query", 0, 9));

@@ -75,6 +75,34 @@ public class SyllabusTests(SerfSite site)
 	}
 
 	[Fact]
+	public async Task SyllabusIsDeletedFromTheSystemsSyllabi()
+	{
+		var admin = site.NewBrowser();
+		await SerfSite.LogOn(admin, "SerfAdmin", "Serf");
+		string create = await admin.GetStringAsync("Default.aspx?CreateSyllabus");
+		await Submit(admin, create, null, ("OwnerID", Option(create, "OwnerID", "Administrator, Serf")), ("Title", "Scratch Syllabus sy4"));
+		string delete = await admin.GetStringAsync("Default.aspx?DeleteSyllabus");
+		Assert.Contains("Syllabus Deleted", await Submit(admin, delete, null, ("SyllabusID", Option(delete, "SyllabusID", "Scratch Syllabus sy4"))));
+		Assert.DoesNotContain("Scratch Syllabus sy4", await admin.GetStringAsync("Default.aspx?ListSyllabi"));
+	}
+
+	[Fact]
+	public async Task PreambleShowsTheTextUnderItsTitleAndASearchOfThePreambleFindsIt()
+	{
+		var (ina, stu) = await Course("sy5");
+		foreach (var (category, heading, text) in new[] { ("Preamble title", "Lab Rules", null), ("Textual content", "Coats", "Bring a lab coat to every lab."),
+			("Class title", "Membranes", null), ("Textual content", "Reading", "Read chapter one.") })
+		{
+			string menu = await ina.GetStringAsync("Default.aspx?InsertEvent-1");
+			await Submit(ina, await Submit(ina, menu, null, ("Category", Option(menu, "Category", category))), null, ("Heading", heading), ("Text", text ?? ""));
+		}
+		string preamble = await stu.GetStringAsync("Default.aspx?Preamble");
+		Assert.Contains("Bring a lab coat to every lab.", preamble);
+		Assert.DoesNotContain("Read chapter one.", preamble);
+		Assert.Contains("Bring a lab coat to every lab.", await Submit(stu, await stu.GetStringAsync("Default.aspx?SearchSyllabus"), null, ("Category", "6"), ("Keyword", "coat")));
+	}
+
+	[Fact]
 	public async Task PersonalCalendarEntryShowsInTheDailyWeeklyAndMonthlyViews()
 	{
 		var (_, stu) = await Course("sy2");

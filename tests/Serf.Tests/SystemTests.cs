@@ -250,6 +250,31 @@ public class SystemTests(SerfSite site)
 	}
 
 	[Fact]
+	public async Task MenuBarAndPanelGivenToAnAdministratorShowOnItsPages()
+	{
+		var admin = await Admin();
+		await Create(admin, "Administrator", "Mab", "Ar", "mbadm1", "pw");
+		string id = (await Find(admin, "mbadm1"))[0];
+		// SerfAdmin makes the menu bar and the panel in the syllabus editor of a course of its own
+		await SerfSite.Post(admin, "createSyllabus", ("OwnerID", "1"), ("Title", "Syllabus mb1"));
+		string course = await admin.GetStringAsync("Default.aspx?CreateCourse");
+		await Submit(admin, course, null, ("Prefix", "MB"), ("Suffix", "1"), ("Section", "1"), ("Term", "F26"), ("Title", "Bars"), ("Syllabus", Option(course, "Syllabus", "Syllabus mb1")));
+		foreach (var (category, title) in new[] { ("Administrator Menu bar", "Sapphire mb1"), ("Administrator Control panel", "Topaz mb1") })
+		{
+			string insert = await admin.GetStringAsync("Default.aspx?InsertEvent-1");
+			string item = await Submit(admin, await Submit(admin, insert, null, ("Category", Option(insert, "Category", category))), null, ("Title", title));
+			await ItemPages.AddElement(admin, item, "Text (and its link", ("Text", title + " text"));
+		}
+		string bars = await admin.GetStringAsync("Default.aspx?MenuBarAdministrators"), panels = await admin.GetStringAsync("Default.aspx?PanelAdministrators");
+		await SerfSite.Post(admin, "menubarAdministrators", ("MenuBar1>" + id, Option(bars, "MenuBar1>" + id, "Sapphire mb1")), ("MenuBar2>" + id, "-1"));
+		await SerfSite.Post(admin, "panelAdministrators", ("Panel1>" + id, "0"), ("Panel2>" + id, Option(panels, "Panel1>" + id, "Topaz mb1")));
+
+		string page = await (await LogOnAs("mbadm1", "pw")).GetStringAsync("Default.aspx?ListSyllabi");
+		Assert.Contains("Sapphire mb1 text", page);
+		Assert.InRange(page.IndexOf("admin_control_panel"), 0, page.IndexOf("Topaz mb1 text"));
+	}
+
+	[Fact]
 	public async Task IndexesAreCreatedAgainAndDropped()
 	{
 		var admin = await Admin();
