@@ -59,8 +59,8 @@ namespace Serf
 				AddItemToPartArrayList(sCustomizedParts[i], sCustom.Trim(), userHash);
 			}
 			// the menu bars (InstructAdminMenuBars) that administrators and instructors, and the panels (AdministratorsPanels) that
-			// administrators are given, while they work at their own level
-			if (!(userHash["ID"] is int) || !(userHash["Type"] is int) || (int)userHash["Type"] != iLevel)
+			// administrators are given
+			if (!(userHash["ID"] is int))
 				return;
 			SystemRequest systemRequest = new SystemRequest();
 			int iID = (int)userHash["ID"];
