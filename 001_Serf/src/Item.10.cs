@@ -251,19 +251,19 @@ namespace Serf
 			extendedJumpLinks += " | <a href=\"" + c.sMyIPAddress + "/Default.aspx?EditPool" + moduleID + "." + joint + "." + sEventID + "." + sReturnToSyllabusID + "\">Edit a Pool</a>";
 			extendedJumpLinks += " | <a href=\"" + c.sMyIPAddress + "/Default.aspx?DeletePool" + moduleID + "." + joint + "." + sEventID + "." + sReturnToSyllabusID + "\">Delete a Pool</a>";
 			if ( nModuleType == c.MODULE_TYPE_EXAM ) {
-				extendedJumpLinks += " | <a href=\"" + c.sMyIPAddress + "/Default.aspx?DeleteExam>" + sModuleID + "." + joint + "." + sEventID + "." + sReturnToSyllabusID + "\">Delete an Exam</a>";
+				extendedJumpLinks += " | <a href=\"" + c.sMyIPAddress + "/Default.aspx?DeleteExam>&amp;DeleteModuleID=" + sModuleID + "&amp;ReturnToModuleID=" + sModuleID + "&amp;EventID=" + sEventID + "&amp;SyllabusID=" + sReturnToSyllabusID + "\">Delete an Exam</a>";
 			}
 			else
 				if ( nModuleType == c.MODULE_TYPE_STRAND ) {
-				extendedJumpLinks += " | <a href=\"" + c.sMyIPAddress + "/Default.aspx?DeleteStrand>" + sModuleID + "." + joint + "." + sEventID + "." + sReturnToSyllabusID + "\">Delete a Strand</a>";
+				extendedJumpLinks += " | <a href=\"" + c.sMyIPAddress + "/Default.aspx?DeleteStrand>&amp;DeleteModuleID=" + sModuleID + "&amp;ReturnToModuleID=" + sModuleID + "&amp;EventID=" + sEventID + "&amp;SyllabusID=" + sReturnToSyllabusID + "\">Delete a Strand</a>";
 			}
 			else
 				if ( nModuleType == c.MODULE_TYPE_SURVEY ) {
-				extendedJumpLinks += " | <a href=\"" + c.sMyIPAddress + "/Default.aspx?DeleteSurvey>" + sModuleID + "." + joint + "." + sEventID + "." + sReturnToSyllabusID + "\">Delete a Survey</a>";
+				extendedJumpLinks += " | <a href=\"" + c.sMyIPAddress + "/Default.aspx?DeleteSurvey>&amp;DeleteModuleID=" + sModuleID + "&amp;ReturnToModuleID=" + sModuleID + "&amp;EventID=" + sEventID + "&amp;SyllabusID=" + sReturnToSyllabusID + "\">Delete a Survey</a>";
 			}
 			else
 				if ( nModuleType == c.MODULE_TYPE_DIAGNOSTIC ) {
-				extendedJumpLinks += " | <a href=\"" + c.sMyIPAddress + "/Default.aspx?DeleteDiagnostic>" + sModuleID + "." + joint + "." + sEventID + "." + sReturnToSyllabusID + "\">Delete an Assessment</a>";
+				extendedJumpLinks += " | <a href=\"" + c.sMyIPAddress + "/Default.aspx?DeleteDiagnostic>&amp;DeleteModuleID=" + sModuleID + "&amp;ReturnToModuleID=" + sModuleID + "&amp;EventID=" + sEventID + "&amp;SyllabusID=" + sReturnToSyllabusID + "\">Delete an Assessment</a>";
 				extendedJumpLinks += "<br>";
 				extendedJumpLinks += "<a href=\"" + c.sMyIPAddress + "/Default.aspx?CreateDiagnosis>" + sModuleID + "." + joint + "." + sEventID + "." + sReturnToSyllabusID + "\">Create a Diagnosis</a>";
 				extendedJumpLinks += " | <a href=\"" + c.sMyIPAddress + "/Default.aspx?EditDiagnosis>" + sModuleID + "." + joint + "." + sEventID + "." + sReturnToSyllabusID + "\">Edit a Diagnosis</a>";

@@ -966,8 +966,8 @@ namespace Serf
                 int iPos = iOffset;
                 if(iPos > 0) iPos--;
                 sVar2 = "" + iPos;
-                sOutput = "You may <a href=\"" + c.sMyIPAddress + "/Default.aspx?EditPoolID"
-                    + sVar1 + "." + sVar2 + "." + sVar3  + "." + sVar4  + "." + sVar5 + "." + sVar6 + "\">return to the pool editor</a>, or scroll down for other options.";
+                sOutput = "You may <a href=\"" + c.sMyIPAddress + "/Default.aspx?EditPoolAtItem"
+                    + sVar2 + "." + sVar1 + "." + sVar3  + "." + sVar4  + "." + sVar5 + "." + sVar6 + "\">return to the pool editor</a>, or scroll down for other options.";
 				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,  sOutput, true, responseBodyArrayList);
             }
             else if(iPurpose == c.DISPLAYforEXAM || iPurpose == c.DISPLAYforSTRAND || iPurpose == c.DISPLAYforSURVEY

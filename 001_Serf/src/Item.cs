@@ -3369,7 +3369,7 @@ namespace Serf
 				}
 			}
 
-			if (iPurpose == c.DISPLAYforSYLLABUS)
+			if (iPurpose == c.DISPLAYforSYLLABUS || iPurpose == c.DISPLAYforPOOL_EDIT || iPurpose == c.DISPLAYforSURVEY_REVIEW)
 			{
 				if (bFormOpenedForItem)
 				{

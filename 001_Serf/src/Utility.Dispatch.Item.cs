@@ -74,12 +74,19 @@ namespace Serf
 			else if (sCommand == "MoveSection") item.moveSection(userHash, responseBodyArrayList); // the form of MoveSection<ModuleID>...
 			else if (sCommand.StartsWith("MoveSection")) item.displayMoveSectionForm(userHash, responseBodyArrayList);
 			else if (sCommand.StartsWith("DeleteSection")) item.deleteSection(userHash, responseBodyArrayList);
+			// the module editor's Delete links: Delete<kind>>&DeleteModuleID=<ModuleID>&ReturnToModuleID=<ModuleID>&EventID=<EventID>&SyllabusID=<SyllabusID>
+			else if (sCommand.StartsWith("DeleteExam>")) item.deleteModule(c.MODULE_TYPE_EXAM, userHash, responseBodyArrayList);
+			else if (sCommand.StartsWith("DeleteStrand>")) item.deleteModule(c.MODULE_TYPE_STRAND, userHash, responseBodyArrayList);
+			else if (sCommand.StartsWith("DeleteSurvey>")) item.deleteModule(c.MODULE_TYPE_SURVEY, userHash, responseBodyArrayList);
+			else if (sCommand.StartsWith("DeleteDiagnostic>")) item.deleteModule(c.MODULE_TYPE_DIAGNOSTIC, userHash, responseBodyArrayList);
 			// pools
 			else if (sCommand.StartsWith("CreatePool")) item.displayCreatePoolForm(userHash, responseBodyArrayList);
 			else if (sCommand == "createPool") item.createPool(userHash, responseBodyArrayList);
 			else if (sCommand == "changePoolTitle") item.changePoolTitle(userHash, responseBodyArrayList);
 			else if (sCommand.StartsWith("EditPoolAtItem")) item.editPoolStartingAtAnItem(userHash, responseBodyArrayList);
 			else if (sCommand.StartsWith("EditPoolItem")) item.editPoolItem(userHash, responseBodyArrayList);
+			else if (sCommand.StartsWith("EditPool")) item.displayEditPoolForm(userHash, responseBodyArrayList); // EditPool<ModuleID>...: choose the pool
+			else if (sCommand == "editPool") item.editPoolViaForm(userHash, responseBodyArrayList);
 			else if (sCommand.StartsWith("InsertPoolItem")) item.displayInsertPoolItemForm(userHash, responseBodyArrayList);
 			else if (sCommand == "insertPoolItem") // the form of InsertPoolItem: an existing item into the pool after PoolPos
 			{
@@ -99,6 +106,7 @@ namespace Serf
 				if (f.Length < 3) bHandled = false;
 				else item.editItem(f[0], f[1], "", f[2], "", "", "", "", userHash, responseBodyArrayList);
 			}
+			else if (sCommand == "ChangeItemEventParms") item.changeItemEventParms(userHash, responseBodyArrayList); // the item editor's Change form
 			else if (sCommand.StartsWith("InsertElement")) item.displayInsertElementMenuForm(userHash, responseBodyArrayList);
 			else if (sCommand == "CreateElement") item.displaySpecificInsertElementForm(userHash, responseBodyArrayList);
 			else if (sCommand == "insertElement") item.insertSpecificElement(userHash, responseBodyArrayList);

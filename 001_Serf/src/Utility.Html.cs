@@ -508,7 +508,7 @@ namespace Serf
         }
 
         //<summary> one dropdown menu whose options are rows of sTable: value sValueColumn, text sPrefix and up to four columns with the separators given;
-        //<summary> the option whose sSelectColumn equals sSelectedValue is selected (when sSelectColumn names no column but sSelectedValue does, they are one more separator and column)
+        //<summary> sSelectColumn names the value column, and the option of value sSelectedValue is selected (another column, such as an owner, selects none); when sSelectColumn names no column but sSelectedValue does, they are one more separator and column
         public void AppendHtmlDropdownMenuFedFromTable(string sName, int iSize, string sTable, string sFirstText, string sFirstValue,
             string sValueColumn, string sWhere, string sPrefix, string sColumn1, string sSeparator1, string sColumn2, string sSeparator2,
             string sColumn3, string sSeparator3, string sColumn4, string sSelectColumn, string sSelectedValue, int iMaxTextLength,
@@ -527,7 +527,7 @@ namespace Serf
             {
                 ArrayList columnNames = new ArrayList();
                 for (int i = 0; i < reader.FieldCount; i++) { columnNames.Add(reader.GetName(i).ToLower()); }
-                bool bSelectColumn = sSelectColumn != null && columnNames.Contains(sSelectColumn.ToLower());
+                bool bSelectColumn = sSelectColumn != null && sSelectColumn.ToLower() == sValueColumn.ToLower();
                 string sColumn5 = null;
                 string sSeparator4 = null;
                 if (!bSelectColumn && sSelectedValue != null && columnNames.Contains(sSelectedValue.ToLower()))

@@ -185,4 +185,17 @@ public class ExamsTests(SerfSite site)
 		end = await Answers(stu, await Begin(stu, "beginDiagnostic"), ("Slider3", "Habits ex5 Q2"), ("False", "End of Section 1 Part A"));
 		Assert.Contains("Module End Of Assess Habits ex5", Text(await Finish(stu, end)));
 	}
+
+	[Fact]
+	public async Task AModuleIsDeletedFromItsEditorUnlessItStandsOnASyllabus()
+	{
+		var (ina, _) = await Course(site, "ex6");
+		string kept = await NewModule(ina, "Exam", "Kept ex6"), spare = await NewModule(ina, "Exam", "Spare ex6");
+		await OnSyllabus(ina, "Examination", "Kept ex6", ("Text", "Kept ex6 on the syllabus"));
+		Assert.Contains("Exam Deleted", Text(await Get(ina, Link(spare, "DeleteExam>"))));
+		Assert.Contains("Exam Is In Use", Text(await Get(ina, Link(kept, "DeleteExam>"))));
+		string menu = Text(await Get(ina, "AuthorModuleMenu"));
+		Assert.DoesNotContain("Spare ex6", menu);
+		Assert.Contains("Kept ex6", menu);
+	}
 }

@@ -239,4 +239,59 @@ public class ItemsTests(SerfSite site)
 		Assert.Contains("cells-it5", lab);
 		Assert.Equal(string.Join(" | ", kinds.Append("Lab").Select((kind, i) => (i + 1) + ": " + kind + " it5")), await PoolItems(ina, await Get(ina, Link(lab, "EditPoolAtItem"))));
 	}
+
+	[Fact]
+	public async Task AnItemsTitleAndWeightAreChangedInItsPoolAndOnTheSyllabus()
+	{
+		var (ina, stu) = await Course(site, "it6");
+		string pool = await NewPool(ina, await NewModule(ina, "Exam", "Peas it6"), "Traits it6");
+		string item = await Submit(ina, await NewItem(ina, pool, "Round it6", "True/false question"), "ChangeItemEventParms", ("Title", "Wrinkled it6"), ("Weight", "3"));
+		Assert.Contains("Editing a True/false Question Wrinkled it6", Text(item));
+		Assert.Contains(("Weight", "3"), Fields(item, "ChangeItemEventParms"));
+		pool = await Get(ina, Link(await Get(ina, Link(item, "EditPoolAtItem")), "EditPoolAtItem0."));
+		Assert.Contains("Weight=3", Text(pool));
+		Assert.Equal("1: Wrinkled it6", await PoolItems(ina, pool));
+		// an item on the syllabus: its event takes the title and weight
+		string menu = await Get(ina, Link(await Get(ina, "EditSyllabus"), "InsertEvent", last: true));
+		string form = await Submit(ina, menu, null, ("Category", Option(menu, "Category", "True/false question")));
+		item = await Submit(ina, await Submit(ina, form, null, ("Title", "Pod it6"), ("Weight", "5")), "ChangeItemEventParms", ("Title", "Pod colour it6"), ("Weight", "7"));
+		Assert.Contains(("Weight", "7"), Fields(item, "ChangeItemEventParms"));
+		Assert.Contains("Weight=7", Text(await Get(ina, "EditSyllabus")));
+		string syllabus = Text(await Get(stu, "ViewSyllabus"));
+		Assert.Contains("Pod colour it6", syllabus);
+		Assert.DoesNotContain("Pod it6", syllabus);
+	}
+
+	[Fact]
+	public async Task EachItemOfThePoolEditorIsPreviewedInAFormOfItsOwn()
+	{
+		var (ina, _) = await Course(site, "it7");
+		string item = await NewItem(ina, await NewPool(ina, await NewModule(ina, "Exam", "Peas it7"), "Traits it7"), "Wrinkled it7", "True/false question");
+		item = await AddElement(ina, item, "Answer prompt", ("Text", "True"));
+		item = await AddElement(ina, item, "True feedback", ("Text", "Yes: recessive it7."));
+		string pool = await Get(ina, Link(await NewItem(ina, await Get(ina, Link(item, "EditPoolAtItem")), "Round it7", "True/false question"), "EditPoolAtItem"));
+		pool = await Get(ina, Link(pool, "EditPoolAtItem0.")); // both items
+		Assert.Contains("Yes: recessive it7.", Text(await Submit(ina, pool, "Judge", ("Answer", "True"))));
+	}
+
+	[Fact]
+	public async Task ThePoolEditorIsReachedAfterAPreviewAndFromTheExamEditor()
+	{
+		var (ina, _) = await Course(site, "it8");
+		string exam = await NewModule(ina, "Exam", "Peas it8");
+		string item = await NewItem(ina, await NewPool(ina, exam, "Traits it8"), "Round it8", "True/false question");
+		string pool = await Get(ina, Link(await Get(ina, Link(item, "EditPoolAtItem")), "EditPoolAtItem0."));
+		Assert.Contains("Editing Pool Traits it8", Text(await Get(ina, Link(await Submit(ina, pool, "Judge"), "EditPoolAtItem"))));
+		string choose = await Get(ina, Link(exam, "EditPool", "Edit a Pool"));
+		Assert.Contains("Editing Pool Traits it8", Text(await Submit(ina, choose, "editPool", ("PoolID", Option(choose, "PoolID", ": Traits it8")))));
+	}
+
+	[Fact]
+	public async Task TheInsertItemMenuStartsAtMenuOfItems()
+	{
+		var (ina, _) = await Course(site, "it9");
+		string pool = await NewPool(ina, await NewModule(ina, "Exam", "Peas it9"), "Traits it9");
+		pool = await Get(ina, Link(await NewItem(ina, pool, "Round it9", "True/false question"), "EditPoolAtItem"));
+		Assert.Contains(("ItemID", "0"), Fields(await Get(ina, Link(pool, "InsertPoolItem", last: true)), "insertPoolItem"));
+	}
 }
