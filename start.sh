@@ -21,8 +21,6 @@ SQLSERVER_DLL="$ROOT/stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll"
 
 mkdir -p "$RUN"
 RUN="$(cd "$RUN" && pwd)"
-# nginx's workers (user nobody when started as root) keep large posts in RUN/nginx/temp: open the run folder to them
-chmod o+x "$RUN"
 SITE="$RUN/site"
 LOGS="$RUN/logs"
 mkdir -p "$SITE" "$LOGS" "$RUN/nginx/temp"
@@ -91,6 +89,7 @@ wait_port "$FASTCGI_PORT" || fail "fastcgi-mono-server4" "$LOGS/fastcgi.log"
 # The web server: nginx as this user's process, every request passed to the application.
 cat > "$RUN/nginx/nginx.conf" <<EOF
 daemon off;
+user $(id -un);
 worker_processes 1;
 pid $RUN/nginx/nginx.pid;
 error_log $LOGS/nginx-error.log;

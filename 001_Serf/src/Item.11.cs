@@ -235,11 +235,6 @@ namespace Serf
                     return;
                 }
                 //***************************************************************
-                // Now, connect to our MySql database and delete the current exam.
-                string sCmd = "delete from Modules where ModuleID = " + ToSqlNumber(sInsertModuleID) +
-                    " and Section = 1";
-                iNumRows = SubmitSQLExecuteNonQuery(sCmd,userHash);
-                //***************************************************************
                 // Now, convert potential problem string and numeric cast 
                 // fields to appropriate defaults before connecting to our 
                 // MySql database.
@@ -298,6 +293,11 @@ namespace Serf
                         "to fix this problem.",userHash,responseBodyArrayList);
                     return;
                 }
+                //***************************************************************
+                // Now, connect to our MySql database and delete the current exam.
+                string sCmd = "delete from Modules where ModuleID = " + ToSqlNumber(sInsertModuleID) +
+                    " and Section = 1";
+                iNumRows = SubmitSQLExecuteNonQuery(sCmd,userHash);
 
                 sCmd = "insert into Modules values (" + ToSqlNumber(sInsertModuleID) + ", 1, " + ToSqlNumber(sWeight) + ", " + iItemID + ", '" +
                     ConvertCriticalCharsToHtmlHexCodes(sEventTitle) + "', '" + iStartInSeconds 
@@ -469,12 +469,6 @@ namespace Serf
                         -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "",
                         userHash, responseBodyArrayList);
                 }
-                //***************************************************************
-                // Now, connect to our MySql database and delete the item record 
-                // that is being changed.
-                String sCmd = "delete from Modules where ModuleID = " + ToSqlNumber(sInsertModuleID) +
-                    " and Section = " + ToSqlNumber(sValueAt19);
-                iNumRows = SubmitSQLExecuteNonQuery(sCmd, userHash);
                 //***************************************************************
                 // Store the foreward text into this item's ModuleText SQL table.
                 string sWorkForeward = "";
@@ -655,6 +649,12 @@ namespace Serf
                 {
                     sWeight = "1";
                 }
+                //***************************************************************
+                // Now, connect to our MySql database and delete the item record 
+                // that is being changed.
+                String sCmd = "delete from Modules where ModuleID = " + ToSqlNumber(sInsertModuleID) +
+                    " and Section = " + ToSqlNumber(sValueAt19);
+                iNumRows = SubmitSQLExecuteNonQuery(sCmd, userHash);
                 sCmd = "insert into Modules values (" + ToSqlNumber(sInsertModuleID) + ", " + ToSqlNumber(sValueAt19) + ", " +
                     ToSqlNumber(sWeight) + ", " + iItemID + ", '" + ConvertCriticalCharsToHtmlHexCodes(sTempTitle) + "', '" +
                     ConvertCriticalCharsToHtmlHexCodes(sItemForeward) + "', '" +

@@ -198,4 +198,20 @@ public class ExamsTests(SerfSite site)
 		Assert.DoesNotContain("Spare ex6", menu);
 		Assert.Contains("Kept ex6", menu);
 	}
+
+	[Fact]
+	public async Task ARefusedChangeLeavesTheModulesParametersAndSection()
+	{
+		var (ina, _) = await Course(site, "ex7");
+		string exam = await NewModule(ina, "Exam", "Timed ex7");
+		await NewPool(ina, exam, "Pool ex7");
+		exam = await AddSection(ina, exam, "Part A", "Pool ex7", ("Foreward", "Answer each question."));
+		Assert.Contains("foreward contains a syntax error", Text(await Submit(ina, exam, "changeModuleSection2", ("Foreward", "<table><tr><td>unclosed"))));
+		Assert.Contains("stop time was less than the start time", Text(await Submit(ina, exam, "changeModuleSection1", ("Mode", "1"), ("Reviewing", "Yes"),
+			("StartHour", "17"), ("StopHour", "9"))));
+		string menu = await Get(ina, "AuthorModuleMenu");
+		string again = await Submit(ina, menu, "editModule", ("ExamID", Option(menu, "ExamID", ": Timed ex7")));
+		Assert.Equal(Fields(exam, "changeModuleSection1"), Fields(again, "changeModuleSection1"));
+		Assert.Equal(Fields(exam, "changeModuleSection2"), Fields(again, "changeModuleSection2"));
+	}
 }

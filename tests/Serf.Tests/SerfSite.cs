@@ -12,7 +12,7 @@ namespace Serf.Tests;
 public sealed class SerfSite : IDisposable
 {
 	public readonly string Url;
-	public readonly string RunFolder = Directory.CreateTempSubdirectory("serf-run-").FullName;
+	public readonly string RunFolder = Path.Combine(Directory.CreateTempSubdirectory("serf-").FullName, "run"); // in a folder only its owner enters
 	public readonly HttpClient Client;
 	readonly Process start;
 	readonly StringBuilder errors = new();
@@ -145,7 +145,7 @@ public sealed class SerfSite : IDisposable
 		Client?.Dispose();
 		Process.Start("kill", "-TERM -- -" + start.Id).WaitForExit();
 		start.WaitForExit(30000);
-		Directory.Delete(RunFolder, true);
+		Directory.Delete(Path.GetDirectoryName(RunFolder), true);
 	}
 }
 
