@@ -134,7 +134,7 @@ namespace Serf
 
                 //expansion hyperlink (left justified)
                 BeginHtmlColumnWithStyle("AffinityListerTableLeft", userHash, responseBodyArrayList);
-                sOutputString = "<a class=\"AffinityListerTable\" href=\"" + c.sMyIPAddress + "/Default.aspx?RenameAffinityDiscussion." + iListerForumID + "\">" + ConvertHtmlHexCodesToChars((string)listerTitles[i], false) + "</a>";
+                sOutputString = "<a class=\"AffinityListerTable\" href=\"" + c.sMyIPAddress + "/Default.aspx?RenameAffinityDiscussion." + iListerForumID + "\">" + HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars((string)listerTitles[i], false)) + "</a>";
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sOutputString, false, responseBodyArrayList);
                 ConcludeHtmlColumnWithStyle(userHash, responseBodyArrayList);
 
@@ -233,7 +233,7 @@ namespace Serf
             BeginHtmlColumnWithStyle("AffinityDialogInnerTableLeft", userHash, responseBodyArrayList);
 
             //explanation text
-            sGraphicResource = "You have asked to rename the discussion entitled " + sOldTitle + ".<p>Please type the new name into the blank below, and then click the Rename button.";
+            sGraphicResource = "You have asked to rename the discussion entitled " + HttpUtility.HtmlEncode(sOldTitle) + ".<p>Please type the new name into the blank below, and then click the Rename button.";
             AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sGraphicResource, false, responseBodyArrayList);
 
             //conclude the explanation column
