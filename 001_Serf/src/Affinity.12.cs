@@ -297,11 +297,16 @@ namespace Serf
 			}
 
 			int iPostLevel = -1, iThreadID = -1, iSortOrder = -1;
-			string sGetThisThreadedForumMessageRow = "select PostLevel, ThreadID, SortOrder from ThreadedForumMessages where PostID = " + iPostIDValue;
+			string sGetThisThreadedForumMessageRow = "select PostLevel, ThreadID, SortOrder from ThreadedForumMessages where PostID = " + iPostIDValue + " and ThreadedForumID = " + iThreadedForumID;
 			SqlDataReader dataReader1 = SubmitSqlExecuteReader(sGetThisThreadedForumMessageRow, true, userHash);
 			if ( dataReader1 != null )
 			{
-				dataReader1.Read();
+				if ( dataReader1.Read() == false )
+				{
+					dataReader1.Close();
+					AppendHtmlTotalAffinityFeedbackMessage("Respond to a Forum Discussion", "The message you are replying to could not be found", "in the forum you are in.", "The response cannot be created.", "", userHash, responseBodyArrayList);
+					return;
+				}
 				iPostLevel = (int)dataReader1["PostLevel"];
 				iThreadID = (int)dataReader1["ThreadID"];
 				iSortOrder = (int)dataReader1["SortOrder"];
@@ -414,7 +419,12 @@ namespace Serf
 			}
 			if ( dataReader != null )
 			{
-				dataReader.Read();
+				if ( dataReader.Read() == false )
+				{
+					dataReader.Close();
+					AppendHtmlTotalAffinityFeedbackMessage("Edit a Forum Message", "The message you asked to edit could not be found.", "", "", "", userHash, responseBodyArrayList);
+					return;
+				}
 				
 				iThreadID = (int)dataReader["ThreadID"];
 				int iParentID = (int)dataReader["ParentID"];
