@@ -151,8 +151,8 @@ namespace Serf {
             String sqlCommand = "" +
                "update ThreadedForumMessages set " +
                "Formatting = " + iFormat.ToString() +
-               ", Subject = '" + ( ConvertCriticalCharsToHtmlHexCodes ( sTitle ) ?? "" ).Replace ( "'", "''" ) +
-               "', message = '" + ( ConvertCriticalCharsToHtmlHexCodes ( sText ) ?? "" ).Replace ( "'", "''" ) +
+               ", Subject = '" + ( sTitle ?? "" ).Replace ( "'", "''" ) +
+               "', message = '" + ( sText ?? "" ).Replace ( "'", "''" ) +
                "' where PostID = " + iPostID.ToString();
 
             rowsAffected = SubmitSQLExecuteNonQuery ( sqlCommand, userHash );
@@ -217,7 +217,7 @@ namespace Serf {
          }
 
          if ( dataReader != null ) {
-            dataReader.Read();
+            if ( dataReader.Read() ) {
 
             iThreadID = (int) dataReader["ThreadID"];
             iPostLevel = (int) dataReader["ParentID"];
@@ -232,6 +232,7 @@ namespace Serf {
 
             sMessage = (string) dataReader["Message"];
             sMessage = ConvertHtmlHexCodesToChars ( sMessage, false );
+            }
 
             dataReader.Close();
          }
@@ -656,7 +657,7 @@ namespace Serf {
                "update ThreadedForumMessages set " +
                "Formatting = " + iFormat.ToString() +
                ", Subject = '" + ( ConvertCriticalCharsToHtmlHexCodes ( sTitle ) ?? "" ).Replace ( "'", "''" ) +
-               "', message = '" + ( ConvertCriticalCharsToHtmlHexCodes ( sText ) ?? "" ).Replace ( "'", "''" ) +
+               "', message = '" + ( sText ?? "" ).Replace ( "'", "''" ) +
                "' where PostID = " + iPostID.ToString();
 
             rowsAffected = SubmitSQLExecuteNonQuery ( sqlCommand, userHash );
@@ -719,7 +720,7 @@ namespace Serf {
          }
 
          if ( dataReader != null ) {
-            dataReader.Read();
+            if ( dataReader.Read() ) {
 
             iThreadID = (int) dataReader["ThreadID"];
             iPostLevel = (int) dataReader["ParentID"];
@@ -734,6 +735,7 @@ namespace Serf {
 
             sMessage = (string) dataReader["Message"];
             sMessage = ConvertHtmlHexCodesToChars ( sMessage, false );
+            }
 
             dataReader.Close();
          }
