@@ -239,9 +239,12 @@ namespace Serf
             {
 
             // Counts indentation spans currently open. Each span opened adds one
-            // "</td></tr></table>" that must be emitted later. This value is also reused as the
-            // level-1 counter at 251.
+            // "</td></tr></table>" that must be emitted later. Top-level numbering is kept
+            // separately in iTopLevelIndexCounter.
             int iCurrentDepthSpanPriorTables = 0;
+            
+            // running number of top-level postings, used as the first slot of the section index
+            int iTopLevelIndexCounter = 0;
             
             // to enable a 'startup' operation in the loop
             int iLastDepth = 1;            
@@ -300,9 +303,9 @@ namespace Serf
                         {                        
                             // A top-level posting restarts all deeper numbering.
                             alSubfolderLevelIndexCounters.Clear();
-                            iCurrentDepthSpanPriorTables++;                            
+                            iTopLevelIndexCounter++;                            
                             
-                            alSubfolderLevelIndexCounters.Add(iCurrentDepthSpanPriorTables);
+                            alSubfolderLevelIndexCounters.Add(iTopLevelIndexCounter);
                             
                             
                             // need to end any math table spans
