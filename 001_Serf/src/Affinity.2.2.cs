@@ -112,19 +112,19 @@ public partial class Affinity : Serf.Utility
     // Now loop through the results and make a list
     while (reader.Read())
     {
-      // A database NULL here comes back as DBNull, and the cast throws rather than yielding null,
-      // so the null branches only cover a real null string.
-      string firstName = (string) reader["FirstName"];
+      // A database NULL here comes back as DBNull, which the "as" conversion turns into null,
+      // so the null branches cover both.
+      string firstName = reader["FirstName"] as string;
       if (firstName != null) firstName = firstName.Trim(); else firstName = "";
 
-      string lastName = (string) reader["LastName"];
+      string lastName = reader["LastName"] as string;
       if (lastName != null) lastName = lastName.Trim(); else lastName = "";
 
       // Names show as "Last, First"; a missing first name still leaves the comma, e.g. "Smith, ".
       userName = lastName + ", " + firstName;
       nameHtmlArrayList.Add(userName);
 
-      string email = (string) reader["Email"];
+      string email = reader["Email"] as string;
       if (email != null) email = email.Trim(); else email = "";
 
       // The name and e-mail lists are filled in step, so the same index gives one user's name and
