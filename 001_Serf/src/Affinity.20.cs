@@ -20,7 +20,6 @@ namespace Serf
 		BeginHtmlAffinityBoundingTableRowAndFirstColumn(userHash, responseBodyArrayList);
 		int iAffinityID = GetIDofCurrentAffinity(userHash, responseBodyArrayList);
 		string sAffinityTitle = GetAffinityTitle(iAffinityID.ToString(), userHash, responseBodyArrayList);
-		BeginHtmlAffinityBoundingTableRowAndFirstColumn(userHash, responseBodyArrayList);
 		AppendHtmlHeadingWithStyle(sAffinityTitle, 1, "AffinityBoundingTable", userHash, responseBodyArrayList);
 		BeginHtmlAffinityDialogTableRowAndFirstColumnCentered(userHash, responseBodyArrayList);
 		BeginHtmlAffinityDialogInnerTableRowAndFirstColumnCentered(userHash, responseBodyArrayList);
@@ -61,7 +60,6 @@ namespace Serf
 		BeginHtmlAffinityBoundingTableRowAndFirstColumn(userHash, responseBodyArrayList);
 		int iAffinityID = GetIDofCurrentAffinity(userHash, responseBodyArrayList);
 		string sAffinityTitle = GetAffinityTitle(iAffinityID.ToString(), userHash, responseBodyArrayList);
-		BeginHtmlAffinityBoundingTableRowAndFirstColumn(userHash, responseBodyArrayList);
 		AppendHtmlHeadingWithStyle(sAffinityTitle, 1, "AffinityBoundingTable", userHash, responseBodyArrayList);
 		BeginHtmlAffinityDialogTableRowAndFirstColumnCentered(userHash, responseBodyArrayList);
 		BeginHtmlAffinityDialogInnerTableRowAndFirstColumnCentered(userHash, responseBodyArrayList);
@@ -94,7 +92,6 @@ namespace Serf
 		BeginHtmlAffinityBoundingTableRowAndFirstColumn(userHash, responseBodyArrayList);
 		int iAffinityID = GetIDofCurrentAffinity(userHash, responseBodyArrayList);
 		string sAffinityTitle = GetAffinityTitle(iAffinityID.ToString(), userHash, responseBodyArrayList);
-		BeginHtmlAffinityBoundingTableRowAndFirstColumn(userHash, responseBodyArrayList);
 		AppendHtmlHeadingWithStyle(sAffinityTitle, 1, "AffinityBoundingTable", userHash, responseBodyArrayList);
 		BeginHtmlAffinityDialogTableRowAndFirstColumnCentered(userHash, responseBodyArrayList);
 		BeginHtmlAffinityDialogInnerTableRowAndFirstColumnCentered(userHash, responseBodyArrayList);
@@ -127,7 +124,6 @@ namespace Serf
 		BeginHtmlAffinityBoundingTableRowAndFirstColumn(userHash, responseBodyArrayList);
 		int iAffinityID = GetIDofCurrentAffinity(userHash, responseBodyArrayList);
 		string sAffinityTitle = GetAffinityTitle(iAffinityID.ToString(), userHash, responseBodyArrayList);
-		BeginHtmlAffinityBoundingTableRowAndFirstColumn(userHash, responseBodyArrayList);
 		AppendHtmlHeadingWithStyle(sAffinityTitle, 1, "AffinityBoundingTable", userHash, responseBodyArrayList);
 		BeginHtmlAffinityDialogTableRowAndFirstColumnCentered(userHash, responseBodyArrayList);
 		BeginHtmlAffinityDialogInnerTableRowAndFirstColumnCentered(userHash, responseBodyArrayList);
@@ -303,7 +299,7 @@ namespace Serf
 					);
 			// This call and the next close both the dialog table and its inner table. Each was
 			// opened by one Begin call earlier in this branch.
-			ConcludeHtmlAffinityDialogTableRowAndColumn(userHash, responseBodyArrayList);
+			ConcludeHtmlAffinityDialogInnerTableRowAndColumn(userHash, responseBodyArrayList);
 			ConcludeHtmlAffinityDialogTableRowAndColumn(userHash, responseBodyArrayList);
 			}
 		// These closing calls run on both branches. They end the first column of the bounding
