@@ -515,7 +515,7 @@ namespace Serf
 							{
 								AppendHtmlTransparentSpacer(9,userHash,responseBodyArrayList);
 							}
-							htmlOut = ConvertHtmlHexCodesToChars(folderName,false);
+							htmlOut = HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(folderName,false));
 							if (folderName.Trim().Length == 0)
 							{
 								htmlOut = "Untitled";
