@@ -48,8 +48,8 @@ namespace Serf
 		}
 		if ( myReader != null )
 		{
-			myReader.Read();
-
+			if ( myReader.Read() )
+			{
 			iFormatting = (int)myReader["Formatting"];
 			iFolderID = (int)myReader["FolderID"];
 
@@ -63,6 +63,7 @@ namespace Serf
 
 			sFolderName = (String)myReader["FolderName"];
 			sFolderName = ConvertHtmlHexCodesToChars(sFolderName, false);
+			}
 
 			myReader.Close();
 		}
