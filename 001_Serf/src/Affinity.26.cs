@@ -57,7 +57,7 @@ namespace Serf
 
             BeginHtmlRowWithStyle("AffinityDialogInnerTable", userHash, responseBodyArrayList);
             BeginHtmlColumnWithStyle("AffinityDialogInnerTableCenter", userHash, responseBodyArrayList);
-            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, foldername, false, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, HttpUtility.HtmlEncode(foldername), false, responseBodyArrayList);
             ConcludeHtmlColumnWithStyle(userHash, responseBodyArrayList);
             ConcludeHtmlRowWithStyle(userHash, responseBodyArrayList);
 
@@ -377,7 +377,7 @@ namespace Serf
 
             BeginHtmlRowWithStyle("AffinityDialogInnerTable", userHash, responseBodyArrayList);
             BeginHtmlColumnWithStyle("AffinityDialogInnerTableCenter", userHash, responseBodyArrayList);
-            sText = "<input name=\"UploadedFile\" type=\"file\" value=\"" + ConvertHtmlHexCodesToChars(filename, false) + "\">";
+            sText = "<input name=\"UploadedFile\" type=\"file\" value=\"" + HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(filename, false)) + "\">";
             AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sText, false, responseBodyArrayList);
             ConcludeHtmlColumnWithStyle(userHash, responseBodyArrayList);
             ConcludeHtmlRowWithStyle(userHash, responseBodyArrayList);
@@ -581,6 +581,7 @@ namespace Serf
             {
                 sqlString = "update LibraryPostings set Formatting = " + format + ", " +
                     "TimeCreated = '" + javaDate.getTime() + "', " +
+                    "FolderName = '" + ConvertCriticalCharsToHtmlHexCodes(sFolderName) + "', " +
                     "Title = '" + ConvertCriticalCharsToHtmlHexCodes(sTitle) + "', " +
                     "Summary = '" + sText + "' " +
                     "where PostID = " + postid;

@@ -246,6 +246,10 @@ public class AffinityTests(SerfSite site)
 		await Submit(g.Author, await g.Author.GetStringAsync("Default.aspx?DeleteLibraryPosting." + feedingID), "deleteLibraryPosting");
 		Assert.False(File.Exists(Path.Combine(library, "Post" + feedingID)));
 		ShowsNot("Feeding Schedule", await g.Member.GetStringAsync("Default.aspx?ListLibraryContents"));
+
+		// the folder is renamed on its first holding's edit form, with no new file
+		string edit = await g.Author.GetStringAsync("Default.aspx?EditLibraryPosting." + Href(folder, "Pruning Guide").Replace("LibraryDownload", ""));
+		Shows("Rose Guides Pruning Guide", await Upload(g.Author, edit, "editLibraryPosting", "", "", [], ("FolderName", "Rose Guides")));
 	}
 
 	[Fact]
