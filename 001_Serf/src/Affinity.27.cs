@@ -45,7 +45,7 @@ namespace Serf
             // Though not necessary here, let's check to make sure that this user
             // has permission to download this document
             int iCurrentLibraryID = GetIDofLibraryThisDocumentIsIn(sPostID, userHash, responseBodyArrayList);
-            int iCurrentAffinityID = GetIDofAffinityThisLibraryIsIn(iCurrentLibraryID, userHash, responseBodyArrayList);
+            int iCurrentAffinityID = GetIDofCurrentAffinity(userHash, responseBodyArrayList);
             ArrayList libraryIndexValues = getLibraryIndexValues(Convert.ToString(iCurrentLibraryID), userHash, responseBodyArrayList);
             int iParentTypeID = (int)libraryIndexValues[0];
             int iActualAffinityID = (int)libraryIndexValues[1];
