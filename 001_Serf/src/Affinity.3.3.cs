@@ -46,7 +46,8 @@ namespace Serf
 		}
 		if ( myReader != null )
 		{
-			myReader.Read();
+			if ( myReader.Read() )
+			{
 
 			iFolderID = (int)myReader["FolderID"];
 			iParentID = (int)myReader["ParentID"];
@@ -60,6 +61,7 @@ namespace Serf
 
 			sSummary = (String)myReader["Summary"];
 			sSummary = ConvertHtmlHexCodesToChars(sSummary,false);
+			}
 
 			myReader.Close();
 		}
