@@ -83,7 +83,7 @@ namespace Serf
 
                 BeginHtmlColumnWithStyle("AffinityListerTableLeft", userHash, responseBodyArrayList);
                 hbLine = "<a class=\"AffinityListerTable\" href=\"" + c.sMyIPAddress + "/Default.aspx?RenameAffinityEzine."
-                    + iEzineID + "\">" + ConvertHtmlHexCodesToChars((string)sEzineNameArrayList[i], false) + "</a>";
+                    + iEzineID + "\">" + HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars((string)sEzineNameArrayList[i], false)) + "</a>";
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, hbLine, false, responseBodyArrayList);
                 ConcludeHtmlColumnWithStyle(userHash, responseBodyArrayList);
 
@@ -126,7 +126,7 @@ namespace Serf
                     sTitle = (string)o;
                 }
             }
-            sTitle = ConvertHtmlHexCodesToChars(sTitle, false);
+            sTitle = HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(sTitle, false));
 
 
             int iAffinityID = GetIDofCurrentAffinity(userHash, responseBodyArrayList);
