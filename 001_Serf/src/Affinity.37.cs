@@ -280,7 +280,7 @@ namespace Serf
          }
          while (sqlDR.Read ())
          {
-            sFirstName = (string) sqlDR ["FirstName"];
+            sFirstName = sqlDR ["FirstName"] as string;
             if (sFirstName != null)
             {
                sFirstName = sFirstName.Trim ();
@@ -290,7 +290,7 @@ namespace Serf
                sFirstName = "";
             }
 
-            sLastName = (string) sqlDR ["LastName"];
+            sLastName = sqlDR ["LastName"] as string;
             if (sLastName != null)
             {
                sLastName = sLastName.Trim ();
@@ -303,7 +303,7 @@ namespace Serf
             sFullName = sFirstName + " " + sLastName;
             affinityMemberNameArrayList.Add (sFullName);
 
-            sEmail = (string) sqlDR ["Email"];
+            sEmail = sqlDR ["Email"] as string;
             if (sEmail != null)
             {
                sEmail = sEmail.Trim ();
@@ -515,12 +515,18 @@ namespace Serf
             System.IO.File.Copy (sPath3, sPath3 + ".pdf", true);
          }
 
+         userHash ["affinityMemberNameArrayList"] = new ArrayList ();
+         ArrayList affinityMemberEmailArrayList = new ArrayList ();
+         userHash ["affinityMemberEmailArrayList"] = affinityMemberEmailArrayList;
+         fillEmailArrayListsForAffinity (iAffinityID, userHash, responseBodyArrayList);
+
          int iEmailSent = 0;
          NameValueCollection collection2 = httpRequest.Form;
          for (int i = 0; i < collection2.Count; i++)
          {
             string sMemberFormItem = collection2.GetKey (i);
-            if (sMemberFormItem.IndexOf ("@") != -1)
+            if (sMemberFormItem.IndexOf ("@") != -1
+               && affinityMemberEmailArrayList.Contains (sMemberFormItem))
             {
                try
                {
