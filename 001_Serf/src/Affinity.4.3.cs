@@ -94,6 +94,21 @@ namespace Serf
 		}
 
 		
+		// -------------------------- Ensure the stored posting is in this library
+		if ( iLibraryID2 != -1 && iLibraryID2 != iLibraryID )
+		{
+			AppendHtmlTotalAffinityFeedbackMessage
+				( "Delete a Library Holding",
+				  "The form is trying to delete from a library",
+				  "that you are not in. You need to enter the library",
+				  "before you can delete holdings in it.",
+				  "",
+				  userHash,
+				  responseBodyArrayList
+				  );
+			return;
+		}
+
 		// -------------------------------- ensure permitted to do this
 		bool bRefused;
 		bRefused = true;
