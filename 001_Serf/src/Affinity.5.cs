@@ -42,7 +42,7 @@ namespace Serf
             {
                 AppendHtmlTotalAffinityFeedbackMessage(
                     "Group Not Created", 
-                    "The group \"" + sTitle + "\"", 
+                    "The group \"" + HttpUtility.HtmlEncode(sTitle) + "\"", 
                     "was not created because it already exists in the current affinity cluster.",
                     "",
                     "The title of each affinity must be unique within its cluster.",
@@ -192,7 +192,7 @@ namespace Serf
             else
             {
                 string sExplanation = "";
-                    sExplanation = "The group \"" + sTitle +
+                    sExplanation = "The group \"" + HttpUtility.HtmlEncode(sTitle) +
                         "\" was not created.";
 
                 AppendHtmlTotalAffinityFeedbackMessage("Group Not Created", "An error has occurred.", sExplanation, "",
@@ -403,7 +403,7 @@ namespace Serf
                 BeginHtmlAffinityBoundingTableRowAndFirstColumn(userHash, responseBodyArrayList);
 
                 AppendHtmlHeadingWithStyle(
-                 sTitle, 1, "AffinityBoundingTable", userHash, responseBodyArrayList
+                 HttpUtility.HtmlEncode(sTitle), 1, "AffinityBoundingTable", userHash, responseBodyArrayList
                 );
  
                 BeginHtmlAffinityDialogTableRowAndFirstColumnCentered(userHash, responseBodyArrayList);
@@ -513,7 +513,7 @@ namespace Serf
             else
             {
                 string sExplanation = "";
-                    sExplanation = "The group \"" + sTitle +
+                    sExplanation = "The group \"" + HttpUtility.HtmlEncode(sTitle) +
                         "\" was not reconfigured.";
 
                 AppendHtmlTotalAffinityFeedbackMessage("Group Not Reconfigured", "An error has occurred.", sExplanation, "",
