@@ -932,7 +932,7 @@ namespace Serf
             BeginHtmlTableCell(responseBodyArrayList, 2, 2, "", null);
             AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Variable", false, responseBodyArrayList);
             AppendHtmlDropdownMenuFedFromTable("VarID", 1, "Variables", "", "",
-                "VarID", "", "", "VarName", "", "", "", "", "", "", "", "", 60, userHash, responseBodyArrayList);
+                "VarID", "DatasetID = " + sDataset, "", "VarName", "", "", "", "", "", "", "", "", 60, userHash, responseBodyArrayList);
             ConcludeHtmlTableCell(responseBodyArrayList);
             ConcludeHtmlTableRow(responseBodyArrayList);
 
@@ -1118,11 +1118,11 @@ namespace Serf
 
                 // Make sure the old name was not HTML-encoded in the database...
 
-                if (sOldName.Equals(ConvertCriticalCharsToHtmlHexCodes(sName.ToString())))
+                if (!sOldName.Equals(ConvertCriticalCharsToHtmlHexCodes(sName.ToString())))
                     changeBackpacksToo = true;
 
                 sql = "update Variables set VarName = '" + ConvertCriticalCharsToHtmlHexCodes(sName.ToString()) + "', Access = " + sAccess
-                    + ", Type = " + sType + " where VarID = " + sVarID;
+                    + ", Type = " + sType + " where VarID = " + sVarID + " and DatasetID = " + sDataset;
                 int result = SubmitSQLExecuteNonQuery(sql, userHash);
 
                 if (result != 0)
@@ -1366,13 +1366,13 @@ namespace Serf
             string sFrameInfo;
             string sUserInfo;
 
-            sFrameInfo = "frame1 = " + sFrame1 + " frame2 = " + sFrame2 +
-                         " frame3 = " + sFrame3;
-            sUserInfo = "frame4 = " + sFrame4 + " frame5 = " + sFrame5 +
-                         " frame6 = " + sFrame6;
+            sFrameInfo = "frame1 = " + HttpUtility.HtmlEncode(sFrame1) + " frame2 = " + HttpUtility.HtmlEncode(sFrame2) +
+                         " frame3 = " + HttpUtility.HtmlEncode(sFrame3);
+            sUserInfo = "frame4 = " + HttpUtility.HtmlEncode(sFrame4) + " frame5 = " + HttpUtility.HtmlEncode(sFrame5) +
+                         " frame6 = " + HttpUtility.HtmlEncode(sFrame6);
 
             AppendHtmlTotalFeedbackMessage("Capture Frame to Backpack", "The URL to be captured is:",
-                     sURL, sFrameInfo, sUserInfo, userHash, responseBodyArrayList);
+                     HttpUtility.HtmlEncode(sURL), sFrameInfo, sUserInfo, userHash, responseBodyArrayList);
         }
 
         public void displayUploadToBackpackForm(Hashtable userHash, ArrayList responseBodyArrayList)
@@ -1532,8 +1532,7 @@ namespace Serf
 
             bool bFieldWasEmpty = false;
 
-            if (sFilename == null || sFilename.Length == 0
-                || sDirectory == null || sDirectory.Length == 0)
+            if (sFilename == null || sFilename.Length == 0)
             {
                 bFieldWasEmpty = true;
             }
@@ -1598,7 +1597,7 @@ namespace Serf
                 return;
             }
 
-            if (sDirectory.Trim().Length > 0)
+            if (sDirectory != null && sDirectory.Trim().Length > 0)
             {
                 string sDir = sDirectory.Trim();
 
@@ -1752,8 +1751,7 @@ namespace Serf
             bool bFieldWasEmpty = false;
 
             if (sWebAddress == null || sWebAddress.Length == 0
-                || sFilename == null || sFilename.Length == 0
-                || sDirectory == null || sDirectory.Length == 0)
+                || sFilename == null || sFilename.Length == 0)
             {
                 bFieldWasEmpty = true;
             }
@@ -1885,7 +1883,7 @@ namespace Serf
             // If a directory has been specified in the upload request, add
             // the sub-directories into our ticket...
 
-            if (sDirectory.Trim().Length > 0)
+            if (sDirectory != null && sDirectory.Trim().Length > 0)
             {
                 string sDir = sDirectory.Trim();
 

@@ -143,7 +143,7 @@ public class ImportExportTests(SerfSite site)
 		var (_, other) = await Instructor("iebz");
 		string form = await Get(ivy, "uploadToBackpack");
 		Assert.Contains("not inside your backpack", await Pages.Upload(ivy, form, "UploadToBackpack", "UploadedFile", "x.txt", "x", ("Directory", "../escape")));
-		Assert.Contains("because the filename field was empty", await Pages.Upload(ivy, form, "UploadToBackpack", "UploadedFile", "x.txt", "x", ("Directory", "")));
+		Assert.Contains("File Uploaded Successfully", await Pages.Upload(ivy, form, "UploadToBackpack", "UploadedFile", "x.txt", "x", ("Directory", "")));
 		string up = await Pages.Upload(ivy, form, "UploadToBackpack", "UploadedFile", "mine.txt", "mine", ("Directory", "own"));
 		string item = Link(await Get(ivy, Link(up, "ViewBackpack", "View Backpack")), "ViewBackpackItem", "[own]");
 		Assert.Contains("you do not own it", await Get(other, item));
