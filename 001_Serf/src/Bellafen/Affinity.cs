@@ -682,10 +682,6 @@ public partial class Affinity : Utility {
                whatMessages.Add("View Usage Reports");
       }
 
-      if(whatCommands.Count==1){
-             return;
-      }
-
       // With no privileges, the message is written only when the caller asks for it. Either way
       // the method returns without starting a table.
       if(whatCommands.Count==0){
