@@ -782,7 +782,8 @@ namespace Serf
                 sMonth == null || sMonth.Length == 0 ||
                 sDate == null || sDate.Length == 0 ||
                 sNumber == null || sNumber.Length == 0 ||
-                sCalendarID == null || sCalendarID.Length == 0) {
+                sCalendarID == null || sCalendarID.Length == 0 ||
+                SqlIntegerOrZero(sCalendarID) != ((int)userHash["Calendar"]).ToString()) {
                     bNecessaryInputIsNull = true;
             }
             if (bNecessaryInputIsNull) {
@@ -1219,7 +1220,7 @@ namespace Serf
                 sMinute == null || sMinute.Length == 0 ||
                 sSecond == null || sSecond.Length == 0 ||
                 sTitle == null || sTitle.Length == 0 ||
-                sText == null || sText.Length == 0 ||
+                sText == null ||
                 sFormat == null || sFormat.Length == 0 ||
                 sColumns == null || sColumns.Length == 0 ||
                 sDateID == null || sDateID.Length == 0 ||
@@ -1658,13 +1659,13 @@ namespace Serf
 			}
 
 			//test whether column length is acceptable
-			if (sText.Length > 252) {
+			if (ConvertCriticalCharsToHtmlHexCodes(sText).Length > 252) {
 				//erase former long string if it exists
 				DeleteLongStringFromLongStringsTable(Context.CALENDARSTRINGS, intCalendarID, -1, -1, -1,
 					-1, -1, -1, -1, -1, -1, -1, -1, -1, (sessionDateMilliseconds.getTime()).ToString(), "", userHash, responseBodyArrayList);
 
 				//place long string into table
-				if (!PutStringIntoLongStringsTable(sText, Context.CALENDARSTRINGS, intCalendarID, -1, -1, -1,
+				if (!PutStringIntoLongStringsTable(ConvertCriticalCharsToHtmlHexCodes(sText), Context.CALENDARSTRINGS, intCalendarID, -1, -1, -1,
 					-1, -1, -1, -1, -1, -1, -1, -1, -1, (sessionDateMilliseconds.getTime()).ToString(), "", userHash, responseBodyArrayList)) {
 					AppendHtmlTotalFeedbackMessage("Store a Long String", "A problem occurred recording the event.",
                         "The former long string could not be written to the long string table.", "Please tell your Serf administrator about this.", "", userHash, responseBodyArrayList);
@@ -1676,7 +1677,8 @@ namespace Serf
 			//integrate into calendar
             s = "update Calendars set Type = "+SqlIntegerOrZero(sCategory)+", Title = '"+ConvertCriticalCharsToHtmlHexCodes(sTitle)
                 +"', DateTime = '"+sessionDateMilliseconds.getTime()+"' , Columns = "+SqlIntegerOrZero(sColumns)+", Formatting = "+SqlIntegerOrZero(sFormat)
-                +", Text = '"+ConvertCriticalCharsToHtmlHexCodes(sText)+"' where DateID = "+SqlIntegerOrZero(sDateID);
+                +", Text = '"+ConvertCriticalCharsToHtmlHexCodes(sText)+"' where DateID = "+SqlIntegerOrZero(sDateID)
+                +" and CalendarID = "+intCalendarID;
             int iResultCode = SubmitSQLExecuteNonQuery(s, userHash);
             if (iResultCode != 0) {
                 Syllabus syllabusService = new Syllabus();
@@ -1820,7 +1822,7 @@ namespace Serf
             }
 
 			//do sql deletes
-			s = "delete from Calendars where DateID = "+SqlIntegerOrZero(date);
+			s = "delete from Calendars where DateID = "+SqlIntegerOrZero(date)+" and CalendarID = "+sessionCalendarID;
             int iResultCode = SubmitSQLExecuteNonQuery(s, userHash);
             if (iResultCode == 0) {
                 AppendHtmlHeading("Date Not Deleted", true, false, 2, userHash, responseBodyArrayList);
@@ -2353,7 +2355,7 @@ namespace Serf
                     +dateMilliseconds.getTime()+"', Category = "+SqlIntegerOrZero(sCategory)+", Forewarn = "+iForewarn+", "
                     +"Title = '"+ConvertCriticalCharsToHtmlHexCodes(sTitle)+"', "
                     +" Message = '"+ConvertCriticalCharsToHtmlHexCodes(sText)+"' where "
-                    +"DateID = "+iReplacingDateID;
+                    +"DateID = "+iReplacingDateID+" and UserID = "+iMyUserID;
             } else {
                 int iNextDateID = GetIdentityForColumnInTable("UserCalendars", "DateID", userHash, responseBodyArrayList);
                 if (iNextDateID == 0) return; //error already posted
@@ -3270,7 +3272,7 @@ namespace Serf
                         bNoneDisplayed = true;
                     }
                     if (lastEventDisplayed < currentEventsPlaced && !bNoneDisplayed) {
-                        counter = currentEventsPlaced - 1;
+                        counter = lastEventDisplayed;
                         nextAnchorTime = (long)allDates[counter];
                         sNextLink = "/Default.aspx?DailyCalendar"+nextAnchorTime+":"+iViewMode;
                     }
@@ -3513,7 +3515,7 @@ namespace Serf
                 AppendHtmlTotalFeedbackMessage("Calendar Modified", 
                     sTitleBar, sLine1, sLine2, "", userHash, responseBodyArrayList);
             } else {
-                string sTitleBar = "Calendar "+sCalendarID+"does not exist, "
+                string sTitleBar = "Calendar "+HttpUtility.HtmlEncode(sCalendarID)+"does not exist, "
                     +"so it was not updated.<p>";
                 AppendHtmlTotalFeedbackMessage("Calendar Not Modified", 
                     sTitleBar, "", "", "", userHash, responseBodyArrayList);

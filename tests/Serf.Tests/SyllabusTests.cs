@@ -124,6 +124,11 @@ public class SyllabusTests(SerfSite site)
 		Assert.Contains("Syllabus Access Denied", await stu.GetStringAsync("Default.aspx?EditSyllabus"));
 		Assert.Contains("Calendar Access Denied", await stu.GetStringAsync("Default.aspx?EditCalendar"));
 		Assert.Contains("no category was specified", await Submit(ina, await ina.GetStringAsync("Default.aspx?InsertEvent-1"), null, ("Category", "")));
+		// a holiday's text is optional
+		string insertDate = await ina.GetStringAsync("Default.aspx?InsertDate-1");
+		string holiday = await Submit(ina, insertDate, null, ("Category", Option(insertDate, "Category", "Holiday")));
+		Assert.Contains("Spring Break", await Submit(ina, holiday, null, ("Year", Option(holiday, "Year")), ("Month", "2"), ("Date", "20"), ("Hour", "0"),
+			("Minute", "0"), ("Second", "0"), ("Title", "Spring Break"), ("Text", "")));
 		string add = await stu.GetStringAsync("Default.aspx?AddToPersonalCalendar");
 		Assert.Contains("no title was entered", await Submit(stu, add, null, ("Category", "1"), ("Year", Option(add, "Year")), ("Month", "2"),
 			("Date", "15"), ("Hour", "9"), ("Minute", "30"), ("Title", ""), ("Text", ""), ("Forewarn", "0")));
