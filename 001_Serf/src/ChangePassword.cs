@@ -206,7 +206,7 @@ namespace Serf
 													7,                          // Width
 													userHash,                   // Hash
 													responseBodyArrayList);     // Response body
-						string sMessage1 = "No user exists by the name of " + sUsername + ".";
+						string sMessage1 = "No user exists by the name of " + HttpUtility.HtmlEncode (sUsername) + ".";
 						AppendHtmlText ("", c.SCREENTEXTCOLOR, userHash,
 						sMessage1, true, responseBodyArrayList);
 						ConcludeHtmlGenericFieldFrame (true, responseBodyArrayList);
