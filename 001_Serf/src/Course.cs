@@ -409,7 +409,7 @@ public void displaySwitchCourseForm(bool bThisIsSwitcherControl,
 			sCourseNumber   = sCombo.Substring(nDelimiterIndex+9);
 			//
 			sMessage        = "<a href=\"" + sMyIPAddress + "/Default.aspx?switchCourse." + sCourseNumber +
-							  "\">" + ConvertHtmlHexCodesToChars(sCourseName, false) + "</a>";
+							  "\">" + HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(sCourseName, false)) + "</a>";
 			AppendHtmlText("", SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
 			ConcludeHtmlTableCell(responseBodyArrayList);
 			ConcludeHtmlTableRow(responseBodyArrayList);
@@ -1695,8 +1695,8 @@ public void createCourse(Hashtable userHash,
 	if (bFirstCourse) {
 		string sMessage;
 		sMessage = "";
-		sMessage = "The course " + prefixString + "-" + suffixString + "-" +
-				   sectionString + "-" + termString + 
+		sMessage = "The course " + HttpUtility.HtmlEncode(prefixString) + "-" + HttpUtility.HtmlEncode(suffixString) + "-" +
+				   HttpUtility.HtmlEncode(sectionString) + "-" + HttpUtility.HtmlEncode(termString) + 
 				   " was not created because it already exists.";
 		AppendHtmlTotalFeedbackMessage("Course Not Created",
 									   sMessage,
@@ -2033,10 +2033,10 @@ public void editCourse(Hashtable userHash,
 			return;
 		}
 	}
-	sqlCommand = "update Courses set Prefix = '"                  + sqlSafeString(prefixString)
-	           + "', Suffix = '"                                  + sqlSafeString(suffixString)
-			   + "', Sect = '"                                    + sqlSafeString(sectionString)
-			   + "', Term = '"                                    + sqlSafeString(termString)
+	sqlCommand = "update Courses set Prefix = '"                  + sqlSafeString(ConvertCriticalCharsToHtmlHexCodes(prefixString.ToString()))
+	           + "', Suffix = '"                                  + sqlSafeString(ConvertCriticalCharsToHtmlHexCodes(suffixString.ToString()))
+			   + "', Sect = '"                                    + sqlSafeString(ConvertCriticalCharsToHtmlHexCodes(sectionString.ToString()))
+			   + "', Term = '"                                    + sqlSafeString(ConvertCriticalCharsToHtmlHexCodes(termString.ToString()))
 			   + "', Title = '"                                   + sqlSafeString(ConvertCriticalCharsToHtmlHexCodes(titleString.ToString()))
 			   + "', InstructorID = "                             + sqlSafeInteger(instructorIDString)
 			   + ", RosterID = "                                  + sqlSafeInteger(rosterIDString)
