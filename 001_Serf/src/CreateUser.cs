@@ -161,7 +161,7 @@ namespace Serf
 
             string sSalt = "";
             string sHash = "";
-            if (sPassword != "")
+            if (sPassword != null && sPassword != "")
             {
                 sSalt = Utility.CreateSalt(10);
 
@@ -173,7 +173,7 @@ namespace Serf
             sCommand = "insert into Users values ("
                 + iNextID
                 + ", '"
-                + ConvertCriticalCharsToHtmlHexCodes(((string)sSerfName).ToString())
+                + ConvertCriticalCharsToHtmlHexCodes(sSerfName)
                 + "', '"
                 + sSalt
                 + "', '"
@@ -211,7 +211,7 @@ namespace Serf
                     && sSerfName.CompareTo("") != 0)
                 {
                     sMessage = "The user name \""
-                        + sSerfName
+                        + HttpUtility.HtmlEncode(sSerfName)
                         + "\" has been created";
                     AppendHtmlText(
                         "",
@@ -246,9 +246,9 @@ namespace Serf
                         responseBodyArrayList);
                 }
                 sMessage = "for the person named "
-                    + sFirstName
+                    + HttpUtility.HtmlEncode(sFirstName)
                     + " "
-                    + sLastName
+                    + HttpUtility.HtmlEncode(sLastName)
                     + ".";
                 AppendHtmlText(
                     "",
