@@ -1000,6 +1000,7 @@ namespace Serf
 						}
 						else
 						{
+							sVarValue = sVarValue.Replace("'", "''");
 							// First look for the variable name as previously written in the SQL
 							string sComparison1 = "~" + sVarName + "~";
 							sSqlCommand = ReplaceSubstringInString (sSqlCommand, sComparison1,
@@ -1236,6 +1237,7 @@ namespace Serf
 							if (iClientValue.IndexOf(cSqlTarget4) != -1 && sTemp2.Trim().Length == 0)
 								bValidToSubmit = false;
 								
+							sTemp2 = sTemp2.Replace("'", "''");
 							if (sMultipleBuys.Equals("1") && sTemp2.IndexOf(",") != -1)
 							{
 								al = ReplaceSubstringInStringFromCommaSeparatedListOfMultipleValues(cSqlCommand,
@@ -1339,7 +1341,7 @@ namespace Serf
 								{
 									cSqlCommand = (string)al[m];
 									cSqlCommand = ReplaceSubstringInString (cSqlCommand, cSqlTarget3,
-												sValue, userHash, responseBodyArrayList);
+												sValue.Replace("'", "''"), userHash, responseBodyArrayList);
 									al[m] = cSqlCommand;
 								}
 								else
@@ -1462,6 +1464,7 @@ namespace Serf
 							}
 							else
 							{
+								sVarValue = sVarValue.Replace("'", "''");
 								// First look for the variable name as previously written in the SQL
 								string sComparison1 = "~" + sVarName + "~";
 								cSqlCommand = ReplaceSubstringInString (cSqlCommand, sComparison1,
