@@ -4,6 +4,10 @@
      Controls.aspx?Name shows the control of that name, as a page of its own would (each control renews the
      logged-on user's state token, so a page holds one of them); Controls.aspx?Members is a members' page,
      whose Authenticator sends anyone not logged on to the Logon page. --%>
+<script runat="server">
+// Controls.aspx?EmailGrid&Course=N shows course N's roster instead of course 1's
+void Page_Load(object sender, EventArgs e) { if (Request["Course"] != null) Grid.CourseID = Request["Course"] + ". Course"; }
+</script>
 <html>
 <head>
 <serf:HeadWriter runat="server" />
@@ -19,7 +23,7 @@
 <% if (Request.Url.Query == "?Logout") { %><serf:Logout runat="server" Redirect="Controls.aspx?Logon" /><% } %>
 <% if (Request.Url.Query == "?Password") { %><serf:Password runat="server" /><% } %>
 <% if (Request.Url.Query == "?GetEmail") { %><serf:GetEmail runat="server" /><% } %>
-<% if (Request.Url.Query == "?EmailGrid") { %><serf:EmailGrid runat="server" PathToSerfConfigFile="Serf.config" CourseID="1. Course" /><% } %>
+<% if (Request.Url.Query.StartsWith("?EmailGrid")) { %><serf:EmailGrid runat="server" ID="Grid" PathToSerfConfigFile="Serf.config" CourseID="1. Course" /><% } %>
 <% if (Request.Url.Query == "?Switcher") { %><serf:Switcher runat="server" /><% } %>
 <% if (Request.Url.Query == "?Members") { %><serf:Authenticator runat="server" RedirectIfNotAuthenticated="Controls.aspx?Logon" /><p>Members only.</p><% } %>
 <% if (Request.Url.Query == "?LocalDrive") { %><serf:LocalDrive runat="server" /><% } %>

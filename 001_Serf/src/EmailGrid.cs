@@ -68,7 +68,7 @@ namespace Serf {
 					iCalendar = (int) hashStates["iCalendar"];
 					if (iUserID != 0) {
 						shrayThisRequest.Add("ID", iUserID);
-						shrayThisRequest.Add("Course", iCourse);
+						shrayThisRequest.Add("Course", sCourseID.Equals("-1") ? iCourse : Int32.Parse(sCourseID));
 						shrayThisRequest.Add("Type", iUserType);
 						shrayThisRequest.Add("Level", iChosenLevel);
 						shrayThisRequest.Add("EmailGridControl", true);
@@ -124,7 +124,7 @@ namespace Serf {
 					if (sql_reader != null) {
 						while(sql_reader.Read()) {
 							int iID = (int) sql_reader["CourseID"];
-							string sTitle = (string) sql_reader["Title"];
+							string sTitle = sql_reader["Title"] as string;
 							if (sTitle != null) {
 								sTitle = sTitle.Trim();
 							} else {

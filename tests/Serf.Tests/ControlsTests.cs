@@ -125,7 +125,7 @@ public class ControlsTests(SerfSite site)
 	}
 
 	[Fact]
-	public async Task EmailGridControlListsTheRosterWithMailtoLinks()
+	public async Task EmailGridControlListsTheRosterOfItsCourseWithMailtoLinks()
 	{
 		var admin = await Admin();
 		await SerfSite.Post(admin, "createInstructor", ("FirstName", "Grid"), ("LastName", "Teacher"), ("SerfName", "ctlgridi"), ("Password", "pw"), ("Token", ""));
@@ -142,7 +142,9 @@ public class ControlsTests(SerfSite site)
 		await SerfSite.LogOn(student, "ctlgrids", "pw");
 		await Press(student, "GetEmail", await Page(student, "GetEmail"), "registerEmail", ("Email", "gina@example.com"));
 
-		string html = await Page(teacher, "EmailGrid");
+		// the grid shows the course that the page names, not the viewer's own course
+		string course = Regex.Match(await Page(teacher, "Switcher"), "switchCourse\\.(\\d+)\">GRD-101-1-F26").Groups[1].Value;
+		string html = await Page(await Instructor("ctlgridv"), "EmailGrid&Course=" + course);
 		Assert.Matches("href=\"mailto:gina@example.com\"[^>]*>Gridley, Gina", html);
 	}
 
