@@ -146,9 +146,10 @@ namespace Serf
 			int indexIntoArrayLists = -1;
 			int totalScoreWhileIterating = -1;
 							
-			// Results are matched on module, retry, event, syllabus and course but not on user, so
-			// every result row stored for that attempt key is summed.
-			sqlString = "Select DiagnosisID, Weight from DiagnosticResults where ModuleID = " + intModuleID + 
+			// Results are matched on user, module, retry, event, syllabus and course, so every
+			// result row this user stored for that attempt key is summed.
+			sqlString = "Select DiagnosisID, Weight from DiagnosticResults where UserID = " + intUserID + 
+				" and ModuleID = " + intModuleID + 
 				" and Retry = " + intModuleTry + " and EventID = " + intModuleEventID + " and SyllabusID = " + 
 				intSyllabusID + " and CourseID = " + intCourseID;
 			strQuestion = "";
