@@ -374,13 +374,13 @@ namespace Serf
 			// text and the rebuilt command will not parse as beginModule expects.
 			int iModuleMode = GetModuleType(sModuleIDForCmd, userHash);
 			if(iModuleMode == c.MODULE_TYPE_EXAM)
-				sCommand = "/Default.aspx?takeExam";
+				sCommand = "takeExam";
 			else if(iModuleMode == c.MODULE_TYPE_STRAND)
-				sCommand = "/Default.aspx?beginStrand";
+				sCommand = "beginStrand";
 			else if(iModuleMode == c.MODULE_TYPE_SURVEY)
-				sCommand = "/Default.aspx?takeSurvey";
+				sCommand = "takeSurvey";
 			else if(iModuleMode == c.MODULE_TYPE_DIAGNOSTIC)
-				sCommand = "/Default.aspx?beginDiagnostic";
+				sCommand = "beginDiagnostic";
 			// The rebuilt command matches the layout beginModule parses: prefix+marker, module ID,
 			// event ID, syllabus.
 			sCommand = "" + sCommand + c.MODULE_LAUNCHED_FROM_SYLLABUS + "." + sModuleIDForCmd + "." + sEventIDForCmd + "." + iSyllabus + "";
@@ -395,6 +395,7 @@ namespace Serf
 				reviewModule(c.MODULE_TYPE_SURVEY, c.MODULE_GIVE_PRINT_OPTION, "reviewSurvey1." + sModuleIDForCmd + "." + sEventIDForCmd + "." + iSyllabus, userHash, responseBodyArrayList);
 				return;
 			}
+			userHash["Command"] = sCommand;
 			beginModule(iModuleMode, sReturnToID, userHash, responseBodyArrayList);
 		}
 	    public void deleteUserFromModuleStatusTable(int intUserID, System.Collections.Hashtable userHash, System.Collections.ArrayList responseBodyArrayList)
@@ -488,10 +489,10 @@ namespace Serf
 
 			sMessage = GetTranslatedOrDefaultText(c.TRANS_ModuleBeginExamBegin, userHash, responseBodyArrayList);
 			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
-			sModuleTitle = StripHtml(sModuleTitle);
-			// HTML is stripped before hex entities are converted back, so the title cannot add
+			sModuleTitle = StripHtml(ConvertHtmlHexCodesToChars(sModuleTitle, false));
+			// Hex entities are converted back before HTML is stripped, so the title cannot add
 			// markup inside the <i> wrapper.
-			sMessage = "<i>" + ConvertHtmlHexCodesToChars(sModuleTitle, false);
+			sMessage = "<i>" + sModuleTitle;
 			String sAnyTerminator = GetTranslatedOrDefaultText(c.TRANS_ModuleBeginExamCharToAppend, userHash, responseBodyArrayList);
 			sMessage = AddTerminatorToEndOfSentenceIfAppropriate(sMessage, sAnyTerminator, userHash, responseBodyArrayList);
 			sMessage += "</i>";
