@@ -254,11 +254,11 @@ namespace Serf
             {
                 if (index > 1)
                 {
-                    GetTranslatedOrDefaultText(c.TRANS_ModuleCompAnnMultSections, userHash, responseBodyArrayList);
+                    h2text = GetTranslatedOrDefaultText(c.TRANS_ModuleCompAnnMultSections, userHash, responseBodyArrayList);
                 }
                 else
                 {
-                    GetTranslatedOrDefaultText(c.TRANS_ModuleCompAnnOneSection, userHash, responseBodyArrayList);
+                    h2text = GetTranslatedOrDefaultText(c.TRANS_ModuleCompAnnOneSection, userHash, responseBodyArrayList);
                 }
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, h2text, true, responseBodyArrayList);
 
