@@ -171,11 +171,11 @@ namespace Serf
                 }
             }
             int nextQuestion = -1;
-            // Since questionsToAsk starts equal to poolSize, a positive section length always
-            // replaces it; with a length of 0 the whole pool is asked.
+            // A positive section length replaces questionsToAsk unless it exceeds the pool size;
+            // with a length of 0 the whole pool is asked.
             if (sectionLength > 0)
             {
-                if (questionsToAsk <= poolSize)
+                if (sectionLength <= poolSize)
                 {
                     questionsToAsk = sectionLength;
                 }

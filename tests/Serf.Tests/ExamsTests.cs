@@ -144,7 +144,12 @@ public class ExamsTests(SerfSite site)
 		string menu = await Get(ina, "AuthorModuleMenu");
 		string exam = await Submit(ina, menu, "editModule", ("ExamID", Option(menu, "ExamID", ": Cells ex2")));
 		await Submit(ina, exam, "changeModuleSection", ("Mode", "1"), ("Reviewing", "Yes"), ("Retries", "2")); // Mode and Reviewing have no default
-		Assert.Contains("Cells ex2 Q1", Text(await Begin(stu, "takeExam")));
+		// a section longer than its pool asks the whole pool once
+		await Submit(ina, exam, "changeModuleSection2", ("Length", "9"));
+		end = await Answers(stu, await Begin(stu, "takeExam"), ("1", "Right: the mitochondrion."), ("True", "True: it does."),
+			("guanine", "No: adenine pairs with thymine."), ("A variant form of a Gene", "Yes, a version of a gene."), ("Area1", "That is the nucleus."),
+			("Slider2", "Noted: right."));
+		Assert.Contains("Score On Exam Is Begin83Module", Text(await Finish(stu, end)));
 	}
 
 	[Fact]
