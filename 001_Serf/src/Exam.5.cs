@@ -316,11 +316,13 @@ public partial class Exam : Utility {
 			if (hasModulePropertiesExamTimeExpired (longTimeNow, module_time_limit_setting, userHash, responseBodyArrayList)) {
 				concludeSection (c.TIME_RAN_OUT_WHILE_CHANGING, longTimeNow,
 					userHash, responseBodyArrayList);
+				return;
 			}
 		}
 		else {
 			if (hasSectionTimeExpired (longTimeNow, userHash, responseBodyArrayList)) {
 				concludeSection(c.TIME_RAN_OUT_WHILE_CHANGING, longTimeNow, userHash, responseBodyArrayList);
+				return;
 			}
 		}
 
@@ -559,7 +561,7 @@ public partial class Exam : Utility {
             int iCurrentRound = (int)sqlReader["PoolID"];
             int iCurrentItem = (int)sqlReader["Item"];
             int iModulePhase = (int)sqlReader["Phase"];
-            sTime = (String)sqlReader["ModuleBegan"];
+            sTime = sqlReader["ModuleBegan"] as String;
             if (sTime != null)
             {
                 sTime = sTime.Trim();
@@ -568,8 +570,9 @@ public partial class Exam : Utility {
             {
                 sTime = "";
             }
-            long lngModuleBegan = System.Convert.ToInt64(sTime);
-            sTime = (String)sqlReader["SectionBegan"];
+            long lngModuleBegan;
+            Int64.TryParse(sTime, out lngModuleBegan);
+            sTime = sqlReader["SectionBegan"] as String;
             if (sTime != null)
             {
                 sTime = sTime.Trim();
@@ -578,8 +581,9 @@ public partial class Exam : Utility {
             {
                 sTime = "";
             }
-            long lngSectionBegan = System.Convert.ToInt64(sTime);
-            sTime = (String)sqlReader["ItemBegan"];
+            long lngSectionBegan;
+            Int64.TryParse(sTime, out lngSectionBegan);
+            sTime = sqlReader["ItemBegan"] as String;
             if (sTime != null)
             {
                 sTime = sTime.Trim();
@@ -588,7 +592,8 @@ public partial class Exam : Utility {
             {
                 sTime = "";
             }
-            long lngItemBegan = System.Convert.ToInt64(sTime);
+            long lngItemBegan;
+            Int64.TryParse(sTime, out lngItemBegan);
             int iCurrentTry = (int)sqlReader["ModuleTry"];
             int iCurrentNumberSpins = (int)sqlReader["Round"];
             int iPointsCombined = (int)sqlReader["CombinedPoints"];
