@@ -179,7 +179,7 @@ namespace Serf
                 sMessageMain = sMessageMain + ", however, you may";
                 this.AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessageMain, true,
                                     responseBodyArrayList);
-                sMessageMain = "<a href=\"" + c.sMyIPAddress + "/Default.aspx?CancelModule/" + sUsercommand + "\">cancel this module</a> ";
+                sMessageMain = "<a href=\"" + c.sMyIPAddress + "/Default.aspx?CancelModule/" + System.Net.WebUtility.HtmlEncode(sUsercommand) + "\">cancel this module</a> ";
                 if (sUsercommand.StartsWith("takeExam"))
                 {
                     sMessageMain = sMessageMain + "and begin the new one.";
@@ -201,7 +201,7 @@ namespace Serf
                                                            responseBodyArrayList)
                                                     + "<a href=\"" + c.sMyIPAddress
                                                     + "/Default.aspx?CancelModule/" 
-                                                    + sUsercommand + "\">"
+                                                    + System.Net.WebUtility.HtmlEncode(sUsercommand) + "\">"
                                                     + this.GetTranslatedOrDefaultText(c.TRANS_ModuleCanCancelForAnotherHyper, 
                                                     userHash,
                                                     responseBodyArrayList)
@@ -215,7 +215,7 @@ namespace Serf
                                                            responseBodyArrayList)
                                                     + "<a href=\"" + c.sMyIPAddress
                                                     + "/Default.aspx?CancelModule/" 
-                                                    + sUsercommand + "\">"
+                                                    + System.Net.WebUtility.HtmlEncode(sUsercommand) + "\">"
                                                     + this.GetTranslatedOrDefaultText(c.TRANS_ModuleCanCancelForOtherHyper, 
                                                     userHash,
                                                     responseBodyArrayList)
@@ -237,7 +237,7 @@ namespace Serf
                                                            responseBodyArrayList)
                                                     + "<a href=\"" + c.sMyIPAddress
                                                     + "/Default.aspx?CancelModule/" 
-                                                    + sUsercommand + "\">"
+                                                    + System.Net.WebUtility.HtmlEncode(sUsercommand) + "\">"
                                                     + this.GetTranslatedOrDefaultText(c.TRANS_ModuleCanCancelForAnotherHyper, 
                                                     userHash,
                                                     responseBodyArrayList)
@@ -251,7 +251,7 @@ namespace Serf
                                                            responseBodyArrayList)
                                                     + "<a href=\"" + c.sMyIPAddress
                                                     + "/Default.aspx?CancelModule/" 
-                                                    + sUsercommand + "\">"
+                                                    + System.Net.WebUtility.HtmlEncode(sUsercommand) + "\">"
                                                     + this.GetTranslatedOrDefaultText(c.TRANS_ModuleCanCancelForOtherHyper, 
                                                     userHash,
                                                     responseBodyArrayList)
@@ -559,7 +559,8 @@ namespace Serf
             }
 
             string sUsercommand = (string)userHash["Command"];
-            string sResponseString = sUsercommand.Substring(12);
+            string sResponseString = sUsercommand.Substring(12).TrimStart('/');
+            userHash["Command"] = sResponseString;
             //remove this user from the ModuleStatus table
             this.deleteUserFromModuleStatusTable(iUserID, userHash,
                                                     responseBodyArrayList);
@@ -741,7 +742,7 @@ namespace Serf
                 + intUserID + " and ModuleID = " + intModuleID
                 + " and Section = 1 " + " and SyllabusID = " + intSyllabusID
                 + " and CourseID = " + intCourseID + " and EventID = " + intModuleEventID
-                + " order by Retry";
+                + " order by Retry desc";
 
             object oTableQueryReturnValue = SubmitSqlExecuteScalar(sQuery, userHash);
 
