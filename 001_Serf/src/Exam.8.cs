@@ -118,10 +118,14 @@ namespace Serf
           return false;
         }
         
-        while (myReader.Read())
+        if (myReader.Read())
         {
           iWeight = (int)myReader["Weight"];
           alWeights.Add(iWeight);
+        }
+        else
+        {
+          alWeights.Add(0);
         }
         
         myReader.Close();
