@@ -105,7 +105,7 @@ public void inspectModule(int iModuleType,
     AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "along with the answers given and the feedback received.", true, responseBodyArrayList);
     AppendHtmlBreak(responseBodyArrayList);
 
-    string s = "You may " + "<a href=\"" + c.sMyIPAddress + "/" + "Default.aspx?GradeEvent" + sCommand.Substring(iCommandLength) + "\">" +
+    string s = "You may " + "<a href=\"" + c.sMyIPAddress + "/" + "Default.aspx?GradeEvent" + HttpUtility.HtmlAttributeEncode(sCommand.Substring(iCommandLength)) + "\">" +
                "return to the gradebook" + "</a>" + " at any time.";
     AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, true, responseBodyArrayList);
 
@@ -627,7 +627,7 @@ public void commentOnExamQuestion(Hashtable userHash,
      string sComment = httpRequest["Comment"];
 
     
-    string sUserID = httpRequest["UserID"];
+    string sUserID = ((int)userHash["ID"]).ToString();
     string sModuleID = httpRequest["ModuleID"];
     string sSection = httpRequest["Section"];
     string sItemID = httpRequest["ItemID"];
@@ -696,7 +696,11 @@ public void commentOnExamQuestion(Hashtable userHash,
 
     string strErrMsg = null;
 
-    if (sComment.StartsWith("~~file~~") == true)
+    if (sComment.StartsWith("~~file~~") == true &&
+        sComment.Substring(8) == "ItemResult" + iItemID + "." + iItemType + "." + iUserID + "." +
+                                 iModuleID + "." + iSection + "." + iPoolID + "." + iItemPosition + "." +
+                                 iTry + "." + iRound + "." + iCourseID + "." + iSyllabusID + "." +
+                                 iEvent + "Type2" + ".txt")
     {
         sComment = GetSerfTextFileIntoString(sComment.Substring(8));
         strErrMsg = VerifyHtmlInString(sComment, userHash, responseBodyArrayList);
