@@ -428,7 +428,7 @@ namespace Serf
 				// Title
 				//--------------
 
-				strTemp = (string)dr["Title"];
+				strTemp = dr["Title"] as string;
 				if (strTemp != null)
 				{
 					strTemp = strTemp.Trim();
@@ -443,7 +443,7 @@ namespace Serf
 				// Foreward
 				//--------------
 
-				strTemp = (string)dr["Foreward"];
+				strTemp = dr["Foreward"] as string;
 				if (strTemp != null)
 				{
 					strTemp = strTemp.Trim();
@@ -458,7 +458,7 @@ namespace Serf
 				// Afterward
 				//--------------
 
-				strTemp = (string)dr["Afterward"];
+				strTemp = dr["Afterward"] as string;
 				if (strTemp != null)
 				{
 					strTemp = strTemp.Trim();
@@ -536,7 +536,7 @@ namespace Serf
 				// Failed link
 				//--------------
 
-				strTemp = (string)dr["FailedLink"];
+				strTemp = dr["FailedLink"] as string;
 				if (strTemp != null)
 				{
 					strTemp = strTemp.Trim();
@@ -551,7 +551,7 @@ namespace Serf
 				// Passed link
 				//--------------
 
-				strTemp = (string)dr["PassedLink"];
+				strTemp = dr["PassedLink"] as string;
 				if (strTemp != null)
 				{
 					strTemp = strTemp.Trim();
@@ -1401,7 +1401,7 @@ namespace Serf
 			// Module began date time
 			//-------------------------------------------
 
-				sStr = (string)dr["ModuleBegan"];
+				sStr = dr["ModuleBegan"] as string;
 				if(sStr != null)
 				{
 					sStr = sStr.Trim();
@@ -1412,13 +1412,16 @@ namespace Serf
 				}
 				// The began times are stored as text and parsed to long here, so the column must
 				// hold a whole number.
-				lModuleBegan = System.Convert.ToInt64(sStr);
+				if (sStr.Length > 0)
+				{
+					lModuleBegan = System.Convert.ToInt64(sStr);
+				}
 
 			//-------------------------------------------
 			// Section began date time
 			//-------------------------------------------
 
-				sStr = (string)dr["SectionBegan"];
+				sStr = dr["SectionBegan"] as string;
 				if(sStr != null)
 				{
 					sStr = sStr.Trim();
@@ -1427,14 +1430,17 @@ namespace Serf
 				{
 					sStr = "";
 				}
-				lSectionBegan = System.Convert.ToInt64(sStr);
+				if (sStr.Length > 0)
+				{
+					lSectionBegan = System.Convert.ToInt64(sStr);
+				}
 
 
 			//-------------------------------------------
 			// Item began date time
 			//-------------------------------------------
 
-				sStr = (string)dr["ItemBegan"];
+				sStr = dr["ItemBegan"] as string;
 				if(sStr != null)
 				{
 					sStr = sStr.Trim();
@@ -1443,7 +1449,10 @@ namespace Serf
 				{
 					sStr = "";
 				}
-				lItemBegan = System.Convert.ToInt64(sStr);
+				if (sStr.Length > 0)
+				{
+					lItemBegan = System.Convert.ToInt64(sStr);
+				}
 
 			//--------------
 			// Try
