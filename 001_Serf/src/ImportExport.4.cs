@@ -438,7 +438,7 @@ string sMyText6 =
         
         int iParentIntID = Convert.ToInt32 (newPoolIDNumeral);
        
-        ret = importFromArrayListIntoTable(iParentIntID, false, true, false, currentArrayList, "Pools", "Pool",
+        ret &= importFromArrayListIntoTable(iParentIntID, false, true, false, currentArrayList, "Pools", "Pool",
                                 exportedPoolOldIDArrayList, exportedPoolNewIDArrayList,
                                 null, null, null, null,
                                 poolTitle, null, null, userHash, responseBodyArrayList);
@@ -499,7 +499,7 @@ string sMyText6 =
           
           int iParentIntID = Convert.ToInt32 (newItemIDNumeral);
          
-          ret = importFromArrayListIntoTable(iParentIntID, false, true, false, currentArrayList, "Items", "TestItem",
+          ret &= importFromArrayListIntoTable(iParentIntID, false, true, false, currentArrayList, "Items", "TestItem",
                                   exportedItemOldIDArrayList, exportedItemNewIDArrayList,
                                   null, null, exportedPoolOldIDArrayList, exportedPoolNewIDArrayList, 
                                   itemTitle, null, null, userHash, responseBodyArrayList);
@@ -551,7 +551,7 @@ string sMyText6 =
           localJavaDate = new JavaDate();
           lSeconds = localJavaDate.getTime();
           
-          ret = importFromArrayListIntoTable(iParentIntID, false, true, false, currentArrayList, "Diagnoses", "Diagnosis",
+          ret &= importFromArrayListIntoTable(iParentIntID, false, true, false, currentArrayList, "Diagnoses", "Diagnosis",
                                   null, null, null, null,
                                   null, null,
                                   "", ownerID, lSeconds.ToString(), userHash, responseBodyArrayList);
@@ -568,7 +568,7 @@ string sMyText6 =
         return;
       }
       
-      comment = "The Module named \"" + ReplaceCRLFCodeWithCRLF(title, userHash, responseBodyArrayList) + "\"";
+      comment = "The Module named \"" + HttpUtility.HtmlEncode(ReplaceCRLFCodeWithCRLF(title, userHash, responseBodyArrayList)) + "\"";
       string memo2 = "has been imported into ModuleID " + nextModuleID + ".";
       localHttpResponse.Write("<p>" + comment);
       localHttpResponse.Write("<br>" + memo2);
