@@ -108,7 +108,7 @@ namespace Serf
 
             // Get exact length of the file.
 
-            long contentLength = 0;   // characters
+            long contentLength = 0;   // bytes
 
             // Prepare column headers
 
@@ -163,10 +163,9 @@ namespace Serf
             outLine += ", Final Grade";
 
             Response.Write(outLine + "\r\n");
-            // Lengths are counted in characters plus 2 for "\r\n". This matches the byte count
-            // only while all output is single-byte, so non-ASCII names or titles make
-            // content-length too small.
-            contentLength += outLine.Length + 2;
+            // Lengths are counted in bytes of the response encoding, including the "\r\n", so
+            // non-ASCII names or titles are measured as they are sent.
+            contentLength += Response.ContentEncoding.GetByteCount(outLine + "\r\n");
 
             // Get the Roster corresponding to this course.
 
@@ -352,9 +351,9 @@ namespace Serf
 
                                     // Every row starts with the three name columns, matching
                                     // "LastName, FirstName, SerfName" in the header row.
-                                    outLine += ConvertHtmlHexCodesToChars((string)lNames[j], false);
-                                    outLine += ", " + ConvertHtmlHexCodesToChars((string)fNames[j], false);
-                                    outLine += ", " + ConvertHtmlHexCodesToChars((string)serfNames[j], false);
+                                    outLine += ReplaceSubstringInString(ConvertHtmlHexCodesToChars((string)lNames[j], false), ",", " ", userHash, responseBodyArrayList);
+                                    outLine += ", " + ReplaceSubstringInString(ConvertHtmlHexCodesToChars((string)fNames[j], false), ",", " ", userHash, responseBodyArrayList);
+                                    outLine += ", " + ReplaceSubstringInString(ConvertHtmlHexCodesToChars((string)serfNames[j], false), ",", " ", userHash, responseBodyArrayList);
 
                                     int definiteEventID = 0;
                                     int totalPointsPossible = 0;
@@ -456,6 +455,11 @@ namespace Serf
                                                                 }
                                                         }
 
+                                                    if (answer.CompareTo(IGradeSubForExport) == 0)
+                                                        {
+                                                            missingComputationFlag = true;
+                                                        }
+
                                                     // An empty answer marks the grade incomplete. The
                                                     // stored Answer is then read back in order of
                                                     // increasing DateTime length, then DateTime, but
@@ -483,10 +487,9 @@ namespace Serf
                                                                 {
                                                                     while (dataReaderObj.Read())
                                                                         {
-                                                                            // The cast to string throws on a DBNull Answer, so
-                                                                            // the null test below does not cover database NULL
-                                                                            // values.
-                                                                            tempString2 = (string)dataReaderObj["Answer"];
+                                                                            // A DBNull Answer reads as null, so the null test
+                                                                            // below also covers database NULL values.
+                                                                            tempString2 = dataReaderObj["Answer"] as string;
                                                                             if (tempString2 != null)
                                                                                 {
                                                                                     tempString2 = tempString2.Trim();
@@ -578,7 +581,7 @@ namespace Serf
                                     outLine += ", " + finalGrade;
 
                                     Response.Write(outLine + "\r\n");
-                                    contentLength += outLine.Length + 2;
+                                    contentLength += Response.ContentEncoding.GetByteCount(outLine + "\r\n");
 
                                     // The per-student lists are cleared after each row. They are
                                     // also newly created on each pass, so clearing only frees the
@@ -1076,15 +1079,15 @@ namespace Serf
                         {
                             SyllabusID = (int)reader["SyllabusID"];
                             RosterID = (int)reader["RosterID"];
-                            // A DBNull column makes the string cast throw, so the null branches
-                            // only cover values that are actually null references.
-                            prefix = (string)reader["Prefix"];
+                            // A DBNull column reads as null, so the null branches also cover
+                            // database NULL values.
+                            prefix = reader["Prefix"] as string;
                             if (prefix != null) prefix = prefix.Trim(); else prefix = "";
-                            suffix = (string)reader["Suffix"];
+                            suffix = reader["Suffix"] as string;
                             if (suffix != null) suffix = suffix.Trim(); else suffix = "";
-                            sect = (string)reader["Sect"];
+                            sect = reader["Sect"] as string;
                             if (sect != null) sect = sect.Trim(); else sect = "";
-                            term = (string)reader["Term"];
+                            term = reader["Term"] as string;
                             if (term != null) term = term.Trim(); else term = "";
                         }
                     reader.Close();
@@ -1289,10 +1292,13 @@ namespace Serf
                                         }
                                     else if (recordsEventID == syllabusEventID)
                                         {
-                                            // This method has no null check on answer, unlike the
-                                            // CSV export, so a null stored answer throws on
-                                            // CompareTo.
+                                            // As in the CSV export, a null stored answer is
+                                            // treated as empty.
                                             answer = (string)studentAnswerList[definiteEventID];
+                                            if (answer == null)
+                                                {
+                                                    answer = "";
+                                                }
 
                                             pointsPossible = (int)syllabusEventWeightList[k];
                                             if ((answer.CompareTo("") != 0) && (answer.CompareTo(IGradeSubForExport) != 0))
