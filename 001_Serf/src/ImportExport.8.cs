@@ -135,7 +135,7 @@ namespace Serf
 			sFeedback = ConvertHtmlHexCodesToChars(sTitle, false);
 			this.AppendHtmlStringForExport(sFeedback, sObjectDescriptor, outputFileArrayList, userHash);
 
-			sFeedback = "   Columns: " + 12 + "\r";
+			sFeedback = "   Columns: " + 15 + "\r";
 			outputFileArrayList.Add(sFeedback);
 			outputFileArrayList.Add("\r");
 
