@@ -107,7 +107,11 @@ namespace Serf
                     }
                 }
             } //end while loop
-            // Text after the last CR or LF is never added to the list.
+            // Text after the last CR or LF is added as the final line.
+            if (tempValue.Length > 0)
+            {
+                receiveArrayList.Add(tempValue);
+            }
             streamReader.Close();
 
             return true;

@@ -81,6 +81,9 @@ public class ImportExportTests(SerfSite site)
 		Assert.Contains("iero Roster", await Get(admin, "ListRosters"));
 		string again = Text(await Pages.Upload(admin, form, "importRoster", "ImportFrom", "class.csv", "Rita,Rost,T-917-1\n", RosterFields("iero Roster 2")));
 		Assert.Contains("A user with the Ticket T9171 already existed, so that user was placed on the roster.", again);
+		// a file whose last line has no line break still gives its last student
+		string last = Text(await Pages.Upload(admin, form, "importRoster", "ImportFrom", "class.csv", "Rita,Rost,T-917-1\nUna,Rost,T-917-3", RosterFields("iero Roster 3")));
+		Assert.Contains("Serf created a new student named Una Rost with the ticket T9173.", last);
 	}
 
 	// the roster holds Sam and Dan; the file lists Sam and Ned, a new ticket
