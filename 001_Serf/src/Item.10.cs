@@ -285,7 +285,7 @@ namespace Serf
 						syllabusIndex = ( int )( short )reader [ "Columns" ];
 
 						// Also, grab the explanatory text about this exam to be displayed on the syllabus.
-						text = ( String )reader [ "Text" ];
+						text = reader [ "Text" ] as String;
 						if ( text != null )
 							text = text.Trim ();
 						else
@@ -1167,6 +1167,8 @@ namespace Serf
 							if ( n != -1 ) {
 								response = n.ToString ();
 								adjustedHour = n - hourOffset;
+								if ( adjustedHour > 23 ) adjustedHour -= 24;
+								if ( adjustedHour < 0 ) adjustedHour += 24;
 								if ( adjustedHour == startHour )
 									fChecked = true;
 							}
@@ -1201,6 +1203,8 @@ namespace Serf
 							if ( n != -1 ) {
 								response = n.ToString ();
 								adjustedHour = n - hourOffset;
+								if ( adjustedHour > 23 ) adjustedHour -= 24;
+								if ( adjustedHour < 0 ) adjustedHour += 24;
 								if ( adjustedHour == stopHour )
 									fChecked = true;
 							}
