@@ -284,7 +284,7 @@ namespace Serf
                     }
                     iStopInSeconds = iStopHour * 3600 + iStopMinute * 60;
                 }
-                if (iStartInSeconds > iStopInSeconds)
+                if (iStopInSeconds != -1 && iStartInSeconds > iStopInSeconds)
                 {
                     AppendHtmlTotalFeedbackMessage("Exam Not Changed",
                         "The exam was not changed because the",
@@ -420,6 +420,68 @@ namespace Serf
                 int iSectionIDToGet = Convert.ToInt32(sValueAt19);
                 iModuleID = Convert.ToInt32(sInsertModuleID);
                 //***************************************************************
+                // Verify the new texts before anything of the item is deleted.
+                string sWorkForeward = "";
+                if (sItemForeward == null)
+                {
+                    sItemForeward = "";
+                }
+                sWorkForeward = VerifyHtmlInString(sItemForeward,userHash,responseBodyArrayList);
+                if (sWorkForeward != null) // Some error happened!
+                {
+                    AppendHtmlTotalFeedbackMessage("Exam Not Modified",
+                        "The exam was not modified because the foreward contains a syntax error.",
+                        "The error message reads as follows:", sWorkForeward,
+                        "Please press your browser's Back button and correct this error.",
+                        userHash,responseBodyArrayList);
+                    return;
+                }
+                string sWorkAfterward = "";
+                if (sItemAfterward == null)
+                {
+                    sItemAfterward = "";
+                }
+                sWorkAfterward = VerifyHtmlInString(sItemAfterward,userHash,responseBodyArrayList);
+                if (sWorkAfterward != null) // Some error happened!
+                {
+                    AppendHtmlTotalFeedbackMessage("Exam Not Modified",
+                        "The exam was not modified because the afterward contains a syntax error.",
+                        "The error message reads as follows:", sWorkAfterward,
+                        "Please press your browser's Back button and correct this error.",
+                        userHash,responseBodyArrayList);
+                    return;
+                }
+                String sWorkFailedLink = "";
+                if (sItemFailedLink == null)
+                {
+                    sItemFailedLink = "";
+                }
+                sWorkFailedLink = VerifyHtmlInString(sItemFailedLink,userHash,responseBodyArrayList);
+                if (sWorkFailedLink != null) // Some error happened!
+                {
+                    AppendHtmlTotalFeedbackMessage("Exam Not Modified",
+                        "The exam was not modified because the failed link contains a syntax error.",
+                        "The error message reads as follows:", sWorkFailedLink,
+                        "Please press your browser's Back button and correct this error.",
+                        userHash, responseBodyArrayList);
+                    return;
+                }
+                String sWorkPassedLink = "";
+                if (sItemPassedLink == null)
+                {
+                    sItemPassedLink = "";
+                }
+                sWorkPassedLink = VerifyHtmlInString(sItemPassedLink,userHash,responseBodyArrayList);
+                if (sWorkPassedLink != null) // Some error happened!
+                {
+                    AppendHtmlTotalFeedbackMessage("Exam Not Modified",
+                        "The exam was not modified because the passed link contains a syntax error.",
+                        "The error message reads as follows:", sWorkPassedLink,
+                        "Please press your browser's Back button and correct this error.",
+                        userHash,responseBodyArrayList);
+                    return;
+                }
+                //***************************************************************
                 // Delete any long strings for the item being deleted.
                 String sWorkItemForeward = (String)alForeward[iSectionIDToGet - 1];
                 if (sWorkItemForeward == null)
@@ -471,21 +533,6 @@ namespace Serf
                 }
                 //***************************************************************
                 // Store the foreward text into this item's ModuleText SQL table.
-                string sWorkForeward = "";
-                if (sItemForeward == null)
-                {
-                    sItemForeward = "";
-                }
-                sWorkForeward = VerifyHtmlInString(sItemForeward,userHash,responseBodyArrayList);
-                if (sWorkForeward != null) // Some error happened!
-                {
-                    AppendHtmlTotalFeedbackMessage("Exam Not Modified",
-                        "The exam was not modified because the foreward contains a syntax error.",
-                        "The error message reads as follows:", sWorkForeward,
-                        "Please press your browser's Back button and correct this error.",
-                        userHash,responseBodyArrayList);
-                    return;
-                }
                 sItemForeward = ConvertCriticalCharsToHtmlHexCodes(sItemForeward);
                 if (sItemForeward.Length > 96)
                 {
@@ -510,21 +557,6 @@ namespace Serf
                 //***************************************************************
                 // Store the afterward text into this item's back section of the 
                 // module text SQL table.
-                string sWorkAfterward = "";
-                if (sItemAfterward == null)
-                {
-                    sItemAfterward = "";
-                }
-                sWorkAfterward = VerifyHtmlInString(sItemAfterward,userHash,responseBodyArrayList);
-                if (sWorkAfterward != null) // Some error happened!
-                {
-                    AppendHtmlTotalFeedbackMessage("Exam Not Modified",
-                        "The exam was not modified because the afterward contains a syntax error.",
-                        "The error message reads as follows:", sWorkAfterward,
-                        "Please press your browser's Back button and correct this error.",
-                        userHash,responseBodyArrayList);
-                    return;
-                }
                 sItemAfterward = ConvertCriticalCharsToHtmlHexCodes(sItemAfterward);
                 if (sItemAfterward.Length > 96)
                 {
@@ -549,21 +581,6 @@ namespace Serf
                 //***************************************************************
                 // Store the failed link into this item's back section of the 
                 // module text SQL table.
-                String sWorkFailedLink = "";
-                if (sItemFailedLink == null)
-                {
-                    sItemFailedLink = "";
-                }
-                sWorkFailedLink = VerifyHtmlInString(sItemFailedLink,userHash,responseBodyArrayList);
-                if (sWorkFailedLink != null) // Some error happened!
-                {
-                    AppendHtmlTotalFeedbackMessage("Exam Not Modified",
-                        "The exam was not modified because the failed link contains a syntax error.",
-                        "The error message reads as follows:", sWorkFailedLink,
-                        "Please press your browser's Back button and correct this error.",
-                        userHash, responseBodyArrayList);
-                    return;
-                }
                 sItemFailedLink = ConvertCriticalCharsToHtmlHexCodes(sItemFailedLink);
                 if (sItemFailedLink.Length > 96)
                 {
@@ -588,21 +605,6 @@ namespace Serf
                 //***************************************************************
                 // Store the passed link into this item's back section of the 
                 // module text SQL table.
-                String sWorkPassedLink = "";
-                if (sItemPassedLink == null)
-                {
-                    sItemPassedLink = "";
-                }
-                sWorkPassedLink = VerifyHtmlInString(sItemPassedLink,userHash,responseBodyArrayList);
-                if (sWorkPassedLink != null) // Some error happened!
-                {
-                    AppendHtmlTotalFeedbackMessage("Exam Not Modified",
-                        "The exam was not modified because the passed link contains a syntax error.",
-                        "The error message reads as follows:", sWorkPassedLink,
-                        "Please press your browser's Back button and correct this error.",
-                        userHash,responseBodyArrayList);
-                    return;
-                }
                 sItemPassedLink = ConvertCriticalCharsToHtmlHexCodes(sItemPassedLink);
                 if (sItemPassedLink.Length > 96)
                 {

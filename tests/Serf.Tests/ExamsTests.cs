@@ -218,5 +218,10 @@ public class ExamsTests(SerfSite site)
 		string again = await Submit(ina, menu, "editModule", ("ExamID", Option(menu, "ExamID", ": Timed ex7")));
 		Assert.Equal(Fields(exam, "changeModuleSection1"), Fields(again, "changeModuleSection1"));
 		Assert.Equal(Fields(exam, "changeModuleSection2"), Fields(again, "changeModuleSection2"));
+		// a start hour without a stop hour is no stop before the start
+		Assert.DoesNotContain("Exam Not Changed", Text(await Submit(ina, again, "changeModuleSection1", ("Mode", "1"), ("Reviewing", "Yes"),
+			("StartHour", "9"), ("StopHour", "-1"))));
+		again = await Submit(ina, menu, "editModule", ("ExamID", Option(menu, "ExamID", ": Timed ex7")));
+		Assert.Contains(("StartHour", "9"), Fields(again, "changeModuleSection1"));
 	}
 }
