@@ -661,7 +661,7 @@ namespace Serf {
 
                                         itemShuffle = (int)shuffleArrayList [iValue];
                                         sOption = (string)feedbackArrayList [iValue];
-                                        wrongbackParameter = itemParameter;
+                                        wrongbackParameter = (int)parameterArrayList [retainedWrongbackStringIndex];
                                         recordWeightInDiagnosticResultsTable (intUserID, sOption, itemShuffle, sItemID,
                                                         wrongbackParameter, position, 
                                                         theModuleID, theModuleSection, theModulePoolID, theModuleItem,
@@ -989,7 +989,7 @@ namespace Serf {
                                 }
 
                             } else {
-                                answersSoFar = targetIndex + sOption.Length;
+                                //  affixer text absent, so the offset into the answer stays as it is
 
                                 //  user is right, update buffer
                                 sWhole += sOption2;
