@@ -414,7 +414,8 @@ namespace Serf
 
 			int iSectionCount = arsqlColorModuleElementIDs.Count;
 			if ((iOriginalPosition<1) || (iBlockSize<iOriginalPosition) || (iBlockSize>iSectionCount)
-				|| (iNewLocation<1) || (iNewLocation>(iSectionCount+1)))
+				|| (iNewLocation<1) || (iNewLocation>(iSectionCount+1))
+				|| ((iNewLocation>iOriginalPosition) && (iNewLocation<=iBlockSize)))
 			{
 				AppendHtmlTotalFeedbackMessage("Element Not Moved","The element was not moved because the requested position was out of range.","","","",userHash,responseBodyArrayList);
 				return;
