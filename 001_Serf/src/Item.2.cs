@@ -39,7 +39,7 @@ namespace Serf
               { n += 1;
                 parameter = (int)reader["Parameter"];
                 parameterArrayList.Add (parameter);
-                sText = (string)reader["Text"];
+                sText = reader["Text"] as string;
                 if (sText != null) sText = sText.Trim();
                    else sText = "";
                 textArrayList.Add (sText);
@@ -47,11 +47,11 @@ namespace Serf
                 positionArrayList.Add (position);
                 shuffle = (int)reader["Shuffle"];
                 shuffleArrayList.Add (shuffle);
-               sFeedback = (string)reader["Feedback"];
+               sFeedback = reader["Feedback"] as string;
                 if (sFeedback != null) sFeedback = sFeedback.Trim();
                    else sFeedback = "";
                 feedbackArrayList.Add (sFeedback);
-                sWrongback = (string)reader["Wrongback"];
+                sWrongback = reader["Wrongback"] as string;
                 if (sWrongback != null) sWrongback = sWrongback.Trim();
                    else sWrongback = "";
                 wrongbackArrayList.Add (sWrongback);
@@ -145,7 +145,7 @@ namespace Serf
          }
       public void layoutItemOpenImageIfNotAlreadyOpened (Hashtable userHash, ArrayList responseBodyArrayList)
          { if (!userHash.Contains ("bLayoutDivImageWrapperIsOpened"))
-              { userHash.Add ("bLayoutDivImageWrapperIsOpened", true);
+              { userHash.Add ("bLayoutDivImageWrapperIsOpened", false);
               }
            if (!(bool)userHash["bLayoutDivImageWrapperIsOpened"])
               { BeginHtmlDivAsClass ("image", responseBodyArrayList);
