@@ -185,9 +185,9 @@ namespace Serf
                             }
                             sBackpackWritten +=
                             "The value \""
-                            + sBackpackValue
+                            + HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(sBackpackValue, false))
                             + "\" has been written into the backpack variable \""
-                            + sBackpackRcvdVarName + "\"";
+                            + ConvertHtmlHexCodesToChars(sBackpackRcvdVarName, false) + "\"";
                         }
 
                         string sUserID = (string)userHash["Dataset"];
@@ -250,7 +250,7 @@ namespace Serf
                     AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Grade:", false, responseBodyArrayList);
                     ConcludeHtmlTableCell(responseBodyArrayList);
                     BeginHtmlTableCell(responseBodyArrayList, 2, 1, "");
-                    sMessage = ConvertHtmlHexCodesToChars(sGradeValue, false);
+                    sMessage = HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(sGradeValue, false));
                     AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessage, false, responseBodyArrayList);
                     ConcludeHtmlTableCell(responseBodyArrayList);
                     ConcludeHtmlTableRow(responseBodyArrayList);
@@ -260,7 +260,7 @@ namespace Serf
                     AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Feedback:", false, responseBodyArrayList);
                     ConcludeHtmlTableCell(responseBodyArrayList);
                     BeginHtmlTableCell(responseBodyArrayList, 2, 1, "");
-                    sMessage = ConvertHtmlHexCodesToChars(sFeedbackRcvdValue, false);
+                    sMessage = HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(sFeedbackRcvdValue, false));
                     if (sMessage.Length == 0)
                     {
                         sMessage = "&nbsp;";
@@ -291,7 +291,7 @@ namespace Serf
                     AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Feedback:", false, responseBodyArrayList);
                     ConcludeHtmlTableCell(responseBodyArrayList);
                     BeginHtmlTableCell(responseBodyArrayList, 2, 1, "");
-                    sMessage = ConvertHtmlHexCodesToChars(sFeedbackRcvdValue, false);
+                    sMessage = HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(sFeedbackRcvdValue, false));
                     if (sMessage.Length == 0)
                     {
                         sMessage = "&nbsp;";
@@ -313,7 +313,7 @@ namespace Serf
                     AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Backpack:", false, responseBodyArrayList);
                     ConcludeHtmlTableCell(responseBodyArrayList);
                     BeginHtmlTableCell(responseBodyArrayList, 2, 1, "");
-                    sMessage = ConvertHtmlHexCodesToChars(sBackpackWritten, false);
+                    sMessage = sBackpackWritten;
                     if (sMessage.Length == 0)
                     {
                         sMessage = "&nbsp;";
@@ -469,7 +469,7 @@ namespace Serf
                             AppendHtmlTransparentSpacer(9, userHash, responseBodyArrayList);
                             BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
 
-                            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedbackRcvdValue, false, responseBodyArrayList);
+                            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, HttpUtility.HtmlEncode(sFeedbackRcvdValue), false, responseBodyArrayList);
 
                             //  return arrow:
                             AppendHtmlTransparentSpacer(5, userHash, responseBodyArrayList);
