@@ -202,16 +202,16 @@ public void displayEditElementForm (Hashtable userHash, ArrayList responseBodyAr
 	parameterInt = (int)resultSet["Parameter"];
 		// The text columns are trimmed, and a null becomes an empty string so that later
 		// StartsWith and Equals calls do not need null checks.
-		textString = (String)resultSet["Text"];
+		textString = resultSet["Text"] as String;
 		if (textString != null)
 			{textString = textString.Trim();}
 		else {textString = "";}
 		shuffleInt = (int)resultSet["Shuffle"];
-		feedbackString = (String)resultSet["Feedback"];
+		feedbackString = resultSet["Feedback"] as String;
 		if (feedbackString != null)
 			{feedbackString = feedbackString.Trim();}
 		else {feedbackString = "";}
-		wrongbackString = (String)resultSet["Wrongback"];
+		wrongbackString = resultSet["Wrongback"] as String;
 		if (wrongbackString != null)
 			{wrongbackString = wrongbackString.Trim();}
 		else {wrongbackString = "";}
