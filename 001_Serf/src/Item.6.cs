@@ -64,7 +64,7 @@ namespace Serf
 
       BeginHtmlForm("post", true, c.sMyIPAddress+"/Default.aspx?insertPoolItem", responseBodyArrayList);
       AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Use the following menu to select the item you want to insert into the pool.", true, responseBodyArrayList);
-      string sCreateItemLink = "If you do not find the item you want, you can <a href=\""+c.sMyIPAddress+"/Default.aspx?CreateItem" + sSyllabusPosition + "." + sPoolID + "." + sModuleID + "." + sEventID + "." + sSyllabusID + "." + sReturnToSyllabusID + "\">create a new item</a>.";
+      string sCreateItemLink = "If you do not find the item you want, you can <a href=\""+c.sMyIPAddress+"/Default.aspx?CreateItem" + System.Web.HttpUtility.HtmlEncode(sSyllabusPosition) + "." + System.Web.HttpUtility.HtmlEncode(sPoolID) + "." + System.Web.HttpUtility.HtmlEncode(sModuleID) + "." + System.Web.HttpUtility.HtmlEncode(sEventID) + "." + System.Web.HttpUtility.HtmlEncode(sSyllabusID) + "." + System.Web.HttpUtility.HtmlEncode(sReturnToSyllabusID) + "\">create a new item</a>.";
       AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sCreateItemLink, true, responseBodyArrayList);
       string sParentKey = "OwnerID";
       string sParentValue = "" + iUserID;
@@ -123,10 +123,10 @@ namespace Serf
       string sReturnLink = "";
       if(!sPoolID.Trim().Equals("") && !sPoolID.Equals("0"))
       {
-        sReturnLink = sReturnLink + "<a href=\""+c.sMyIPAddress+"/Default.aspx?EditPoolAtItem" + sSyllabusPosition + "." + sPoolID + "." + sModuleID + "." + sEventID + "." + sSyllabusID + "." + sReturnToSyllabusID + "\">Return to the Pool Editor</a> | ";
+        sReturnLink = sReturnLink + "<a href=\""+c.sMyIPAddress+"/Default.aspx?EditPoolAtItem" + sSyllabusPosition + "." + System.Web.HttpUtility.HtmlEncode(sPoolID) + "." + System.Web.HttpUtility.HtmlEncode(sModuleID) + "." + System.Web.HttpUtility.HtmlEncode(sEventID) + "." + System.Web.HttpUtility.HtmlEncode(sSyllabusID) + "." + System.Web.HttpUtility.HtmlEncode(sReturnToSyllabusID) + "\">Return to the Pool Editor</a> | ";
       }
-      sReturnLink = sReturnLink + "<a href=\""+c.sMyIPAddress+"/Default.aspx?DeleteItem>" + sSyllabusPosition + "." + sPoolID + "." + sModuleID + "." + sEventID + "." + sSyllabusID + "." + sReturnToSyllabusID + "\">Delete an Item</a>";
-      sReturnLink = sReturnLink + " | <a href=\""+c.sMyIPAddress+"/Default.aspx?EditSyllabus:" + sEventID + "\">Return to the Syllabus</a>";
+      sReturnLink = sReturnLink + "<a href=\""+c.sMyIPAddress+"/Default.aspx?DeleteItem>" + sSyllabusPosition + "." + System.Web.HttpUtility.HtmlEncode(sPoolID) + "." + System.Web.HttpUtility.HtmlEncode(sModuleID) + "." + System.Web.HttpUtility.HtmlEncode(sEventID) + "." + System.Web.HttpUtility.HtmlEncode(sSyllabusID) + "." + System.Web.HttpUtility.HtmlEncode(sReturnToSyllabusID) + "\">Delete an Item</a>";
+      sReturnLink = sReturnLink + " | <a href=\""+c.sMyIPAddress+"/Default.aspx?EditSyllabus:" + System.Web.HttpUtility.HtmlEncode(sEventID) + "\">Return to the Syllabus</a>";
       sReturnLink = sReturnLink + "<br><a href=\""+c.sMyIPAddress+"/Default.aspx?BriefEditIndex\">Brief Index</a>";
       sReturnLink = sReturnLink + " | <a href=\""+c.sMyIPAddress+"/Default.aspx?DetailedEditIndex\">Detailed Index</a>";
       AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sReturnLink, true, responseBodyArrayList);
