@@ -1483,7 +1483,8 @@ namespace Serf
 							{
 								resultString = "<a href=\"";
 								if (!feedbackValue.ToLower().StartsWith("javascript:") && !feedbackValue.ToLower().StartsWith("mailto:") &&
-									!feedbackValue.ToLower().StartsWith("http:") && !feedbackValue.ToLower().StartsWith("file:"))
+									!feedbackValue.ToLower().StartsWith("http:") && !feedbackValue.ToLower().StartsWith("https:") &&
+									!feedbackValue.ToLower().StartsWith("file:"))
 								{
 									resultString = resultString + c.sMyIPAddress + "/Default.aspx?";
 								}
@@ -1576,7 +1577,7 @@ namespace Serf
 								}
 								resultString = resultString + "href=\"";
 								if (!feedbackValue.ToLower().StartsWith("javascript:") && !feedbackValue.ToLower().StartsWith("mailto:") &&
-									!feedbackValue.ToLower().StartsWith("http://"))
+									!feedbackValue.ToLower().StartsWith("http://") && !feedbackValue.ToLower().StartsWith("https://"))
 								{
 									resultString = resultString + c.sMyIPAddress + "/Default.aspx?";
 								}
@@ -2186,6 +2187,7 @@ namespace Serf
 								}
 								else
 								{
+									valueToInsert = valueToInsert.Replace("'", "''");
 									string keyToReplaceWithTildes = "~" + keyToReplace + "~";
 									querySyntaxToShow =
 										ReplaceSubstringInString(querySyntaxToShow,
@@ -2213,16 +2215,16 @@ namespace Serf
 								"SerfUserID", userID.ToString(),
 								userHash, responseBodyArrayList);
 							querySyntaxToShow = ReplaceSubstringInString(querySyntaxToShow,
-								"SerfFirstName", firstNameFromOutput,
+								"SerfFirstName", firstNameFromOutput.Replace("'", "''"),
 								userHash, responseBodyArrayList);
 							querySyntaxToShow = ReplaceSubstringInString(querySyntaxToShow,
-								"SerfLastName", lastNameFromOutput,
+								"SerfLastName", lastNameFromOutput.Replace("'", "''"),
 								userHash, responseBodyArrayList);
 							querySyntaxToShow = ReplaceSubstringInString(querySyntaxToShow,
-								"SerfEmail", emailFromOutput,
+								"SerfEmail", emailFromOutput.Replace("'", "''"),
 								userHash, responseBodyArrayList);
 							querySyntaxToShow = ReplaceSubstringInString(querySyntaxToShow,
-								"SerfUserName", getUsernameFromOutput,
+								"SerfUserName", getUsernameFromOutput.Replace("'", "''"),
 								userHash, responseBodyArrayList);
 							string connectionString = GetDataSourceConnectionString(varNumber,
 								userHash, responseBodyArrayList);
@@ -2568,7 +2570,7 @@ namespace Serf
 							if (feedbackValue.Length > 0 && aSerfDataSet != null)
 							{
 								DataTable aTable = aSerfDataSet.Tables[feedbackValue];
-								if (aTable != null && aTable.Rows.Count > iWhichRecord && iWhichRecord == 0)
+								if (aTable != null && aTable.Rows.Count > iWhichRecord && iWhichRecord > 0)
 								{
 									buttonMustBeDeactivated = false;
 								}
@@ -3457,7 +3459,7 @@ namespace Serf
 				aSerfDataSet.Clear();
 			}
 
-			if (branchOnString.Length>0 && iPurposeAsString.Equals(c.DISPLAYforSYLLABUS.ToString())) {
+			if (branchOnString.Length>0 && iPurpose == c.DISPLAYforSYLLABUS) {
 				Syllabus branchedSyllabus=new Syllabus();
 				string branchActionItemID=sVar1;
 				if (userHash.ContainsKey("BranchVariables")) {
