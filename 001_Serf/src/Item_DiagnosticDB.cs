@@ -38,13 +38,26 @@ namespace Serf
 							
 			int nDiagnosisID = Convert.ToInt32(sDiagnosisID);
 
+			//Only diagnoses offered on the edit menu to this user may be modified
+			int nCourse = (int) userHash["Course"];
+			Object oOwned = SubmitSqlExecuteScalar("Select count(*) from Diagnoses where DiagnosisID = " + nDiagnosisID + " and ((OwnerID = " + nUserTypeID + ") or OwnerID in (Select InstructorID from TeamTeaching where CourseID = " + nCourse + ") or OwnerID in (Select InstructorID from Courses where CourseID = " + nCourse + "))", userHash);
+			if((oOwned == null) || (Convert.ToInt32(oOwned) == 0))
+				{
+				AppendHtmlTotalFeedbackMessage("Diagnosis Not Modified", "An error has occurred.", "The diagnosis was not modified.", "", "", userHash, responseBodyArrayList);
+				return;
+				}
+
 			string sTitle2 =  ConvertCriticalCharsToHtmlHexCodes(sTitle);
 			//The title gets truncated to 252 chars
 			if(sTitle2.Length > 251) 
 				sTitle2 = sTitle2.Substring(0,252);
 
-			//Delete the feedback message in the long string table, if any:
-			DeleteLongStringFromLongStringsTable(c.DIAGNOSTICSTRINGS,  nDiagnosisID, 1, -1,-1,-1,-1,-1, -1, -1, -1, -1, -1, -1, "", "",  userHash, responseBodyArrayList);
+			int nTriggerWeight, nDisplayTitle, nDisplayBorder, nFormat;
+			if(!int.TryParse(sTriggerWeight, out nTriggerWeight) || !int.TryParse(sDisplayTitle, out nDisplayTitle) || !int.TryParse(sDisplayBorder, out nDisplayBorder) || !int.TryParse(sFormat, out nFormat))
+				{
+				AppendHtmlTotalFeedbackMessage("Diagnosis Not Modified", "An error has occurred.", "The diagnosis was not modified.", "", "", userHash, responseBodyArrayList);
+				return;
+				}
 			
 			//Check for html verification issues in the message entered
 			string sHtmlVerification = null;
@@ -63,6 +76,9 @@ namespace Serf
 				return;
 				}
 
+			//Delete the feedback message in the long string table, if any:
+			DeleteLongStringFromLongStringsTable(c.DIAGNOSTICSTRINGS,  nDiagnosisID, 1, -1,-1,-1,-1,-1, -1, -1, -1, -1, -1, -1, "", "",  userHash, responseBodyArrayList);
+
 			//The first 251 characters will be stored on the database, along with a 252'nd character signaling whether or not a long string exists in the long string table:
 			
 			//First, escape special characters (such as apostrophes) in the string so they don't cause problems when uploading to the database:
@@ -80,13 +96,6 @@ namespace Serf
 								
 				//set the flag that says there's a long string:
 				sFeedback = "~~file~~Diagnosis" +  sDiagnosisID + "Type1.txt";
-				}
-				
-			int nTriggerWeight, nDisplayTitle, nDisplayBorder, nFormat;
-			if(!int.TryParse(sTriggerWeight, out nTriggerWeight) || !int.TryParse(sDisplayTitle, out nDisplayTitle) || !int.TryParse(sDisplayBorder, out nDisplayBorder) || !int.TryParse(sFormat, out nFormat))
-				{
-				AppendHtmlTotalFeedbackMessage("Diagnosis Not Modified", "An error has occurred.", "The diagnosis was not modified.", "", "", userHash, responseBodyArrayList);
-				return;
 				}
 				
 			string sCommand;//The SQL command
