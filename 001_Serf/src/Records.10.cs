@@ -937,9 +937,9 @@ namespace Serf
                     gradeHash.Remove(sID);
                     gradeHash.Add(sID, str);
 
-                    // Tracking is cast to int here but to short in the per-student loader. The
+                    // Tracking is cast to short here, as in the per-student loader. The
                     // cast must match the column type, or it throws.
-                    tracking = (int)rdr["Tracking"];
+                    tracking = (short)rdr["Tracking"];
                     trackingHash.Remove(sID);
                     trackingHash.Add(sID, tracking);
 
