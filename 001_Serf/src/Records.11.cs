@@ -268,6 +268,9 @@ namespace Serf
             if (sFPercent != null && sFPercent.CompareTo("") != 0)
                 iFPercent = Convert.ToInt32(sFPercent);
 
+            // A grade that the admin turned off has no point value, so it is an error condition.
+            if (sNewGrade == null)
+                return -1;
             // if the grade is a letter grade, return its percent as its point value, using the int variables holding the letter grades' percents
             if (sNewGrade.CompareTo(sNewAPlus) == 0)
                 return iAPlusPercent;
@@ -541,6 +544,13 @@ namespace Serf
             insertGradeNameAndPercentIntoGradeAssignArrayLists(iDPercent, sNewD, arrayListGradeNames, arrayListGradePercents);
             insertGradeNameAndPercentIntoGradeAssignArrayLists(iDMinusPercent, sNewDMinus, arrayListGradeNames, arrayListGradePercents);
             insertGradeNameAndPercentIntoGradeAssignArrayLists(iFPercent, sNewF, arrayListGradeNames, arrayListGradePercents);
+            // grades the admin turned off have a null name, so take them out of both lists
+            int iNullNamePtr;
+            while ((iNullNamePtr = arrayListGradeNames.IndexOf(null)) >= 0)
+            {
+                arrayListGradeNames.RemoveAt(iNullNamePtr);
+                arrayListGradePercents.RemoveAt(iNullNamePtr);
+            }
             //
             // Determine the letter grade to associate with iCombinedWeight and iCombinedPoints
             string sNewGrade = "";
@@ -549,7 +559,8 @@ namespace Serf
             int iConsecutiveLowPercent = -1;
             float fCombinedWeight = (float)iCombinedWeight;
             float fCombinedPoints = (float)iCombinedPoints;
-            // The ratio of points to weight, e.g. 45 points of 50 weight gives 0.9, which the
+            // Callers sum each grade's percent times its weight into the points, so the ratio is
+            // the percent, e.g. 90 percent on a weight of 50 gives 4500 points and 90, which the
             // helper then trims into iPercent.
             float fPercent = fCombinedPoints / fCombinedWeight;
             int iPercent = TrimFloatIntoIntegerByDroppingDecimalPlaces(fPercent);
@@ -794,7 +805,7 @@ namespace Serf
             { // query succeeded
                 while (SDReader.Read())
                 { // loop keeps the last (most recent) grade value
-                    sGrade = (string)SDReader["Grade"];
+                    sGrade = SDReader["Grade"] as string;
                     // A stored null becomes "" and other grades are trimmed, so a null result
                     // means only that no row was read.
                     if (sGrade != null)
