@@ -458,7 +458,7 @@ namespace Serf {
 				sData = (string)(tableArrayActivityFilteredBySelect.Rows[j].ItemArray[colNdx].ToString());
 				sLine += sData;
 				httpResponse.Write(sLine + "\r\n");
-				lcontentLength += sLine.Length + 2;
+				lcontentLength += httpResponse.ContentEncoding.GetByteCount(sLine) + 2;
 			}
 			httpResponse.AddHeader("content-length", "" + lcontentLength);
 			httpResponse.Flush();
