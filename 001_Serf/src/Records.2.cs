@@ -244,12 +244,12 @@ namespace Serf
                 while (dataReader.Read())
                 {
                     // grade
-                    currentGradeString = (string)(dataReader["Grade"]);
+                    currentGradeString = dataReader["Grade"] as string;
                     if (currentGradeString != null) { currentGradeString = currentGradeString.Trim(); }
                     else { currentGradeString = ""; }
                     gradesArrayList.Add(currentGradeString);
                     // feedback
-                    currentFeedbackString = (string)(dataReader["Feedback"]);
+                    currentFeedbackString = dataReader["Feedback"] as string;
                     if (currentFeedbackString != null) { currentFeedbackString = currentFeedbackString.Trim(); }
                     else { currentFeedbackString = ""; }
                     feedbacksArrayList.Add(currentFeedbackString);
@@ -269,7 +269,7 @@ namespace Serf
                     currentAnswerFormatString = "" + answerFormatShortUncast;
                     answerFormatsArrayList.Add(currentAnswerFormatString);
                     //answer
-                    currentAnswerAnswerString = (string)(dataReader["Answer"]);
+                    currentAnswerAnswerString = dataReader["Answer"] as string;
                     if (currentAnswerAnswerString != null) { currentAnswerAnswerString = currentAnswerAnswerString.Trim(); }
                     else { currentAnswerAnswerString = ""; }
                     answerAnswerArrayList.Add(currentAnswerAnswerString);
@@ -781,7 +781,7 @@ namespace Serf
             if (queryType == GROUPING_EXAM)
             {
                 AppendHtmlBreak(responseBodyArrayList);
-                displayMessage = "You may <a href=\"" + c.sMyIPAddress + "/Default.aspx?InspectExam" + eventCode + "\">inspect the exam</a> the student took";
+                displayMessage = "You may <a href=\"" + c.sMyIPAddress + "/Default.aspx?InspectExam" + HttpUtility.HtmlAttributeEncode(eventCode) + "\">inspect the exam</a> the student took";
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, displayMessage, true, responseBodyArrayList);
                 displayMessage = "to get this grade, complete with answers, feedbacks, and comments.";
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, displayMessage, true, responseBodyArrayList);
@@ -791,7 +791,7 @@ namespace Serf
             else if (queryType == GROUPING_STRAND)
             {
                 AppendHtmlBreak(responseBodyArrayList);
-                displayMessage = "You may <a href=\"" + c.sMyIPAddress + "/Default.aspx?InspectStrand" + eventCode + "\">inspect the strand</a> in which the";
+                displayMessage = "You may <a href=\"" + c.sMyIPAddress + "/Default.aspx?InspectStrand" + HttpUtility.HtmlAttributeEncode(eventCode) + "\">inspect the strand</a> in which the";
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, displayMessage, true, responseBodyArrayList);
                 displayMessage = "student received this grade, complete with answers, feedbacks, and comments.";
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, displayMessage, true, responseBodyArrayList);
@@ -801,7 +801,7 @@ namespace Serf
             else if (queryType == ITEM_SURVEY)
             {
                 AppendHtmlBreak(responseBodyArrayList);
-                displayMessage = "You may <a href=\"" + c.sMyIPAddress + "/Default.aspx?InspectSurvey" + eventCode + "\">inspect the survey</a> in which the";
+                displayMessage = "You may <a href=\"" + c.sMyIPAddress + "/Default.aspx?InspectSurvey" + HttpUtility.HtmlAttributeEncode(eventCode) + "\">inspect the survey</a> in which the";
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, displayMessage, true, responseBodyArrayList);
                 displayMessage = "student received this grade, complete with answers, feedbacks, and comments.";
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, displayMessage, true, responseBodyArrayList);
@@ -811,7 +811,7 @@ namespace Serf
             else if (queryType == ITEM_SELFASSESSMENT)
             {
                 AppendHtmlBreak(responseBodyArrayList);
-                displayMessage = "You may <a href=\"" + c.sMyIPAddress + "/Default.aspx?InspectDiagnostic" + eventCode + "\">inspect the self-assessment</a> in which the";
+                displayMessage = "You may <a href=\"" + c.sMyIPAddress + "/Default.aspx?InspectDiagnostic" + HttpUtility.HtmlAttributeEncode(eventCode) + "\">inspect the self-assessment</a> in which the";
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, displayMessage, true, responseBodyArrayList);
                 displayMessage = "student received this grade, complete with answers, feedbacks, and comments.";
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, displayMessage, true, responseBodyArrayList);
