@@ -455,9 +455,9 @@ if (bShowDueDates)
 //
 sTargetUrl = "<a href=\"" + c.sMyIPAddress + "/Default.aspx?" +
                             sCommandType + 
-							sStudentID + "." +
-							sCourseID + "." +
-							sSyllabusID + "\"";
+							HttpUtility.HtmlEncode(sStudentID) + "." +
+							HttpUtility.HtmlEncode(sCourseID) + "." +
+							HttpUtility.HtmlEncode(sSyllabusID) + "\"";
 if (bEnableTargetBlank)
 	{
 	sTargetUrl = sTargetUrl + " target=\"_blank\"";
@@ -1041,7 +1041,7 @@ if (iCourseInstructor != iID)
 	//
 	// verify that you are not a student
 	//
-	if (!bFoundRoster && iType > 2)
+	if ((!bFoundRoster || iType > 4) && iType > 2)
 		{
 		return false;
 		}
