@@ -164,6 +164,7 @@ namespace Serf
 
 			int curAttempt = nPastTries + 1;
 			originalComment = ConvertCriticalCharsToHtmlHexCodes( originalComment );
+			String emailComment = originalComment;
 			int evntID = Convert.ToInt32(eventID);
 			int syllbsID = Convert.ToInt32(syllabusID);
 			int usrID = Convert.ToInt32(idStr);
@@ -204,7 +205,7 @@ namespace Serf
 					{
 						String automaticNotificationEmailSubject = "Automatic Notification from " + GetFullNameOfCourse( iCourseID, userHash, responseBodyArrayList );
 						String automaticNotificationEmailText = "You have just been assigned the grade of " + grade + " on assignment " + GetHeadingFromEventID( Convert.ToInt32( eventID ), userHash, responseBodyArrayList ) + " in the course " + GetFullNameOfCourse( iCourseID, userHash, responseBodyArrayList ) + ".";
-						if (originalComment.Length > 0) automaticNotificationEmailText += "<p>Regarding this assignment, your instructor made the following comment:<p>" + originalComment;
+						if (emailComment.Length > 0) automaticNotificationEmailText += "<p>Regarding this assignment, your instructor made the following comment:<p>" + emailComment;
 						Email email = new Email();
 						try
 						{
