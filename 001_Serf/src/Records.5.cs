@@ -211,7 +211,7 @@ namespace Serf
 						// data base open
 						Object o = SubmitSqlExecuteScalar (sqlStr, userHash) ;
 						// data base close
-						if (o != null) isUserMissingFromRoster = false;
+						if (o != null && Type != c.STUDENTTYPE) isUserMissingFromRoster = false;
 
 						if (Type < 3) {
 							isUserMissingFromRoster = false;
@@ -295,17 +295,17 @@ namespace Serf
 					while (dataReader.Read ()) 
 					{
 						// data base open
-						dispTG = (string) dataReader ["Grade"];
+						dispTG = dataReader ["Grade"] as string;
 						if (dispTG != null) {
                             dispTG = dispTG.Trim();
                         }
                         else dispTG = "";
                             
-						dispDN = (string) dataReader ["DateTime"];
+						dispDN = dataReader ["DateTime"] as string;
 						if (dispDN != null) {
                             dispDN = dispDN.Trim();
                         }
-                        else dispDN = "";
+                        else dispDN = "0";
 			
 					}
 					dataReader.Close ();
