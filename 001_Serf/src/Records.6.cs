@@ -1305,7 +1305,10 @@ namespace Serf
                                                     sCommentCol = AppendAltTextTag(sCommentCol, "CommentIconAltText", userHash);
                                                     sCommentCol += "></a>";
                                                 }
-                                                CreateHtmlTableCell(sCommentCol, "Comments", true, responseBodyArrayList);
+                                                if ((bMergeGradebooksInRooms == false) || (iGradingMode != 1))
+                                                {
+                                                    CreateHtmlTableCell(sCommentCol, "Comments", true, responseBodyArrayList);
+                                                }
                                             }
                                         }
                                         // Emptying the lists here lets the next student start from
