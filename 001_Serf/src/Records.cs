@@ -121,7 +121,7 @@ namespace Serf
                 sLastName = (string)alLastNames[iNumStudents];
                 sFirstName = (string)alFirstNames[iNumStudents];
 
-                sStudentName = sLastName + ", " + sFirstName;
+                sStudentName = HttpUtility.HtmlEncode(sLastName + ", " + sFirstName);
 
                 iStudent = (int)alStudents[iNumStudents];
 
