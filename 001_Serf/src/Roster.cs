@@ -2209,6 +2209,7 @@ namespace Serf
                         newrow["Seconds Elapsed"] = temp2;
                         OutputTable.LoadDataRow(newrow.ItemArray, true);
                     } // while reading metrics
+                    SqlDataInput.Close();
                 }
 
                 AppendHtmlHeading("Usage Per Hit", true, false, 2, userHash, responseBodyArrayList);
