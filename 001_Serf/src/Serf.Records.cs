@@ -210,8 +210,9 @@ namespace Serf
 						}
 					}
 				}
-				// Close is called outside the null check, so a null reader reaches this line.
-				myvarsqldatareader.Close();
+				// Close is called only when the query returned a reader.
+				if (myvarsqldatareader != null)
+					myvarsqldatareader.Close();
 
 				// Calculate this user's Length Of Time in Class
 				long iTimeThisUserSecs = iTimeThisUser / 1000;
@@ -363,9 +364,9 @@ namespace Serf
 				iSingleLine = iSingleLine + "Duration, ";
 			iSingleLine = iSingleLine + "Hits, Latest Date, Latest Time";
 			Response.Write(iSingleLine + "\r\n");
-			// Line lengths are counted in characters, not encoded bytes. The total matches the
-			// body only while every character encodes as one byte.
-			iByteCount = iByteCount + iSingleLine.Length + 2;	// 2 for CR & LF
+			// Line lengths are counted in bytes of the response encoding, so the total matches
+			// the body.
+			iByteCount = iByteCount + Response.ContentEncoding.GetByteCount(iSingleLine + "\r\n");	// includes CR & LF
 
 			for (int j=0; j < StudentClassActivityTableInAlphaOrder.Rows.Count; j++)
 			{
@@ -401,7 +402,7 @@ namespace Serf
 				myvarstring = (string)StudentClassActivityTableInAlphaOrder.Rows[j].ItemArray[k].ToString();
 				iSingleLine = iSingleLine + myvarstring;
 				Response.Write(iSingleLine + "\r\n");
-				iByteCount = iByteCount + iSingleLine.Length + 2;	// 2 for CR & LF
+				iByteCount = iByteCount + Response.ContentEncoding.GetByteCount(iSingleLine + "\r\n");	// includes CR & LF
 			}
 			Response.AddHeader ("content-length", iByteCount.ToString());
 			Response.Flush();
