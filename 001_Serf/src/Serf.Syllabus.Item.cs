@@ -47,9 +47,9 @@ namespace Serf
                     }
                     else
                     {
-                        string text2 = "<a href=\"" + c.sMyIPAddress + "/Default.aspx?CreateDiagnosis>" + str2 + "." + position + "." + str4 + "." + str5 + "\">create a diagnosis</a>, ";
-                        text2 = text2 + "<a href=\"" + c.sMyIPAddress + "/Default.aspx?EditDiagnosis>" + str2 + "." + position + "." + str4 + "." + str5 + "\">edit a diagnosis</a>,";
-                        string str8 = "<a href=\"" + c.sMyIPAddress + "/Default.aspx?EditModule>" + str4 + "." + str2 + "." + str5 + "\">return to the " + GetLowerCaseTypeOfModule(str2, userHash, responseBodyArrayList) + "</a>";
+                        string text2 = "<a href=\"" + c.sMyIPAddress + "/Default.aspx?CreateDiagnosis>" + HttpUtility.HtmlEncode(str2) + "." + position + "." + HttpUtility.HtmlEncode(str4) + "." + HttpUtility.HtmlEncode(str5) + "\">create a diagnosis</a>, ";
+                        text2 = text2 + "<a href=\"" + c.sMyIPAddress + "/Default.aspx?EditDiagnosis>" + HttpUtility.HtmlEncode(str2) + "." + position + "." + HttpUtility.HtmlEncode(str4) + "." + HttpUtility.HtmlEncode(str5) + "\">edit a diagnosis</a>,";
+                        string str8 = "<a href=\"" + c.sMyIPAddress + "/Default.aspx?EditModule>" + HttpUtility.HtmlEncode(str4) + "." + HttpUtility.HtmlEncode(str2) + "." + HttpUtility.HtmlEncode(str5) + "\">return to the " + GetLowerCaseTypeOfModule(str2, userHash, responseBodyArrayList) + "</a>";
                         str8 = str8 + ", <a href=\"" + c.sMyIPAddress + "/Default.aspx?EditSyllabus:" + position + "\">return to the syllabus</a>,";
                         AppendHtmlTotalFeedbackMessage("Diagnosis Deleted", "The diagnosis has been deleted.  Now you may", text2, str8, "or scroll down for other options", userHash, responseBodyArrayList);
                     }
