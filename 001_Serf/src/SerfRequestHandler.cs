@@ -20,7 +20,7 @@ namespace Serf
 			//provide shared hashtable for communication during request processing
 			Hashtable exchHashtable = new Hashtable();
 
-			int iRqstCt = ++SerfConfiguration.iRequestCounter;
+			int iRqstCt = System.Threading.Interlocked.Increment(ref SerfConfiguration.iRequestCounter);
 			exchHashtable.Add("RequestCounter",iRqstCt);
 			Utility serfUt = new Utility();
 			
