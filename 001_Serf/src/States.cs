@@ -179,7 +179,7 @@ namespace Serf
 
             //////////////////////////////////
             //If the user is still considered valid, fill the userHash with the (newly acquired) values.
-            if (iUserType > 0 && bExpired == false)
+            if (iUserType > 0)
             {
 
                 userHash.Remove("ID"); userHash.Add("ID", iUserID);
