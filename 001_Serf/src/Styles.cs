@@ -694,7 +694,7 @@ namespace Serf
                 return;
             }
 
-            bool bLookup = true;
+            bool bLookup = (request["StyleID"] == null || request["StyleID"].CompareTo(GetSerfDefaultStyleID(userHash).ToString()) == 0);
             
             for(int i = 0; i < formParmNamesArray.Count; ++i)
             {
@@ -797,6 +797,7 @@ namespace Serf
             // Now make a table of style parameter differences
             String sVal = "";
             int iModifiedCount = 0;
+            bool bInsertFailed = false;
 
             for(int i = 0; i < formParmNamesArray.Count; ++i)
             {
@@ -827,6 +828,7 @@ namespace Serf
                     int delstat = SubmitSQLExecuteNonQuery(sqlString, userHash);
                     sqlString = "delete from StyleStrings where StyleID = " + PossibleStyleIDtoEdit + " and Parameter = '" + sParm + "'";
                     delstat = SubmitSQLExecuteNonQuery(sqlString, userHash);
+                    ++iModifiedCount;
 
                     if (sPar == null){sPar = "";}
                     if(sPar.CompareTo("") != 0)
@@ -859,8 +861,8 @@ namespace Serf
                             AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
                             AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Please report this to your Serf system staff.<p>", true, responseBodyArrayList);
                             ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
+                            bInsertFailed = true;
                         } // end of if style parameter not modified
-                      ++iModifiedCount;
                     } // end of if the textarea wasn't empty
                 } // end of if the textarea is not the same as it is in the style
             } // end of for i
@@ -870,6 +872,7 @@ namespace Serf
             int activeStyle = (int)userHash["Style"]; // temporary local variable with active style's ID
             States s = new States();
             FillHashWithStyleParameters(activeStyle, userHash, userHash, responseBodyArrayList); // repopulate the session hashtable with current active style
+            if(bInsertFailed) {return;}
             responseBodyArrayList.Clear();
             BeginHtmlFile(responseBodyArrayList, true, userHash);
             AppendHtmlMenuBar(userHash, 1, responseBodyArrayList);
