@@ -330,7 +330,7 @@ namespace Serf
 		{
 			if (!userHash.Contains("bLayoutDivSyllabusWrapperIsOpened"))
 			{
-				userHash.Add("bLayoutDivSyllabusWrapperIsOpened", true);
+				userHash.Add("bLayoutDivSyllabusWrapperIsOpened", false);
 			}
 			if (!(bool)userHash["bLayoutDivSyllabusWrapperIsOpened"])
 			{				
