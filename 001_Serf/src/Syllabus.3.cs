@@ -1586,7 +1586,7 @@ namespace Serf
                 // Reached only when the page reaches the last entry. It emits one extra control
                 // set with event ID -1 and type -1, placed after the final entry.
                 appendHtmlEditSyllabusControls(-1, nType, "", 
-                    "", nType, c.sMyIPAddress,
+                    "", nSyllabus, c.sMyIPAddress,
                     userHash, responseBodyArrayList);
 
                 ConcludeHtmlTableCell(responseBodyArrayList);
