@@ -831,6 +831,9 @@ namespace Serf
                 return;
             }
 
+            if (!doesUserHaveRightToEditCurrentSyllabus(userHash, responseBodyArrayList))
+                return;
+
             string sqlCommand = null;
             
             string sFormerText = null;
