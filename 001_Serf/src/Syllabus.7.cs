@@ -305,9 +305,10 @@ namespace Serf
 
       int ixEventID = System.Convert.ToInt32(sBlock.ToString());
 
-      // If an ID is not in the list its index stays 0. If the start index ends up after the stop
-      // index, the loop below runs zero times and nothing is moved.
-      int ixStartPosition = 0;
+      // If the start ID is not in the list its index stays past the end; a missing stop ID leaves
+      // index 0. If the start index ends up after the stop index, the loop below runs zero times
+      // and nothing is moved.
+      int ixStartPosition = alEventID.Count;
       int ixStopPosition = 0;
       int ixCurrentEventID = -1;
       bool bblnLastTrick = false;
