@@ -130,6 +130,7 @@ namespace Serf
             // load when any of the checked keys was missing.
             calendar_TimeArrayList = (ArrayList)httpContext.Cache["Calendar" + iCalendarID.ToString() + "CalendarTimeArrayList"];
             calendar_TypeArrayList = (ArrayList)httpContext.Cache["Calendar" + iCalendarID.ToString() + "CalendarTypeArrayList"];
+            iNumberOfCalendarItems = calendar_TypeArrayList.Count;
             // The title and text lists are fetched and discarded. Only the time and type lists
             // feed the results.
             _ = (ArrayList)httpContext.Cache["Calendar" + iCalendarID.ToString() + "CalendarTitleArrayList"];
@@ -735,6 +736,7 @@ namespace Serf
                                             (iItemType == 31 && IsIntInIntArrayList(31, typeOfEventsToSeekArrayList)) ||
                                             (iItemType == 32 && IsIntInIntArrayList(32, typeOfEventsToSeekArrayList)) ||
                                             (iItemType == 33 && IsIntInIntArrayList(33, typeOfEventsToSeekArrayList)) ||
+                                            (iItemType == 34 && IsIntInIntArrayList(34, typeOfEventsToSeekArrayList)) ||
                                             (iItemType == c.ITEM_DATABASE_VIEWER && IsIntInIntArrayList(c.ITEM_DATABASE_VIEWER, typeOfEventsToSeekArrayList)) ||
                                             (iItemType == c.ITEM_SEARCH_FORM && IsIntInIntArrayList(c.ITEM_SEARCH_FORM, typeOfEventsToSeekArrayList))
 
