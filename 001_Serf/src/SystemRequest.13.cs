@@ -67,6 +67,7 @@ public partial class SystemRequest : Utility {
          ||  sSerfName == null  ||  sSerfName.ToString().CompareTo ( "" ) == 0 
          ||  sTicket == null  ||  sTicket.ToString().CompareTo ( "" ) == 0 
          ||  sKey == null  ||  sKey.ToString().CompareTo ( "" ) == 0 
+         ||  sPassword == null
          ||  sRequestor == null
          ||  sRosterID == null  ||  sRosterID.ToString().CompareTo ( "" ) == 0 ) {
             bResponse = false;
