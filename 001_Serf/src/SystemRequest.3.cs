@@ -441,7 +441,7 @@ namespace Serf {
                         if (iIndex != 0) {
                             sNewFileName +=
                                     sDriveAndDirectoryLeft.Substring(
-                                    0, iIndex);
+                                    0, iIndex) + "/";
                             System.IO.Directory.CreateDirectory(sNewFileName);
                         }
                         sDriveAndDirectoryLeft =
