@@ -84,8 +84,8 @@ namespace Serf
             {
                 concatStr = "";
                 concatStr += "The course ";
-                concatStr += sPrefix; concatStr += "-"; concatStr += sSuffix; concatStr += "-";
-                concatStr += sSection; concatStr += "-"; concatStr += sTerm;
+                concatStr += System.Web.HttpUtility.HtmlEncode(sPrefix); concatStr += "-"; concatStr += System.Web.HttpUtility.HtmlEncode(sSuffix); concatStr += "-";
+                concatStr += System.Web.HttpUtility.HtmlEncode(sSection); concatStr += "-"; concatStr += System.Web.HttpUtility.HtmlEncode(sTerm);
                 AppendHtmlTotalFeedbackMessage("Jumpstart Error",
                     concatStr, " was not created because it already exists.", "", "",
                     userHash, responseBodyArrayList);
@@ -145,7 +145,7 @@ namespace Serf
                 {
                     AppendHtmlTotalFeedbackMessage("Jumpstart Error",
                        "The new instructor could not be created because the token",
-                        ConvertHtmlHexCodesToChars(sInstructorTicket, false),
+                        System.Web.HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(sInstructorTicket, false)),
                        "has already been assigned to another user.",
                        "Every Serf token must be unique.<br><br>Click your browser's Back button to try again.",
                        userHash, responseBodyArrayList);
@@ -254,7 +254,7 @@ namespace Serf
             if (existingSyllabusID != -1)
             {
                 AppendHtmlTotalFeedbackMessage("Jumpstart Error",
-                   "A syllabus that has the name", sSyllabusTitle,
+                   "A syllabus that has the name", System.Web.HttpUtility.HtmlEncode(sSyllabusTitle),
                    "already exists.  You must choose a unique title.",
                    "Press your browser's Back button to correct this problem.",
                    userHash, responseBodyArrayList);
@@ -271,7 +271,7 @@ namespace Serf
             if (existingCalendarID != -1)
             {
                 AppendHtmlTotalFeedbackMessage("Jumpstart Error",
-                   "A calendar that has the name", sCalendarTitle,
+                   "A calendar that has the name", System.Web.HttpUtility.HtmlEncode(sCalendarTitle),
                    "already exists.  You must choose a unique title.",
                    "Press your browser's Back button to correct this problem.",
                    userHash, responseBodyArrayList);
@@ -284,6 +284,12 @@ namespace Serf
             if (temp != null)
             {
                 int existingStyleID = (int)temp;
+                AppendHtmlTotalFeedbackMessage("Jumpstart Error",
+                   "A style that has the name", System.Web.HttpUtility.HtmlEncode(sStyleTitle),
+                   "already exists.  You must choose a unique title.",
+                   "Press your browser's Back button to correct this problem.",
+                   userHash, responseBodyArrayList);
+                return;
             }
 
             myStatementString = "select RosterID from RosterIndex where ";
@@ -296,7 +302,7 @@ namespace Serf
             if (existingRosterID != -1)
             {
                 AppendHtmlTotalFeedbackMessage("Jumpstart Error",
-                   "A roster that has the name", sRosterTitle,
+                   "A roster that has the name", System.Web.HttpUtility.HtmlEncode(sRosterTitle),
                    "already exists.  You must choose a unique title.",
                    "Press your browser's Back button to correct this problem.",
                    userHash, responseBodyArrayList);
@@ -523,7 +529,7 @@ namespace Serf
             string resultLine;
             if (sExistingSyllabus != "-1" && sExistingSyllabus != "0")
             {
-                resultLine = "Serf created a new course named " + courseName + ",";
+                resultLine = "Serf created a new course named " + System.Web.HttpUtility.HtmlEncode(courseName) + ",";
                 resultAL.Add(resultLine);
                 resultLine = "with a new calendar, style, and roster, all of which";
                 resultAL.Add(resultLine);
@@ -537,7 +543,7 @@ namespace Serf
             }
             else
             {
-                resultLine = "Serf created a new course named " + courseName + ",";
+                resultLine = "Serf created a new course named " + System.Web.HttpUtility.HtmlEncode(courseName) + ",";
                 resultAL.Add(resultLine);
                 resultLine = "with a new syllabus, calendar, style, and roster, all of which";
                 resultAL.Add(resultLine);
@@ -679,17 +685,22 @@ namespace Serf
                             resultAL.Add("<br>An error occurred reading the imported syllabus data into the Events table.");
                             resultAL.Add("The import file probably has been corrupted.");
                             resultAL.Add(importError);
+                        }
+                        else
+                        {
+                            resultAL.Add("<br>An error occurred reading the imported syllabus data into the Events table.");
+                            resultAL.Add("The import file probably has been corrupted.");
+                        }
+                        if (sExistingSyllabus == "-1" || sExistingSyllabus == "0")
+                        {
                             myStatementString = "delete from Events where SyllabusID = " + syllabusID;
                             SubmitSQLExecuteNonQuery(myStatementString, userHash);
-                            return;
                         }
-                        resultAL.Add("<br>An error occurred reading the imported syllabus data into the Events table.");
-                        resultAL.Add("The import file probably has been corrupted.");
-                        myStatementString = "delete from Events where SyllabusID = " + syllabusID;
-                        SubmitSQLExecuteNonQuery(myStatementString, userHash);
-                        return;
                     }
-                    resultAL.Add("<br>The syllabus URL successfully imported all of its data into the new syllabus.");
+                    else
+                    {
+                        resultAL.Add("<br>The syllabus URL successfully imported all of its data into the new syllabus.");
+                    }
                 }
             }
 
@@ -712,7 +723,6 @@ namespace Serf
                         resultAL.Add("The import file probably has been corrupted.");
                         myStatementString = "delete from Calendars where CalendarID = " + calendarID;
                         SubmitSQLExecuteNonQuery(myStatementString, userHash);
-                        return;
                     }
                 }
             }
@@ -736,7 +746,6 @@ namespace Serf
                         resultAL.Add("The import file probably has been corrupted.");
                         myStatementString = "delete from Styles where StyleID = " + styleID;
                         SubmitSQLExecuteNonQuery(myStatementString, userHash);
-                        return;
                     }
                 }
             }
