@@ -449,7 +449,7 @@ public partial class SystemRequest : Utility
 			BeginHtmlGenericFieldFrame (true, "", 7, userHash, responseBodyArrayList);
 			sText = GetTranslatedOrDefaultText (Constants.TRANS_RequestNotFoundTextPre, userHash, responseBodyArrayList);
 			AppendHtmlText ("", Constants.SCREENTEXTCOLOR, userHash, sText, false, responseBodyArrayList);
-			sText = "<i>" + sKey + "</i>";
+			sText = "<i>" + HttpUtility.HtmlEncode (sKey) + "</i>";
 			AppendHtmlText ("", Constants.SCREENTEXTCOLOR, userHash, sText, true, responseBodyArrayList);
 			sText = GetTranslatedOrDefaultText (Constants.TRANS_RequestNotFoundTextPost, userHash, responseBodyArrayList);
 			AppendHtmlText ("", Constants.SCREENTEXTCOLOR, userHash, sText, false, responseBodyArrayList);
@@ -797,6 +797,11 @@ public partial class SystemRequest : Utility
 				}
 			} // end of score
 		} // end of for each form variable
+
+		if (sReturnedPart1.Length > 0)
+		{
+			AppendHtmlText ("", Constants.SCREENTEXTCOLOR, userHash, sReturnedPart1, false, responseBodyArrayList);
+		}
 
 		if ((Constants.bSystemTrace == true) && (Constants.bTraceCaptivate == true))
 		{
