@@ -431,12 +431,11 @@ namespace Serf
 								bDone = true;
 							}
 						}
-						if ( iLocation != -1 )
+						// Six is the length of "backup". A directory whose suffix is not a number
+						// is skipped. For example, "Backup1234" gives lTime = 1234, which is the
+						// millisecond time used by backupNew.
+						if ( iLocation != -1 && Int64.TryParse ( sString.Substring ( iLocation + 6 ), out lTime ) )
 						{
-							// Six is the length of "backup". Everything after it must be digits or
-							// Convert.ToInt64 throws. For example, "Backup1234" gives lTime =
-							// 1234, which is the millisecond time used by backupNew.
-							lTime = Convert.ToInt64 ( sString.Substring ( iLocation + 6 ) );
 							javaDate = new JavaDate ( lTime );
 							sLink = "";
 							sLink += "<a href=\"" + c.sMyIPAddress;
