@@ -4,6 +4,7 @@ using System.Collections;
 using System.Data.SqlClient;
 using System.Net.Mail;
 using System.Net;
+using System.Security.Cryptography;
 
 
 namespace Serf
@@ -13,6 +14,18 @@ public partial class TicketOffice : Utility
 public TicketOffice()
 {
 }
+private static string createRandomDigits ( int nLength )
+    {
+    byte[] randomBytes = new byte [ nLength ];
+    using ( RandomNumberGenerator rng = RandomNumberGenerator.Create() ) {
+        rng.GetBytes ( randomBytes );
+        }
+    char[] digits = new char [ nLength ];
+    for ( int i = 0; i < nLength; i++ ) {
+        digits [ i ] = (char)('0' + (randomBytes [ i ] % 10));
+        }
+    return new string ( digits );
+    }
 public void DisplayTicketingMenu (Hashtable userHash,
     ArrayList responseBodyArrayList)
     {
@@ -788,6 +801,7 @@ public void RegisterWithEmailVerification ( Hashtable userHash,
                 userHash, responseBodyArrayList);
         ConcludeHtmlFileAndCreateHeaders ( true, userHash,
             responseBodyArrayList );
+        return;
         }
 
     int nNewSerfUserID = -1;
@@ -871,7 +885,7 @@ public void RegisterWithEmailVerification ( Hashtable userHash,
         if ( sRedirectIfUsernameAlreadyExists.Length == 0 ) {
             AppendHtmlTotalFeedbackMessage( "User Not Created",
                 "The user was not created because the name",
-                sSerfName, "has already been taken by another user.",
+                HttpUtility.HtmlEncode ( sSerfName ), "has already been taken by another user.",
                 "Every user name must be unique.<br><br>" +
                 "Click your browser's Back button to try again.",
                     userHash, responseBodyArrayList);
@@ -914,7 +928,8 @@ public void RegisterWithEmailVerification ( Hashtable userHash,
 		    "PendingRegistrationID", userHash, responseBodyArrayList );
         }
     JavaDate dateObject = new JavaDate();
-    string sPassKey = "" + nPendingRegistrationID + dateObject.getTime();
+    string sPassKey = createRandomDigits (
+        ( "" + nPendingRegistrationID + dateObject.getTime() ).Length );
     int ret = 0;
     int nItemID;
     if ( int.TryParse ( sItemID, out nItemID ) ) {
@@ -1302,11 +1317,19 @@ public bool FinishTicketOfficeRegistering ( string sPassKey, Hashtable userHash,
     // now check the existence of the record being "confirmed"
     if ( doesEmailAlreadyExist ( sSerfEmail, userHash, responseBodyArrayList ) == true )
         {
+        string sSalt = "";
+        myobject = SubmitSqlExecuteScalarWithParameters (
+            "select Password from Users where SerfName = @p0 and email = @p1",
+            ConvertCriticalCharsToHtmlHexCodes ( sSerfName ),
+            ConvertCriticalCharsToHtmlHexCodes ( sSerfEmail ) );
+        if ( myobject != null ) {
+            sSalt = (string)myobject;
+            }
         sqlQuery =
             "select UserID from Users where SerfName = '" +
             ConvertCriticalCharsToHtmlHexCodes ( sSerfName ) +
-            "' and password = '" +
-            ConvertCriticalCharsToHtmlHexCodes ( sSerfPassword ) +
+            "' and hash = '" +
+            Utility.CreatePasswordHash ( ConvertHtmlHexCodesToChars ( sSerfPassword, false ), sSalt ) +
             "' and email = '" +
             ConvertCriticalCharsToHtmlHexCodes ( sSerfEmail ) +
             "'";
@@ -1370,7 +1393,7 @@ public bool FinishTicketOfficeRegistering ( string sPassKey, Hashtable userHash,
             return false;
             }
         string salt = Utility.CreateSalt ( 10 );
-        string hash = Utility.CreatePasswordHash ( sSerfPassword, salt );
+        string hash = Utility.CreatePasswordHash ( ConvertHtmlHexCodesToChars ( sSerfPassword, false ), salt );
         sqlQuery =
             "insert into Users values (" +
             theIDofTheNewRegisteree + ", '" +
@@ -1626,6 +1649,7 @@ public void RegisterDirectlyWithNoEmailVerification ( Hashtable userHash,
                 userHash, responseBodyArrayList);
         ConcludeHtmlFileAndCreateHeaders ( true, userHash,
             responseBodyArrayList );
+        return;
         }
 
     int nNewSerfUserID = -1;
