@@ -148,7 +148,7 @@ public class TimeZone : Utility
 		// Here, we are first getting the CurrentTime on this machine, in Local server time, and converting it to GMT, and then subtracting the GMT hour.         
 		int iGMTHourDifference;
 		System.DateTime tempDateTimeVariable2 = tempDateTimeVariable.ToUniversalTime();           
-		iGMTHourDifference  = (tempDateTimeVariable2.Hour - tempDateTimeVariable.ToLocalTime().Hour);
+		iGMTHourDifference  = (int)(tempDateTimeVariable2 - tempDateTimeVariable).TotalHours;
 		
 		if(this.iTimeZone == c.TIMEZONE_EasternTime_USandCanada)       
 			{ this.iHourValueShifter = iGMTHourDifference - 5; }	
@@ -159,7 +159,7 @@ public class TimeZone : Utility
 		else if(this.iTimeZone == c.TIMEZONE_MountainTime_USandCanada)
 			{this.iHourValueShifter = iGMTHourDifference - 7; }	
 		else if(this.iTimeZone == c.TIMEZONE_Arizona)
-			{this.iHourValueShifter = iGMTHourDifference - 8; }			
+			{this.iHourValueShifter = iGMTHourDifference - 7; }			
 		else if(this.iTimeZone == c.TIMEZONE_PacificTime_USandCanadaTijuana)
 			{this.iHourValueShifter = iGMTHourDifference - 8; }	
 		else if(this.iTimeZone == c.TIMEZONE_Alaska)
