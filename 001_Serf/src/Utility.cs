@@ -99,6 +99,8 @@ namespace Serf
             // course banner is shown.
             iCourse = (int)userHash["Course"];
 
+            Boolean wrapperOpened = false;
+
             if (iCourse != 0)
             {
 
@@ -155,10 +157,11 @@ namespace Serf
                         // The wrapper div opened here is closed only at the end of the method. The
                         // course-message div is closed at once.
                         BeginHtmlDivAsClass("control_panel_wrapper", responseBodyArrayList);
+                        wrapperOpened = true;
                         BeginHtmlDivAsClass("working_on_course_message", responseBodyArrayList);
                         String courseAASMessage;
                         courseAASMessage = this.GetTranslatedOrDefaultText(c.TRANS_AnnWorkingOnCourse, userHash, responseBodyArrayList);
-                        courseAASMessage = courseAASMessage + courseName.Trim() + ".";
+                        courseAASMessage = courseAASMessage + HttpUtility.HtmlEncode(courseName.Trim()) + ".";
                         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, courseAASMessage, false, responseBodyArrayList);
                         ConcludeHtmlDiv("working_on_course_message", responseBodyArrayList);
                     }
@@ -171,7 +174,7 @@ namespace Serf
                         String courseAASMessage;
                         courseAASMessage = "<tr><td align=\"center\" valign=\"middle\">" +
                             this.GetTranslatedOrDefaultText(c.TRANS_AnnWorkingOnCourse, userHash, responseBodyArrayList);
-                        courseAASMessage = courseAASMessage + courseName.Trim() + ".</td></tr>";
+                        courseAASMessage = courseAASMessage + HttpUtility.HtmlEncode(courseName.Trim()) + ".</td></tr>";
                         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, courseAASMessage, false, responseBodyArrayList);
 
                         ConcludeHtmlTable(responseBodyArrayList, bCenter);
@@ -1762,7 +1765,9 @@ namespace Serf
                 // This closes the messages block and then the wrapper that was opened before the
                 // course banner.
                 ConcludeHtmlDiv("control_panel_feature_messages", responseBodyArrayList);
-                ConcludeHtmlDiv("control_panel_wrapper", responseBodyArrayList);
+                if (wrapperOpened) {
+                    ConcludeHtmlDiv("control_panel_wrapper", responseBodyArrayList);
+                }
             } else {
                 ConcludeHtmlTableCell(responseBodyArrayList);
                 ConcludeHtmlTableRow(responseBodyArrayList);
@@ -1775,7 +1780,7 @@ namespace Serf
             if (iDisplayType == 2) {
                 htmlString = "</div> <!-- ends student_control_panel -->";
             } else if (iDisplayType == 3) {
-                htmlString = "<!-- ends instructor_control_panel -->";
+                htmlString = "</div> <!-- ends instructor_control_panel -->";
             }
             AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlString, false, responseBodyArrayList);
         }
