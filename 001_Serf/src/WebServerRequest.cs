@@ -29,7 +29,7 @@ namespace Serf {
             string slocalfile = "";
             int i = sCommand.IndexOf("|");
             if ((sCommand.StartsWith("/")) && (i == 2)) {
-                slocalfile = sCommand.Substring(1, 2);
+                slocalfile = sCommand.Substring(1, 1);
                 slocalfile += ":";
                 slocalfile += sCommand.Substring(3);
             }
