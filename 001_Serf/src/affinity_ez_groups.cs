@@ -673,8 +673,8 @@ public partial class Affinity : Utility
 					responseBodyArrayList);
 
 		sOutput = "<input name=\"UploadedFileHtml\" type=\"file\" value=\""
-										+ ConvertHtmlHexCodesToChars(
-												sFileHtml, false) + "\">";
+										+ HttpUtility.HtmlAttributeEncode(ConvertHtmlHexCodesToChars(
+												sFileHtml, false)) + "\">";
 		AppendHtmlText(
 					"" ,
 					Serf.c.SCREENTEXTCOLOR ,
@@ -1061,6 +1061,52 @@ public partial class Affinity : Utility
 		    return;
 		  }
 
+		int nIssueUserID = -1;
+		object issueUserResult = SubmitSqlExecuteScalar(
+				"select UserID from EzineIssues where IssueID = " + nIssueID ,
+				userHash);
+		if ( issueUserResult != null && issueUserResult != DBNull.Value )
+		  {
+		    nIssueUserID = (int)issueUserResult;
+		  }
+
+		int nLoggedInUserType = (int)userHash["Type"];
+		bool bRefuse = true;
+
+		if ( nIssueUserID == nLoggedInUserID &&
+		       !RefuseAccessBasedOnRole(
+		          Serf.c.PRIVILEGE_UPDATE_MY_DOCUMENT_IN_EZINE ,
+		          nLoggedInUserType ,
+		          false ,
+		          userHash ,
+		          responseBodyArrayList ) )
+		  {
+		    bRefuse = false;
+		  }
+		else
+		  if (!RefuseAccessBasedOnRole(
+		  			Serf.c.PRIVILEGE_UPDATE_ANY_DOCUMENT_IN_EZINE ,
+		            nLoggedInUserType ,
+		            false ,
+		            userHash ,
+		            responseBodyArrayList ) )
+			{
+			  bRefuse = false;
+			}
+
+		if ( bRefuse )
+		  {
+		    AppendHtmlTotalAffinityFeedbackMessage(
+		          "Access Denied" ,
+		          "You do not have the necessary permission to access this ezine issue." ,
+		          "If you think you should, please contact your server administrator." ,
+		          "" ,
+		          "" ,
+		          userHash ,
+		          responseBodyArrayList );
+		    return;
+		  }
+
 		string errMsgFromParse = VerifyHtmlInString (
 				sText ,
 				userHash ,
@@ -1274,14 +1320,14 @@ public partial class Affinity : Utility
 			  					+ "TimeCreated = '" + javaDate.getTime() + "', "
 								+ "FolderName = '" + ConvertCriticalCharsToHtmlHexCodes(sFolderName) + "', "
 			  					+ "Title = '" + ConvertCriticalCharsToHtmlHexCodes(sTitle) + "', "
-			  					+ "Summary = '" + sText + "', "
-			  					+ "HtmlFileName = '" + ConvertCriticalCharsToHtmlHexCodes(sFilenameHtml) + "', "
-			  					+ "HtmlMimeType = '" + linkFileMimeTypeHtml.Replace("'", "''") + "', "
-			  					+ "PlainTextFileName = '" + ConvertCriticalCharsToHtmlHexCodes(sFilenamePlainText) + "', "
-			  					+ "PlainTextMimeType = '" + linkFileMimeTypePlainText.Replace("'", "''") + "', "
-			  					+ "PdfFileName = '" + ConvertCriticalCharsToHtmlHexCodes(sFilenamePdf) + "', "
-			  					+ "PdfMimeType = '" + linkFileMimeTypePdf.Replace("'", "''") + "' "
-			  					+ "where IssueID = " + nIssueID;
+			  					+ "Summary = '" + sText + "'"
+			  					+ ( sFilenameHtml.Length > 0 ? ", HtmlFileName = '" + ConvertCriticalCharsToHtmlHexCodes(sFilenameHtml) + "', "
+			  					+ "HtmlMimeType = '" + linkFileMimeTypeHtml.Replace("'", "''") + "'" : "" )
+			  					+ ( sFilenamePlainText.Length > 0 ? ", PlainTextFileName = '" + ConvertCriticalCharsToHtmlHexCodes(sFilenamePlainText) + "', "
+			  					+ "PlainTextMimeType = '" + linkFileMimeTypePlainText.Replace("'", "''") + "'" : "" )
+			  					+ ( sFilenamePdf.Length > 0 ? ", PdfFileName = '" + ConvertCriticalCharsToHtmlHexCodes(sFilenamePdf) + "', "
+			  					+ "PdfMimeType = '" + linkFileMimeTypePdf.Replace("'", "''") + "'" : "" )
+			  					+ " where IssueID = " + nIssueID;
 		  }
 
 		else	// No file was selected, so update only the
@@ -1291,6 +1337,7 @@ public partial class Affinity : Utility
 			  					+ nFormat + ", "
 			  					+ "TimeCreated = '" + javaDate.getTime() + "', "
 			  					+ "Title = '" + ConvertCriticalCharsToHtmlHexCodes(sTitle) + "', "
+								+ "FolderName = '" + ConvertCriticalCharsToHtmlHexCodes(sFolderName) + "', "
 			  					+ "Summary = '" + sText + "' "
 			  					+ "where IssueID = " + nIssueID;
 		  }

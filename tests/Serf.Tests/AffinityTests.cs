@@ -298,6 +298,11 @@ public class AffinityTests(SerfSite site)
 		Shows("The ezine issue was e-mailed to 1 user", await Submit(g.Author, send, "sendEzineToAffinityGroup", ("Subject", "Gazette af6: Winter"), ("Body", "This month's issue.")));
 		string mail = await Mailed("Subject: Gazette af6: Winter");
 		Assert.Contains("Pruning season is here.", mail);
+
+		// a plain-text version added later leaves the HTML version in place
+		string edit = await g.Author.GetStringAsync("Default.aspx?EditEzineIssue." + issueID);
+		string edited = await Upload(g.Author, edit, "editEzineIssue", "UploadedFilePlainText", "issue.txt", "Pruning season is here."u8.ToArray());
+		Assert.Equal(issueID, LinkID(edited, "EzineDownload.Html."));
 		Assert.Contains(g.MemberEmail, mail);
 	}
 
