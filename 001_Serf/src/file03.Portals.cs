@@ -637,7 +637,7 @@ namespace Serf
                 true, responseBodyArrayList);
             // Titles are stored with critical characters as HTML hex codes; they are turned back
             // into characters here for display and editing.
-            String tmpString = ConvertHtmlHexCodesToChars(portalTitle,false) + ".";
+            String tmpString = HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(portalTitle,false)) + ".";
             AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,
                 tmpString, true, responseBodyArrayList);
 
@@ -960,14 +960,20 @@ namespace Serf
                 // RoleID comes from the hidden form field, which
                 // DisplayReconfigureSpecificPortalForm does not write, so this value depends on
                 // what the request carries.
+                if (roleIDstring != null)
+                {
                 requestString = "update Portals set value = '" + EscapeSqlText(roleIDstring) +
                     "' where PortalID = " + portalIDint + " and Parameter = 3";
                 done = SubmitSQLExecuteNonQuery(requestString, userHash);
+                }
                 // The form this page posts from has no ConnectionString field, so the value here
                 // can be null; EscapeSqlText passes null through unchanged.
+                if (connectionString != null)
+                {
                 requestString = "update Portals set value = '" + EscapeSqlText(connectionString) +
                     "' where PortalID = " + portalIDint + " and Parameter = 5";
                 done = SubmitSQLExecuteNonQuery(requestString, userHash);
+                }
                 requestString = "update Portals set value = '" +
                     ConvertCriticalCharsToHtmlHexCodes(titleBarText) +
                     "' where PortalID = " + portalIDint + " and Parameter = 6";
