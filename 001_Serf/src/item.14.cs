@@ -437,7 +437,7 @@ namespace Serf
 			int iSaveI = i;
 
 			// Shift positions of the records down one in only the records at or beneath this position.
-			for(i = i; i <= sParameters.Count; i++)
+			for(i = sParameters.Count; i >= iSaveI; i--)
 			{
 				iParameter = (int)sParameters[i - 1];
 				sThisText = (String)sTexts[i - 1];
@@ -454,7 +454,7 @@ namespace Serf
 					sErrorMessage = GetSegmentsFromLongStringIntoString(sThisText.Substring(8), false, userHash, responseBodyArrayList);
 
 					DeleteLongStringFromLongStringsTable(c.ITEMSTRINGS, Convert.ToInt32(sItemID), i, 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList);
-					iSavePosition = i;
+					iSavePosition = i + 1;
 					if(PutStringIntoLongStringsTable(ConvertCriticalCharsToHtmlHexCodes(sErrorMessage), c.ITEMSTRINGS, Convert.ToInt32(sItemID), 
 						iSavePosition, 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList) == false)
 					{
@@ -470,7 +470,7 @@ namespace Serf
 					sErrorMessage = GetSegmentsFromLongStringIntoString(sThisFeedback.Substring(8), false, userHash, responseBodyArrayList);
 
 					DeleteLongStringFromLongStringsTable(c.ITEMSTRINGS, Convert.ToInt32(sItemID), i, 2, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList);
-					iSavePosition = i;
+					iSavePosition = i + 1;
 					if(PutStringIntoLongStringsTable(ConvertCriticalCharsToHtmlHexCodes(sErrorMessage), c.ITEMSTRINGS, Convert.ToInt32(sItemID), 
 						iSavePosition, 2, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList) == false)
 					{
@@ -486,7 +486,7 @@ namespace Serf
 					sErrorMessage = GetSegmentsFromLongStringIntoString(sThisWrongback.Substring(8), false, userHash, responseBodyArrayList);
 
 					DeleteLongStringFromLongStringsTable(c.ITEMSTRINGS, Convert.ToInt32(sItemID), i, 3, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList);
-					iSavePosition = i;
+					iSavePosition = i + 1;
 					if(PutStringIntoLongStringsTable(ConvertCriticalCharsToHtmlHexCodes(sErrorMessage), c.ITEMSTRINGS, Convert.ToInt32(sItemID), 
 						iSavePosition, 3, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList) == false)
 					{
