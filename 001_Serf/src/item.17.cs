@@ -555,13 +555,13 @@ namespace Serf
                             = (int)userHash["SectionPoolID"];
                         int newSectionLength
                         = (int)userHash["SectionLength"];
-                        previousModuleItem = newSectionLength;
+                        previousModuleItem = newSectionLength + 1;
 
                         bool bHavePreviousItem = false;
                         while (!bHavePreviousItem)
                         {
                             // The counter drops before each test, so the positions tried are
-                            // SectionLength - 1 down to 1. With SectionLength 5 that is 4, 3, 2,
+                            // SectionLength down to 1. With SectionLength 5 that is 5, 4, 3, 2,
                             // 1.
                             previousModuleItem--;
                             if (previousModuleItem <= 0)
