@@ -6,7 +6,7 @@ namespace Serf
 {
 	/// <summary>
 	/// A discussion forum's table of contents and its listing by date, beside the listing by
-	/// author (SortDiscussionByAuthor) and the thread view (ViewThread) of Affinity.11.cs.
+	/// author (SortDiscussionByAuthor) and the thread view (ViewThread) of Affinity.ViewThread.cs.
 	/// </summary>
 	public partial class Affinity : Utility
 	{

@@ -12,7 +12,7 @@ namespace Serf
 	/// </summary>
 	public partial class Affinity : Utility
 	{
-		//<summary> Loads c's privilege lists, which the role privilege forms (Affinity.7.cs) list, from c's PRIVILEGE_ codes: "PRIVILEGE_CREATE_LIBRARY_IN_AFFINITY" is shown as "Create library in affinity".
+		//<summary> Loads c's privilege lists, which the role privilege forms (Affinity.Roles.cs) list, from c's PRIVILEGE_ codes: "PRIVILEGE_CREATE_LIBRARY_IN_AFFINITY" is shown as "Create library in affinity".
 		static Affinity()
 		{
 			if (c.bPrivilegesTypeCodesAndNamesArraysLoaded || c.bAlreadyLoadingPrivilegesTypeCodesArrayList)

@@ -4,7 +4,7 @@ using System.Collections;
 namespace Serf
 {
 	//<summary>
-	//The item look-ups that the syllabus's item pages (Serf.Syllabus.Item.cs) call.
+	//The item look-ups that the syllabus's item pages (Item.DiagnosesAndCopiedElements.cs) call.
 	//</summary>
 	public partial class Item : Utility
 	{

@@ -8,7 +8,7 @@ namespace Serf
 {
 	public partial class Utility
 	{
-		//<summary>item.13.cs reads c's members as Utility.c.X.</summary>
+		//<summary>Item.InsertElementForm.cs reads c's members as Utility.c.X.</summary>
 		public class c : Serf.c {}
 
 		//<summary>Where Serf.config is: the application's folder (beside Default.aspx), or the program's folder outside the web.</summary>

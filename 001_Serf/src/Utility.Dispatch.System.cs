@@ -101,7 +101,7 @@ namespace Serf
 				case "Jumpstart": s.displayJumpstartForm(h, r); return;
 				case "jumpstart": s.jumpstartAuthor(h, r); return;
 				case "AnnouncementsWizard": s.displayAnnouncementsWizardForm(h, r); return;
-				case "announcementsWizard": new Announcements().runAnnouncementsWizard(h, r); return; // the wizard's form (SystemRequest.5.cs) posts here
+				case "announcementsWizard": new Announcements().runAnnouncementsWizard(h, r); return; // the wizard's form (SystemRequest.JumpstartAndAnnouncementsWizardForms.cs) posts here
 
 				// ---------------- history of requests ----------------
 				case "ViewHistory": new History().displayViewHistoryForm(false, h, r); return;

@@ -2483,7 +2483,7 @@ static public  string  sSerfPackedApiKey = null;
 	public static  int  ITEM_UNGRADED_EXTERNAL_PROCESS = 32;
 	public static  int  ITEM_EXTERNAL_UNSCORABLE_PROCESS = 32;
 	public static  int  ITEM_TICKET_OFFICE = 33;
-	//<summary>The same categories as the item editor names them (Item.4.cs).</summary>
+	//<summary>The same categories as the item editor names them (Item.InsertElementMenu.cs).</summary>
 	public static  int  ITEM_QUESTION_TRUE_FALSE = 13;
 	public static  int  ITEM_QUESTION_SINGLE_SELECT = 14;
 	public static  int  ITEM_QUESTION_FILL_IN = 15;
@@ -2494,7 +2494,7 @@ static public  string  sSerfPackedApiKey = null;
 	public static  int  ITEM_QUESTION_STRAND = 20;
 	public static  int  ITEM_QUESTION_SURVEY = 28;
 	public static  int  ITEM_QUESTION_SELF_ASSESSMENT = 29;
-	//<summary>And as the judge (Item.16.cs) and the exam (Exam.8.cs) name them.</summary>
+	//<summary>And as the judge (Item.JudgeAnswer.cs) and the exam (Exam.SectionItems.cs) name them.</summary>
 	public static  int  ITEM_POSSESSIVE_TF = 13;
 	public static  int  ITEM_CATEGORY_multchoice = 14;
 	public static  int  ITEM_COMPOSITE_FILL_IN = 16;
@@ -2526,7 +2526,7 @@ static public  string  sSerfPackedApiKey = null;
 	//<summary>The parameter recorded for a score the computer grader returns.</summary>
 	public static  int  ITEM_SCORE = 131;
 
-	// ---------------- ELEMENTS (Items.Parameter, as the element editor in Item.3.cs numbers them) ----------------
+	// ---------------- ELEMENTS (Items.Parameter, as the element editor in Item.EditElementForm.cs numbers them) ----------------
 	public static  int  ELEMENT_TEXT_BLOCK = 1;
 	public static  int  ELEMENT_IMAGE = 2;
 	public static  int  ELEMENT_LEFT_ICON = 3;
@@ -2578,7 +2578,7 @@ static public  string  sSerfPackedApiKey = null;
 	public static  int  ELEMENT_INSERT_FIRST_NAME = 54;
 	public static  int  ELEMENT_INSERT_LAST_NAME = 55;
 	public static  int  ELEMENT_INSERT_EMAIL_ADDRESS = 56;
-	//<summary>The same parameters as the judge (Item.16.cs) names them.</summary>
+	//<summary>The same parameters as the judge (Item.JudgeAnswer.cs) names them.</summary>
 	public static  int  ITEM_MC_CORRECT = 8;
 	public static  int  ITEM_MC_WRONG = 9;
 	public static  int  ITEM_FI_CORRECT = 12;

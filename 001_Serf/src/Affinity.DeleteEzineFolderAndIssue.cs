@@ -180,7 +180,7 @@ namespace Serf
 			{
 				Int32 iIssueID = (Int32)issuesToDelete[i];
 
-				// Lose the actual files in the file system: one for each upload format (Affinity.29.cs)
+				// Lose the actual files in the file system: one for each upload format (Affinity.UploadToNewEzineFolder.cs)
 				foreach (string sFormat in new string[] { "Html", "Pdf", "PlainText" })
 				{
 				string sMyFile = c.sSerfEzineDirectory + "Ezine" + sEzineIDMarker + "/" + sFormat + "/Issue" + iIssueID;
@@ -468,7 +468,7 @@ namespace Serf
 				}
 			}
 
-			// Now, let's remove the physical files for this issue, one for each upload format (Affinity.29.cs)
+			// Now, let's remove the physical files for this issue, one for each upload format (Affinity.UploadToNewEzineFolder.cs)
 			foreach (string sFormat in new string[] { "Html", "Pdf", "PlainText" })
 			{
 			string sMyFile = c.sSerfEzineDirectory + "Ezine" + iEzineIDToGo + "/" + sFormat + "/Issue" + sIssueIDMarker;
