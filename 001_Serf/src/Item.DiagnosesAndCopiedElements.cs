@@ -11,13 +11,13 @@ namespace Serf
         public void deleteDiagnosis(Hashtable userHash, ArrayList responseBodyArrayList)
         {
             HttpRequest request = (HttpRequest) userHash["HttpRequest"];
-            string str = request["DiagnosisID"];
-            string str2 = request["ModuleID"];
-            string str3 = request["Position"];
-            string str4 = request["EventID"];
-            string str5 = request["SyllabusID"];
+            string sDiagnosisID = request["DiagnosisID"];
+            string sModuleID = request["ModuleID"];
+            string sPosition = request["Position"];
+            string sEventID = request["EventID"];
+            string sSyllabusID = request["SyllabusID"];
             int diagnosisID;
-            if ((str == null) || (str.ToString().CompareTo("") == 0) || !int.TryParse(str, out diagnosisID))
+            if ((sDiagnosisID == null) || (sDiagnosisID.ToString().CompareTo("") == 0) || !int.TryParse(sDiagnosisID, out diagnosisID))
             {
                 AppendHtmlTotalFeedbackMessage("Diagnosis Not Deleted", "The diagnosis cannot be deleted because required entries were invalid.", "", "", "", userHash, responseBodyArrayList);
             }
@@ -26,11 +26,11 @@ namespace Serf
                 Syllabus syllabus = new Syllabus();
                 if (syllabus.doesUserHaveRightToEditCurrentSyllabus(userHash, responseBodyArrayList))
                 {
-                    string text = "";
-                    int num = 0;
-                    int age = Convert.ToInt32(str5);
-                    int num3 = Convert.ToInt32(str4);
-                    int position = this.WhatSyllabusPositionIsThisEventID(age, num3, userHash, responseBodyArrayList);
+                    string sSql = "";
+                    int iRowsAffected = 0;
+                    int iSyllabusID = Convert.ToInt32(sSyllabusID);
+                    int iEventID = Convert.ToInt32(sEventID);
+                    int position = this.WhatSyllabusPositionIsThisEventID(iSyllabusID, iEventID, userHash, responseBodyArrayList);
                     if (position > 0)
                     {
                         position--;
@@ -39,19 +39,19 @@ namespace Serf
                     {
                         position--;
                     }
-                    text = "delete from Diagnoses where DiagnosisID = " + diagnosisID;
-                    num = this.SubmitSQLExecuteNonQuery(text, userHash);
-                    if (num == 0)
+                    sSql = "delete from Diagnoses where DiagnosisID = " + diagnosisID;
+                    iRowsAffected = this.SubmitSQLExecuteNonQuery(sSql, userHash);
+                    if (iRowsAffected == 0)
                     {
                         AppendHtmlTotalFeedbackMessage("Diagnosis Not Deleted", "The diagnosis could not be deleted due to a system problem.", "Please inform your system administrator about this.", "", "", userHash, responseBodyArrayList);
                     }
                     else
                     {
-                        string text2 = "<a href=\"" + c.sMyIPAddress + "/Default.aspx?CreateDiagnosis>" + HttpUtility.HtmlEncode(str2) + "." + position + "." + HttpUtility.HtmlEncode(str4) + "." + HttpUtility.HtmlEncode(str5) + "\">create a diagnosis</a>, ";
-                        text2 = text2 + "<a href=\"" + c.sMyIPAddress + "/Default.aspx?EditDiagnosis>" + HttpUtility.HtmlEncode(str2) + "." + position + "." + HttpUtility.HtmlEncode(str4) + "." + HttpUtility.HtmlEncode(str5) + "\">edit a diagnosis</a>,";
-                        string str8 = "<a href=\"" + c.sMyIPAddress + "/Default.aspx?EditModule>" + HttpUtility.HtmlEncode(str4) + "." + HttpUtility.HtmlEncode(str2) + "." + HttpUtility.HtmlEncode(str5) + "\">return to the " + GetLowerCaseTypeOfModule(str2, userHash, responseBodyArrayList) + "</a>";
-                        str8 = str8 + ", <a href=\"" + c.sMyIPAddress + "/Default.aspx?EditSyllabus:" + position + "\">return to the syllabus</a>,";
-                        AppendHtmlTotalFeedbackMessage("Diagnosis Deleted", "The diagnosis has been deleted.  Now you may", text2, str8, "or scroll down for other options", userHash, responseBodyArrayList);
+                        string sCreateAndEditLinks = "<a href=\"" + c.sMyIPAddress + "/Default.aspx?CreateDiagnosis>" + HttpUtility.HtmlEncode(sModuleID) + "." + position + "." + HttpUtility.HtmlEncode(sEventID) + "." + HttpUtility.HtmlEncode(sSyllabusID) + "\">create a diagnosis</a>, ";
+                        sCreateAndEditLinks = sCreateAndEditLinks + "<a href=\"" + c.sMyIPAddress + "/Default.aspx?EditDiagnosis>" + HttpUtility.HtmlEncode(sModuleID) + "." + position + "." + HttpUtility.HtmlEncode(sEventID) + "." + HttpUtility.HtmlEncode(sSyllabusID) + "\">edit a diagnosis</a>,";
+                        string sReturnLinks = "<a href=\"" + c.sMyIPAddress + "/Default.aspx?EditModule>" + HttpUtility.HtmlEncode(sEventID) + "." + HttpUtility.HtmlEncode(sModuleID) + "." + HttpUtility.HtmlEncode(sSyllabusID) + "\">return to the " + GetLowerCaseTypeOfModule(sModuleID, userHash, responseBodyArrayList) + "</a>";
+                        sReturnLinks = sReturnLinks + ", <a href=\"" + c.sMyIPAddress + "/Default.aspx?EditSyllabus:" + position + "\">return to the syllabus</a>,";
+                        AppendHtmlTotalFeedbackMessage("Diagnosis Deleted", "The diagnosis has been deleted.  Now you may", sCreateAndEditLinks, sReturnLinks, "or scroll down for other options", userHash, responseBodyArrayList);
                     }
                 }
             }
@@ -66,22 +66,22 @@ namespace Serf
             ArrayList alEventIDs = new ArrayList();
             ArrayList alPoolIDs = new ArrayList();
             this.collectItemEntriesIntoArrayLists(sItemID, alTypes, alValues, alPositions, alItemIDs, alEventIDs, alPoolIDs, userHash, responseBodyArrayList);
-            int num = Convert.ToInt32(sPosition);
+            int iPosition = Convert.ToInt32(sPosition);
             int itemID = Convert.ToInt32(sItemID);
             int index = 0;
-            int num3 = alTypes.Count;
-            while (index < num3)
+            int iCount = alTypes.Count;
+            while (index < iCount)
             {
                 if (((int) alTypes[index]) == 0x2b)
                 {
-                    string s = (string) alValues[index];
-                    int num5 = Convert.ToInt32(s);
-                    if (num5 > num)
+                    string sLinkedPosition = (string) alValues[index];
+                    int iLinkedPosition = Convert.ToInt32(sLinkedPosition);
+                    if (iLinkedPosition > iPosition)
                     {
-                        int num6 = num5 + iAdjustmentAmount;
-                        string text = "update Items set Text = '" + num6 + "' where ItemID = " + itemID + " and Position = " + (index + 1);
-                        int num7 = this.SubmitSQLExecuteNonQuery(text, userHash);
-                        if (num7 == 0)
+                        int iNewLinkedPosition = iLinkedPosition + iAdjustmentAmount;
+                        string sSql = "update Items set Text = '" + iNewLinkedPosition + "' where ItemID = " + itemID + " and Position = " + (index + 1);
+                        int iRowsAffected = this.SubmitSQLExecuteNonQuery(sSql, userHash);
+                        if (iRowsAffected == 0)
                         {
                             AppendHtmlHeading("Problem Updating Diagnostic Link", true, false, 2, userHash, responseBodyArrayList);
                             this.BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
@@ -98,89 +98,89 @@ namespace Serf
         }
         public void recordWeightInDiagnosticResultsTable(int intUserID, string sDiagnosisID, int intDiagnosisWeight, string sItemID, int intParameterOfDiagnosedPosition, int intDiagnosticPosition, int intModuleID, int intSection, int intPoolID, int intPoolPosition, int intCourseID, int intSyllabusID, string sEventID, int intRetry, int intRound, Hashtable userHash, ArrayList responseBodyArrayList)
         {
-            string text;
-            int num;
+            string sSql;
+            int iRowsAffected;
             JavaDate date = new JavaDate();
             long time = date.getTime();
             int diagnosisID = Convert.ToInt32(sDiagnosisID);
             int itemID = Convert.ToInt32(sItemID);
             int eventID = Convert.ToInt32(sEventID);
-            text = "";
-            num = 0;
-            text = "insert into DiagnosticResults values (" + intUserID + ", " + diagnosisID + ", " + intDiagnosisWeight + ", " + itemID + ", " + intParameterOfDiagnosedPosition + ", " + intDiagnosticPosition + ", " + intModuleID + ", " + intSection + ", " + intPoolID + ", " + intPoolPosition + ", " + intCourseID + ", " + intSyllabusID + ", " + eventID + ", " + intRetry + ", " + intRound + ", '" + time + "')";
-            num = this.SubmitSQLExecuteNonQuery(text, userHash);
-            if (num == 0)
+            sSql = "";
+            iRowsAffected = 0;
+            sSql = "insert into DiagnosticResults values (" + intUserID + ", " + diagnosisID + ", " + intDiagnosisWeight + ", " + itemID + ", " + intParameterOfDiagnosedPosition + ", " + intDiagnosticPosition + ", " + intModuleID + ", " + intSection + ", " + intPoolID + ", " + intPoolPosition + ", " + intCourseID + ", " + intSyllabusID + ", " + eventID + ", " + intRetry + ", " + intRound + ", '" + time + "')";
+            iRowsAffected = this.SubmitSQLExecuteNonQuery(sSql, userHash);
+            if (iRowsAffected == 0)
             {
                 AppendHtmlTotalFeedbackMessage("Diagnostic Weight Not Inserted", "The sql command to insert the diagnostic weight failed.", "Please report this problem to your Serf system staff.", "", "", userHash, responseBodyArrayList);
             }
         }
         public void displayCopyElementForm(Hashtable userHash, ArrayList responseBodyArrayList)
         {
-            int text;
-            int startIndex = ((string) userHash["Command"]).IndexOf(".");
-            string str2 = string.Concat("", ((string) userHash["Command"]).Substring(11, startIndex - 11));
-            int index = ((string) userHash["Command"]).IndexOf(".", startIndex + 1);
-            string str3 = string.Concat("", ((string) userHash["Command"]).Substring(startIndex + 1, index - (startIndex + 1)));
-            int num3 = ((string) userHash["Command"]).IndexOf(".", index + 1);
-            string str4 = string.Concat("", ((string) userHash["Command"]).Substring(index + 1, num3 - (index + 1)));
-            int num4 = ((string) userHash["Command"]).IndexOf(".", num3 + 1);
-            string str5 = string.Concat("", ((string) userHash["Command"]).Substring(num3 + 1, num4 - (num3 + 1)));
-            int num5 = ((string) userHash["Command"]).IndexOf(".", num4 + 1);
-            string str6 = string.Concat("", ((string) userHash["Command"]).Substring(num4 + 1, num5 - (num4 + 1)));
-            int num6 = ((string) userHash["Command"]).IndexOf(".", num5 + 1);
-            string str7 = string.Concat("", ((string) userHash["Command"]).Substring(num5 + 1, num6 - (num5 + 1)));
-            int num7 = ((string) userHash["Command"]).IndexOf(".", num6 + 1);
-            string str8 = string.Concat("", ((string) userHash["Command"]).Substring(num6 + 1, num7 - (num6 + 1)));
-            string str9 = string.Concat("", ((string) userHash["Command"]).Substring(num7 + 1));
-            string str10 = "";
-            ArrayList arrayList = new ArrayList();
-            ArrayList arrayList2 = new ArrayList();
-            ArrayList arrayList3 = new ArrayList();
-            ArrayList arrayList4 = new ArrayList();
-            ArrayList arrayList5 = new ArrayList();
-            ArrayList arrayList6 = new ArrayList();
-            this.collectItemEntriesIntoArrayLists(str2, arrayList, arrayList2, arrayList3, arrayList4, arrayList5, arrayList6, userHash, responseBodyArrayList);
-            int num8 = Convert.ToInt32(str3);
-            if (num8 > arrayList.Count)
+            int iParameter;
+            int iDot1 = ((string) userHash["Command"]).IndexOf(".");
+            string sItemID = string.Concat("", ((string) userHash["Command"]).Substring(11, iDot1 - 11));
+            int iDot2 = ((string) userHash["Command"]).IndexOf(".", iDot1 + 1);
+            string sPosition = string.Concat("", ((string) userHash["Command"]).Substring(iDot1 + 1, iDot2 - (iDot1 + 1)));
+            int iDot3 = ((string) userHash["Command"]).IndexOf(".", iDot2 + 1);
+            string sEventID = string.Concat("", ((string) userHash["Command"]).Substring(iDot2 + 1, iDot3 - (iDot2 + 1)));
+            int iDot4 = ((string) userHash["Command"]).IndexOf(".", iDot3 + 1);
+            string sSyllabusID = string.Concat("", ((string) userHash["Command"]).Substring(iDot3 + 1, iDot4 - (iDot3 + 1)));
+            int iDot5 = ((string) userHash["Command"]).IndexOf(".", iDot4 + 1);
+            string sPoolID = string.Concat("", ((string) userHash["Command"]).Substring(iDot4 + 1, iDot5 - (iDot4 + 1)));
+            int iDot6 = ((string) userHash["Command"]).IndexOf(".", iDot5 + 1);
+            string sPoolPosition = string.Concat("", ((string) userHash["Command"]).Substring(iDot5 + 1, iDot6 - (iDot5 + 1)));
+            int iDot7 = ((string) userHash["Command"]).IndexOf(".", iDot6 + 1);
+            string sModuleID = string.Concat("", ((string) userHash["Command"]).Substring(iDot6 + 1, iDot7 - (iDot6 + 1)));
+            string sSyllabusPosition = string.Concat("", ((string) userHash["Command"]).Substring(iDot7 + 1));
+            string sMessage = "";
+            ArrayList parameterArrayList = new ArrayList();
+            ArrayList textArrayList = new ArrayList();
+            ArrayList positionArrayList = new ArrayList();
+            ArrayList shuffleArrayList = new ArrayList();
+            ArrayList feedbackArrayList = new ArrayList();
+            ArrayList wrongbackArrayList = new ArrayList();
+            this.collectItemEntriesIntoArrayLists(sItemID, parameterArrayList, textArrayList, positionArrayList, shuffleArrayList, feedbackArrayList, wrongbackArrayList, userHash, responseBodyArrayList);
+            int iPosition = Convert.ToInt32(sPosition);
+            if (iPosition > parameterArrayList.Count)
             {
-                this.editItem(str4, str2, "", str5, str6, str7, str8, str9, userHash, responseBodyArrayList);
+                this.editItem(sEventID, sItemID, "", sSyllabusID, sPoolID, sPoolPosition, sModuleID, sSyllabusPosition, userHash, responseBodyArrayList);
             }
             else
             {
                 this.BeginHtmlForm("post", true, c.sMyIPAddress + "/Default.aspx?copyElement", responseBodyArrayList);
                 AppendHtmlHeading("Copy Test Item Element", true, false, 2, userHash, responseBodyArrayList);
                 this.BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-                str10 = "You have asked to copy element " + str3 + ",";
-                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, str10, true, responseBodyArrayList);
-                text = (int) arrayList[num8 - 1];
-                str10 = "which is the " + this.getNameOfTestItemParameter(text, userHash, responseBodyArrayList).ToLower() + ".";
-                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, str10, true, responseBodyArrayList);
+                sMessage = "You have asked to copy element " + sPosition + ",";
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
+                iParameter = (int) parameterArrayList[iPosition - 1];
+                sMessage = "which is the " + this.getNameOfTestItemParameter(iParameter, userHash, responseBodyArrayList).ToLower() + ".";
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "If you want to copy more than one element, use the", true, responseBodyArrayList);
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "following menu to tell Serf how many elements to copy.", true, responseBodyArrayList);
-                int num2 = Convert.ToInt32(str3);
+                int iFirstPosition = Convert.ToInt32(sPosition);
                 this.BeginHtmlDropdownMenu("Block", 1, responseBodyArrayList);
-                for (int i = num2 - 1; i < arrayList.Count; i++)
+                for (int i = iFirstPosition - 1; i < parameterArrayList.Count; i++)
                 {
-                    string str13 = "" + ((int) arrayList3[i]);
-                    text = (int) arrayList[i];
-                    int num9 = (int) arrayList4[i];
-                    string str11 = "Copy " + ((i - num2) + 2) + " including item " + ((int) arrayList3[i]) + ": " + this.getNameOfTestItemParameter(text, userHash, responseBodyArrayList);
-                    string str = (string) arrayList2[i];
-                    string str12 = (string) arrayList5[i];
-                    str11 = str11 + this.getStubOfTestItemParameter(text, str, num9, str12, userHash, responseBodyArrayList);
-                    this.AppendHtmlDropdownMenu(str13, str11, false, responseBodyArrayList);
+                    string sOptionValue = "" + ((int) positionArrayList[i]);
+                    iParameter = (int) parameterArrayList[i];
+                    int iShuffle = (int) shuffleArrayList[i];
+                    string sOptionText = "Copy " + ((i - iFirstPosition) + 2) + " including item " + ((int) positionArrayList[i]) + ": " + this.getNameOfTestItemParameter(iParameter, userHash, responseBodyArrayList);
+                    string sText = (string) textArrayList[i];
+                    string sFeedback = (string) feedbackArrayList[i];
+                    sOptionText = sOptionText + this.getStubOfTestItemParameter(iParameter, sText, iShuffle, sFeedback, userHash, responseBodyArrayList);
+                    this.AppendHtmlDropdownMenu(sOptionValue, sOptionText, false, responseBodyArrayList);
                 }
                 this.ConcludeHtmlDropdownMenu(responseBodyArrayList);
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Press the Copy button when you're ready to make the copy.", true, responseBodyArrayList);
                 AppendHtmlSubmitButton("Copy", false, responseBodyArrayList);
-                this.AppendHtmlField(null, 3, "ItemID", str2, 0, 0, false, responseBodyArrayList);
-                this.AppendHtmlField(null, 3, "Position", str3, 0, 0, false, responseBodyArrayList);
-                this.AppendHtmlField(null, 3, "EventID", str4, 0, 0, false, responseBodyArrayList);
-                this.AppendHtmlField(null, 3, "SyllabusID", str5, 0, 0, false, responseBodyArrayList);
-                this.AppendHtmlField(null, 3, "PoolID", str6, 0, 0, false, responseBodyArrayList);
-                this.AppendHtmlField(null, 3, "PoolPosition", str7, 0, 0, false, responseBodyArrayList);
-                this.AppendHtmlField(null, 3, "ModuleID", str8, 0, 0, false, responseBodyArrayList);
-                this.AppendHtmlField(null, 3, "SyllabusPosition", str9, 0, 0, false, responseBodyArrayList);
+                this.AppendHtmlField(null, 3, "ItemID", sItemID, 0, 0, false, responseBodyArrayList);
+                this.AppendHtmlField(null, 3, "Position", sPosition, 0, 0, false, responseBodyArrayList);
+                this.AppendHtmlField(null, 3, "EventID", sEventID, 0, 0, false, responseBodyArrayList);
+                this.AppendHtmlField(null, 3, "SyllabusID", sSyllabusID, 0, 0, false, responseBodyArrayList);
+                this.AppendHtmlField(null, 3, "PoolID", sPoolID, 0, 0, false, responseBodyArrayList);
+                this.AppendHtmlField(null, 3, "PoolPosition", sPoolPosition, 0, 0, false, responseBodyArrayList);
+                this.AppendHtmlField(null, 3, "ModuleID", sModuleID, 0, 0, false, responseBodyArrayList);
+                this.AppendHtmlField(null, 3, "SyllabusPosition", sSyllabusPosition, 0, 0, false, responseBodyArrayList);
                 this.ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
                 this.ConcludeHtmlForm(true, responseBodyArrayList);
                 this.AppendHtmlOptionsForUserTypeAndLevel(true, true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
@@ -189,16 +189,16 @@ namespace Serf
         public void copyElement(Hashtable userHash, ArrayList responseBodyArrayList)
         {
             HttpRequest request = (HttpRequest) userHash["HttpRequest"];
-            string str = request["Block"];
-            string str2 = request["ItemID"];
-            string str3 = request["Position"];
-            string str4 = request["EventID"];
-            string str5 = request["SyllabusID"];
-            string str6 = request["PoolID"];
-            string str7 = request["PoolPosition"];
-            string str8 = request["ModuleID"];
-            string str9 = request["SyllabusPosition"];
-            if (((str2 == null) || (str2.ToString().CompareTo("") == 0)) || (((str3 == null) || (str3.ToString().CompareTo("") == 0)) || ((str == null) || (str.ToString().CompareTo("") == 0))))
+            string sBlock = request["Block"];
+            string sItemID = request["ItemID"];
+            string sPosition = request["Position"];
+            string sEventID = request["EventID"];
+            string sSyllabusID = request["SyllabusID"];
+            string sPoolID = request["PoolID"];
+            string sPoolPosition = request["PoolPosition"];
+            string sModuleID = request["ModuleID"];
+            string sSyllabusPosition = request["SyllabusPosition"];
+            if (((sItemID == null) || (sItemID.ToString().CompareTo("") == 0)) || (((sPosition == null) || (sPosition.ToString().CompareTo("") == 0)) || ((sBlock == null) || (sBlock.ToString().CompareTo("") == 0))))
             {
                 AppendHtmlTotalFeedbackMessage("Element Not Copied", "The element was not moved because needed info was missing.", "", "", "", userHash, responseBodyArrayList);
             }
@@ -207,63 +207,63 @@ namespace Serf
                 Syllabus syllabus = new Syllabus();
                 if (syllabus.doesUserHaveRightToEditCurrentSyllabus(userHash, responseBodyArrayList))
                 {
-                    int num = Convert.ToInt32(str3);
-                    int num2 = Convert.ToInt32(str);
-                    int num3 = Convert.ToInt32(str2);
+                    int iStartPosition = Convert.ToInt32(sPosition);
+                    int iStopPosition = Convert.ToInt32(sBlock);
+                    int iItemID = Convert.ToInt32(sItemID);
                     userHash.Remove("ItemCopyItemID");
-                    userHash.Add("ItemCopyItemID", num3);
+                    userHash.Add("ItemCopyItemID", iItemID);
                     userHash.Remove("ItemCopyStartPosition");
-                    userHash.Add("ItemCopyStartPosition", num);
+                    userHash.Add("ItemCopyStartPosition", iStartPosition);
                     userHash.Remove("ItemCopyStopPosition");
-                    userHash.Add("ItemCopyStopPosition", num2);
+                    userHash.Add("ItemCopyStopPosition", iStopPosition);
                     this.RecordCopyAndPasteSettingsFromUserHash(userHash, responseBodyArrayList);
                     AppendHtmlHeading("Copy Succeeded", true, false, 2, userHash, responseBodyArrayList);
                     this.BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-                    string text = "The events you copied are in your Serf paste buffer.";
-                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, text, true, responseBodyArrayList);
-                    text = "To paste them into a test item, click the Paste option";
-                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, text, true, responseBodyArrayList);
-                    text = "at the spot in the item below where you want them pasted.";
-                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, text, true, responseBodyArrayList);
-                    text = "If you're working on more than one test item, you can also";
-                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, text, true, responseBodyArrayList);
-                    text = "choose to edit another item and paste them there.";
-                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, text, true, responseBodyArrayList);
+                    string sMessage = "The events you copied are in your Serf paste buffer.";
+                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
+                    sMessage = "To paste them into a test item, click the Paste option";
+                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
+                    sMessage = "at the spot in the item below where you want them pasted.";
+                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
+                    sMessage = "If you're working on more than one test item, you can also";
+                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
+                    sMessage = "choose to edit another item and paste them there.";
+                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
                     this.ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
-                    this.editItem(str4, str2, str3, str5, str6, str7, str8, str9, userHash, responseBodyArrayList);
+                    this.editItem(sEventID, sItemID, sPosition, sSyllabusID, sPoolID, sPoolPosition, sModuleID, sSyllabusPosition, userHash, responseBodyArrayList);
                 }
             }
         }
         public void pasteElement(Hashtable userHash, ArrayList responseBodyArrayList)
         {
-            int text = (int) userHash["ID"];
-            int startIndex = ((string) userHash["Command"]).IndexOf(".");
-            string str2 = string.Concat("", ((string) userHash["Command"]).Substring(12, startIndex - 12));
-            int num2 = ((string) userHash["Command"]).IndexOf(".", startIndex + 1);
-            string str3 = string.Concat("", ((string) userHash["Command"]).Substring(startIndex + 1, num2 - (startIndex + 1)));
-            int num3 = ((string) userHash["Command"]).IndexOf(".", num2 + 1);
-            string str4 = string.Concat("", ((string) userHash["Command"]).Substring(num2 + 1, num3 - (num2 + 1)));
-            int num4 = ((string) userHash["Command"]).IndexOf(".", num3 + 1);
-            string str5 = string.Concat("", ((string) userHash["Command"]).Substring(num3 + 1, num4 - (num3 + 1)));
-            int num5 = ((string) userHash["Command"]).IndexOf(".", num4 + 1);
-            string str6 = string.Concat("", ((string) userHash["Command"]).Substring(num4 + 1, num5 - (num4 + 1)));
-            int num6 = ((string) userHash["Command"]).IndexOf(".", num5 + 1);
-            string str7 = string.Concat("", ((string) userHash["Command"]).Substring(num5 + 1, num6 - (num5 + 1)));
-            int num7 = ((string) userHash["Command"]).IndexOf(".", num6 + 1);
-            string str8 = string.Concat("", ((string) userHash["Command"]).Substring(num6 + 1, num7 - (num6 + 1)));
-            int num8 = ((string) userHash["Command"]).IndexOf(".", num7 + 1);
-            string str9 = string.Concat("", ((string) userHash["Command"]).Substring(num7 + 1, num8 - (num7 + 1)));
-            string.Concat("", ((string) userHash["Command"]).Substring(num8 + 1));
+            int iUserID = (int) userHash["ID"];
+            int iDot1 = ((string) userHash["Command"]).IndexOf(".");
+            string sItemID = string.Concat("", ((string) userHash["Command"]).Substring(12, iDot1 - 12));
+            int iDot2 = ((string) userHash["Command"]).IndexOf(".", iDot1 + 1);
+            string sPosition = string.Concat("", ((string) userHash["Command"]).Substring(iDot1 + 1, iDot2 - (iDot1 + 1)));
+            int iDot3 = ((string) userHash["Command"]).IndexOf(".", iDot2 + 1);
+            string sEventID = string.Concat("", ((string) userHash["Command"]).Substring(iDot2 + 1, iDot3 - (iDot2 + 1)));
+            int iDot4 = ((string) userHash["Command"]).IndexOf(".", iDot3 + 1);
+            string sSyllabusID = string.Concat("", ((string) userHash["Command"]).Substring(iDot3 + 1, iDot4 - (iDot3 + 1)));
+            int iDot5 = ((string) userHash["Command"]).IndexOf(".", iDot4 + 1);
+            string sPoolID = string.Concat("", ((string) userHash["Command"]).Substring(iDot4 + 1, iDot5 - (iDot4 + 1)));
+            int iDot6 = ((string) userHash["Command"]).IndexOf(".", iDot5 + 1);
+            string sPoolPosition = string.Concat("", ((string) userHash["Command"]).Substring(iDot5 + 1, iDot6 - (iDot5 + 1)));
+            int iDot7 = ((string) userHash["Command"]).IndexOf(".", iDot6 + 1);
+            string sModuleID = string.Concat("", ((string) userHash["Command"]).Substring(iDot6 + 1, iDot7 - (iDot6 + 1)));
+            int iDot8 = ((string) userHash["Command"]).IndexOf(".", iDot7 + 1);
+            string sSyllabusPosition = string.Concat("", ((string) userHash["Command"]).Substring(iDot7 + 1, iDot8 - (iDot7 + 1)));
+            string.Concat("", ((string) userHash["Command"]).Substring(iDot8 + 1));
             c.iUniqueUrlCreatorPasteElement++;
-            string text2 = "";
-            int num9 = Convert.ToInt32(str3);
+            string sLongString = "";
+            int iPastePosition = Convert.ToInt32(sPosition);
             Syllabus syllabus = new Syllabus();
             if (syllabus.doesUserHaveRightToEditCurrentSyllabus(userHash, responseBodyArrayList))
             {
                 string toPullItemID = "";
-                string str11 = "";
-                string str12 = "";
-                string requestCommand = "Select * from CopyPaste where UserID = " + text;
+                string sStartPosition = "";
+                string sStopPosition = "";
+                string requestCommand = "Select * from CopyPaste where UserID = " + iUserID;
                 SqlDataReader reader = SubmitSqlExecuteReader(requestCommand, true, userHash);
                 if (reader == null)
                 {
@@ -272,57 +272,57 @@ namespace Serf
                 while (reader.Read())
                 {
                     toPullItemID = "" + ((int) reader["ItemCopyItemID"]);
-                    str11 = "" + ((int) reader["ItemCopyStartPosition"]);
-                    str12 = "" + ((int) reader["ItemCopyStopPosition"]);
+                    sStartPosition = "" + ((int) reader["ItemCopyStartPosition"]);
+                    sStopPosition = "" + ((int) reader["ItemCopyStopPosition"]);
                 }
                 reader.Close();
-                if (((toPullItemID.Length == 0) || (str11.Length == 0)) || (str12.Length == 0))
+                if (((toPullItemID.Length == 0) || (sStartPosition.Length == 0)) || (sStopPosition.Length == 0))
                 {
                     AppendHtmlTotalFeedbackMessage("Copy Problem", "The copy/paste buffer does not contain the info needed to complete your paste.", "Try clicking your browser's Back button, and click the Copy option again.", "If this problem happens again, please tell your system administrator.", "This is not your fault.", userHash, responseBodyArrayList);
                     return;
                 }
-                int num10 = Convert.ToInt32(str11);
-                int num11 = Convert.ToInt32(str12);
-                ArrayList arrayList7 = new ArrayList();
-                ArrayList arrayList8 = new ArrayList();
-                ArrayList arrayList9 = new ArrayList();
-                ArrayList arrayList10 = new ArrayList();
-                ArrayList arrayList11 = new ArrayList();
-                ArrayList arrayList12 = new ArrayList();
-                this.collectItemEntriesIntoArrayLists(toPullItemID, arrayList7, arrayList8, arrayList9, arrayList10, arrayList11, arrayList12, userHash, responseBodyArrayList);
-                int num12 = -1;
-                for (int i = num10 - 1; i < num11; i++)
+                int iStartPosition = Convert.ToInt32(sStartPosition);
+                int iStopPosition = Convert.ToInt32(sStopPosition);
+                ArrayList parameterArrayList = new ArrayList();
+                ArrayList textArrayList = new ArrayList();
+                ArrayList positionArrayList = new ArrayList();
+                ArrayList shuffleArrayList = new ArrayList();
+                ArrayList feedbackArrayList = new ArrayList();
+                ArrayList wrongbackArrayList = new ArrayList();
+                this.collectItemEntriesIntoArrayLists(toPullItemID, parameterArrayList, textArrayList, positionArrayList, shuffleArrayList, feedbackArrayList, wrongbackArrayList, userHash, responseBodyArrayList);
+                int iPasted = -1;
+                for (int i = iStartPosition - 1; i < iStopPosition; i++)
                 {
-                    num12++;
-                    int num14 = (int) arrayList7[i];
-                    string str14 = "" + num14;
-                    string str15 = (string) arrayList8[i];
-                    int num15 = (int) arrayList9[i];
-                    str3 = "" + num15;
-                    int num16 = (int) arrayList10[i];
-                    string str16 = "" + num16;
-                    string str13 = (string) arrayList11[i];
-                    string str17 = (string) arrayList12[i];
-                    if (str15.StartsWith("~~file~~"))
+                    iPasted++;
+                    int iParameter = (int) parameterArrayList[i];
+                    string sParameter = "" + iParameter;
+                    string sText = (string) textArrayList[i];
+                    int iElementPosition = (int) positionArrayList[i];
+                    sPosition = "" + iElementPosition;
+                    int iShuffle = (int) shuffleArrayList[i];
+                    string sShuffle = "" + iShuffle;
+                    string sFeedback = (string) feedbackArrayList[i];
+                    string sWrongback = (string) wrongbackArrayList[i];
+                    if (sText.StartsWith("~~file~~"))
                     {
-                        text2 = this.GetSegmentsFromLongStringIntoString(str15.Substring(8), false, userHash, responseBodyArrayList);
-                        str15 = text2;
+                        sLongString = this.GetSegmentsFromLongStringIntoString(sText.Substring(8), false, userHash, responseBodyArrayList);
+                        sText = sLongString;
                     }
-                    if (str13.StartsWith("~~file~~"))
+                    if (sFeedback.StartsWith("~~file~~"))
                     {
-                        text2 = this.GetSegmentsFromLongStringIntoString(str13.Substring(8), false, userHash, responseBodyArrayList);
-                        str13 = text2;
+                        sLongString = this.GetSegmentsFromLongStringIntoString(sFeedback.Substring(8), false, userHash, responseBodyArrayList);
+                        sFeedback = sLongString;
                     }
-                    if (str17.StartsWith("~~file~~"))
+                    if (sWrongback.StartsWith("~~file~~"))
                     {
-                        text2 = this.GetSegmentsFromLongStringIntoString(str17.Substring(8), false, userHash, responseBodyArrayList);
-                        str17 = text2;
+                        sLongString = this.GetSegmentsFromLongStringIntoString(sWrongback.Substring(8), false, userHash, responseBodyArrayList);
+                        sWrongback = sLongString;
                     }
-                    int num17 = num9 + num12;
-                    str3 = "" + (num17 + num12);
-                    this.doHeartOfInsertSpecificElement(str15, str16, str13, str17, str14, false, str2, num17.ToString(), str4, str5, str6, str7, str8, str9, userHash, responseBodyArrayList);
+                    int iNewPosition = iPastePosition + iPasted;
+                    sPosition = "" + (iNewPosition + iPasted);
+                    this.doHeartOfInsertSpecificElement(sText, sShuffle, sFeedback, sWrongback, sParameter, false, sItemID, iNewPosition.ToString(), sEventID, sSyllabusID, sPoolID, sPoolPosition, sModuleID, sSyllabusPosition, userHash, responseBodyArrayList);
                 }
-                this.editItem(str4, str2, str3, str5, str6, str7, str8, str9, userHash, responseBodyArrayList);
+                this.editItem(sEventID, sItemID, sPosition, sSyllabusID, sPoolID, sPoolPosition, sModuleID, sSyllabusPosition, userHash, responseBodyArrayList);
             }
         }
     }
