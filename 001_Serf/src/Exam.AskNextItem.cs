@@ -149,23 +149,23 @@ namespace Serf
             int presentingLength = sectionLength - sectionItemsNonPresenting;
             totalQuestions = presentingLength;
             int questionsToAsk = poolSize;
-            bool flag = false;
-            bool flag2 = false;
+            bool bSectionDone = false;
+            bool bReviewAnswersAtEnd = false;
             // When answers may be changed and the section is not competency-based, finishing leads
             // to an answer review instead of concluding the section.
             if ((sectionChanging == 1) && (sectionCompetency != 2))
             {
-                flag2 = true;
+                bReviewAnswersAtEnd = true;
             }
-            ArrayList arrayList = new ArrayList();
+            ArrayList alSkippedPositions = new ArrayList();
             int skippedItem = -1;
-            ArrayList list2 = new ArrayList();
+            ArrayList alSkipSettings = new ArrayList();
             if ((sectionSkipping != -1) && (sectionSkipping == 1))
             {
-                // Fills arrayList with the skipped items still to be asked; any remaining skipped
+                // Fills alSkippedPositions with the skipped items still to be asked; any remaining skipped
                 // item keeps the section open after the normal count is reached.
-                bool flag3 = this.collectSkippingInformationIntoArrayLists(arrayList, list2, userHash, responseBodyArrayList);
-                if (!flag3)
+                bool bSkippingCollected = this.collectSkippingInformationIntoArrayLists(alSkippedPositions, alSkipSettings, userHash, responseBodyArrayList);
+                if (!bSkippingCollected)
                 {
                     return 0;
                 }
@@ -199,19 +199,19 @@ namespace Serf
                     nextQuestion = moduleItem + 1;
                 }
                 nextQuestion = this.skipNonPresentingItems(nextQuestion, sectionPoolID, userHash, responseBodyArrayList);
-                bool flag5 = true;
+                bool bAsked = true;
                 // Strand modules may repeat items, so the already-asked check is bypassed for
                 // them.
                 if (itemDisplayDestinationForExam == c.DISPLAYforSTRAND)
                 {
-                    flag5 = false;
+                    bAsked = false;
                 }
                 // Steps forward past items already asked, re-skipping non-presenting items after
                 // each step.
-                while (flag5)
+                while (bAsked)
                 {
-                    flag5 = this.hasQuestionBeenAsked(nextQuestion, userHash, responseBodyArrayList);
-                    if (flag5)
+                    bAsked = this.hasQuestionBeenAsked(nextQuestion, userHash, responseBodyArrayList);
+                    if (bAsked)
                     {
                         nextQuestion++;
                         nextQuestion = this.skipNonPresentingItems(nextQuestion, sectionPoolID, userHash, responseBodyArrayList);
@@ -224,11 +224,11 @@ namespace Serf
                 {
                     nextQuestion = 1;
                     nextQuestion = this.skipNonPresentingItems(nextQuestion, sectionPoolID, userHash, responseBodyArrayList);
-                    flag5 = true;
-                    while (flag5 && (nextQuestion < sectionOrigin))
+                    bAsked = true;
+                    while (bAsked && (nextQuestion < sectionOrigin))
                     {
-                        flag5 = this.hasQuestionBeenAsked(nextQuestion, userHash, responseBodyArrayList);
-                        if (flag5)
+                        bAsked = this.hasQuestionBeenAsked(nextQuestion, userHash, responseBodyArrayList);
+                        if (bAsked)
                         {
                             nextQuestion++;
                             nextQuestion = this.skipNonPresentingItems(nextQuestion, sectionPoolID, userHash, responseBodyArrayList);
@@ -244,14 +244,14 @@ namespace Serf
                 {
                     if (this.competencyHasBeenReached(iAskingMode, userHash, responseBodyArrayList))
                     {
-                        flag = true;
+                        bSectionDone = true;
                     }
                 }
-                else if ((nextQuestion > questionsToAsk) && (arrayList.Count == 0))
+                else if ((nextQuestion > questionsToAsk) && (alSkippedPositions.Count == 0))
                 {
-                    flag = true;
+                    bSectionDone = true;
                 }
-                if (flag)
+                if (bSectionDone)
                 {
                     // For a late question nothing is shown; the caller is told that every question
                     // was already asked.
@@ -259,7 +259,7 @@ namespace Serf
                     {
                         return c.ASKED_ALL_QUESTIONS_ALREADY;
                     }
-                    if (flag2)
+                    if (bReviewAnswersAtEnd)
                     {
                         this.reviewChangeSectionAnswers(userHash, responseBodyArrayList);
                         return 0;
@@ -269,7 +269,7 @@ namespace Serf
                 }
                 // The last regular question gets skip setting 3; presumably this tells the display
                 // it cannot be skipped, but only the value is shown here.
-                if ((askedThisRound == (questionsToAsk - 1)) && (arrayList.Count == 0))
+                if ((askedThisRound == (questionsToAsk - 1)) && (alSkippedPositions.Count == 0))
                 {
                     this.modifySkipSetting(nextQuestion, 3, userHash, responseBodyArrayList);
                 }
@@ -277,11 +277,11 @@ namespace Serf
                 // the final one gets skip setting 2.
                 if (askedThisRound == questionsToAsk)
                 {
-                    if (arrayList.Count > 0)
+                    if (alSkippedPositions.Count > 0)
                     {
-                        skippedItem = (int)arrayList[0];
+                        skippedItem = (int)alSkippedPositions[0];
                         nextQuestion = skippedItem;
-                        if (arrayList.Count == 1)
+                        if (alSkippedPositions.Count == 1)
                         {
                             this.modifySkipSetting(nextQuestion, 2, userHash, responseBodyArrayList);
                         }
@@ -313,20 +313,20 @@ namespace Serf
                 {
                     if (this.competencyHasBeenReached(iAskingMode, userHash, responseBodyArrayList))
                     {
-                        flag = true;
+                        bSectionDone = true;
                     }
                 }
-                else if ((askedCount >= questionsToAsk) && (arrayList.Count == 0))
+                else if ((askedCount >= questionsToAsk) && (alSkippedPositions.Count == 0))
                 {
-                    flag = true;
+                    bSectionDone = true;
                 }
-                if (flag)
+                if (bSectionDone)
                 {
                     if (iAskingMode == c.ASK_TOO_LATE_QUESTION)
                     {
                         return c.ASKED_ALL_QUESTIONS_ALREADY;
                     }
-                    if (flag2)
+                    if (bReviewAnswersAtEnd)
                     {
                         this.reviewChangeSectionAnswers(userHash, responseBodyArrayList);
                         return 0;
@@ -336,11 +336,11 @@ namespace Serf
                 }
                 // Count reached with skipped items pending: the first skipped item is asked, as in
                 // ordered generation.
-                if ((askedCount >= questionsToAsk) && (arrayList.Count > 0))
+                if ((askedCount >= questionsToAsk) && (alSkippedPositions.Count > 0))
                 {
-                    skippedItem = (int)arrayList[0];
+                    skippedItem = (int)alSkippedPositions[0];
                     nextQuestion = skippedItem;
-                    if (arrayList.Count == 1)
+                    if (alSkippedPositions.Count == 1)
                     {
                         this.modifySkipSetting(nextQuestion, 2, userHash, responseBodyArrayList);
                     }
@@ -350,8 +350,8 @@ namespace Serf
                     // Random.Next excludes its upper bound, so the starting position is drawn from
                     // 1 to poolSize - 1 and the last pool position is never the random start; with
                     // poolSize 1 it always returns 1.
-                    int minValue = new Random().Next(1, poolSize);
-                    ArrayList list3 = new ArrayList();
+                    int iRandomStart = new Random().Next(1, poolSize);
+                    ArrayList alAskedItemIDs = new ArrayList();
                     queryString = string.Concat(new object[] { "Select ItemID from ItemResults where UserID = ", userID, " and ModuleID = ", moduleID, " and Section = ", moduleSection, " and SyllabusID = ", syllabusID, " and CourseID = ", courseID, " and Round = ", moduleRound, " order by EventID" });
                     reader = base.SubmitSqlExecuteReader(queryString, true, userHash);
                     if (reader == null)
@@ -361,10 +361,10 @@ namespace Serf
                     while (reader.Read())
                     {
                         itemID = (int)reader["ItemID"];
-                        list3.Add(itemID);
+                        alAskedItemIDs.Add(itemID);
                     }
                     reader.Close();
-                    ArrayList list4 = new ArrayList();
+                    ArrayList alPoolItemIDs = new ArrayList();
                     queryString = string.Concat(new object[] { "Select ItemID from Pools where PoolID = ", sectionPoolID, " order by Position" });
                     reader = base.SubmitSqlExecuteReader(queryString, true, userHash);
                     if (reader == null)
@@ -374,10 +374,10 @@ namespace Serf
                     while (reader.Read())
                     {
                         itemID = (int)reader["ItemID"];
-                        list4.Add(itemID);
+                        alPoolItemIDs.Add(itemID);
                     }
                     reader.Close();
-                    int position = minValue;
+                    int position = iRandomStart;
                     // A random start near the end of the pool can be moved past the last position
                     // by skipping non-presenting items, in which case this loop does not run and
                     // the wrap-around below takes over.
@@ -385,25 +385,25 @@ namespace Serf
                     int poolItemID = -1;
                     int askedItemID = -1;
                     int index = 0;
-                    bool flag8 = false;
+                    bool bNotAskedYet = false;
                     // Scans forward from the random start for the first pool position whose item
                     // ID has not been recorded this round. Positions are 1-based, hence the index
                     // minus one into the list.
-                    while ((nextQuestion == -1) && (position <= list4.Count))
+                    while ((nextQuestion == -1) && (position <= alPoolItemIDs.Count))
                     {
-                        poolItemID = (int)list4[position - 1];
-                        flag8 = true;
+                        poolItemID = (int)alPoolItemIDs[position - 1];
+                        bNotAskedYet = true;
                         index = 0;
-                        while (index < list3.Count)
+                        while (index < alAskedItemIDs.Count)
                         {
-                            askedItemID = (int)list3[index];
+                            askedItemID = (int)alAskedItemIDs[index];
                             if (askedItemID == poolItemID)
                             {
-                                flag8 = false;
+                                bNotAskedYet = false;
                             }
                             index++;
                         }
-                        if (flag8)
+                        if (bNotAskedYet)
                         {
                             nextQuestion = position;
                         }
@@ -414,23 +414,23 @@ namespace Serf
                     // position from 1 to poolSize is considered once.
                     position = 1;
                     position = this.skipNonPresentingItems(position, sectionPoolID, userHash, responseBodyArrayList);
-                    // This loop indexes list4 without a bound check, so it relies on the random
+                    // This loop indexes alPoolItemIDs without a bound check, so it relies on the random
                     // start being no greater than the number of pool rows.
-                    while ((nextQuestion == -1) && (position < minValue))
+                    while ((nextQuestion == -1) && (position < iRandomStart))
                     {
-                        poolItemID = (int)list4[position - 1];
-                        flag8 = true;
+                        poolItemID = (int)alPoolItemIDs[position - 1];
+                        bNotAskedYet = true;
                         index = 0;
-                        while (index < list3.Count)
+                        while (index < alAskedItemIDs.Count)
                         {
-                            askedItemID = (int)list3[index];
+                            askedItemID = (int)alAskedItemIDs[index];
                             if (askedItemID == poolItemID)
                             {
-                                flag8 = false;
+                                bNotAskedYet = false;
                             }
                             index++;
                         }
-                        if (flag8)
+                        if (bNotAskedYet)
                         {
                             nextQuestion = position;
                         }
@@ -441,13 +441,13 @@ namespace Serf
                     // the random start and the round counter is advanced.
                     if (nextQuestion == -1)
                     {
-                        nextQuestion = minValue;
+                        nextQuestion = iRandomStart;
                         nextQuestion = this.skipNonPresentingItems(nextQuestion, sectionPoolID, userHash, responseBodyArrayList);
                         int nextRound = moduleRound + 1;
                         this.updateModuleStatusRound(nextRound, userID, userHash, responseBodyArrayList);
                     }
                     // Marks the last regular question the same way as in ordered generation.
-                    if ((askedCount == (questionsToAsk - 1)) && (arrayList.Count == 0))
+                    if ((askedCount == (questionsToAsk - 1)) && (alSkippedPositions.Count == 0))
                     {
                         this.modifySkipSetting(nextQuestion, 3, userHash, responseBodyArrayList);
                     }
@@ -487,12 +487,12 @@ namespace Serf
             // time, with no display and no status update.
             if (iAskingMode == c.ASK_TOO_LATE_QUESTION)
             {
-                string str2 = string.Concat(new object[] { "", itemID });
-                base.GetItemCategory(str2, userHash);
+                string sItemID = string.Concat(new object[] { "", itemID });
+                base.GetItemCategory(sItemID, userHash);
                 // The round is read again because the round may have been advanced above and the
                 // hash refreshed.
                 moduleRound = (int)userHash["ModuleRound"];
-                item.recordItemResults(c.NEW_RECORD, itemDisplayDestinationForExam, userID, str2, 0x1a, moduleID, moduleSection, sectionPoolID, nextQuestion, courseID, syllabusID, moduleEventID.ToString(), moduleTry, moduleRound, "", 0, "", now, userHash, responseBodyArrayList);
+                item.recordItemResults(c.NEW_RECORD, itemDisplayDestinationForExam, userID, sItemID, 26, moduleID, moduleSection, sectionPoolID, nextQuestion, courseID, syllabusID, moduleEventID.ToString(), moduleTry, moduleRound, "", 0, "", now, userHash, responseBodyArrayList);
                 return c.ASKED_AND_RECORDED_ANOTHER_LATE_QUESTION;
             }
             // Stores the chosen position and the display phase before showing it, so a reload
@@ -519,8 +519,8 @@ namespace Serf
         public int skipNonPresentingItems(int iNextQuestionToAsk, int intPoolID, Hashtable userHash, ArrayList responseBodyArrayList)
         {
             string queryString = "";
-            int num = -1;
-            bool flag = false;
+            int iItemID = -1;
+            bool bPresenting = false;
             do
             {
                 queryString = "Select ItemID from Pools where PoolID = " + intPoolID + " and Position = " + iNextQuestionToAsk;
@@ -529,19 +529,19 @@ namespace Serf
                 {
                     return iNextQuestionToAsk;
                 }
-                num = (int)objectValue;
-                string str2 = "" + num;
-                int itemCategory = base.GetItemCategory(str2, userHash);
+                iItemID = (int)objectValue;
+                string sItemID = "" + iItemID;
+                int itemCategory = base.GetItemCategory(sItemID, userHash);
                 // Any category outside the non-presenting set stops the loop; the continue jumps
                 // to the while test, which then exits.
-                if (((((itemCategory != 0x18) && (itemCategory != 0x19)) && ((itemCategory != 0x1a) && (itemCategory != 0x1b))) && ((itemCategory != c.ITEM_LEFT_SIDEBAR) && (itemCategory != c.ITEM_RIGHT_SIDEBAR))) && (itemCategory != 30))
+                if (((((itemCategory != 24) && (itemCategory != 25)) && ((itemCategory != 26) && (itemCategory != 27))) && ((itemCategory != c.ITEM_LEFT_SIDEBAR) && (itemCategory != c.ITEM_RIGHT_SIDEBAR))) && (itemCategory != 30))
                 {
-                    flag = true;
+                    bPresenting = true;
                     continue;
                 }
                 iNextQuestionToAsk++;
             }
-            while (!flag);
+            while (!bPresenting);
             return iNextQuestionToAsk;
         }
 
@@ -552,17 +552,17 @@ namespace Serf
         public bool isItemDisplayable(int iItemToCheck, int intPoolID, Hashtable userHash, ArrayList responseBodyArrayList)
         {
             string queryString = "";
-            int objectValue = -1;
+            int iItemID = -1;
             queryString = "Select ItemID from Pools where PoolID = " + intPoolID + " and Position = " + iItemToCheck;
-            object obj3 = base.SubmitSqlExecuteScalar(queryString, userHash);
-            if (obj3 == null)
+            object oItemID = base.SubmitSqlExecuteScalar(queryString, userHash);
+            if (oItemID == null)
             {
                 return false;
             }
-            objectValue = (int)obj3;
-            string str2 = "" + objectValue;
-            int itemCategory = base.GetItemCategory(str2, userHash);
-            return ((((itemCategory != 0x18) && (itemCategory != 0x19)) && ((itemCategory != 0x1a) && (itemCategory != 0x1b))) && ((itemCategory != c.ITEM_LEFT_SIDEBAR) && (itemCategory != c.ITEM_RIGHT_SIDEBAR)) && (itemCategory != 30));
+            iItemID = (int)oItemID;
+            string sItemID = "" + iItemID;
+            int itemCategory = base.GetItemCategory(sItemID, userHash);
+            return ((((itemCategory != 24) && (itemCategory != 25)) && ((itemCategory != 26) && (itemCategory != 27))) && ((itemCategory != c.ITEM_LEFT_SIDEBAR) && (itemCategory != c.ITEM_RIGHT_SIDEBAR)) && (itemCategory != 30));
         }
 
         /// <summary>
@@ -571,7 +571,7 @@ namespace Serf
         /// </summary>
         public void displayItemForModule(int iForDisplayOnlyQuestionNumber, int iForDisplayOnlyTotalNumberOfQuestions, long lForDisplayOnlyTimeLeft, Hashtable userHash, ArrayList responseBodyArrayList)
         {
-            string str = "";
+            string sQuestionLine = "";
             int sectionPoolID = (int)userHash["SectionPoolID"];
             int moduleItem = (int)userHash["ModuleItem"];
             int moduleID = (int)userHash["ModuleID"];
@@ -582,7 +582,7 @@ namespace Serf
             }
             else
             {
-                string str2 = "" + itemIDforItemInPool;
+                string sItemID = "" + itemIDforItemInPool;
                 int itemDisplayDestinationForExam = (int)userHash["ModuleType"];
                 if (itemDisplayDestinationForExam == c.MODULE_TYPE_STRAND)
                 {
@@ -600,19 +600,19 @@ namespace Serf
                 {
                     itemDisplayDestinationForExam = c.DISPLAYforEXAM;
                 }
-                new Item().HtmlDisplayItem(str2, itemDisplayDestinationForExam, 0, 0, sectionPoolID.ToString(), moduleItem.ToString(), "", "", "", "", "", "", userHash, responseBodyArrayList);
+                new Item().HtmlDisplayItem(sItemID, itemDisplayDestinationForExam, 0, 0, sectionPoolID.ToString(), moduleItem.ToString(), "", "", "", "", "", "", userHash, responseBodyArrayList);
                 if (iForDisplayOnlyQuestionNumber != -1)
                 {
-                    str = "Question " + iForDisplayOnlyQuestionNumber;
+                    sQuestionLine = "Question " + iForDisplayOnlyQuestionNumber;
                     if (iForDisplayOnlyTotalNumberOfQuestions != -1)
                     {
-                        str = str + " of " + iForDisplayOnlyTotalNumberOfQuestions;
+                        sQuestionLine = sQuestionLine + " of " + iForDisplayOnlyTotalNumberOfQuestions;
                     }
                     // A number above the total is a skipped item brought back after the regular
                     // questions.
                     if (iForDisplayOnlyQuestionNumber > iForDisplayOnlyTotalNumberOfQuestions)
                     {
-                        str = "Skipped question";
+                        sQuestionLine = "Skipped question";
                     }
                     if (lForDisplayOnlyTimeLeft != -1L)
                     {
@@ -622,10 +622,10 @@ namespace Serf
                         // seconds.
                         long remaining = lForDisplayOnlyTimeLeft;
                         long hours = 0L;
-                        while (remaining > 0x36ee80L)
+                        while (remaining > 3600000L)
                         {
                             hours += 1L;
-                            remaining -= 0x36ee80L;
+                            remaining -= 3600000L;
                         }
                         int minutes = 0;
                         while (remaining > 60000L)
@@ -639,32 +639,32 @@ namespace Serf
                             seconds++;
                             remaining -= 1000L;
                         }
-                        str = str + "; time left:";
+                        sQuestionLine = sQuestionLine + "; time left:";
                         if (hours > 0L)
                         {
-                            str = str + " " + hours + " hour";
+                            sQuestionLine = sQuestionLine + " " + hours + " hour";
                             if (hours > 1L)
                             {
-                                str = str + "s";
+                                sQuestionLine = sQuestionLine + "s";
                             }
                         }
                         // Minutes are always shown, even when 0, so there is always a time after
                         // "time left:".
-                        str = str + " " + minutes + " minute";
+                        sQuestionLine = sQuestionLine + " " + minutes + " minute";
                         if (minutes != 1)
                         {
-                            str = str + "s";
+                            sQuestionLine = sQuestionLine + "s";
                         }
                         if (seconds > 0)
                         {
-                            str = str + " " + seconds + " second";
+                            sQuestionLine = sQuestionLine + " " + seconds + " second";
                             if (seconds > 1)
                             {
-                                str = str + "s";
+                                sQuestionLine = sQuestionLine + "s";
                             }
                         }
                     }
-                    base.AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, str, true, responseBodyArrayList);
+                    base.AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sQuestionLine, true, responseBodyArrayList);
                     base.AppendHtmlTransparentSpacer(7, userHash, responseBodyArrayList);
                 }
                 base.AppendHtmlOptionsForUserTypeAndLevel(true, true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
@@ -789,8 +789,8 @@ namespace Serf
                 float sumValue = Convert.ToInt32(weightedSum);
                 float totalValue = Convert.ToInt32(weightTotal);
                 float average = sumValue / totalValue;
-                string str2 = base.RoundFloatToNearestInteger(average);
-                moduleScore = Convert.ToInt32(str2);
+                string sRoundedAverage = base.RoundFloatToNearestInteger(average);
+                moduleScore = Convert.ToInt32(sRoundedAverage);
                 JavaDate date = new JavaDate();
                 long now = date.getTime();
                 // Mode 1 keeps the gradebook record unchanged; other modes replace it with the

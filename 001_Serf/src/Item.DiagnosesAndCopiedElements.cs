@@ -72,7 +72,7 @@ namespace Serf
             int iCount = alTypes.Count;
             while (index < iCount)
             {
-                if (((int) alTypes[index]) == 0x2b)
+                if (((int) alTypes[index]) == c.ITEM_INTERP_PI)
                 {
                     string sLinkedPosition = (string) alValues[index];
                     int iLinkedPosition = Convert.ToInt32(sLinkedPosition);
