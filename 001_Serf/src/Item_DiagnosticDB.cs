@@ -40,7 +40,7 @@ namespace Serf
 
 			//Only diagnoses offered on the edit menu to this user may be modified
 			int nCourse = (int) userHash["Course"];
-			Object oOwned = SubmitSqlExecuteScalar("Select count(*) from Diagnoses where DiagnosisID = " + nDiagnosisID + " and ((OwnerID = " + nUserTypeID + ") or OwnerID in (Select InstructorID from TeamTeaching where CourseID = " + nCourse + ") or OwnerID in (Select InstructorID from Courses where CourseID = " + nCourse + "))", userHash);
+			Object oOwned = SubmitSqlExecuteScalarWithParameters("Select count(*) from Diagnoses where DiagnosisID = @p0 and ((OwnerID = @p1) or OwnerID in (Select InstructorID from TeamTeaching where CourseID = @p2) or OwnerID in (Select InstructorID from Courses where CourseID = @p3))", nDiagnosisID, nUserTypeID, nCourse, nCourse);
 			if((oOwned == null) || (Convert.ToInt32(oOwned) == 0))
 				{
 				AppendHtmlTotalFeedbackMessage("Diagnosis Not Modified", "An error has occurred.", "The diagnosis was not modified.", "", "", userHash, responseBodyArrayList);

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Data.SqlClient;
 using System.Net.Mail;
 using System.Net;
-using System.Security.Cryptography;
 
 
 namespace Serf
@@ -14,18 +13,6 @@ public partial class TicketOffice : Utility
 public TicketOffice()
 {
 }
-private static string createRandomDigits ( int nLength )
-    {
-    byte[] randomBytes = new byte [ nLength ];
-    using ( RandomNumberGenerator rng = RandomNumberGenerator.Create() ) {
-        rng.GetBytes ( randomBytes );
-        }
-    char[] digits = new char [ nLength ];
-    for ( int i = 0; i < nLength; i++ ) {
-        digits [ i ] = (char)('0' + (randomBytes [ i ] % 10));
-        }
-    return new string ( digits );
-    }
 public void DisplayTicketingMenu (Hashtable userHash,
     ArrayList responseBodyArrayList)
     {
@@ -928,8 +915,7 @@ public void RegisterWithEmailVerification ( Hashtable userHash,
 		    "PendingRegistrationID", userHash, responseBodyArrayList );
         }
     JavaDate dateObject = new JavaDate();
-    string sPassKey = createRandomDigits (
-        ( "" + nPendingRegistrationID + dateObject.getTime() ).Length );
+    string sPassKey = "" + new States().generateRandomToken();
     int ret = 0;
     int nItemID;
     if ( int.TryParse ( sItemID, out nItemID ) ) {

@@ -1061,49 +1061,15 @@ public partial class Affinity : Utility
 		    return;
 		  }
 
-		int nIssueUserID = -1;
-		object issueUserResult = SubmitSqlExecuteScalar(
-				"select UserID from EzineIssues where IssueID = " + nIssueID ,
-				userHash);
-		if ( issueUserResult != null && issueUserResult != DBNull.Value )
-		  {
-		    nIssueUserID = (int)issueUserResult;
-		  }
-
+		// as the edit form: one's own issue with the privilege for it, or any issue with that privilege
+		object issueUserResult = SubmitSqlExecuteScalarWithParameters("select UserID from EzineIssues where IssueID = @p0", nIssueID);
 		int nLoggedInUserType = (int)userHash["Type"];
-		bool bRefuse = true;
-
-		if ( nIssueUserID == nLoggedInUserID &&
-		       !RefuseAccessBasedOnRole(
-		          Serf.c.PRIVILEGE_UPDATE_MY_DOCUMENT_IN_EZINE ,
-		          nLoggedInUserType ,
-		          false ,
-		          userHash ,
-		          responseBodyArrayList ) )
+		if ( !( issueUserResult != null && (int)issueUserResult == nLoggedInUserID
+		       && !RefuseAccessBasedOnRole(Serf.c.PRIVILEGE_UPDATE_MY_DOCUMENT_IN_EZINE, nLoggedInUserType, false, userHash, responseBodyArrayList) )
+		     && RefuseAccessBasedOnRole(Serf.c.PRIVILEGE_UPDATE_ANY_DOCUMENT_IN_EZINE, nLoggedInUserType, false, userHash, responseBodyArrayList) )
 		  {
-		    bRefuse = false;
-		  }
-		else
-		  if (!RefuseAccessBasedOnRole(
-		  			Serf.c.PRIVILEGE_UPDATE_ANY_DOCUMENT_IN_EZINE ,
-		            nLoggedInUserType ,
-		            false ,
-		            userHash ,
-		            responseBodyArrayList ) )
-			{
-			  bRefuse = false;
-			}
-
-		if ( bRefuse )
-		  {
-		    AppendHtmlTotalAffinityFeedbackMessage(
-		          "Access Denied" ,
-		          "You do not have the necessary permission to access this ezine issue." ,
-		          "If you think you should, please contact your server administrator." ,
-		          "" ,
-		          "" ,
-		          userHash ,
-		          responseBodyArrayList );
+		    AppendHtmlTotalAffinityFeedbackMessage("Access Denied", "You do not have the necessary permission to access this ezine issue.",
+		          "If you think you should, please contact your server administrator.", "", "", userHash, responseBodyArrayList);
 		    return;
 		  }
 
