@@ -920,6 +920,11 @@ namespace Serf
             string myStartDateAsString = "";
             string userCommand = (string)userHash["Command"];
             string myAnnouncementID = SqlNumber(userCommand.Substring(18));
+            if (!mayEditAnnouncementsOfCourse(GetItemsSqlString("select CourseID from Announcements where AnnouncementID = @p0", myAnnouncementID), userHash, responseBodyArrayList))
+            {
+                AppendHtmlTotalFeedbackMessage("Announcement Not Deleted", "The announcement was not deleted because you do not teach its course.", "", "", "", userHash, responseBodyArrayList);
+                return;
+            }
 
             string sql = "select StartDate from Announcements where AnnouncementID = " + myAnnouncementID;
             Object resultObject = SubmitSqlExecuteScalar(sql, userHash);
@@ -1338,6 +1343,12 @@ namespace Serf
             sVisibility = SqlNumber(sVisibility);
             sAnnouncementCourseID = SqlNumber(sAnnouncementCourseID);
             sAnnouncementSyllabusID = SqlNumber(sAnnouncementSyllabusID);
+            if (!mayEditAnnouncementsOfCourse(GetItemsSqlString("select CourseID from Announcements where AnnouncementID = @p0", sAnnouncementID), userHash, responseBodyArrayList)
+                || !mayEditAnnouncementsOfCourse(sAnnouncementCourseID, userHash, responseBodyArrayList))
+            {
+                AppendHtmlTotalFeedbackMessage("Announcement Not Updated", "The announcement was not updated because you do not teach its course.", "", "", "", userHash, responseBodyArrayList);
+                return;
+            }
 
             sMessage = ConvertCriticalCharsToHtmlHexCodes(sMessage);
             string sql = "update announcements set Category = " + sCategory + ", " +
@@ -1580,6 +1591,15 @@ namespace Serf
 
             reader.Close();
             return arraycount;
+        }
+
+        // system staff, administrators, and the course's instructor and team teachers may change its announcements, as the general panel's editor links show
+        private bool mayEditAnnouncementsOfCourse(string sCourseID, Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            int iCourseID = 0, iSerfUserID = (int)userHash["ID"];
+            int.TryParse(sCourseID, out iCourseID);
+            return (int)userHash["Type"] < 3 || GetInstructorIDofCourse(iCourseID, userHash, responseBodyArrayList) == iSerfUserID
+                || IsUserTeamTeacherInCourse(iCourseID, iSerfUserID, userHash, responseBodyArrayList);
         }
 
         // returns the value as a plain integer literal, or an empty string when it is not a number

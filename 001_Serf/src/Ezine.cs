@@ -398,7 +398,8 @@ if( ezineID.Equals("You must first set the path to the Serf.config file") )
                         // EzineID opens.
                         oApp.EnterAffinityEzine(sOptionalEzineID,true,h,python_intermediate_output);
                         }
-
+                    }
+                    // end of if( visitor has proper access privileges )
 
                     // Any bookmark set above adds a scroll script to the buffer before it is
                     // written out.
@@ -420,8 +421,6 @@ if( ezineID.Equals("You must first set the path to the Serf.config file") )
                 // Clearing the buffer and h ends the request's use of them.
                 python_intermediate_output.Clear();
                 h.Clear();
-                }
-                // end of if( visitor has proper access privileges )
 
             }
             // end of do standard visitor tracking stuff if he has a cookie

@@ -125,13 +125,6 @@ namespace Serf
             }
             reader.Close();
             //
-            //	Delete element:
-            //
-            select = "delete from " + c.TABLENAME_ITEMS + " where "
-                + c.FIELDNAME_ITEMID + " = " + iItemID + " and "
-                + c.FIELDNAME_POSITION + " = " + iPosition;
-            iRowsAffected = SubmitSQLExecuteNonQuery(select, userHash);
-            //
             string sTextDirectory = c.sSerfTextDirectory;
             //
             string errMsg = VerifyHtmlInString(sText, userHash, responseBodyArrayList);
@@ -238,10 +231,10 @@ namespace Serf
             //
             //	Repair hex shuffle numbers:
             //
-            if(iOldParameter == 38 && !sShuffle.Equals("-1"))
+            if(iOldParameter == 38 && !"-1".Equals(sShuffle))
             {
-                Int32 intHexShuffle = Convert.ToInt32(sShuffle, 16);
-                sShuffle = "" + intHexShuffle;
+                Int32 intHexShuffle;
+                sShuffle = Int32.TryParse(sShuffle, System.Globalization.NumberStyles.HexNumber, null, out intHexShuffle) ? "" + intHexShuffle : "";
             }
             //
             int iShuffle = 0;
@@ -251,6 +244,13 @@ namespace Serf
                     "Please report this problem to your Serf system staff." , "", "", userHash, responseBodyArrayList);
                 return;
             }
+            //
+            //	Delete element:
+            //
+            select = "delete from " + c.TABLENAME_ITEMS + " where "
+                + c.FIELDNAME_ITEMID + " = " + iItemID + " and "
+                + c.FIELDNAME_POSITION + " = " + iPosition;
+            iRowsAffected = SubmitSQLExecuteNonQuery(select, userHash);
             //
             //	Write the insert statement and insert new element:
             //
@@ -944,7 +944,7 @@ namespace Serf
             {
                 sOutput = GetTranslatedOrDefaultText(c.TRANS_SystemReturnToSyllabusBegin, userHash, responseBodyArrayList)
 						+ "<a href=\"" + c.sMyIPAddress + "/Default.aspx"
-						+ "?Event" + sVar1 + "\">"
+						+ "?Event" + System.Web.HttpUtility.HtmlEncode(sVar1) + "\">"
 						+ GetTranslatedOrDefaultText(c.TRANS_SystemReturnToSyllabusHyper, userHash, responseBodyArrayList)
 						+ "</a>" 
 						+ GetTranslatedOrDefaultText(c.TRANS_SystemReturnToSyllabusEnd, userHash, responseBodyArrayList);
@@ -952,12 +952,12 @@ namespace Serf
             }
             else if(iPurpose == c.DISPLAYforITEM_EDIT)
             {
-                sOutput = "You may <a href=\"" + c.sMyIPAddress + "/Default.aspx?EditItem>" + sVar1 + "." + sVar2 + "." + sVar3 + "\">return to the editor</a>, or scroll down for other options.";
+                sOutput = "You may <a href=\"" + c.sMyIPAddress + "/Default.aspx?EditItem>" + System.Web.HttpUtility.HtmlEncode(sVar1 + "." + sVar2 + "." + sVar3) + "\">return to the editor</a>, or scroll down for other options.";
 				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,  sOutput, true, responseBodyArrayList);
             }
             else if(iPurpose == c.DISPLAYforSYLLABUS_EDIT)
             {
-                sOutput = "You may <a href=\"" + c.sMyIPAddress + "/Default.aspx?EditSyllabus:" + sVar4 + "\">return to the syllabus editor</a>, or scroll down for other options.";
+                sOutput = "You may <a href=\"" + c.sMyIPAddress + "/Default.aspx?EditSyllabus:" + System.Web.HttpUtility.HtmlEncode(sVar4) + "\">return to the syllabus editor</a>, or scroll down for other options.";
 				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,  sOutput, true, responseBodyArrayList);
             }
             else if(iPurpose == c.DISPLAYforPOOL_EDIT)
@@ -967,7 +967,7 @@ namespace Serf
                 if(iPos > 0) iPos--;
                 sVar2 = "" + iPos;
                 sOutput = "You may <a href=\"" + c.sMyIPAddress + "/Default.aspx?EditPoolAtItem"
-                    + sVar2 + "." + sVar1 + "." + sVar3  + "." + sVar4  + "." + sVar5 + "." + sVar6 + "\">return to the pool editor</a>, or scroll down for other options.";
+                    + sVar2 + "." + System.Web.HttpUtility.HtmlEncode(sVar1 + "." + sVar3  + "." + sVar4  + "." + sVar5 + "." + sVar6) + "\">return to the pool editor</a>, or scroll down for other options.";
 				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,  sOutput, true, responseBodyArrayList);
             }
             else if(iPurpose == c.DISPLAYforEXAM || iPurpose == c.DISPLAYforSTRAND || iPurpose == c.DISPLAYforSURVEY

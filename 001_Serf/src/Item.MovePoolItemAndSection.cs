@@ -1001,7 +1001,7 @@ namespace Serf
 			{
 				sName="Begin If Block Based on Value of Variable";
 			}
-			else if (iParameter==c.ELEMENT_DB_END_DO_ON_CONDITION)
+			else if (iParameter==c.ELEMENT_END_IF_BLOCK)
 			{
 				sName="End If Block Based on Value of Variable";
 			}

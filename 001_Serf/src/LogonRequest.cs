@@ -1490,7 +1490,7 @@ public void DisplaySelectSerfNameAndPasswordGuts(
         sTemporaryResponseBodyWriteThroughText = GetTranslatedOrDefaultText(cs.TRANS_TicketSelectNameAndPasswordDemoPre, userHash, responseBodyArrayList);
         AppendHtmlText("", cs.SCREENTEXTCOLOR, userHash, sTemporaryResponseBodyWriteThroughText, false, responseBodyArrayList);
 
-        sTemporaryResponseBodyWriteThroughText = "<i>" + sDemoRequest + "</i>.";
+        sTemporaryResponseBodyWriteThroughText = "<i>" + HttpUtility.HtmlEncode(sDemoRequest) + "</i>.";
         AppendHtmlText("", cs.SCREENTEXTCOLOR, userHash, sTemporaryResponseBodyWriteThroughText, true, responseBodyArrayList);
 
         sTemporaryResponseBodyWriteThroughText = GetTranslatedOrDefaultText(cs.TRANS_TicketSelectNameAndPasswordDemoPost, userHash, responseBodyArrayList);
@@ -1501,7 +1501,7 @@ public void DisplaySelectSerfNameAndPasswordGuts(
         sTemporaryResponseBodyWriteThroughText = GetTranslatedOrDefaultText(cs.TRANS_TicketSelectNameAndPasswordAuthorPre, userHash, responseBodyArrayList);
         AppendHtmlText("", cs.SCREENTEXTCOLOR, userHash, sTemporaryResponseBodyWriteThroughText, false, responseBodyArrayList);
 
-        sTemporaryResponseBodyWriteThroughText = "<i>" + sDemoCourseName + "</i>.";
+        sTemporaryResponseBodyWriteThroughText = "<i>" + HttpUtility.HtmlEncode(sDemoCourseName) + "</i>.";
         AppendHtmlText("", cs.SCREENTEXTCOLOR, userHash, sTemporaryResponseBodyWriteThroughText, true, responseBodyArrayList);
 
         sTemporaryResponseBodyWriteThroughText = GetTranslatedOrDefaultText(cs.TRANS_TicketSelectNameAndPasswordAuthorPost, userHash, responseBodyArrayList);
@@ -1703,6 +1703,7 @@ public void UserSelectedNameAndPassword(Hashtable userHash, ArrayList responseBo
       + ", Password = '" + sSalt + "'"
       + ", Hash = '" + sHashOfSaltAndPassword + "'"
       + " where Ticket = '" + ConvertCriticalCharsToHtmlHexCodes(sTicket) + "'"
+      + " and (SerfName is null or SerfName = '')"
       ;
     int iRowsEffected = SubmitSQLExecuteNonQuery(dbStatement, userHash);
     if (iRowsEffected == 0)
@@ -1726,6 +1727,7 @@ public void UserSelectedNameAndPassword(Hashtable userHash, ArrayList responseBo
                   + ", Password = '" + sSalt + "'"
                   + ", Hash = '" + sHashOfSaltAndPassword + "'"
                   + " where Ticket = '" + ConvertCriticalCharsToHtmlHexCodes(sHackTicket) + "'"
+                  + " and (SerfName is null or SerfName = '')"
                   ;
                 iRowsEffected = SubmitSQLExecuteNonQuery(dbStatement, userHash);
                 }
@@ -1944,6 +1946,7 @@ public void HandleForgotPasswordForm(Hashtable userHash, HttpRequest Request, Ht
                 userType = (short)dataReader["UserType"];
                 userTypes.Add(userType);
                 }
+            dataReader.Close();
             }
         }
 
@@ -2205,6 +2208,7 @@ public void DisplayResetPasswordForm(string sCommand, HttpRequest Request,
                 sTimeCreatedFromForgottenPasswords = "";
                 }
             }
+        dataReader.Close();
         }
 
     if (sSerfNameFromForgottenPasswords != "")
@@ -2259,6 +2263,7 @@ public void DisplayResetPasswordForm(string sCommand, HttpRequest Request,
                 userType = (short)dataReader["UserType"];
                 userTypes.Add(userType);
                 }
+            dataReader.Close();
             }
 
         if (sSerfNameFromForgottenPasswords != "")

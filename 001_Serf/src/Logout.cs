@@ -54,7 +54,6 @@ namespace Serf {
 			long lTime = s.recordStateInfo(iUserID, sUserHostAddress, iUserType, iChosenLevel, iCourse, iSyllabus, iEvent, iCalendar, iStyle, shrayThisRequest);
 			HttpCookie myCookie = new HttpCookie("TOKEN", lTime.ToString());
 			if (! Config.bRamCookies ) myCookie.Expires = DateTime.Now.Add(new System.TimeSpan(0,0,Config.iCookieTime,0));
-			Context.Response.AppendCookie(myCookie);
 			Context.Response.ExpiresAbsolute = DateTime.Now;
 			shrayThisRequest.Add("ID", iUserID);
 			JavaDate jdateNow = new JavaDate();
@@ -74,6 +73,7 @@ namespace Serf {
 			if (sCommandFromForm.ToLower().CompareTo("logout") == 0) {
 				s.isUserTrusted(shrayThisRequest, false);
 				u.FillHashWithStyleParameters(0, shrayThisRequest, shrayThisRequest, alBuildResponse);
+				Context.Response.AppendCookie(myCookie);
 				Context.Response.Cookies[myCookie.Name].Value = "";
 				LogonRequest logon = new LogonRequest();
 				logon.Logout(true, sRedirect, shrayThisRequest, alBuildResponse);

@@ -84,7 +84,7 @@ namespace Serf
           ListGrades = "ListGradesDDS";
         }
 
-        EndHTML = "<a href=\"" + c.sMyIPAddress + "/Default.aspx?GradeEvent" + StudentIDString + "." + CourseIDString + "." + SyllabusIDString + "." + EventIDString + "." + EventTypeString + "~2\">Grade form</a> | <a href=\"" + c.sMyIPAddress + "/Default.aspx?" + ListGrades + StudentIDString + "." + CourseIDString + "." + SyllabusIDString + "\">Individual grades</a> | <a href=\"" + c.sMyIPAddress + "/Default.aspx?ClassGrades>\">Class Grades</a> | <a href=\"" + c.sMyIPAddress + "/Default.aspx?ExamsAndAssignmentsWizard\">Exams & Assignments Wizard</a>";
+        EndHTML = "<a href=\"" + c.sMyIPAddress + "/Default.aspx?GradeEvent" + StudentIDString + "." + CourseIDString + "." + SyllabusIDString + "." + EventIDString + "." + HttpUtility.HtmlEncode( EventTypeString ) + "~2\">Grade form</a> | <a href=\"" + c.sMyIPAddress + "/Default.aspx?" + ListGrades + StudentIDString + "." + CourseIDString + "." + SyllabusIDString + "\">Individual grades</a> | <a href=\"" + c.sMyIPAddress + "/Default.aspx?ClassGrades>\">Class Grades</a> | <a href=\"" + c.sMyIPAddress + "/Default.aspx?ExamsAndAssignmentsWizard\">Exams & Assignments Wizard</a>";
       }
       else if ( launchedFromAssignmentWizard == true )
       {

@@ -332,7 +332,7 @@ namespace Serf
 						{
 							int eventTypeForUpdate = Convert.ToInt32 (moduleIDstr.Substring (moduleIDstr.LastIndexOf ('.') + 1)) ; // the field name ends with the event type
 							if (eventTypeForUpdate == 5 || eventTypeForUpdate == 22 || eventTypeForUpdate == 9) {
-								sqlStr =  "update Records set Grade = '" + trimGrade.Replace ("'", "''") + "' where UserID = " + userIDstr + 
+								sqlStr =  "update Records set Grade = '" + trimGrade.Replace ("'", "''") + "' where UserID = " + userIDstr + " and CourseID = " + courseIDstr +
 										  " and SyllabusID = " + syllabusIDstr + " and EventID = " + partCounter ;
 
 								// data base open

@@ -519,20 +519,6 @@ public partial class Students : Utility
 		{
 			sTrack = "0";
 		}
-		sql = "delete from Records where UserID = " + iID + " and CourseID = " + iCourse + " and SyllabusID = " + iSyllabus + " and EventID = " + iEventsEventID + " and Retry <> 1";
-		int iResult = SubmitSQLExecuteNonQuery( sql, userHash);
-		int iTries = 0;
-		sql = "select Grade from Records where UserID = " + iID + " and CourseID = " + iCourse + " and SyllabusID = " + iSyllabus + " and EventID = " + iEventsEventID + " order by datalength(DateTime), DateTime";
-		sqlDataReader = SubmitSqlExecuteReader( sql, true, userHash);
-		if (sqlDataReader != null)
-		{
-			while ( sqlDataReader.Read())
-			{
-				iTries++;
-			}
-			sqlDataReader.Close();
-		}
-
 		string sDir = cSerf.sSerfSubmitDirectory;
 		sDir = sDir + "Course" + iCourse + "Syllabus" + iSyllabus + "\\";
 		sDir = sDir + "User" + iID + "\\";
@@ -564,6 +550,19 @@ public partial class Students : Utility
 	
 		sAnswerString = ConvertCriticalCharsToHtmlHexCodes(sAnswerString);
 
+		sql = "delete from Records where UserID = " + iID + " and CourseID = " + iCourse + " and SyllabusID = " + iSyllabus + " and EventID = " + iEventsEventID + " and Retry <> 1";
+		int iResult = SubmitSQLExecuteNonQuery( sql, userHash);
+		int iTries = 0;
+		sql = "select Grade from Records where UserID = " + iID + " and CourseID = " + iCourse + " and SyllabusID = " + iSyllabus + " and EventID = " + iEventsEventID + " order by datalength(DateTime), DateTime";
+		sqlDataReader = SubmitSqlExecuteReader( sql, true, userHash);
+		if (sqlDataReader != null)
+		{
+			while ( sqlDataReader.Read())
+			{
+				iTries++;
+			}
+			sqlDataReader.Close();
+		}
 		int iAttempt = iTries + 1;
 
 		if (sAnswerString.Length > 252)
@@ -1085,19 +1084,6 @@ public partial class Students : Utility
 		{
 			sTrack = "0";
 		}
-		sql = "delete from Records where UserID = " + iID + " and CourseID = " + iCourse + " and SyllabusID = " + iSyllabus + " and EventID = " + iEventsEventID + " and Retry <> 1";
-		int iResult = SubmitSQLExecuteNonQuery(sql,  userHash);
-		int iTries = 0;
-		sql = "select Grade from Records where UserID = " + iID + " and CourseID = " + iCourse + " and SyllabusID = " + iSyllabus + " and EventID = " + iEventsEventID + " order by datalength(DateTime), DateTime";
-		sqlDataReader = SubmitSqlExecuteReader( sql, true, userHash);
-		if (sqlDataReader != null)
-		{
-			while ( sqlDataReader.Read())
-			{
-				iTries++;
-			}
-			sqlDataReader.Close();
-		}
 		string sFileToTest = "";
 
 		if (sAnswer.StartsWith(cSerf.FILEPROBEHEADER))
@@ -1168,6 +1154,19 @@ public partial class Students : Utility
 			sAnswer = sAnswer + "~~Commentary~~" + sCommentary;
 		}
 	
+		sql = "delete from Records where UserID = " + iID + " and CourseID = " + iCourse + " and SyllabusID = " + iSyllabus + " and EventID = " + iEventsEventID + " and Retry <> 1";
+		int iResult = SubmitSQLExecuteNonQuery(sql,  userHash);
+		int iTries = 0;
+		sql = "select Grade from Records where UserID = " + iID + " and CourseID = " + iCourse + " and SyllabusID = " + iSyllabus + " and EventID = " + iEventsEventID + " order by datalength(DateTime), DateTime";
+		sqlDataReader = SubmitSqlExecuteReader( sql, true, userHash);
+		if (sqlDataReader != null)
+		{
+			while ( sqlDataReader.Read())
+			{
+				iTries++;
+			}
+			sqlDataReader.Close();
+		}
 		int iAttempt = iTries + 1;
 		sAnswer = ConvertCriticalCharsToHtmlHexCodes(sAnswer);
 

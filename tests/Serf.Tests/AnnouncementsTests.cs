@@ -18,6 +18,13 @@ public class AnnouncementsTests(SerfSite site)
 		Assert.Contains("Lab 1 moved to <b>Tuesday</b> (ctann).", await Submit(teacher, await teacher.GetStringAsync("Default.aspx?EditAnnouncement.496." + id), "editAnnouncement",
 			("Message", "<p>Lab 1 moved to <b>Tuesday</b> (ctann).</p>")));
 
+		// an instructor who doesn't teach the course may neither change nor delete its announcement
+		await NewUser(admin, "Instructor", "ctaother");
+		var other = await LogOn(site, "ctaother");
+		Assert.Contains("Announcement Not Updated", await Submit(other, await other.GetStringAsync("Default.aspx?EditAnnouncement.496." + id), "editAnnouncement",
+			("Message", "<p>Lab 1 is cancelled (ctann).</p>")));
+		Assert.Contains("Announcement Not Deleted", await other.GetStringAsync("Default.aspx?DeleteAnnouncement" + id));
+
 		string course = await SerfSite.LogOn(site.NewBrowser(), "ctastu", "ctastu");
 		Assert.Contains("Lab 1 moved to <b>Tuesday</b> (ctann).", course);
 		Assert.DoesNotContain("Monday</b> (ctann)", course);

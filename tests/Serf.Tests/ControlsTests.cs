@@ -101,6 +101,7 @@ public class ControlsTests(SerfSite site)
 		var browser = await Instructor("ctlout");
 		Assert.Contains("Members only.", await Page(browser, "Members"));
 		string page = await Page(browser, "Logout");
+		Assert.Contains("Members only.", await Page(browser, "Members"));
 		var answer = await Send(browser, "Logout", page, [(Button(page, "logout"), "Log Out")]);
 		Assert.Equal("/Controls.aspx?Logon", Location(answer));
 		Assert.Equal("/Controls.aspx?Logon", Location(await browser.GetAsync("Controls.aspx?Members")));
@@ -210,6 +211,12 @@ public class ControlsTests(SerfSite site)
 		Assert.Contains("Winter Issue", html);
 		string download = Regex.Match(html, "href=\"([^\"]+Default.aspx\\?EzineDownload.Html.\\d+)\"").Groups[1].Value;
 		Assert.Equal("<p>the winter issue</p>", await browser.GetStringAsync(download));
+
+		// a student, who holds no role in a group, is told so
+		await SerfSite.Post(browser, "createStudent", ("FirstName", "ctezstu"), ("LastName", "Tester"), ("SerfName", "ctezstu"), ("Password", "pw"), ("Token", ""));
+		var student = await Browser();
+		await SerfSite.LogOn(student, "ctezstu", "pw");
+		Assert.Contains("You do not have the privileges necessary for this operation.", await Page(student, "Ezine"));
 	}
 
 	[Fact]

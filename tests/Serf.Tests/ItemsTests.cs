@@ -118,12 +118,16 @@ public class ItemsTests(SerfSite site)
 		string move = await Get(ina, At(item, "MoveElement", 4));
 		item = await Submit(ina, move, null, ("Slot", Option(move, "Slot", "2: Correct Answer")));
 		item = await Get(ina, At(item, "DeleteElement", 4));
+		// an edit whose feedback fails the HTML check leaves the element as it was
+		Assert.Contains("Element Not Inserted", await Submit(ina, await Get(ina, At(item, "EditElement", 3)), null, ("Feedback", "Yes</b>")));
 		Assert.Equal("1: Text block (Water crosses a membrane by) | 2: Distractor (diffusion) | 3: Correct Answer (osmosis)", await Elements(ina, item));
 
 		string syllabus = await Get(stu, "ViewSyllabus");
 		Assert.Matches("Water crosses a membrane by.*diffusion.*osmosis", Text(syllabus));
 		Assert.DoesNotContain("magic", Text(syllabus));
-		Assert.Contains("Yes: osmosis.", Text(await Submit(stu, syllabus, "Judge", ("Answer", "2"))));
+		string judged = await Submit(stu, syllabus, "Judge", ("Answer", "2"), ("Var1", "<b>1</b>"));
+		Assert.Contains("Yes: osmosis.", Text(judged));
+		Assert.Contains("?Event&lt;b&gt;1&lt;/b&gt;\"", judged);
 		Assert.Contains("Osmosis it1 100%", Text(await Get(stu, "PersonalGrades")));
 	}
 
@@ -192,6 +196,8 @@ public class ItemsTests(SerfSite site)
 			("Text", "select LastName from Users where SerfName = 'it3s'"), ("Feedback", "Users"));
 		viewer = await AddElement(ina, viewer, "Display a field", ("Wrongback", "Users"), ("Text", "LastName"));
 		Assert.Contains("Sit3", Text(await Get(stu, "ViewSyllabus")));
+		viewer = await AddElement(ina, viewer, "End if (closes a Begin if)");
+		Assert.EndsWith("3: End If Block Based on Value of Variable (0)", await Elements(ina, viewer));
 	}
 
 	[Fact]

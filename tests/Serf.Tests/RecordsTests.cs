@@ -39,6 +39,9 @@ public class RecordsTests(SerfSite site)
 		string grades = await k.Get(k.Instructor, Link(await k.Gradebook(), "ListGradesFor", "Able, Sam"));
 		string form = await k.Get(k.Instructor, Link(grades, "GradeEvent", "Field Notes"));
 		Assert.Contains("assign a grade to the student named Sam Able", form);
+		string[] scheduling = Link(form, "Scheduling1.").Split('.'); // Scheduling1.<event>.<event type>.<student>.<course>.<syllabus>
+		scheduling[2] = "<b>8</b>";
+		Assert.Contains(".&lt;b&gt;8&lt;/b&gt;~2\">Grade form", await k.Get(k.Instructor, string.Join(".", scheduling)));
 		string done = await Submit(k.Instructor, form, "SubmitGrade", ("Text", "Neat work"), ("Percent", "81"));
 		Assert.Contains("Grade Recorded", done);
 		Assert.Contains("Final Grade: B-", done);
@@ -93,6 +96,8 @@ public class RecordsTests(SerfSite site)
 		string submit = await k.Get(k.Students[0], "SubmitAssignments");
 		string answer = await Submit(k.Students[0], submit, "SubmitAssignment", ("Assignments", Option(submit, "Assignments", "Web Query")));
 		await Submit(k.Students[0], answer, "SubmitWebAssignment", ("Answer", "Cells divide."));
+		// a second answer whose commentary fails the HTML check leaves the first one
+		await Submit(k.Students[0], answer, "SubmitWebAssignment", ("Answer", "Cells split."), ("Commentary", "see</i>"));
 
 		string records = await k.Get(k.Admin, Link(await SerfSite.LogOn(k.Admin, "SerfAdmin", "Serf"), "Records", "Records"));
 		string course = Option(records, "CourseID", "RTSD-101-1-F26");

@@ -188,6 +188,12 @@ public class SystemTests(SerfSite site)
 			("Ticket", "ticket-77"), ("Purpose", "1"), ("DemoRequest", ""), ("DemoCourseName", ""));
 		await LogOnAs("tia1", "mine");
 		Assert.Equal("ticket-77", (await Find(admin, "tia1"))[8]);
+
+		// the used ticket, posted again, changes neither the name nor the password
+		await SerfSite.Post(site.NewBrowser(), "UserSelectedNameAndPassword", ("SerfName", "tia2"), ("Password1", "theirs"), ("Password2", "theirs"),
+			("Ticket", "ticket-77"), ("Purpose", "1"), ("DemoRequest", ""), ("DemoCourseName", ""));
+		await LogOnAs("tia1", "mine");
+		Assert.Contains("Logon Not Recognized", await SerfSite.LogOn(site.NewBrowser(), "tia2", "theirs"));
 	}
 
 	[Fact]
@@ -334,6 +340,9 @@ public class SystemTests(SerfSite site)
 		(string, string)[] ticket = [("Ticket", "ticket-taken"), ("Purpose", "1"), ("DemoRequest", ""), ("DemoCourseName", "")];
 		await SerfSite.Post(visitor, "UserSelectedNameAndPassword", [("SerfName", "SerfAdmin"), ("Password1", "p"), ("Password2", "p"), .. ticket]);
 		await SerfSite.Post(visitor, "UserSelectedNameAndPassword", [("SerfName", "taken2"), ("Password1", "p"), ("Password2", "q"), .. ticket]);
+		string demo = await SerfSite.Post(visitor, "UserSelectedNameAndPassword", ("SerfName", "taken3"), ("Password1", "p"), ("Password2", "q"),
+			("Ticket", "ticket-taken"), ("Purpose", "2"), ("DemoRequest", "<b>Biology</b>"), ("DemoCourseName", ""));
+		Assert.Contains("<i>&lt;b&gt;Biology&lt;/b&gt;</i>", demo);
 		var holder = Rows(await SerfSite.Post(admin, "findUser", ("FirstName", ""), ("LastName", ""), ("SerfName", ""), ("Token", "ticket-taken")))
 			.Single(cells => cells.Length > 8 && cells[8] == "ticket-taken");
 		Assert.Equal("", holder[1]);
