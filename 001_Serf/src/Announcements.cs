@@ -1453,6 +1453,11 @@ namespace Serf
             }
 
             int courseIDToWhichAnnouncementIsToBeCopied = Convert.ToInt32(sCourseID);
+            if (!mayEditAnnouncementsOfCourse(sCourseID, userHash, responseBodyArrayList))
+            {
+                AppendHtmlTotalFeedbackMessage("Announcements Not Copied", "The announcements were not copied because you do not teach the course you designated.", "", "", "", userHash, responseBodyArrayList);
+                return;
+            }
             int syllabusID = GetSyllabusIDofCourse(courseIDToWhichAnnouncementIsToBeCopied, userHash, responseBodyArrayList);
 
             ArrayList announcementIDArrayList = new ArrayList();

@@ -42,6 +42,8 @@ public class AnnouncementsTests(SerfSite site)
 		string wizard = await teacher.GetStringAsync("Default.aspx?AnnouncementsWizard");
 		Assert.Contains("Bring goggles (ctwz).", wizard);
 		Assert.Contains("copied 1 announcement", await Submit(teacher, wizard, "announcementsWizard", ("CourseID", to)));
+		string other = await NewCourse(admin, "CTWZC", await NewUser(admin, "Instructor", "ctwother"));
+		Assert.Contains("you do not teach the course you designated", await Submit(teacher, wizard, "announcementsWizard", ("CourseID", other)));
 		await teacher.GetStringAsync("Default.aspx?switchCourse." + to);
 		Assert.Contains("Bring goggles (ctwz).", await teacher.GetStringAsync("Default.aspx?AnnouncementsWizard"));
 	}
