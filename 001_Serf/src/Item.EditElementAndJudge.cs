@@ -84,7 +84,7 @@ namespace Serf
             }
             //
             //---------------------------------------------------------
-            //	Delete the existing element
+            //	Read the existing element
             //---------------------------------------------------------
             //
             //	Get the existing element so we can check which parameters changed
@@ -245,7 +245,7 @@ namespace Serf
                 return;
             }
             //
-            //	Delete element:
+            //	Delete the existing element, now that the new one has passed every check:
             //
             select = "delete from " + c.TABLENAME_ITEMS + " where "
                 + c.FIELDNAME_ITEMID + " = " + iItemID + " and "
