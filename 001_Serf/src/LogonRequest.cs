@@ -223,7 +223,7 @@ public void Exec(Hashtable userHash,
         dbStatement = "delete from ForgottenPasswords"
           + " where SerfName = '" + ConvertCriticalCharsToHtmlHexCodes(sName.ToString()) + "'"
           ;
-        SubmitSQLExecuteNonQuery(dbStatement, userHash);
+        if (bUserValidated){ SubmitSQLExecuteNonQuery(dbStatement, userHash); }
         }
     else
         {

@@ -129,6 +129,7 @@ public class SystemTests(SerfSite site)
 		Assert.Contains("Default.aspx?ResetPassword\"", await visitor.GetStringAsync("Default.aspx?ForgotPassword"));
 		Assert.Contains("has just now sent you an e-mail", await SerfSite.Post(visitor, "ResetPassword", ("Email", "forgot1@example.org")));
 		string link = await MailedLink("forgot1@example.org");
+		Assert.Contains("Logon Not Recognized", await SerfSite.LogOn(site.NewBrowser(), "forgot1", "guess"));
 		string form = await visitor.GetStringAsync(link);
 		string key = Regex.Match(form, "name=\"SaltyKey\" id=\"SaltyKey\" value=\"([^\"]*)\"").Groups[1].Value;
 		Assert.Contains("Default.aspx?changeForgottenPassword\"", form);
